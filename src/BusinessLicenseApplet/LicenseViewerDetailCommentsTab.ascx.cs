@@ -1,0 +1,23 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web;
+using Welririx.Core;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	public class LicenseViewerDetailCommentsTab : System.Web.UI.UserControl
+	{
+        /// <summary>
+        /// page load event handling
+        /// </summary>
+        protected void Page_Load(object sender, System.EventArgs e)
+        {
+
+        }
+	}
+}

@@ -1,0 +1,53 @@
+namespace Welririx.CDR.BusinessLicense
+{
+	using System;
+	using System.Web;
+	using System.Web.UI.WebControls;
+	using System.Web.UI.HtmlControls;
+
+	using Welririx.Core;
+	using Welririx.UI.Web;
+	using Welririx.UI.Web.Controls;
+	using Welririx.UI.Web.FormElements;
+	using Welririx.CDR;
+	
+
+
+	/// <summary>
+	///		Summary description for LicenseViewerDetail.
+	/// </summary>
+	public class LicenseViewerDetail : Welririx.UI.Web.Controls.InfoViewerPage
+	{
+		protected Welririx.UI.Web.Controls.NavigationBar nbDetail;
+
+		protected Welririx.UI.Web.Controls.TabPane tpApplicationDetail;
+
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+						
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+
+	
+	}
+}

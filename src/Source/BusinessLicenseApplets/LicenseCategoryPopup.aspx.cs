@@ -1,0 +1,50 @@
+using System;
+using Welririx.Core;
+using Welririx.UI.Web;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>
+	/// Code for user interface for LicenseCategoryPopup.
+	/// </summary>
+	public class LicenseCategoryPopup : Welririx.UI.Web.Controls.Page
+	{
+
+		#region Event Handling
+		/// <summary>
+		/// Page Load event handler.
+		/// </summary>
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Control Events
+		#endregion
+
+		#endregion
+
+		#region Web Form Designer generated code
+        /// <summary>
+        /// OnInit.
+        /// </summary>
+        /// <param name="e">EventArgs.</param>
+        protected override void OnInit(EventArgs e)
+		{
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

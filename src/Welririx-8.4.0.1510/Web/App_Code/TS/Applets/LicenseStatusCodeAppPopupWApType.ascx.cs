@@ -1,0 +1,51 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Util;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.CDR.BusinessLicense
+{
+    public abstract class LicenseStatusCodeAppPopupWApType : UserControl
+    {
+        #region FormControls
+        protected Welririx.UI.Web.Controls.Grid gdSearch;
+        protected Welririx.UI.Web.Controls.EditBox ebStatusCode;
+        protected Welririx.UI.Web.Controls.SearchGridLayout SearchGridLayout1;
+        protected Welririx.UI.Web.Controls.SearchGridLayout cvDiv;
+        #endregion
+
+        private void Page_Load(object sender, EventArgs e)
+        {
+        }
+
+        #region Web Form Designer generated code
+
+        override protected void OnInit(EventArgs e)
+        {
+            //
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
+            //
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {    
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using System.ComponentModel;
+using System.Web;
+using System.Web.SessionState;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Events;
+using Welririx.Core;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>
+	/// Page shown after a license application has been saved.
+	/// </summary>
+	public class LicenseApplicationAfterSave : Page
+	{
+		protected GroupBox GroupBox1;
+		protected TextTemplate TextTemplate1;
+		protected TextTemplate TextTemplate2;
+		protected TextTemplate Texttemplate3;
+        protected TextTemplate Texttemplate4;
+		protected Button btCheckStatus;
+		protected TextTemplate ttTitle;
+		protected HTMLComments HTMLComments1;
+		protected GroupBox GroupBox2;
+
+		protected NavigationBar NavigationBar1;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+			// Put user code to initialize the page here
+		}
+		#region Web Form Designer generated code
+
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{    
+			this.Load += new System.EventHandler(this.Page_Load);
+
+		}
+		#endregion
+	}
+}
