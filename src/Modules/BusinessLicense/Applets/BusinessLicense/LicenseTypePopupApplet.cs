@@ -136,12 +136,12 @@ namespace Welririx.CDR.BusinessLicense
 					DBOperativeCollection dueDateWheres = new DBOperativeCollection();
 					dueDateWheres.Add ( new IDOperativeByCommonID( agency, table + ".EffectiveDate", ComparisonOperator.IsNull, "null" ) );
 					dueDateWheres.Add ( new IDOperativeByCommonID( agency, table + ".EffectiveDate", ComparisonOperator.LT, ServerApplication.GetDateNow() ) );
-					wheres.Add ( new IDOpNestCollection( dueDateWheres, Concatinator.And, Concatinator.None ) );
+					wheres.Add ( new IDOpNestCollection( dueDateWheres, Concatinator.Or, Concatinator.None ) );
 
 					DBOperativeCollection nextDueDateWheres = new DBOperativeCollection();
 					nextDueDateWheres.Add ( new IDOperativeByCommonID( agency, table + ".ExpireDate", ComparisonOperator.IsNull, "null" ) );
 					nextDueDateWheres.Add ( new IDOperativeByCommonID( agency, table + ".ExpireDate", ComparisonOperator.GT_EQ, ServerApplication.GetDateToday() ) );
-					wheres.Add ( new IDOpNestCollection( nextDueDateWheres, Concatinator.And, Concatinator.None ) );
+					wheres.Add ( new IDOpNestCollection( nextDueDateWheres, Concatinator.Or, Concatinator.None ) );
 				}
                 result = base.PerformSearch(wheres, substitute);
             }

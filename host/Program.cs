@@ -1,0 +1,155 @@
+// The short example that does the web host's part: it signs in the user named by a setting, opens
+// the applet whose class name and InitView arguments it is given, then reads the user's actions,
+// one a line, from standard input, and after each prints the open page, its controls and grids,
+// the message boxes and commands, and what a closed applet handed back.
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.Host
+{
+	public static class Program
+	{
+		const string Usage = @"usage: Welririx.Host.exe <applet class> [InitView argument ...]
+actions, one a line:
+  set <control> <value>                  type a value into a control
+  pick <grid> <row key> [<row key> ...]  select grid rows
+  fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
+  close                                  close the open window
+  quit
+arguments: plain words, ""quoted text"", null";
+
+		public static int Main(string[] args)
+		{
+			if (args.Length == 0) { Console.WriteLine(Usage); return 2; }
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			DataStore.Current = DataStore.Open(Path.Combine(dir, ConfigurationManager.AppSettings["DataFile"]),
+				Path.Combine(dir, ConfigurationManager.AppSettings["WorkFile"]));
+			Shell.CurrentUser = User.SignIn(DataStore.Current, ConfigurationManager.AppSettings["UserName"]);
+
+			string moniker = args[0].Contains(".") ? args[0] : "Welririx.CDR.BusinessLicense." + args[0];
+			Console.WriteLine("> open " + moniker + " " + string.Join(" ", args.Skip(1).Select(Quote)));
+			Run(() => Shell.Open(moniker, args.Skip(1).Select(Arg).ToArray()));
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				List<string> words = Split(line);
+				if (words.Count == 0 || words[0].StartsWith("#")) continue;
+				Console.WriteLine("> " + line.Trim());
+				if (words[0] == "quit") break;
+				Run(() => Act(words));
+			}
+			return 0;
+		}
+
+		static Result Act(List<string> w)
+		{
+			ChildVisualApplet applet = Shell.Active;
+			if (applet == null) throw new InvalidOperationException("no applet is open");
+			switch (w[0])
+			{
+				case "set":
+					return applet.SetControlValue(w[1], w.Count > 2 ? string.Join(" ", w.Skip(2)) : "");
+				case "pick":
+					Grid grid = applet.FindControl(w[1]) as Grid;
+					if (grid == null) throw new ArgumentException("no grid " + w[1]);
+					grid.State.Select(w.Skip(2).ToArray());
+					return Result.Success;
+				case "fire":
+					string source = w.Count > 2 && w[2].StartsWith("@") ? w[2].Substring(1) : null;
+					return Shell.Fire(w[1], source, w.Skip(source == null ? 2 : 3).Select(Arg).ToArray());
+				case "close":
+					return applet.CloseView();
+			}
+			throw new ArgumentException("unknown action " + w[0] + "\n" + Usage);
+		}
+
+		static void Run(Func<Result> action)
+		{
+			try
+			{
+				Result r = action();
+				if (r != null && !r.IsSuccess) Console.WriteLine("result: " + r);
+			}
+			catch (Exception e)
+			{
+				while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+				Console.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
+			}
+			DataStore.Current.Save();
+			Print();
+		}
+
+		static void Print()
+		{
+			ChildVisualApplet a = Shell.Active;
+			if (a == null) Console.WriteLine("(no window open)");
+			else
+			{
+				Console.WriteLine("[" + a.GetType().Name + "] " + a.Page.ViewPage + (a.IsModal ? " (modal)" : "") + (a.Title != null ? " \"" + a.Title + "\"" : ""));
+				foreach (Control c in Shell.All(a.View).Skip(1)) PrintControl(a, c);
+			}
+			foreach (string m in Shell.Messages) Console.WriteLine("  ! " + m);
+			Shell.Messages.Clear();
+			foreach (object[] values in Shell.Returned)
+				Console.WriteLine("  returned: " + string.Join(", ", values.Select(Show)));
+			Shell.Returned.Clear();
+		}
+
+		static void PrintControl(ChildVisualApplet a, Control c)
+		{
+			if (c.ID == null || !c.Visible || c is GridColumn) return;
+			Grid g = c as Grid;
+			if (g != null)
+			{
+				Console.WriteLine("  " + c.ID + ": " + g.State.Rows.Count + " row(s) [" + string.Join(" | ", g.Columns.Select(x => x.Bind ?? x.ID)) + "]");
+				HashSet<object> sel = new HashSet<object>(g.State.SelectedRows.Select(r => r.Key));
+				foreach (GridState.GridRow r in g.State.Rows)
+					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", g.Columns.Select(x => Show(r.Cells[x].Value))));
+			}
+			else if (c is IValueControl)
+				Console.WriteLine("  " + c.ID + " = " + Show(a.GetControlValue(c.ID)));
+			else if (c is ITextControl && !string.IsNullOrEmpty(((ITextControl)c).Text))
+				Console.WriteLine("  " + c.ID + ": " + ((ITextControl)c).Text);
+		}
+
+		static string Show(object v)
+		{
+			GridState gs = v as GridState;
+			if (gs != null)
+				return "grid " + gs.Grid.ID + " selected " + string.Join("; ", gs.SelectedRows.Select(r =>
+					string.Join(" ", gs.Grid.Columns.Select(c => (c.Bind ?? c.ID) + "=" + Show(r.Cells[c].Value)))));
+			if (v == null || v == DBNull.Value) return "";
+			if (v is DateTime) return ((DateTime)v).ToString("yyyy-MM-dd");
+			return v.ToString();
+		}
+
+		static string Quote(string s) { return s.Length == 0 || s.Contains(" ") ? "\"" + s + "\"" : s; }
+
+		static object Arg(string s) { return s == "null" ? null : s; }
+
+		static List<string> Split(string line)
+		{
+			List<string> words = new List<string>();
+			StringBuilder cur = null;
+			bool quoted = false;
+			foreach (char ch in line.Trim())
+			{
+				if (ch == '"') { quoted = !quoted; cur = cur ?? new StringBuilder(); }
+				else if (char.IsWhiteSpace(ch) && !quoted) { if (cur != null) words.Add(cur.ToString()); cur = null; }
+				else (cur = cur ?? new StringBuilder()).Append(ch);
+			}
+			if (cur != null) words.Add(cur.ToString());
+			return words;
+		}
+	}
+}

@@ -1,0 +1,240 @@
+// Stand-in of the Welririx platform (Welririx.UI.Web): the applet (controller) base. An applet keeps
+// state values per instance, reads and sets its page's control values, opens pages and user
+// controls, calls child applets and is called back when they close, and shows message boxes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web
+{
+	public class ChildVisualApplet
+	{
+		readonly Hashtable state = new Hashtable();
+		readonly List<string> pendingLoads = new List<string>();
+		ComponentList compList;
+
+		public ChildVisualApplet()
+		{
+			VContext = new VisualContext { InstanceId = Shell.NewInstanceId(), Moniker = GetType().FullName, Page = new PageContext() };
+			DefaultTitle = GetType().Name;
+			ParentDelegate = new ParentDelegate();
+		}
+
+		#region Context
+		public VisualContext VContext { get; private set; }
+		public PageContext Page { get { return VContext.Page; } }
+		public string DefaultTitle { get; set; }
+		public string Title { get; set; }
+		/// <summary>The caller; an applet the host opened has a caller with no moniker.</summary>
+		public ParentDelegate ParentDelegate { get; internal set; }
+		/// <summary>The open page or user control.</summary>
+		public Control View { get; private set; }
+		public bool IsModal { get; private set; }
+		public User CurrentUser { get { return Shell.CurrentUser; } }
+		/// <summary>The folder of the module's pages.</summary>
+		public string PagePath { get { return "~/CDR/BusinessLicense"; } }
+		protected virtual string PageUrl { get { return null; } }
+		public ComponentList CompList { get { return compList ?? (compList = new ComponentList(CurrentUser)); } }
+		#endregion
+
+		#region Life cycle
+		protected virtual Result SetDefaultValues() { return Result.Success; }
+		protected virtual Result RetrieveStateSettings() { return Result.Success; }
+		protected virtual void SaveStateSettings(bool final) { }
+		protected virtual Result InitialLoad() { return Result.Success; }
+		/// <summary>Called after a user control has been swapped into the container <paramref name="id"/>.</summary>
+		protected virtual Result InitialLoad(string id) { return Result.Success; }
+		protected virtual void CleanUpStateSettings() { }
+		public virtual Result CleanUp()
+		{
+			CleanUpStateSettings();
+			return Result.Success;
+		}
+
+		public virtual Result InitView() { return Result.Success; }
+		public virtual Result InitView(object vals) { return InitView(); }
+
+		/// <summary>Platform side: set the defaults and call the InitView overload that fits the arguments.</summary>
+		internal Result Start(object[] args)
+		{
+			Result r = SetDefaultValues();
+			r += RetrieveStateSettings();
+			r += AsResult(Shell.Invoke(this, "InitView", args));
+			SaveStateSettings(false);
+			return r;
+		}
+
+		/// <summary>Platform side: a post-back that fires the public method <paramref name="method"/>.</summary>
+		internal Result HandleEvent(string method, object[] args)
+		{
+			Result r = RetrieveStateSettings();
+			r += AsResult(Shell.Invoke(this, method, args));
+			if (Shell.Stack.Contains(this)) SaveStateSettings(false);
+			return r;
+		}
+
+		internal void RunPendingLoads()
+		{
+			while (pendingLoads.Count > 0)
+			{
+				string id = pendingLoads[0];
+				pendingLoads.RemoveAt(0);
+				Result r = id == null ? InitialLoad() : InitialLoad(id);
+				if (!r.IsSuccess) Shell.Messages.Add("load: " + r);
+			}
+		}
+
+		static Result AsResult(object o) { return o as Result ?? Result.Success; }
+		#endregion
+
+		#region State
+		public object GetStateValue(string key) { return state[key]; }
+		public void SaveStateValue(string key, object value) { state[key] = value; }
+		public void ClearStateValue(string key) { state.Remove(key); }
+		#endregion
+
+		#region Controls
+		/// <summary>Control names are not decorated in this host: a control's name is its ID.</summary>
+		public string GetDecoratedName(string id) { return id; }
+
+		public Control FindControl(string id) { return Shell.Find(View, id); }
+
+		public object GetControlValue(string name)
+		{
+			Control c = FindControl(name);
+			if (c is Grid) return ((Grid)c).State;
+			if (VContext.ControlValues.ContainsKey(name)) return VContext.ControlValues[name];
+			return c is IValueControl ? ((IValueControl)c).Value : null;
+		}
+
+		public Result SetControlValue(string name, object value)
+		{
+			Control c = FindControl(name);
+			if (c is IValueControl)
+			{
+				((IValueControl)c).Value = value;
+				value = ((IValueControl)c).Value;
+			}
+			VContext.ControlValues[name] = value;
+			return Result.Success;
+		}
+
+		public Result EnableControl(string name, bool enable)
+		{
+			WebControlLike(name, c => c.Enabled = enable);
+			return Result.Success;
+		}
+
+		public Result ShowControl(string name, bool show)
+		{
+			if (name.EndsWith("_Outer")) name = name.Substring(0, name.Length - "_Outer".Length);
+			Control c = FindControl(name);
+			if (c != null) c.Visible = show;
+			return Result.Success;
+		}
+
+		void WebControlLike(string name, Action<System.Web.UI.WebControls.WebControl> act)
+		{
+			System.Web.UI.WebControls.WebControl c = FindControl(name) as System.Web.UI.WebControls.WebControl;
+			if (c != null) act(c);
+		}
+
+		public Result SetValidationMessage(string name, string message)
+		{
+			return Page.AddCommand(new CmdSetValidationMsg(name, message));
+		}
+		#endregion
+
+		#region Pages
+		public Result SetViewPage(string url) { return ShowView(url, false); }
+		public Result SetViewPage(string url, bool keep) { return ShowView(url, false); }
+		public Result OpenWindow(string url, int width, int height) { return ShowView(url, false); }
+		public Result OpenWindow(string url, int width, int height, string title) { Title = title; return ShowView(url, false); }
+		public Result OpenModalWindow(string url, int width, int height, string title) { Title = title; return ShowView(url, true); }
+
+		Result ShowView(string url, bool modal)
+		{
+			IsModal = modal;
+			View = Shell.LoadView(url);
+			Page.ViewPage = url;
+			foreach (Control c in Shell.All(View))
+			{
+				IValueControl v = c as IValueControl;
+				if (v == null || c.ID == null || c is Grid) continue;
+				if (VContext.ControlValues.ContainsKey(c.ID)) v.Value = VContext.ControlValues[c.ID];
+				VContext.ControlValues[c.ID] = v.Value;
+			}
+			if (!Shell.Stack.Contains(this)) Shell.Stack.Add(this);
+			pendingLoads.Add(null);
+			return Result.Success;
+		}
+		#endregion
+
+		#region Child applets
+		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
+		{
+			ChildVisualApplet child = Shell.CreateApplet(moniker);
+			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
+			Shell.Stack.Add(child);
+			return child.Start(args ?? new object[] { null });
+		}
+
+		public Result CallParentDelegate(string method, params object[] args)
+		{
+			if (ParentDelegate.Applet == null) return Result.Success;
+			return AsResult(Shell.Invoke(ParentDelegate.Applet, method, new object[] { args }));
+		}
+
+		public Result CloseView(params object[] values) { return Close(values); }
+		public Result CloseModalView(params object[] values) { return Close(values); }
+
+		/// <summary>Closes this applet and returns to its caller, calling the caller's callback with the values.</summary>
+		Result Close(object[] values)
+		{
+			Result r = CleanUp();
+			Shell.Stack.Remove(this);
+			if (ParentDelegate.Applet == null)
+				Shell.Returned.Add(values ?? new object[0]);
+			else if (ParentDelegate.Callback != null)
+				r += ParentDelegate.Callback(values);
+			return r;
+		}
+		#endregion
+
+		#region Messages
+		public Result OpenMessageBox(string message)
+		{
+			return Page.AddCommand(new CmdShowMessageBox(message, CmdShowMessageBox.MessageBoxType.Information));
+		}
+
+		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type)
+		{
+			return Page.AddCommand(new CmdShowMessageBox(message, type));
+		}
+
+		public Result OpenErrorBox(Exception ex)
+		{
+			Shell.Messages.Add("error box: " + ex);
+			return Result.Success;
+		}
+
+		public Result OpenErrorBox(Result result)
+		{
+			Shell.Messages.Add("error box: " + result);
+			return Result.Success;
+		}
+		#endregion
+
+		#region Components
+		public IComponent NewComponent(string moniker) { return ServerApplication.NewComponent(moniker, null, CurrentUser); }
+		public IComponent NewComponent(string moniker, object user) { return ServerApplication.NewComponent(moniker, null, user); }
+		public T NewComponent<T>() where T : class { return ServerApplication.NewComponent<T>(CurrentUser); }
+		#endregion
+	}
+}
