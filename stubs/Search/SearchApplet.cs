@@ -105,6 +105,8 @@ namespace Welririx.Search
 
 		public virtual Result OnCancel() { return CloseModalView(); }
 
+		protected virtual bool OnClearingControlValue(string controlId, object currentValue) { throw new NotImplementedException("SearchApplet.OnClearingControlValue"); }
+
 		/// <summary>The grid named gdSearch, else the page's first grid.</summary>
 		protected Grid ResultGrid()
 		{

@@ -57,6 +57,9 @@ namespace Welririx.UI.Web
 			return Result.Success;
 		}
 
+		public virtual Result OnValidate() { throw new NotImplementedException("ChildVisualApplet.OnValidate"); }
+		public virtual Result GetMainBusObjPageCollection(out BusObjPageCollection collection) { throw new NotImplementedException("ChildVisualApplet.GetMainBusObjPageCollection"); }
+
 		public virtual Result InitView() { return Result.Success; }
 		public virtual Result InitView(object vals) { return InitView(); }
 

@@ -59,4 +59,22 @@ namespace Welririx.UI.Web.Controls
 	public class Button : WelririxControl { }
 	public class GroupBox : WelririxControl { }
 	public class NavigationBar : WelririxControl { }
+	public class TextTemplate : WelririxControl { }
+	public class MenuCommand : WelririxControl { }
+	public class UserControlContainer : WelririxControl { }
+	public class TabPage : WelririxControl { }
+	public class TabPane : WelririxControl { }
+	public class DropDownItem : WelririxControl { }
+	public class DropDownBox : WelririxControl { }
+	public class HTMLComments : WelririxControl { }
+	public class SearchRange : WelririxControl { }
+	public class SearchGridLayout : WelririxControl { }
+	public class AttachmentsCtl : WelririxControl { }
+	public class TextButton : WelririxControl { }
+	public class GroupArea : WelririxControl { }
+	public class MapDrawer : WelririxControl { }
+	public class UCCBindOverride : WelririxControl { }
+	public class AssetControl : WelririxControl { }
+	public class SubProcessBox : WelririxControl { }
+	public class GridMapCoordinatorControl : WelririxControl { }
 }
