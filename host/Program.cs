@@ -95,7 +95,7 @@ arguments: plain words, ""quoted text"", null";
 			if (a == null) Console.WriteLine("(no window open)");
 			else
 			{
-				Console.WriteLine("[" + a.GetType().Name + "] " + a.Page.ViewPage + (a.IsModal ? " (modal)" : "") + (a.Title != null ? " \"" + a.Title + "\"" : ""));
+				Console.WriteLine("[" + a.GetType().Name + "] " + a.Page.ViewPage + (a.IsModalWindow ? " (modal)" : "") + (a.Title != null ? " \"" + a.Title + "\"" : ""));
 				foreach (Control c in Shell.All(a.View).Skip(1)) PrintControl(a, c);
 			}
 			foreach (string m in Shell.Messages) Console.WriteLine("  ! " + m);

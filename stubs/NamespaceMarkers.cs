@@ -27,7 +27,6 @@ namespace Welririx.CDR.Cache { internal class NamespaceMarker { } }
 namespace Welririx.CDR.CodeEnforcement { internal class NamespaceMarker { } }
 namespace Welririx.CDR.CodeGeneratorExtensions.Interface { internal class NamespaceMarker { } }
 namespace Welririx.CDR.Common { internal class NamespaceMarker { } }
-namespace Welririx.CDR.Core.Business { internal class NamespaceMarker { } }
 namespace Welririx.CDR.Inspection { internal class NamespaceMarker { } }
 namespace Welririx.CDR.Inspections { internal class NamespaceMarker { } }
 namespace Welririx.CDR.LicenseBase { internal class NamespaceMarker { } }

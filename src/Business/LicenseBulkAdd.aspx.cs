@@ -1,5 +1,4 @@
 using Welririx.CDR.AddressApplet.Business;
-using Welririx.CDR.Core.Business;
 using Welririx.CDR.Search.Business;
 using Welririx.CDRCommon;
 using Welririx.CDRCommon.BusinessLicenseBC;

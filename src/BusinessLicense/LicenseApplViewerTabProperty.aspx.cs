@@ -11,7 +11,6 @@ using Welririx.CDRCommon;
 using Welririx.CDRCommon.BusinessLicenseBC;
 using Welririx.CDRCommon.UserManagement;
 using Welririx.CDR.AddressApplet.Business;
-using Welririx.CDR.Core.Business;
 using Welririx.CDR.Search.Business;
 
 namespace Welririx.CDR.BusinessLicense

@@ -93,7 +93,7 @@ namespace Welririx.CDR.BusinessLicense
 					bool shouldDisplayErrorMessageBox = false;
 					bool isInformationValid = false;
 					bool isInformationRequired = false;
-					result += ValidateLicenseType(true, ref isInformationValid, ref shouldDisplayErrorMessageBox, ref isInformationRequired);
+					result += ValidateLicenseType(true, out isInformationValid, out shouldDisplayErrorMessageBox, out isInformationRequired);
 
 					if (!ValidationInProgress || (isInformationValid && !shouldDisplayErrorMessageBox && !isInformationRequired && ValidationInProgress))
 					{
@@ -729,7 +729,7 @@ namespace Welririx.CDR.BusinessLicense
 				bool shouldDisplayErrorMessageBox = false;
 				bool isInformationValid = false;
 				bool isInformationRequired = false;
-				result += ValidateLicenseType(true, ref isInformationValid, ref shouldDisplayErrorMessageBox, ref isInformationRequired);
+				result += ValidateLicenseType(true, out isInformationValid, out shouldDisplayErrorMessageBox, out isInformationRequired);
 
 				if (isInformationValid && !shouldDisplayErrorMessageBox && !isInformationRequired && ValidationInProgress)
 				{

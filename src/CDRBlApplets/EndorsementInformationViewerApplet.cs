@@ -802,7 +802,7 @@ namespace Welririx.CDR.BusinessLicense
 								}
 								else
 								{
-									result = new Result(this, 0, welririxUI,"Unable to find the endorsement detail user control.");
+									result = new Result(this, 0, ResultSeverity.Error,"Unable to find the endorsement detail user control.");
 								}
 							}
 							else

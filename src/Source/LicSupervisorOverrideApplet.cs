@@ -3,6 +3,7 @@ using Welririx.Core;
 using Welririx.Core.AccessControl;
 using Welririx.Security;
 using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
 using Welririx.Core.Business;
 using Welririx.CDR.Inspection;
 

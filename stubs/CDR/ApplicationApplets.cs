@@ -1,49 +1,193 @@
 // Stand-in of Welririx CDR (the maker's common CDR product): the base applets that CDR modules
 // derive their start, viewer, change and group-add applets from.
 using System;
+using System.Collections;
+using System.Collections.Specialized;
 using Welririx.Core;
+using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
 
 namespace Welririx.CDR
 {
-	/// <summary>Base of an applet that starts a new application.</summary>
-	public class CDRStartApplicationAppletBase : ChildVisualApplet
+	/// <summary>Base of the CDR applets that work on one application: its applicants, billing account and sites.</summary>
+	public class ApplicationAppletBase : ChildVisualApplet
 	{
+		/// <summary>The result codes of the CDR applets and components.</summary>
+		public static class ResultCodesApplet
+		{
+			public const long ApplicationInUse = 2290901L;
+			public const long NULLComponent = 2290902L;
+		}
+
+		/// <summary>The id (in CompList) of the application the applet works on.</summary>
+		protected string MainComponent { get; set; }
+		/// <summary>What moves to the new billing account when the account changes.</summary>
+		protected BillingAccountChangeTransferType ChangeAccountTransferType { get; set; }
+		/// <summary>Whether the agency has the CDR Billing product.</summary>
+		protected bool HasCDRBillingLicense { get { return CurrentUser.HasPurchasedServerLicense("CDR Billing"); } }
+
+		/// <summary>Replaces the child applet of the user-control container <paramref name="containerId"/>.</summary>
+		protected Result ChangeContainerChild(string containerId, EventDelegate callback, string moniker, string bind, bool isAsync, params object[] args) { throw new NotImplementedException("ApplicationAppletBase.ChangeContainerChild"); }
+		protected Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType applicationType, string checkBoxId) { throw new NotImplementedException("ApplicationAppletBase.SetRespAccountHolderCheckBoxProperties"); }
+		protected Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType applicationType, ICommonApplicant applicant, string checkBoxId, bool hasTypeChanged) { throw new NotImplementedException("ApplicationAppletBase.SetRespAccountHolderCheckBoxProperties"); }
+		protected Result ShowHideRespAccountHolderGridColumn(string gridId, ICommonApplicationType applicationType, string title, string columnId) { throw new NotImplementedException("ApplicationAppletBase.ShowHideRespAccountHolderGridColumn"); }
+		protected Result ShowHideRespAccountHolderGridColumn(GridState grid, ICommonApplicationType applicationType, string title, string columnId) { throw new NotImplementedException("ApplicationAppletBase.ShowHideRespAccountHolderGridColumn"); }
+		/// <summary>Whether moving fee transactions to another billing account needs a supervisor's approval.</summary>
+		protected bool TransferRequiresApproval() { throw new NotImplementedException("ApplicationAppletBase.TransferRequiresApproval"); }
+		/// <summary>Sets the application's billing account from its responsible account holder or site.</summary>
+		protected Result UpdateAccountKey(ICommonApplication application) { throw new NotImplementedException("ApplicationAppletBase.UpdateAccountKey"); }
+	}
+
+	/// <summary>Texts the CDR applets show.</summary>
+	public static class Texts
+	{
+		public const string SELECT = "Select";
+	}
+
+	/// <summary>Base of an applet that starts a new application.</summary>
+	public class CDRStartApplicationAppletBase : ApplicationAppletBase
+	{
+		/// <summary>The id (in CompList) of the primary applicant.</summary>
+		protected string PrimaryApplicantId { get; set; }
+		/// <summary>The id of the applicants grid.</summary>
+		protected string ApplicantsGrid { get; set; }
+		/// <summary>Whether the applet shows its result in a window of its own.</summary>
+		public bool PerformToWindow { get; set; }
+
 		protected virtual Result HasResponsibleAccountHolderChanged(ref bool changed) { throw new NotImplementedException("CDRStartApplicationAppletBase.HasResponsibleAccountHolderChanged"); }
+		protected Result SetCurrentTab(string tabPane, string tabPage) { return Page.AddCommand(new CmdSetCurrentTab(tabPane, tabPage)); }
+		protected Result ReturnToHomePage() { throw new NotImplementedException("CDRStartApplicationAppletBase.ReturnToHomePage"); }
+		protected Result DeleteApplicant(IComponentCollection applicants, string gridId) { throw new NotImplementedException("CDRStartApplicationAppletBase.DeleteApplicant"); }
+		protected Result ResetAccountHolder(ICommonApplication application, string primaryApplicantId) { throw new NotImplementedException("CDRStartApplicationAppletBase.ResetAccountHolder"); }
 	}
 
 	/// <summary>Base of an application viewer.</summary>
 	public class ApplicationViewerBaseApplet : InfoViewerApplet
 	{
+		/// <summary>The client-id prefix of the viewer's tab pane.</summary>
+		protected string TabDecorator { get; set; }
+		protected string DecoratorTabPane { get; set; }
+		/// <summary>The viewer's tabs by title.</summary>
+		protected HybridDictionary TabIds { get; set; } = new HybridDictionary();
+		protected bool UseDefaultTab { get; set; }
+		protected bool HasViewAccess { get; set; }
+		protected bool UseCDRBilling { get; set; }
+		protected string CurrentFeesSubtab { get; set; }
+		protected bool HasCDRBillingLicense { get { return CurrentUser.HasPurchasedServerLicense("CDR Billing"); } }
+
 		protected virtual Result SetHeaderAreaText() { throw new NotImplementedException("ApplicationViewerBaseApplet.SetHeaderAreaText"); }
 		protected virtual Result SetAccessOnFeesArea() { throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccessOnFeesArea"); }
 		protected virtual Result SetAccessFromApType(TabPane tabs) { throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccessFromApType"); }
 		public virtual Result OnApplicationReload(params object[] values) { throw new NotImplementedException("ApplicationViewerBaseApplet.OnApplicationReload"); }
 		protected virtual IApplication GetCDRApplicationObject() { throw new NotImplementedException("ApplicationViewerBaseApplet.GetCDRApplicationObject"); }
+
+		/// <summary>Keeps the tab <paramref name="title"/>: its client id and the rule that fills it.</summary>
+		protected Result AddTabId(string title, string clientId, string rule)
+		{
+			TabIds[title] = new TabStruct { ClientId = clientId, Rule = rule };
+			return Result.Success;
+		}
+
+		/// <summary>Reloads the fees after a payment or a fee change.</summary>
+		public virtual Result UpdateFees(params object[] values) { throw new NotImplementedException("ApplicationViewerBaseApplet.UpdateFees"); }
+		protected Result RefreshFeeGrids() { throw new NotImplementedException("ApplicationViewerBaseApplet.RefreshFeeGrids"); }
+		protected Result RegisterSearchGB() { throw new NotImplementedException("ApplicationViewerBaseApplet.RegisterSearchGB"); }
+		protected Result CollapseSearchGB() { throw new NotImplementedException("ApplicationViewerBaseApplet.CollapseSearchGB"); }
+		/// <summary>The constraints of the application type at the milestone <paramref name="milestoneKey"/>.</summary>
+		protected T GetConstraints<T>(int milestoneKey) where T : IEnumerable { throw new NotImplementedException("ApplicationViewerBaseApplet.GetConstraints"); }
+		/// <summary>Shows the number of the billing account <paramref name="account"/>.</summary>
+		protected Result SetAccountNumber(int account) { throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccountNumber"); }
+		protected string GetResponsibleAccountHolderName() { throw new NotImplementedException("ApplicationViewerBaseApplet.GetResponsibleAccountHolderName"); }
+		protected Result ShowHideRespAccountHolderGridColumn(Grid grid, ICommonApplicationType applicationType, string title, string columnId) { throw new NotImplementedException("ApplicationViewerBaseApplet.ShowHideRespAccountHolderGridColumn"); }
+
+		/// <summary>A value passed as a one-element array (as the platform passes event arguments) gives its element.</summary>
+		protected object UnwrapArray(object value)
+		{
+			object[] array = value as object[];
+			while (array != null && array.Length == 1)
+			{
+				value = array[0];
+				array = value as object[];
+			}
+			return value;
+		}
 	}
 
 	/// <summary>Base of an applet that changes an application's applicants.</summary>
-	public class CDRChangeApplicantsAppletBase : ChildVisualApplet
+	public class CDRChangeApplicantsAppletBase : ApplicationAppletBase
 	{
+		/// <summary>The ids (in CompList) of the application and of the applicant being changed.</summary>
+		protected string ApplicationComponentId { get; set; }
+		protected string ApplicantComponentId { get; set; }
+		/// <summary>Called with the applicant when the change is saved.</summary>
+		protected EventDelegate SetParentValues { get; set; }
+		protected CDRApplicantChangeAction ApplicantChangeAction { get; set; }
+		/// <summary>The confirmation page the change opens, if any.</summary>
+		protected string _ChangeApplicantURL { get; set; }
+
 		protected virtual Result CheckContinue() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CheckContinue"); }
 		public virtual Result ChangeAccount() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ChangeAccount"); }
 		public virtual Result OnCheckApplicantOk() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnCheckApplicantOk"); }
 		public virtual Result OnCheckApplicantCancel() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnCheckApplicantCancel"); }
 		protected virtual Result CheckOtherPrimaryAccountHolders(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CheckOtherPrimaryAccountHolders"); }
 		protected virtual Result CheckBeforeAddOrUpdate() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CheckBeforeAddOrUpdate"); }
+
+		protected Result OnCheckApplicantOk(ICommonApplication application, ICommonApplicant applicant, short accountType) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnCheckApplicantOk"); }
+		protected Result OnCheckApplicantCancel(ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnCheckApplicantCancel"); }
+		protected Result OnPrimaryCheckYesClick(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnPrimaryCheckYesClick"); }
+		protected Result OnPrimaryCheckNoClick(ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnPrimaryCheckNoClick"); }
+		protected Result OnRespAccountCheckYesClick(ICommonApplication application, ICommonApplicant applicant, short accountType) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnRespAccountCheckYesClick"); }
+		protected Result OnRespAccountCheckNoClick(ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnRespAccountCheckNoClick"); }
+		protected Result RespAccountCheckYesClickHandler() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.RespAccountCheckYesClickHandler"); }
+		protected Result CheckApplicantOkHandler() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CheckApplicantOkHandler"); }
+		protected Result PrimaryCheckYesClickHandler() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.PrimaryCheckYesClickHandler"); }
+		/// <summary>Closes the change without saving.</summary>
+		protected Result CloseAndCancel() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CloseAndCancel"); }
+		protected string GetConfirmApplicantChangeWindowTitle(long code) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetConfirmApplicantChangeWindowTitle"); }
+		protected string GetValidationMessage(ICommonApplication application, Result result) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetValidationMessage"); }
+		protected Result ApplicantEditSave(bool edit) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ApplicantEditSave"); }
+		protected Result ValidateContact() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ValidateContact"); }
+		protected Result ValidateApplicant(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ValidateApplicant"); }
+		protected Result DeleteApplicants(IComponentCollection applicants, string gridId) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.DeleteApplicants"); }
+		/// <summary>Whether adding or replacing the applicant on the applications <paramref name="applicationKeys"/> needs a supervisor's approval.</summary>
+		protected Result IsApprovalNeeded<T>(ICommonApplicant applicant, ArrayList applicationKeys, CDRApplicantChangeAction action) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.IsApprovalNeeded"); }
+		protected Result RemoveApplicants<T>(ICommonApplicant applicant, ArrayList applicationKeys, IComponentCollection failedApplications) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.RemoveApplicants"); }
+		protected Result AddOrUpdateContactLinkInformation() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.AddOrUpdateContactLinkInformation"); }
+		protected Result ChangeAccountAndUpdate(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ChangeAccountAndUpdate"); }
 	}
 
 	/// <summary>Base of an applet that changes an application's sites.</summary>
-	public class CDRChangeSiteAppletBase : ChildVisualApplet
+	public class CDRChangeSiteAppletBase : ApplicationAppletBase
 	{
 		protected virtual void ChangeAccount() { throw new NotImplementedException("CDRChangeSiteAppletBase.ChangeAccount"); }
+		/// <summary>Whether the site change changes the application's billing account.</summary>
+		protected Result HasAccountChanged(ICommonApplication application, short accountTypeConfiguration) { throw new NotImplementedException("CDRChangeSiteAppletBase.HasAccountChanged"); }
 	}
 
 	/// <summary>Base of an applet that creates a group of applications from one.</summary>
-	public class BaseApplicationGroupAddApplet : ChildVisualApplet
+	public class BaseApplicationGroupAddApplet : ApplicationAppletBase
 	{
 		public virtual Result OnCreateApplicationGroup() { throw new NotImplementedException("BaseApplicationGroupAddApplet.OnCreateApplicationGroup"); }
 		protected virtual Result CheckContinue() { throw new NotImplementedException("BaseApplicationGroupAddApplet.CheckContinue"); }
+		protected Result NeedPrimaryApplicant(ICommonApplication source, ICommonApplicationType applicationType) { throw new NotImplementedException("BaseApplicationGroupAddApplet.NeedPrimaryApplicant"); }
+		protected string GetEditApplicantWindowTitle() { throw new NotImplementedException("BaseApplicationGroupAddApplet.GetEditApplicantWindowTitle"); }
+		protected Result CreateAgencyApplicationData(ICommonApplication target, ICommonApplication source, bool copy) { throw new NotImplementedException("BaseApplicationGroupAddApplet.CreateAgencyApplicationData"); }
+		protected Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy) { return new CopyEnhancedCompDetails(this).CopyStartDetails<T>(target, source, copy); }
+		protected Result CopyDetails(IComponentCollection target, IComponentCollection source) { throw new NotImplementedException("BaseApplicationGroupAddApplet.CopyDetails"); }
+		/// <summary>Shows the user the errors of <paramref name="result"/>.</summary>
+		protected Result HandleUserErrors(Result result) { throw new NotImplementedException("BaseApplicationGroupAddApplet.HandleUserErrors"); }
+	}
+
+	/// <summary>Copies an application's agency-defined detail components (enhanced components) to another application.</summary>
+	public class CopyEnhancedCompDetails
+	{
+		readonly ChildVisualApplet applet;
+
+		public CopyEnhancedCompDetails(ChildVisualApplet applet) { this.applet = applet; }
+
+		/// <summary>Copies the details of <paramref name="source"/> to <paramref name="target"/>; <typeparamref name="T"/> is the detail-type collection.</summary>
+		public Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy) { throw new NotImplementedException("CopyEnhancedCompDetails.CopyStartDetails"); }
 	}
 }

@@ -1,17 +1,167 @@
-// Stand-in of Welririx CDR (the maker's common CDR product): the common application interfaces and
-// the enumerations CDR modules share.
+// Stand-in of Welririx CDR (the maker's common CDR product): the common application interfaces that
+// CDR modules share (application, applicants, application type, template setup, related links,
+// attachments, bonds, priority) and small shared types.
 using System;
+using System.Collections;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Resources;
 
 namespace Welririx.CDR
 {
+	/// <summary>Marks a start applet that starts an application from a location (address, parcel, asset).</summary>
 	public interface ILocationBasedStartProcess { }
-	public interface IApplication { }
-	public interface ICommonApplication { }
-	public interface ICommonApplicant { }
-	public enum CDRConstraintsEnum { }
-	public enum CDRConstraintControlEnum { }
-	public enum ApplicationSiteOption { }
-	public class RelatedApplications { }
+
+	/// <summary>The CDR application record behind every module's application (key, account, fees, attachments).</summary>
+	public interface IApplication : IComponent
+	{
+		int ApplicationKey { get; set; }
+		CDRProductFamily CDRProductFamily { get; set; }
+		/// <summary>The billing account key.</summary>
+		int Account { get; set; }
+		decimal TotalUnpaidFees { get; }
+		decimal TotalOverpayments { get; }
+		IFeeCollection Fees { get; }
+		IFeePaymentCollection FeePayments { get; }
+		IApplicationAttachmentCollection ApplicationAttachments { get; }
+		Result GroupAddAttachments(IApplication source);
+		Result LoadFeeTransactionsBilling(ref DataTable transactions);
+	}
+
+	/// <summary>What every module's application offers the common CDR code.</summary>
+	public interface ICommonApplication : IComponent
+	{
+		IApplication Application { get; }
+		ICommonApplicationType CommonApplicationType { get; }
+		ICommonApplicantCollection ContactLinks { get; }
+		Result GetPrimaryApplicant(ref ICommonApplicant primary);
+	}
+
+	/// <summary>An applicant (contact link) of an application.</summary>
+	public interface ICommonApplicant : IComponent
+	{
+		ICommonApplication CommonApplication { get; set; }
+		IContact Contact { get; set; }
+		bool IsPrimary { get; set; }
+		bool IsRespAccountHolder { get; set; }
+		bool CompareApplicant(ICommonApplicant other);
+		Result CopyFrom(ICommonApplicant source);
+		Result Delete();
+	}
+
+	public interface ICommonApplicantCollection : IComponent, IComponentCollection, IEnumerable
+	{
+		Result RemoveByKey(object key);
+	}
+
+	/// <summary>What every module's application type offers the common CDR code.</summary>
+	public interface ICommonApplicationType : IComponent
+	{
+		string ApplicationType { get; set; }
+		CDRRespAccountHolder RespAccountHolder { get; set; }
+		short AccountType { get; set; }
+	}
+
+	/// <summary>The agency's setup of a CDR product (loaded by its product family).</summary>
+	public interface ITemplateSetup : IComponent
+	{
+		CDRProductFamily CDRProductFamily { get; set; }
+		ApplicationSiteOption PropertyOption { get; set; }
+		bool ShowAsset { get; set; }
+		CDRStartTab StartTab { get; set; }
+		bool IsAutomaticConfirmationOn { get; set; }
+	}
+
+	/// <summary>A link between two applications of any CDR products.</summary>
+	public interface IApplicationRelatedLink : IComponent
+	{
+		IApplication Application1 { get; set; }
+		IApplication Application2 { get; set; }
+		Result AddLink();
+	}
+
+	public interface IApplicationRelatedLinkCollection : IComponent, IComponentCollection, IEnumerable
+	{
+		Result Load(DBOperativeCollection criteria);
+	}
+
+	public interface IAttachment : IComponent
+	{
+		int AttachmentKey { get; set; }
+		string AttachmentID { get; set; }
+	}
+
+	/// <summary>The link between an application and an attachment.</summary>
+	public interface IApplicationAttachment : IComponent
+	{
+		IAttachment Attachment { get; }
+	}
+
+	public interface IApplicationAttachmentCollection : IComponent, IComponentCollection, IEnumerable { }
+
+	public interface IBondApplication : IComponent
+	{
+		int BondApplicationKey { get; set; }
+		Result DeleteBondApplication();
+	}
+
+	public interface IPriority : IComponent
+	{
+		string Code { get; set; }
+	}
+
+	public interface IFeePayment : IComponent
+	{
+		int PaymentKey { get; set; }
+		PaymentStatus PaymentStatus { get; set; }
+	}
+
+	public interface IFeePaymentCollection : IComponent, IComponentCollection, IEnumerable { }
+
+	/// <summary>The fees of an application: set Application (its key), then load.</summary>
+	public interface IFeeCollection : IComponent, IComponentCollection, IEnumerable
+	{
+		int Application { get; set; }
+		int Count { get; }
+	}
+
+	public enum PaymentStatus
+	{
+		Awaiting,
+		Paid
+	}
+
+	public static class ApplicationConstants
+	{
+		/// <summary>The key of no record: real keys are greater.</summary>
+		public const int EmptyKey = 1;
+	}
+
+	/// <summary>The settings of the related-applications grid of a viewer.</summary>
+	public class RelatedApplications
+	{
+		public string GridTitle { get; set; }
+		public bool bGridCanAdd { get; set; }
+		public bool bGridCanUpdate { get; set; }
+		public bool bGridCanDelete { get; set; }
+		public FamilyStruct[] Families { get; set; }
+	}
+
+	/// <summary>What the user may do with the related applications of one product family.</summary>
+	public struct FamilyStruct
+	{
+		public CDRProductFamily Family { get; set; }
+		public bool bCanAdd { get; set; }
+		public bool bCanEdit { get; set; }
+		public bool bCanDelete { get; set; }
+	}
+
+	/// <summary>A tab of a viewer: its client id and the rule (event method) that fills it.</summary>
+	public struct TabStruct
+	{
+		public string ClientId { get; set; }
+		public string Rule { get; set; }
+	}
 }

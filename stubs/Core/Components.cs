@@ -3,30 +3,155 @@
 // the components it works on in its ComponentList under ids.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace Welririx.Core.Business
 {
-	/// <summary>A business component.</summary>
-	public interface IComponent
+	/// <summary>A component that can be loaded and cleared.</summary>
+	public interface IReadOnlyComponent
 	{
+		bool IsLoaded { get; }
+		Result Load();
+		Result Clear();
 	}
 
-	/// <summary>The components an applet works on, by id.</summary>
-	public class ComponentList
+	/// <summary>A business component.</summary>
+	public interface IComponent : IReadOnlyComponent
+	{
+		object PrimaryKey { get; set; }
+		/// <summary>Whether the component's child collections load when first read.</summary>
+		bool AutoLoad { get; set; }
+		/// <summary>Whether Update also saves the component's child collections.</summary>
+		bool ProcessCollectionsRecursively { get; set; }
+		Result LoadByKey();
+		Result LoadByID();
+		Result Update();
+		/// <summary>Runs the data miners configured for an event of the component.</summary>
+		Result ProcessesDataMiners(string eventName, string category);
+		Result BeginTransaction(string name);
+		Result CommitTransaction(string name);
+		Result RollBackTransaction(string name);
+	}
+
+	/// <summary>A component that is a collection of components.</summary>
+	public interface IComponentCollection
+	{
+		Result Add(IComponent component);
+		Result Remove(IComponent component);
+	}
+
+	/// <summary>A code-table component: a code with a description.</summary>
+	public interface IComponentCode : IComponent
+	{
+		string Code { get; set; }
+	}
+
+	/// <summary>An agency's extension of a component: a child component added by the agency's setup.</summary>
+	public interface IEnhancedComponent : IComponent
+	{
+		string MonikerName { get; }
+		string ParentProperty { get; set; }
+		string ChildProperty { get; set; }
+		Result CopyFrom(IEnhancedComponent source);
+	}
+
+	/// <summary>How a component's batch update treats it.</summary>
+	[Flags]
+	public enum ComponentBatchFlags
+	{
+		None = 0,
+		UpdateEvenIfClean = 1
+	}
+
+	/// <summary>Base of the business components: loads, saves and deletes its own fields, and keeps the agency's child components.</summary>
+	public abstract class Component : IComponent
+	{
+		/// <summary>The agency's child components (enhanced components), as DictionaryEntry items.</summary>
+		public ComponentList Children { get; private set; }
+
+		protected Component() { Children = new ComponentList(null); }
+
+		public virtual object PrimaryKey { get { throw new NotImplementedException("Component.PrimaryKey"); } set { throw new NotImplementedException("Component.PrimaryKey"); } }
+		public virtual bool IsLoaded { get { throw new NotImplementedException("Component.IsLoaded"); } }
+		public virtual bool ProcessCollectionsRecursively { get; set; }
+		public virtual bool AutoLoad { get; set; }
+		public virtual Result Load() { throw new NotImplementedException("Component.Load"); }
+		public virtual Result Clear() { throw new NotImplementedException("Component.Clear"); }
+		public virtual Result LoadByKey() { throw new NotImplementedException("Component.LoadByKey"); }
+		public virtual Result LoadByID() { throw new NotImplementedException("Component.LoadByID"); }
+		public virtual Result Update() { throw new NotImplementedException("Component.Update"); }
+		/// <summary>No data miners are set up: nothing to run.</summary>
+		public virtual Result ProcessesDataMiners(string eventName, string category) { return Result.Success; }
+		public virtual Result BeginTransaction(string name) { throw new NotImplementedException("Component.BeginTransaction"); }
+		public virtual Result CommitTransaction(string name) { throw new NotImplementedException("Component.CommitTransaction"); }
+		public virtual Result RollBackTransaction(string name) { throw new NotImplementedException("Component.RollBackTransaction"); }
+		public virtual Result RemoveAgencyChildren() { throw new NotImplementedException("Component.RemoveAgencyChildren"); }
+
+		/// <summary>Whether a date holds no value (the platform's null date).</summary>
+		public static bool IsEmptyValue(DateTime value) { return value == NullDefault.DateTimeDefault; }
+	}
+
+	/// <summary>The components an applet works on, by id. Enumerated directly it gives DictionaryEntry items (id, component).</summary>
+	public class ComponentList : IEnumerable<IComponent>
 	{
 		readonly Hashtable items = new Hashtable();
 		readonly object user;
+		int children;
 
 		public ComponentList(object user) { this.user = user; }
 
+		public int Count { get { return items.Count; } }
+
 		public Result Add(IComponent component, string id) { items[id] = component; return Result.Success; }
+		public Result Add(string id, IComponent component) { return Add(component, id); }
 		/// <summary>Creates the component of that class and keeps it under <paramref name="id"/>.</summary>
 		public Result Add(string moniker, string id) { items[id] = ServerApplication.NewComponent(moniker, null, user); return Result.Success; }
+		/// <summary>Keeps the id <paramref name="id"/> for a component to come.</summary>
+		public Result Add(string id) { throw new NotImplementedException("ComponentList.Add(id)"); }
+		/// <summary>Keeps a component under an id of its own.</summary>
+		public Result Add(IComponent component) { return Add(component, "child" + (++children).ToString(CultureInfo.InvariantCulture)); }
 		public IComponent GetByID(string id) { return (IComponent)items[id]; }
 		public IComponent GetById(string id) { return GetByID(id); }
+		public T GetById<T>(string id) { return (T)items[id]; }
 		public Result RemoveByID(string id) { items.Remove(id); return Result.Success; }
+		public Result Remove(IComponent component)
+		{
+			foreach (DictionaryEntry e in items)
+				if (e.Value == component) { items.Remove(e.Key); break; }
+			return Result.Success;
+		}
 		public void Clear() { items.Clear(); }
+
+		public IDictionaryEnumerator GetEnumerator() { return items.GetEnumerator(); }
+		IEnumerator<IComponent> IEnumerable<IComponent>.GetEnumerator() { foreach (IComponent c in items.Values) yield return c; }
+		IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
+	}
+
+	/// <summary>An agency's page extension: a page the agency adds for a component, with the components it shows.</summary>
+	public class AgencyPageExtension
+	{
+		public IComponent ParentComponent { get; set; }
+		public IComponent ChildComponent { get; set; }
+	}
+
+	public class AgencyPageExtensionColl : CollectionBase
+	{
+		public AgencyPageExtension this[int index] { get { return (AgencyPageExtension)List[index]; } }
+	}
+
+	/// <summary>The pages of an applet and the components they show, for the platform's page services.</summary>
+	public class BusObjPageCollection : CollectionBase
+	{
+		public int Add(BusObjPageItem item) { return List.Add(item); }
+	}
+
+	public class BusObjPageItem
+	{
+		public string Page { get; private set; }
+		public string Moniker { get; private set; }
+		public string ComponentId { get; private set; }
+		public BusObjPageItem(string page, string moniker, string componentId) { Page = page; Moniker = moniker; ComponentId = componentId; }
 	}
 }
 
@@ -36,6 +161,9 @@ namespace Welririx.Core
 
 	public static class ServerApplication
 	{
+		/// <summary>The module's local strings.</summary>
+		public static LocalStrings Strings { get; } = new LocalStrings();
+
 		/// <summary>Creates the component of that full class name.</summary>
 		public static IComponent NewComponent(string moniker, object container, object user)
 		{
@@ -54,7 +182,33 @@ namespace Welririx.Core
 			return NewComponent(moniker, null, user) as T;
 		}
 
+		public static T NewComponent<T>() where T : class { return NewComponent<T>(Welririx.UI.Web.Shell.CurrentUser); }
+
 		public static DateTime GetDateNow() { return DateTime.Now; }
 		public static DateTime GetDateToday() { return DateTime.Today; }
+
+		/// <summary>The agency's page extensions for the named classes: none are set up here.</summary>
+		public static Result GetPageExtensionCollection(ArrayList classNames, out AgencyPageExtensionColl extensions)
+		{
+			extensions = new AgencyPageExtensionColl();
+			return Result.Success;
+		}
+
+		/// <summary>Runs the agency's handlers of an event; none are set up here, which the platform reports as information.</summary>
+		public static Result InvokeAllAgencyEvents(string moniker, string eventName, User user, ref object returned, params object[] args)
+		{
+			return new Result(0, ResultSeverity.Information, "No agency event is set up for " + moniker + " " + eventName);
+		}
+
+		/// <summary>Runs one handler formula; none are set up here, which the platform reports as information.</summary>
+		public static Result InvokeSpecificEvent(object handlerKey, IUserInfo user, ref object returned, params object[] args)
+		{
+			return new Result(0, ResultSeverity.Information, "No handler is set up for " + handlerKey);
+		}
+
+		public static void LogEntry(ResultSeverity severity, string message)
+		{
+			System.Diagnostics.Trace.WriteLine(severity + ": " + message);
+		}
 	}
 }

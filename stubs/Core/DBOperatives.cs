@@ -31,21 +31,28 @@ namespace Welririx.Core.Data
 		Or = 2, OR = 2, eOR = 2
 	}
 
-	/// <summary>One condition or group of conditions of a search.</summary>
-	public abstract class IDOperative
+	/// <summary>One condition or group of conditions of a search; a bare one names a field (to sort or return by).</summary>
+	public class IDOperative
 	{
+		public string Package { get; protected set; }
+		public string CommonID { get; protected set; }
 		public virtual object Value { get; set; }
 		/// <summary>How this condition joins the one before it (None means And).</summary>
 		public Concatinator Concatinator { get; set; }
-		public abstract bool Matches(DataRow row);
+
+		protected IDOperative() { }
+		public IDOperative(string package, string commonId) { Package = package; CommonID = commonId; }
+
+		/// <summary>A field named without a condition matches every row.</summary>
+		public virtual bool Matches(DataRow row) { return true; }
 	}
 
 	/// <summary>A condition on the field "Table.Field" (or "Table.Child.Field" through a key link).</summary>
 	public class IDOperativeByCommonID : IDOperative
 	{
-		public string Package { get; private set; }
-		public string CommonID { get; private set; }
 		public ComparisonOperator Operator { get; private set; }
+		/// <summary>The "Table.Field" id the condition is evaluated on.</summary>
+		public string QualifiedCommonID { get { return CommonID; } set { CommonID = value; } }
 
 		public IDOperativeByCommonID(string package, string commonId, ComparisonOperator op, object value)
 		{
@@ -147,6 +154,8 @@ namespace Welririx.Core.Data
 	{
 		public IDOperative this[int index] { get { return (IDOperative)List[index]; } }
 		public int Add(IDOperative op) { return List.Add(op); }
+		/// <summary>Adds <paramref name="ops"/> as one group of conditions joined by And.</summary>
+		public int Add(DBOperativeCollection ops) { return Add(new IDOpNestCollection(ops, Concatinator.And, Concatinator.None)); }
 
 		/// <summary>Each condition is joined to the one before by its own concatenator, or else by <paramref name="join"/> (And by default).</summary>
 		public bool Matches(DataRow row) { return Matches(row, Concatinator.And); }

@@ -58,6 +58,9 @@ namespace Welririx.Core
 			return a;
 		}
 
+		/// <summary>Checks that the result is a success.</summary>
+		public void Assert() { throw new NotImplementedException("Result.Assert"); }
+
 		public override string ToString()
 		{
 			return Severity + (Code != 0 ? " " + Code : "") + (Description.Length > 0 ? ": " + Description : "");

@@ -1,5 +1,5 @@
-// Stand-in of the Welririx platform (Welririx.Core): the signed-in user. The user and the access
-// rights come from the data file's Users and AccessRights tables. Product licences ("CDR Billing",
+// Stand-in of the Welririx platform (Welririx.Core): the signed-in user, from the data file's Users
+// table; its access rights are those of the user component (AccessUser). Product licences ("CDR Billing",
 // "Asset Management", ...) are the maker's purchase checks: this stand-in answers "not purchased";
 // only a test's own call may grant one.
 using System;
@@ -10,14 +10,16 @@ using Welririx.Core.Data;
 
 namespace Welririx.Core
 {
-	public class User
+	public class User : Welririx.Core.AccessControl.AccessUser, IUserInfo
 	{
-		readonly List<string> rights = new List<string>();
 		readonly HashSet<string> purchased = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
-		public string UserName { get; private set; }
 		public DataRow Row { get; private set; }
 		public User UserInfo { get { return this; } }
+		/// <summary>The employee record of the user.</summary>
+		public override Welririx.Core.AccessControl.IEmployee Employee { get { throw new NotImplementedException("User.Employee"); } }
+		/// <summary>The user's data provider: the data store.</summary>
+		public DataStore UsersDefaultProvider { get { return DataStore.Current; } }
 
 		User(string name) { UserName = name; }
 
@@ -27,22 +29,20 @@ namespace Welririx.Core
 			DataRow row = store.Table("Users").Rows.Cast<DataRow>()
 				.FirstOrDefault(r => string.Equals((string)r["UserName"], userName, StringComparison.OrdinalIgnoreCase));
 			if (row == null) throw new InvalidOperationException("No user " + userName + " in the data file");
-			User u = new User((string)row["UserName"]) { Row = row };
-			foreach (DataRow r in store.Table("AccessRights").Rows)
-				if (string.Equals((string)r["UserName"], u.UserName, StringComparison.OrdinalIgnoreCase))
-					u.rights.Add(((string)r["Path"]).Trim('/'));
-			return u;
+			return new User((string)row["UserName"]) { Row = row };
 		}
 
-		/// <summary>A right covers its own path and every path below it.</summary>
-		public bool HaveAccRight(string path)
-		{
-			string p = (path ?? "").Trim('/');
-			return rights.Any(r => string.Equals(p, r, StringComparison.OrdinalIgnoreCase)
-				|| p.StartsWith(r + "/", StringComparison.OrdinalIgnoreCase));
-		}
+		/// <summary>Both rights are needed (e.g. a licence type's right and the status's right).</summary>
+		public bool HaveAccRight(string path, string otherPath) { return HaveAccRight(path) && HaveAccRight(otherPath); }
 
-		public bool HasAccess(params string[] parts) { return HaveAccRight(string.Join("/", parts)); }
+		public bool HasAccess(IList<string> parts) { return HaveAccRight(string.Join("/", parts)); }
+		public bool HasAccess(int accessId) { throw new NotImplementedException("User.HasAccess(int)"); }
+
+		/// <summary>The id of the access item of <paramref name="path"/>.</summary>
+		public int GetAccessId(string path, out Result result) { throw new NotImplementedException("User.GetAccessId"); }
+		/// <summary>The parts of the path of the access item <paramref name="accessId"/>.</summary>
+		public Result GetAccessPath(int accessId, out IList<string> parts) { throw new NotImplementedException("User.GetAccessPath"); }
+		public Result GetAccPath(int accessId, ref string path) { throw new NotImplementedException("User.GetAccPath"); }
 
 		/// <summary>The maker's product licences: not purchased here.</summary>
 		public bool HasPurchasedServerLicense(string product) { return purchased.Contains(product); }

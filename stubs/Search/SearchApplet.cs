@@ -19,6 +19,33 @@ namespace Welririx.Core.Data.Paging
 	public class DataTablePager : DataTable
 	{
 		public DataTablePager(string name) : base(name) { }
+		/// <summary>A page over the rows of <paramref name="table"/>.</summary>
+		public DataTablePager(DataTable table) { throw new NotImplementedException("DataTablePager(DataTable)"); }
+		/// <summary>The page's table (the page itself).</summary>
+		public DataTable DataTable { get { return this; } }
+	}
+}
+
+namespace Welririx.Core.Data
+{
+	/// <summary>How the results of several criteria sets are combined.</summary>
+	public enum UnionType
+	{
+		UNION
+	}
+
+	/// <summary>The tables and order of a search on the user's data provider (the data store here).</summary>
+	public class SqlBuilder
+	{
+		readonly List<string> tables = new List<string>();
+		readonly List<IDOperative> orderBy = new List<IDOperative>();
+
+		public DataStore Provider { get; private set; }
+		public SqlBuilder(DataStore provider) { Provider = provider; }
+
+		/// <summary>Joins the table that the field path "Table.Child..." reaches.</summary>
+		public void AddTableToQuery(string package, string commonIdPath) { tables.Add(commonIdPath); }
+		public void AddOrderBy(IDOperative field) { orderBy.Add(field); }
 	}
 }
 
@@ -27,6 +54,8 @@ namespace Welririx.Search
 	public class SearchApplet : ChildVisualApplet
 	{
 		public bool UseDistinctSelect { get; set; }
+		/// <summary>Whether the search shows its results in a window of their own.</summary>
+		public bool SearchPerformToWindow { get; set; }
 
 		public Result InitView(bool popup, string url) { return InitView(true, popup, url, null); }
 		public Result InitView(bool popup, string url, DBOperativeCollection wheres) { return InitView(true, popup, url, wheres); }
@@ -48,7 +77,20 @@ namespace Welririx.Search
 		/// Searches with <paramref name="wheres"/>; unless <paramref name="substitute"/>, the page's bound
 		/// criteria controls that hold a value are added to them.
 		/// </summary>
-		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute)
+		protected virtual Result PerformSearch(DBOperativeCollection wheres, bool substitute) { return Search(wheres, substitute); }
+
+		/// <summary>Searches as <see cref="PerformSearch(DBOperativeCollection, bool)"/> does; the data store follows the builder's joins itself.</summary>
+		protected Result PerformSearch(DBOperativeCollection wheres, bool substitute, SqlBuilder sql) { return Search(wheres, substitute); }
+
+		/// <summary>Searches for the rows that meet any of the criteria sets in <paramref name="wheres"/>.</summary>
+		protected Result PerformSearch(System.Collections.ArrayList wheres, SqlBuilder sql, UnionType union)
+		{
+			DBOperativeCollection any = new DBOperativeCollection();
+			foreach (DBOperativeCollection w in wheres) any.Add(new IDOpNestCollection(w, Concatinator.And, Concatinator.Or));
+			return Search(any, true);
+		}
+
+		Result Search(DBOperativeCollection wheres, bool substitute)
 		{
 			Grid grid = ResultGrid();
 			DBOperativeCollection criteria = new DBOperativeCollection();
@@ -89,7 +131,10 @@ namespace Welririx.Search
 		}
 
 		/// <summary>Empties the criteria and the result grid.</summary>
-		public virtual Result ClearForm()
+		public virtual Result ClearForm() { return ForcedClearForm(); }
+
+		/// <summary>Empties every criteria control and the result grid.</summary>
+		public Result ForcedClearForm()
 		{
 			foreach (Control c in Shell.All(View))
 				if (c is IValueControl && !(c is Grid) && c.ID != null) SetControlValue(c.ID, null);
@@ -104,6 +149,9 @@ namespace Welririx.Search
 		}
 
 		public virtual Result OnCancel() { return CloseModalView(); }
+
+		/// <summary>Opens the system search popup for the field <paramref name="commonId"/> of component <paramref name="moniker"/>; <paramref name="callback"/> receives the pick.</summary>
+		public Result SystemPopupSearch(string moniker, string commonId, Welririx.UI.Web.Events.EventDelegate callback) { throw new NotImplementedException("SearchApplet.SystemPopupSearch"); }
 
 		protected virtual bool OnClearingControlValue(string controlId, object currentValue) { throw new NotImplementedException("SearchApplet.OnClearingControlValue"); }
 

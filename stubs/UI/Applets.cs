@@ -3,6 +3,7 @@
 // navigation, and a browser detail panel.
 using System;
 using Welririx.Core;
+using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.UI.Web
@@ -12,6 +13,10 @@ namespace Welririx.UI.Web
 	{
 		public virtual Result InitViewEx(object vals, UserControlContainer container) { throw new NotImplementedException("ContainedVisualApplet.InitViewEx"); }
 		protected virtual Result LoadPrimaryComponent() { throw new NotImplementedException("ContainedVisualApplet.LoadPrimaryComponent"); }
+		/// <summary>Whether a task setting differs from the value the user chose.</summary>
+		protected bool IsValueChanged(object setting, object value) { throw new NotImplementedException("ContainedVisualApplet.IsValueChanged"); }
+		/// <summary>Shows the contained view's data error state.</summary>
+		protected void UpdateDisplayForDataError() { throw new NotImplementedException("ContainedVisualApplet.UpdateDisplayForDataError"); }
 	}
 
 	/// <summary>An applet that views one record of a list and steps to the previous or next one.</summary>
@@ -21,10 +26,17 @@ namespace Welririx.UI.Web
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoNextButtonClicked"); }
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoPreviousButtonClicked"); }
 		protected virtual Result DeleteGridRows(GridState state) { throw new NotImplementedException("InfoViewerApplet.DeleteGridRows"); }
+		/// <summary>Whether the viewer shows its own page (rather than a panel of another page).</summary>
+		public bool InViewPage { get { throw new NotImplementedException("InfoViewerApplet.InViewPage"); } }
+		/// <summary>The save the viewer's Save button does when the applet sets none of its own.</summary>
+		protected Result DefaultSaveRule() { throw new NotImplementedException("InfoViewerApplet.DefaultSaveRule"); }
+		protected Result RemoveExtensionChild(AgencyPageExtension extension) { throw new NotImplementedException("InfoViewerApplet.RemoveExtensionChild"); }
 	}
 
 	/// <summary>A detail panel shown in a browser (map or list) beside the record.</summary>
 	public class BrowserDetailApplet : ChildVisualApplet
 	{
+		/// <summary>The key of the record the panel shows.</summary>
+		public object PrimaryKey { get; set; }
 	}
 }

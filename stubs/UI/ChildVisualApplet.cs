@@ -13,34 +13,37 @@ using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
-	public class ChildVisualApplet
+	public class ChildVisualApplet : VisualApplet
 	{
-		readonly Hashtable state = new Hashtable();
 		readonly List<string> pendingLoads = new List<string>();
 		ComponentList compList;
 
 		public ChildVisualApplet()
 		{
-			VContext = new VisualContext { InstanceId = Shell.NewInstanceId(), Moniker = GetType().FullName, Page = new PageContext() };
+			VContext = new VisualContext { InstanceId = Shell.NewInstanceId(), Moniker = GetType().FullName, Page = new Welririx.UI.Web.Controls.Page(), Applet = this };
 			DefaultTitle = GetType().Name;
 			ParentDelegate = new ParentDelegate();
 		}
 
 		#region Context
 		public VisualContext VContext { get; private set; }
-		public PageContext Page { get { return VContext.Page; } }
+		public Context Context { get { return VContext; } }
+		public Welririx.UI.Web.Controls.Page Page { get { return VContext.Page; } }
 		public string DefaultTitle { get; set; }
 		public string Title { get; set; }
 		/// <summary>The caller; an applet the host opened has a caller with no moniker.</summary>
 		public ParentDelegate ParentDelegate { get; internal set; }
 		/// <summary>The open page or user control.</summary>
 		public Control View { get; private set; }
-		public bool IsModal { get; private set; }
+		public bool IsModalWindow { get; private set; }
 		public User CurrentUser { get { return Shell.CurrentUser; } }
 		/// <summary>The folder of the module's pages.</summary>
 		public string PagePath { get { return "~/CDR/BusinessLicense"; } }
 		protected virtual string PageUrl { get { return null; } }
 		public ComponentList CompList { get { return compList ?? (compList = new ComponentList(CurrentUser)); } }
+		public PageValidationMode PageValidationMode { get; set; }
+		/// <summary>Whether the applet's components hold no unsaved changes.</summary>
+		public bool IsClean { get; set; }
 		#endregion
 
 		#region Life cycle
@@ -62,6 +65,8 @@ namespace Welririx.UI.Web
 
 		public virtual Result InitView() { return Result.Success; }
 		public virtual Result InitView(object vals) { return InitView(); }
+		/// <summary>Starts the applet as a part of another applet's page, in the container <paramref name="id"/>.</summary>
+		public virtual Result InitViewEx(object key, string id) { throw new NotImplementedException("ChildVisualApplet.InitViewEx"); }
 
 		/// <summary>Platform side: set the defaults and call the InitView overload that fits the arguments.</summary>
 		internal Result Start(object[] args)
@@ -96,17 +101,12 @@ namespace Welririx.UI.Web
 		static Result AsResult(object o) { return o as Result ?? Result.Success; }
 		#endregion
 
-		#region State
-		public object GetStateValue(string key) { return state[key]; }
-		public void SaveStateValue(string key, object value) { state[key] = value; }
-		public void ClearStateValue(string key) { state.Remove(key); }
-		#endregion
-
 		#region Controls
 		/// <summary>Control names are not decorated in this host: a control's name is its ID.</summary>
 		public string GetDecoratedName(string id) { return id; }
 
 		public Control FindControl(string id) { return Shell.Find(View, id); }
+		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
 
 		public object GetControlValue(string name)
 		{
@@ -115,6 +115,36 @@ namespace Welririx.UI.Web
 			if (VContext.ControlValues.ContainsKey(name)) return VContext.ControlValues[name];
 			return c is IValueControl ? ((IValueControl)c).Value : null;
 		}
+
+		public T GetControlValue<T>(string name) { return Cast<T>(GetControlValue(name)); }
+
+		/// <summary>The value of the first control whose name contains <paramref name="part"/> (null if none).</summary>
+		public object GetControlValueContaining(string part)
+		{
+			string name = NameContaining(part);
+			return name == null ? null : GetControlValue(name);
+		}
+		public T GetControlValueContaining<T>(string part) { return Cast<T>(GetControlValueContaining(part)); }
+		public object GetControlValContaining(string part) { return GetControlValueContaining(part); }
+		public T GetControlValContaining<T>(string part) { return GetControlValueContaining<T>(part); }
+
+		public Result SetControlValueContaining(string part, object value)
+		{
+			string name = NameContaining(part);
+			return name == null ? Result.Success : SetControlValue(name, value);
+		}
+
+		/// <summary>The name of the open view's first control, else of the first posted value, that contains <paramref name="part"/>.</summary>
+		string NameContaining(string part)
+		{
+			foreach (Control c in Shell.All(View))
+				if (c.ID != null && c.ID.Contains(part)) return c.ID;
+			foreach (object key in VContext.ControlValues.Keys)
+				if (((string)key).Contains(part)) return (string)key;
+			return null;
+		}
+
+		static T Cast<T>(object value) { return value == null ? default(T) : (T)value; }
 
 		public Result SetControlValue(string name, object value)
 		{
@@ -152,6 +182,14 @@ namespace Welririx.UI.Web
 		{
 			return Page.AddCommand(new CmdSetValidationMsg(name, message));
 		}
+
+		public Result SetControlAttribute(string name, string attribute, object value) { throw new NotImplementedException("ChildVisualApplet.SetControlAttribute"); }
+		/// <summary>Sets an attribute of the control through the client method <paramref name="method"/>.</summary>
+		public Result SetControlAttribute(string name, string attribute, string method, object value) { throw new NotImplementedException("ChildVisualApplet.SetControlAttribute"); }
+		/// <summary>Checks the required and typed controls of the page; false when one fails.</summary>
+		public bool ValidatePageControls() { throw new NotImplementedException("ChildVisualApplet.ValidatePageControls"); }
+		/// <summary>Sets a property of the applet's main component by its bind path.</summary>
+		public Result SetComponentProperty(string bind, object value) { throw new NotImplementedException("ChildVisualApplet.SetComponentProperty"); }
 		#endregion
 
 		#region Pages
@@ -161,11 +199,26 @@ namespace Welririx.UI.Web
 		public Result OpenWindow(string url, int width, int height, string title) { Title = title; return ShowView(url, false); }
 		public Result OpenModalWindow(string url, int width, int height, string title) { Title = title; return ShowView(url, true); }
 
+		/// <summary>Shows the user control <paramref name="url"/> in the container <paramref name="containerId"/>.</summary>
+		public Result SwapView(string containerId, string url) { throw new NotImplementedException("ChildVisualApplet.SwapView"); }
+		/// <summary>Fills the tab page <paramref name="tabId"/> with the user control <paramref name="url"/>.</summary>
+		public Result FillTab(string tabId, string key, string url) { throw new NotImplementedException("ChildVisualApplet.FillTab"); }
+		public Result SetViewTabTitle(string title) { throw new NotImplementedException("ChildVisualApplet.SetViewTabTitle"); }
+		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
+		public Result ToChildApplets() { throw new NotImplementedException("ChildVisualApplet.ToChildApplets"); }
+
 		Result ShowView(string url, bool modal)
 		{
-			IsModal = modal;
+			IsModalWindow = modal;
 			View = Shell.LoadView(url);
-			Page.ViewPage = url;
+			Welririx.UI.Web.Controls.Page page = View as Welririx.UI.Web.Controls.Page;
+			if (page == null)
+			{
+				page = new Welririx.UI.Web.Controls.Page();
+				page.Controls.Add(View);
+			}
+			page.ViewPage = url;
+			VContext.Page = page;
 			foreach (Control c in Shell.All(View))
 			{
 				IValueControl v = c as IValueControl;
@@ -180,6 +233,30 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Child applets
+		/// <summary>The applets shown in containers of this applet's page.</summary>
+		public VisualDelegateCollection ChildDelegates { get; private set; } = new VisualDelegateCollection();
+
+		public VisualDelegate FindChild(string moniker)
+		{
+			foreach (VisualDelegate d in ChildDelegates)
+				if (d.Moniker == moniker) return d;
+			return null;
+		}
+
+		public VisualDelegate FindChildContaining(string part)
+		{
+			foreach (VisualDelegate d in ChildDelegates)
+				if (d.Moniker != null && d.Moniker.Contains(part)) return d;
+			return null;
+		}
+
+		/// <summary>Creates the applet <paramref name="moniker"/> in the container <paramref name="containerId"/>, bound to the component property <paramref name="bind"/>.</summary>
+		public Result AddChildAppletEx(EventDelegate callback, string moniker, string containerId, string bind, params object[] args) { throw new NotImplementedException("ChildVisualApplet.AddChildAppletEx"); }
+		public Result RemoveChild(string appletId) { throw new NotImplementedException("ChildVisualApplet.RemoveChild"); }
+		public Result ValidateChildApplets() { throw new NotImplementedException("ChildVisualApplet.ValidateChildApplets"); }
+		public object GetDelegateProperty(VisualDelegate child, string property) { throw new NotImplementedException("ChildVisualApplet.GetDelegateProperty"); }
+		public Result SetDelegateProperty(VisualDelegate child, string property, object value) { throw new NotImplementedException("ChildVisualApplet.SetDelegateProperty"); }
+
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
 		{
 			ChildVisualApplet child = Shell.CreateApplet(moniker);
@@ -187,6 +264,9 @@ namespace Welririx.UI.Web
 			Shell.Stack.Add(child);
 			return child.Start(args ?? new object[] { null });
 		}
+
+		/// <summary>Calls the public method <paramref name="method"/> of the child applet <paramref name="child"/>.</summary>
+		public Result CallChildApplet(VisualDelegate child, string method, params object[] args) { throw new NotImplementedException("ChildVisualApplet.CallChildApplet(VisualDelegate)"); }
 
 		public Result CallParentDelegate(string method, params object[] args)
 		{
@@ -221,6 +301,12 @@ namespace Welririx.UI.Web
 			return Page.AddCommand(new CmdShowMessageBox(message, type));
 		}
 
+		/// <summary>A message box with the given buttons; the button the user presses is passed to <paramref name="callback"/>.</summary>
+		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
+		{
+			throw new NotImplementedException("ChildVisualApplet.OpenMessageBox(callback)");
+		}
+
 		public Result OpenErrorBox(Exception ex)
 		{
 			Shell.Messages.Add("error box: " + ex);
@@ -231,6 +317,17 @@ namespace Welririx.UI.Web
 		{
 			Shell.Messages.Add("error box: " + result);
 			return Result.Success;
+		}
+		#endregion
+
+		#region Local strings
+		public string LoadLocalString(string id) { return ServerApplication.Strings.LoadLocalString(id, this); }
+		public string LoadLocalString(string id, object owner) { return ServerApplication.Strings.LoadLocalString(id, owner); }
+		public Result LoadLocalString(ref string text, string id, params string[] args) { return ServerApplication.Strings.LoadLocalString(ref text, this, id, args); }
+		public Result LoadLocalString(out string text, string id)
+		{
+			text = null;
+			return ServerApplication.Strings.LoadLocalString(ref text, this, id);
 		}
 		#endregion
 

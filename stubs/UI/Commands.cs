@@ -2,6 +2,7 @@
 // page (focus, message boxes, validation messages, tabs, ...); the host prints them.
 using System;
 using System.Collections.Generic;
+using System.Web.UI;
 using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
@@ -27,7 +28,9 @@ namespace Welririx.UI.Web.Controls
 
 	public class CmdShowMessageBox : Command
 	{
-		public enum MessageBoxType { Information, Warning, Error, Question }
+		public enum MessageBoxType { Information, Warning, Error, Question, OK, YesNo }
+		[Flags]
+		public enum MessageBoxButton { Ok = 1, Cancel = 2, Yes = 4, No = 8 }
 		public string Message { get; private set; }
 		public MessageBoxType Type { get; private set; }
 		public CmdShowMessageBox(string message, MessageBoxType type) { Message = message; Type = type; }
@@ -38,7 +41,141 @@ namespace Welririx.UI.Web.Controls
 	{
 		public string ControlId { get; private set; }
 		public string Message { get; private set; }
+		/// <summary>Shown at the field rather than in the page's message list.</summary>
+		public bool FieldLevel { get; set; }
 		public CmdSetValidationMsg(string controlId, string message) { ControlId = controlId; Message = message; }
 		public override string ToString() { return "validation " + ControlId + ": " + Message; }
+	}
+
+	/// <summary>Shows or hides the tab page <see cref="TabPage"/> (its ID or title) of a tab pane.</summary>
+	public class CmdShowTab : Command
+	{
+		public string TabPane { get; private set; }
+		public string TabPage { get; private set; }
+		public bool Show { get; private set; }
+		public CmdShowTab(string tabPane, string tabPage, bool show) { TabPane = tabPane; TabPage = tabPage; Show = show; }
+		public override string ToString() { return (Show ? "show tab " : "hide tab ") + TabPane + "/" + TabPage; }
+	}
+
+	public class CmdSetCurrentTab : Command
+	{
+		public string TabPane { get; private set; }
+		public string TabPage { get; private set; }
+		public CmdSetCurrentTab(string tabPane, string tabPage) { TabPane = tabPane; TabPage = tabPage; }
+		public override string ToString() { return "current tab " + TabPane + "/" + TabPage; }
+	}
+
+	/// <summary>Fills a tab strip's tab with a user control.</summary>
+	public class CmdFillTab : Command
+	{
+		public string SourceId { get; private set; }
+		public string TabStripId { get; private set; }
+		public string Url { get; private set; }
+		/// <summary>The last two arguments of the call, whose meaning the module's calls do not show.</summary>
+		public bool Flag { get; private set; }
+		public string Argument { get; private set; }
+		public CmdFillTab(string sourceId, string tabStripId, string url, bool flag, string argument)
+		{
+			SourceId = sourceId; TabStripId = tabStripId; Url = url; Flag = flag; Argument = argument;
+		}
+		/// <summary>Loads the user control into the tab now, so that the applet can reach its controls.</summary>
+		public Result PreloadChildControls() { throw new NotImplementedException("CmdFillTab.PreloadChildControls"); }
+		public override string ToString() { return "fill tab " + TabStripId + " (from " + SourceId + ") with " + Url; }
+	}
+
+	public class CmdSetInternalButtonDisabled : Command
+	{
+		public string ButtonId { get; private set; }
+		public bool Disabled { get; private set; }
+		public CmdSetInternalButtonDisabled(string buttonId, bool disabled) { ButtonId = buttonId; Disabled = disabled; }
+		public override string ToString() { return (Disabled ? "disable button " : "enable button ") + ButtonId; }
+	}
+
+	/// <summary>Sets an attribute ("enabled", "checked", "Visible", "Required", ...) of a control in the browser.</summary>
+	public class CmdSetControlAttribute : Command
+	{
+		public string ControlId { get; private set; }
+		public string Attribute { get; private set; }
+		public object Value { get; private set; }
+		public CmdSetControlAttribute(string controlId, string attribute, object value) { ControlId = controlId; Attribute = attribute; Value = value; }
+		public override string ToString() { return "set " + ControlId + "." + Attribute + " = " + Value; }
+	}
+
+	/// <summary>Sets an attribute of an action button (a button of the page's action bar).</summary>
+	public class CmdSetActionButtonAttribute : Command
+	{
+		public string ButtonId { get; private set; }
+		public bool Internal { get; private set; }
+		public string Attribute { get; private set; }
+		public string Value { get; private set; }
+		public CmdSetActionButtonAttribute(string buttonId, bool isInternal, string attribute, string value)
+		{
+			ButtonId = buttonId; Internal = isInternal; Attribute = attribute; Value = value;
+		}
+		public override string ToString() { return "set button " + ButtonId + "." + Attribute + " = " + Value; }
+	}
+
+	/// <summary>Shows or hides one command (a MenuCommand) of an action button's menu.</summary>
+	public class CmdSetActionButtonCommandsVisibility : Command
+	{
+		public string ButtonId { get; private set; }
+		public bool Internal { get; private set; }
+		public string CommandId { get; private set; }
+		public bool Visible { get; private set; }
+		public CmdSetActionButtonCommandsVisibility(string buttonId, bool isInternal, string commandId, bool visible)
+		{
+			ButtonId = buttonId; Internal = isInternal; CommandId = commandId; Visible = visible;
+		}
+		public override string ToString() { return (Visible ? "show " : "hide ") + ButtonId + " command " + CommandId; }
+	}
+
+	public class CmdSetControlValue : Command
+	{
+		public string ControlId { get; private set; }
+		public object Value { get; private set; }
+		public CmdSetControlValue(string controlId, object value) { ControlId = controlId; Value = value; }
+		public override string ToString() { return "set " + ControlId + " = " + Value; }
+	}
+
+	/// <summary>Removes a choice (the one of this text, where given) from a drop-down.</summary>
+	public class CmdRemoveDropDownSelection : Command
+	{
+		public string ControlId { get; private set; }
+		public string Text { get; private set; }
+		public CmdRemoveDropDownSelection(string controlId) { ControlId = controlId; }
+		public CmdRemoveDropDownSelection(string controlId, string text) { ControlId = controlId; Text = text; }
+		public override string ToString() { return "remove drop-down selection " + (Text == null ? "" : "\"" + Text + "\" ") + "from " + ControlId; }
+	}
+
+	public class CmdSetGroupTitle : Command
+	{
+		public string GroupId { get; private set; }
+		public string Title { get; private set; }
+		public CmdSetGroupTitle(string groupId, string title) { GroupId = groupId; Title = title; }
+		public override string ToString() { return "title of " + GroupId + ": " + Title; }
+	}
+
+	/// <summary>Runs a script in the browser.</summary>
+	public class CmdRenderScript : Command
+	{
+		public string Script { get; private set; }
+		public CmdRenderScript(string script) { Script = script; }
+		public override string ToString() { return "script: " + Script; }
+	}
+
+	/// <summary>Tells the page its record was saved.</summary>
+	public class CmdUpdateRecordSuccess : Command
+	{
+		public override string ToString() { return "record saved"; }
+	}
+
+	/// <summary>Swaps an agency's page extension (a user control) into a container of the page.</summary>
+	public class CmdSwapAgencyView : Command
+	{
+		public string ContainerId { get; private set; }
+		/// <summary>The user control swapped in.</summary>
+		public Control Content { get; private set; }
+		public CmdSwapAgencyView(string containerId, Control content) { ContainerId = containerId; Content = content; }
+		public override string ToString() { return "swap " + (Content == null ? "nothing" : Content.ID) + " into " + ContainerId; }
 	}
 }

@@ -2,9 +2,12 @@
 // pages. Each derives from a System.Web.UI control and holds its value; a control's Bind names the
 // "Table.Field" it shows or searches (what the page's markup says in ASP.NET).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
 {
@@ -14,14 +17,34 @@ namespace Welririx.UI.Web.Controls
 		object Value { get; set; }
 	}
 
+	/// <summary>A page of the module; it also hosts an applet's user-control views, and carries the commands sent to the browser.</summary>
 	public class Page : System.Web.UI.Page
 	{
+		public Page() { ViewPage = ""; Commands = new CommandCollection(); }
+
 		public string HeaderTitle { get; set; }
+		/// <summary>The url of the view the page shows.</summary>
+		public string ViewPage { get; set; }
+		public CommandCollection Commands { get; private set; }
+
+		public Result AddCommand(Command command)
+		{
+			Commands.Items.Add(command);
+			Shell.Messages.Add(command.ToString());
+			return Result.Success;
+		}
 		/// <summary>The applet the page belongs to.</summary>
 		public string Applet { get; set; }
+
+		/// <summary>The page's navigation bar (its row of buttons), if it has one.</summary>
+		public NavigationBar FindNaviBar() { return Shell.All(this).OfType<NavigationBar>().FirstOrDefault(); }
 	}
 
-	public class InfoViewerPage : Page { }
+	public class InfoViewerPage : Page
+	{
+		/// <summary>Prepares a control swapped into an information viewer for viewing.</summary>
+		public static void InitControlForInfoViewer(Control control) { throw new NotImplementedException("InfoViewerPage.InitControlForInfoViewer"); }
+	}
 
 	/// <summary>Base of the stand-in's controls: an ID, visibility, enabling, a bind and a text.</summary>
 	public class WelririxControl : WebControl
@@ -34,6 +57,7 @@ namespace Welririx.UI.Web.Controls
 
 	public class EditBox : WelririxControl, IValueControl
 	{
+		public event EventHandler TextChanged;
 		public object Value
 		{
 			get { return Text ?? ""; }
@@ -55,26 +79,146 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	public class Label : WelririxControl { }
-	public class Button : WelririxControl { }
-	public class GroupBox : WelririxControl { }
-	public class NavigationBar : WelririxControl { }
-	public class TextTemplate : WelririxControl { }
+	public class Label : WelririxControl
+	{
+		/// <summary>The viewer applet the label's text opens when clicked (none: plain text).</summary>
+		public string InfoViewer { get; set; }
+		public int ZoomAccessId { get; set; }
+	}
+
+	public class Button : WelririxControl
+	{
+		/// <summary>None: a button of the page's own.</summary>
+		public enum PredefinedButtons { None, OK, Cancel, Close, Save, x }
+		public PredefinedButtons PredefinedType { get; set; }
+		/// <summary>The applet method the button's click fires.</summary>
+		public string ClickRuleId { get; set; }
+		public bool ValidatesPageControls { get; set; }
+	}
+
+	public class GroupBox : WelririxControl
+	{
+		public string GroupBoxTitle { get; set; }
+	}
+
+	public class NavigationBar : WelririxControl
+	{
+		public NavigationBar() { Items = new NavigationBarItems(); }
+		public NavigationBarItems Items { get; private set; }
+	}
+
+	/// <summary>The buttons of a navigation bar, in order.</summary>
+	public class NavigationBarItems : List<Button>
+	{
+		public void AddAtBeginning(Button button) { Insert(0, button); }
+	}
+
+	public class TextTemplate : WelririxControl
+	{
+		public TextTemplate() { Labels = new List<Label>(); }
+		public List<Label> Labels { get; private set; }
+	}
+
 	public class MenuCommand : WelririxControl { }
-	public class UserControlContainer : WelririxControl { }
-	public class TabPage : WelririxControl { }
-	public class TabPane : WelririxControl { }
-	public class DropDownItem : WelririxControl { }
-	public class DropDownBox : WelririxControl { }
+
+	/// <summary>A place in a page into which an applet swaps a user control.</summary>
+	public class UserControlContainer : WelririxControl
+	{
+		public string AppletId { get; set; }
+		public string AppletMoniker { get; set; }
+	}
+
+	public class TabPage : WelririxControl
+	{
+		public TabPage() { }
+		public TabPage(string id) { ID = id; }
+		public string TabId { get; set; }
+		public string Title { get; set; }
+		public string Icon { get; set; }
+		/// <summary>The applet, its instance and the method that fill the tab when it is shown.</summary>
+		public string Moniker { get; set; }
+		public string AppletId { get; set; }
+		public string Method { get; set; }
+		public Result LoadContent(string url) { throw new NotImplementedException("TabPage.LoadContent"); }
+	}
+
+	public class TabPane : WelririxControl
+	{
+		public TabPane() { Pages = new List<TabPage>(); }
+		public List<TabPage> Pages { get; private set; }
+		public TabPage Current { get; set; }
+	}
+
+	public class DropDownItem : WelririxControl
+	{
+		public string Value { get; set; }
+		public string Image { get; set; }
+	}
+
+	/// <summary>A drop-down list; its value is the value of the selected item.</summary>
+	public class DropDownBox : WelririxControl, IValueControl
+	{
+		public DropDownBox() { Items = new List<DropDownItem>(); }
+		public List<DropDownItem> Items { get; private set; }
+		public object Value { get; set; }
+		public string DefaultValue { get; set; }
+		public bool IsVisible { get { return Visible; } set { Visible = value; } }
+
+		public void AddItem(DropDownItem item) { Items.Add(item); }
+
+		public int SelectedIndex
+		{
+			get { return Items.FindIndex(i => Equals(i.Value, Convert.ToString(Value, CultureInfo.InvariantCulture))); }
+			set { Value = value >= 0 && value < Items.Count ? Items[value].Value : null; }
+		}
+
+		/// <summary>The text of the selected item; setting it selects the item of that text (none if no item has it).</summary>
+		public string SelectedText
+		{
+			get { int i = SelectedIndex; return i < 0 ? null : Items[i].Text; }
+			set { DropDownItem item = Items.FirstOrDefault(i => i.Text == value); Value = item == null ? null : item.Value; }
+		}
+	}
+
 	public class HTMLComments : WelririxControl { }
-	public class SearchRange : WelririxControl { }
+
+	/// <summary>A from/to pair of search fields.</summary>
+	public class SearchRange : WelririxControl
+	{
+		public SearchRange() { Items = new List<Control>(); }
+		public List<Control> Items { get; private set; }
+	}
+
 	public class SearchGridLayout : WelririxControl { }
-	public class AttachmentsCtl : WelririxControl { }
-	public class TextButton : WelririxControl { }
+
+	public class AttachmentsCtl : WelririxControl
+	{
+		/// <summary>Access ids of viewing, adding and deleting attachments (-1: no access).</summary>
+		public int ViewAccessId { get; set; }
+		public int AddAccessId { get; set; }
+		public int DeleteAccessId { get; set; }
+	}
+
+	public class TextButton : WelririxControl
+	{
+		public event EventHandler Click;
+	}
+
 	public class GroupArea : WelririxControl { }
 	public class MapDrawer : WelririxControl { }
 	public class UCCBindOverride : WelririxControl { }
-	public class AssetControl : WelririxControl { }
-	public class SubProcessBox : WelririxControl { }
+
+	public class AssetControl : WelririxControl
+	{
+		public bool AssetControlEnabled { get; set; }
+		public bool AssetRequired { get; set; }
+	}
+
+	/// <summary>A box that shows a standard operating procedure.</summary>
+	public class SubProcessBox : WelririxControl
+	{
+		public string Inner { get; set; }
+	}
+
 	public class GridMapCoordinatorControl : WelririxControl { }
 }

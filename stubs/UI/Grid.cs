@@ -5,15 +5,32 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Web.UI;
+using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
 {
+	/// <summary>The kind of value a grid column shows.</summary>
+	public enum DataType { String, Number }
+
 	public class GridColumn : WelririxControl
 	{
+		public GridColumn() { }
+		/// <summary>A column made in code: its ID, its header text and the field it binds.</summary>
+		public GridColumn(string id, string title, string bind) { ID = id; Text = title; Bind = bind; }
+
 		public Grid Grid { get; internal set; }
+		public DataType DataType { get; set; }
+		/// <summary>Kept in the grid's data but never shown.</summary>
+		public bool HideAlways { get; set; }
+		public bool UseHTMLEditor { get; set; }
+		/// <summary>A click on the cell opens the applet <see cref="Zoom"/> with the key in <see cref="ZoomColumn"/>, or calls the applet's <see cref="ZoomDelegate"/>.</summary>
+		public string Zoom { get; set; }
+		public string ZoomColumn { get; set; }
+		public string ZoomDelegate { get; set; }
 		/// <summary>The field of the data column: the last part of the bind.</summary>
 		public string Field
 		{
@@ -28,6 +45,22 @@ namespace Welririx.UI.Web.Controls
 		public GridState State { get; private set; }
 		public List<GridColumn> Columns { get; private set; }
 		public object Value { get { return State; } set { } }
+		public bool CanAdd { get { return State.CanAdd; } set { State.CanAdd = value; } }
+		public bool CanEdit { get { return State.CanEdit; } set { State.CanEdit = value; } }
+		public bool CanDelete { get { return State.CanDelete; } set { State.CanDelete = value; } }
+		/// <summary>The rows of the sub-grids (see GridSubColumnBind).</summary>
+		public DataTable SubDataSource { get { return State.SubDataSource; } set { State.SubDataSource = value; } }
+		/// <summary>The page names the grid's cells by the columns' binds instead of their IDs.</summary>
+		public bool UseBindForId { get; set; }
+		public bool FollowsBottomEdge { get; set; }
+		public bool FollowsRightEdge { get; set; }
+
+		public Result AddData(DataTable table) { return State.AddData(table); }
+		public Result SetRowForeground(DataRow row, Color color) { return State.SetRowForeground(row, color); }
+		public Result SetRowForeground(string key, Color color) { return State.SetRowForeground(key, color); }
+		public Result SetRowBackground(string key, Color color) { return State.SetRowBackground(key, color); }
+		public Result SetCellForeground(string key, string column, Color color) { return State.SetCellForeground(key, column, color); }
+		public Result SetRowStyle(string key, bool bold, bool italic, bool underline) { throw new NotImplementedException("Grid.SetRowStyle"); }
 
 		public GridColumn AddColumn(GridColumn c)
 		{
@@ -61,7 +94,12 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		public Grid Grid { get { return grid; } }
+		public string ID { get { return grid.ID; } }
+		public List<GridColumn> Columns { get { return grid.Columns; } }
 		public IList<GridRow> Rows { get { return rows; } }
+		public DataTable SubDataSource { get; set; }
+		/// <summary>The column of the cell the user last clicked to zoom.</summary>
+		public string LastZoomColumn { get; set; }
 		public GridRowCollection AddedRows { get; private set; }
 		public GridRowCollection UpdatedRows { get; private set; }
 		public ArrayList DeletedKeys { get; private set; }
@@ -89,6 +127,13 @@ namespace Welririx.UI.Web.Controls
 
 		public GridRow Row(string key) { return rows.FirstOrDefault(r => KeyText(r.Key) == key); }
 
+		GridRow RowOf(string key)
+		{
+			GridRow r = Row(key);
+			if (r == null) throw new ArgumentException("The grid " + grid.ID + " has no row " + key);
+			return r;
+		}
+
 		static string KeyText(object key) { return Convert.ToString(key, CultureInfo.InvariantCulture); }
 
 		/// <summary>Selects the rows of these keys (what the user's click does).</summary>
@@ -102,6 +147,8 @@ namespace Welririx.UI.Web.Controls
 			}
 		}
 
+		public Result ClearSelections() { selected.Clear(); return Result.Success; }
+
 		public GridRow AddRow(object key)
 		{
 			GridRow r = new GridRow(this, key ?? rows.Count);
@@ -110,7 +157,7 @@ namespace Welririx.UI.Web.Controls
 		}
 
 		/// <summary>Appends the rows of a table, each cell from the table column named by the grid column's field.</summary>
-		public void AddData(DataTable table)
+		public Result AddData(DataTable table)
 		{
 			GridColumn primary = PrimaryColumn;
 			foreach (DataRow dr in table.Rows)
@@ -121,20 +168,35 @@ namespace Welririx.UI.Web.Controls
 				foreach (GridColumn c in grid.Columns)
 					if (table.Columns.Contains(c.Field)) r.Cells[c].Value = dr[c.Field];
 			}
+			return Result.Success;
 		}
 
 		public void ClearData() { rows.Clear(); selected.Clear(); AcceptEdits(); }
 
-		public void AcceptEdits() { AddedRows.Clear(); UpdatedRows.Clear(); DeletedKeys.Clear(); }
+		public Result AcceptEdits() { AddedRows.Clear(); UpdatedRows.Clear(); DeletedKeys.Clear(); return Result.Success; }
 
 		/// <summary>Redraws the grid; with <paramref name="clearEdits"/> the pending edits are dropped.</summary>
-		public void Refresh(bool clearEdits) { if (clearEdits) AcceptEdits(); }
+		public Result Refresh(bool clearEdits) { if (clearEdits) AcceptEdits(); return Result.Success; }
+
+		public Result SetCellValue(string key, GridColumn column, object value)
+		{
+			RowOf(key).Cells[column].Value = value;
+			return Result.Success;
+		}
+
+		public Result SetRowForeground(string key, Color color) { RowOf(key).ForeColor = color; return Result.Success; }
+		public Result SetRowBackground(string key, Color color) { RowOf(key).BackColor = color; return Result.Success; }
+		public Result SetCellForeground(string key, string column, Color color) { RowOf(key).Cells[column].ForeColor = color; return Result.Success; }
+		/// <summary>Colours the row of the grid or its sub-grids that shows this data row.</summary>
+		public Result SetRowForeground(DataRow row, Color color) { throw new NotImplementedException("GridState.SetRowForeground"); }
 
 		public class GridRow
 		{
 			internal GridRow(GridState state, object key) { Key = key; Cells = new GridCellCollection(state.grid); }
 			public object Key { get; private set; }
 			public GridCellCollection Cells { get; private set; }
+			public Color ForeColor { get; set; }
+			public Color BackColor { get; set; }
 		}
 
 		public class GridCell
@@ -142,6 +204,7 @@ namespace Welririx.UI.Web.Controls
 			internal GridCell(GridColumn column) { Column = column; }
 			public GridColumn Column { get; private set; }
 			public object Value { get; set; }
+			public Color ForeColor { get; set; }
 		}
 
 		/// <summary>A row's cells, one a column, found by the column's bind or ID.</summary>
@@ -174,7 +237,19 @@ namespace Welririx.UI.Web.Controls
 			public int Count { get { return grid.Columns.Count; } }
 			public IEnumerator GetEnumerator() { return grid.Columns.Select(c => this[c]).ToList().GetEnumerator(); }
 		}
+
+		public class GridRowCollection : List<GridRow> { }
 	}
 
-	public class GridRowCollection : List<GridState.GridRow> { }
+	/// <summary>
+	/// A column that opens a sub-grid under each row: its own columns show the rows of the grid's
+	/// SubDataSource whose <see cref="PrimaryColumn"/> field matches the row.
+	/// </summary>
+	public class GridSubColumnBind : GridColumn
+	{
+		public GridSubColumnBind() { Columns = new List<GridColumn>(); }
+		public string PrimaryColumn { get; set; }
+		public List<GridColumn> Columns { get; private set; }
+		public void AddStyleColumn() { throw new NotImplementedException("GridSubColumnBind.AddStyleColumn"); }
+	}
 }

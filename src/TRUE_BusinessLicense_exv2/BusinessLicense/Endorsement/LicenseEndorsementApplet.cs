@@ -226,7 +226,7 @@ namespace Welririx.CDR.BusinessLicense
                     IEndorsement endorsement = (IEndorsement)this.CompList.GetByID(m_Endorsement);
                     if (endorsement != null)
                     {
-                        Page pg = this.Page;
+                        Welririx.UI.Web.Controls.Page pg = this.Page;
                         SubProcessBox spbStdOpProc = (SubProcessBox)this.FindControl("spbStdOpProc");
                         if (spbStdOpProc != null)
                         {

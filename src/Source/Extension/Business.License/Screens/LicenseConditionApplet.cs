@@ -229,19 +229,19 @@ namespace Welririx.CDR.BusinessLicense
 
 				if (currMode == "Add")
 				{
-					Button btnPrev = (Button)FindControl("btPrev");
+					Welririx.UI.Web.Controls.Button btnPrev = (Welririx.UI.Web.Controls.Button)FindControl("btPrev");
 					if (btnPrev != null)
 					{
 						btnPrev.Visible = false;
 					}
 
-					Button btnNext = (Button)FindControl("btNext");
+					Welririx.UI.Web.Controls.Button btnNext = (Welririx.UI.Web.Controls.Button)FindControl("btNext");
 					if (btnNext != null)
 					{
 						btnNext.Visible = false;
 					}
 
-					Button btnSaveClose = (Button)FindControl("btSaveClose");
+					Welririx.UI.Web.Controls.Button btnSaveClose = (Welririx.UI.Web.Controls.Button)FindControl("btSaveClose");
 					if (btnSaveClose != null)
 					{
 						btnSaveClose.Visible = false;

@@ -1,0 +1,139 @@
+// The licence application (the business licence itself) and its parent/child links: interfaces and codes.
+using System;
+using System.Collections;
+using System.Data;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Core.Data.Paging;
+using Welririx.Property;
+using Welririx.AssetManagement;
+using Welririx.Resources;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>The licence application's own fields.</summary>
+	public interface ILicenseApplicationBase : IComponent
+	{
+		int LicenseKey { get; set; }
+		string LicenseNumber { get; set; }
+		string BusinessName { get; set; }
+		string DBAName { get; set; }
+		string Comments { get; set; }
+		string Location { get; set; }
+		DateTime LicenseDateTime { get; set; }
+		DateTime ExpireDateTime { get; set; }
+		LicenseBusinessType TypeOfBusiness { get; set; }
+		ILicenseType LicenseType { get; set; }
+		ILicenseCategory LicenseCategory { get; set; }
+		IStatusCode BusinessLicenseStatus { get; set; }
+		ILicenseProcessState ProcessState { get; set; }
+		IPriority Priority { get; set; }
+		IContact Licensee { get; set; }
+		IAddress Address { get; set; }
+		IAsset Asset { get; set; }
+		Welririx.AssetManagement.Building.IFloorDetail BuildingFloor { get; set; }
+		Welririx.AssetManagement.Building.IRoomDetail BuildingRoom { get; set; }
+		double LinearFromFeet { get; set; }
+		double LinearToFeet { get; set; }
+		double LinearFromMeters { get; set; }
+		double LinearToMeters { get; set; }
+	}
+
+	public interface ILicenseApplication : ILicenseApplicationBase, ICommonApplication
+	{
+		IAssociatedPropertyCollection AssociatedProperties { get; }
+		IAssociatedPropertyCollection AssociatedSites { get; }
+		IAssociatedPropertyCollection LinkedSites { get; }
+		ILicenseContactCollection LicenseContacts { get; }
+		IEndorsementCollection Endorsements { get; }
+		IConditionCollection Conditions { get; }
+		IInspectionCollection Inspections { get; }
+		IReviewCollection Reviews { get; }
+		ILicenseDetailCollection LicenseDetails { get; }
+		IPeriodicInspectionScheduleCollection PeriodicInspections { get; }
+		IParentChildRelationshipCollection ParentRelationships { get; }
+		IParentChildRelationshipCollection ChildrenRelationships { get; }
+
+		Result ClearAgencyChildren();
+		Result CheckInDatabase();
+		Result CopyFrom(ILicenseApplication source, bool copyKeys);
+		Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly);
+		Result AddBusinessLicense();
+		Result UpdateLicense();
+		Result DeleteBusinessLicense();
+		Result AddStartLicenseDetails();
+		Result FillLinkedProperties();
+		Result isAssocPropADuplicate(IAssociatedProperty property);
+		Result GroupAddParentChildLinks(ILicenseApplication source);
+		Result AddCondition(ICondition condition);
+		Result UpdateCondition(ICondition condition);
+		Result UpdateConditionWithNoNextState(ICondition condition);
+		Result DeleteCondition(ICondition condition);
+		Result VoidPayment(IFeePayment payment);
+		Result ProcessNextState();
+		Result ProcessNextState(ISupervisorApproval approval);
+		Result GetNextProcessState(out ILicenseProcessState nextState);
+		bool IsCurrentMilestoneValid();
+		Result CheckLicenseStatus(bool showAll, ref DataTable status, ArrayList statusCodes);
+		Result UpdateProcessState(IStatusLog statusLog);
+		Result UpdateStatusMilestoneForMultipleApplications(ArrayList licenses, IStatusLog statusLog, bool mixedTypes);
+		Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType);
+		Result LoadAPInfoByAddressKey(out DataSetPager data);
+	}
+
+	public interface ILicenseApplicationCollection : IComponent, IComponentCollection, IEnumerable
+	{
+		int Count { get; }
+		ILicenseApplication this[int index] { get; }
+		Result LoadByLinkedAssociatedAddress(DBOperativeCollection keys, DBOperativeCollection criteria, DBOperativeCollection addressTree, DBOperativeCollection addressTidman, int maxRows);
+		Result UpdateLicensee(IContact licensee, ISupervisorApproval approval, BillingAccountChangeTransferType transferType, ref ILicenseApplicationCollection failedApplications);
+	}
+
+	/// <summary>A link between a parent licence and a child licence.</summary>
+	public interface IParentChildRelationship : IComponent
+	{
+		int ParentChildRelationshipKey { get; set; }
+		ILicenseApplication ParentApplication { get; set; }
+		ILicenseApplication ChildApplication { get; set; }
+		IComponentCode Capacity { get; set; }
+		string Comments { get; set; }
+		Result AddParentChildRelationship();
+		Result UpdateParentChildRelationship();
+	}
+
+	/// <summary>The parent or child links of one licence: set ParentApplication or ChildApplication, then load.</summary>
+	public interface IParentChildRelationshipCollection : IComponent, IComponentCollection, IEnumerable
+	{
+		int ParentApplication { get; set; }
+		int ChildApplication { get; set; }
+		Result RemoveByKey(object key);
+	}
+
+	/// <summary>The licence's event log entry.</summary>
+	public interface ILog : IComponent
+	{
+		int LogKey { get; set; }
+		ILicenseApplication LicenseApplication { get; set; }
+		Result AddLog();
+		Result UpdateLog();
+	}
+
+	public enum LicenseBusinessType
+	{
+		Undefined = 0,
+		None = 0,
+		Blank = 0
+	}
+
+	/// <summary>Result codes of the licence application's own rules.</summary>
+	public enum Results : long
+	{
+		InitialMilestoneFailed = 1275001,
+		DetailNotCreated = 1275002,
+		DetailCollNotCreated = 1275003,
+		DetailNotCorrect = 1275004,
+		AgencyNotCreated = 1275005,
+		ParentNotCorrect = 1275006
+	}
+}

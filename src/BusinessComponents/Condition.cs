@@ -1,0 +1,59 @@
+// Conditions on a licence or endorsement, their types, and supervisor approvals.
+using System;
+using System.Collections;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Core.AccessControl;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	public interface ICondition : IComponent
+	{
+		int ConditionKey { get; set; }
+		ILicenseApplication License { get; set; }
+		IConditionType ConditionType { get; set; }
+		IComponentCode ApprovalCode { get; set; }
+		bool IsApproved { get; set; }
+		bool IsSupervisorRequired { get; set; }
+		bool IsComputerGenerated { get; set; }
+		IEmployee AppliedBy { get; set; }
+		IEmployee ApprovedBy { get; set; }
+		IEmployee AssignedTo { get; set; }
+		DateTime AppliedDateTime { get; set; }
+		DateTime ApprovedDateTime { get; set; }
+		string Comments { get; set; }
+	}
+
+	public interface IConditionCollection : IComponent, IComponentCollection, IEnumerable
+	{
+	}
+
+	public interface IConditionType : IComponent
+	{
+		int ConditionTypeKey { get; set; }
+		string Code { get; set; }
+		ILicenseType LicenseType { get; set; }
+		bool IsSupervisorApprovalRequired { get; set; }
+		ILicenseProcessState AddOnProcessState { get; set; }
+		Result ValidateConditionType();
+	}
+
+	/// <summary>The condition types of one licence type: set LicenseType, then load.</summary>
+	public interface IConditionTypeCollection : IComponent, IComponentCollection, IEnumerable
+	{
+		int LicenseType { get; set; }
+	}
+
+	/// <summary>The supervisor's approval fields: who approved and from which milestone to which.</summary>
+	public interface ISupervisorApprovalBase : IComponent
+	{
+		int SupervisorApprovalKey { get; set; }
+		IAccessUser Supervisor { get; set; }
+		ILicenseProcessState MilestoneFrom { get; set; }
+		ILicenseProcessState MilestoneTo { get; set; }
+	}
+
+	public interface ISupervisorApproval : ISupervisorApprovalBase
+	{
+	}
+}

@@ -1,0 +1,73 @@
+// Inspections and reviews of a licence, inspection types and periodic inspection schedules.
+using System;
+using System.Collections;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.Resources;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	public interface IInspectionBase : IComponent
+	{
+		int InspectionKey { get; set; }
+		ILicenseApplication LicenseApplication { get; set; }
+	}
+
+	public interface IInspection : IInspectionBase
+	{
+	}
+
+	public interface IInspectionCollection : IComponent, IComponentCollection, IEnumerable
+	{
+	}
+
+	public interface IReviewBase : IComponent
+	{
+		int ReviewKey { get; set; }
+		ILicenseApplication LicenseApplication { get; set; }
+	}
+
+	public interface IReview : IReviewBase
+	{
+	}
+
+	public interface IReviewCollection : IComponent, IComponentCollection, IEnumerable
+	{
+	}
+
+	public interface IInspectionType : IComponent
+	{
+		int InspectionTypeKey { get; set; }
+		string Code { get; set; }
+		ILicenseType LicenseType { get; set; }
+	}
+
+	public interface IInspectionTypeCollection : IComponent, IComponentCollection, IEnumerable
+	{
+	}
+
+	public interface IPeriodicInspectionSchedule : IComponent
+	{
+		int PeriodicInspectionScheduleKey { get; set; }
+		ILicenseApplication LicenseApplication { get; set; }
+		IInspectionType InspectionType { get; set; }
+		IPeriodicInspectionScheduleSetup PeriodicInspectionScheduleSetup { get; set; }
+		ITimeSchedule TimeSchedule { get; set; }
+		DateTime NextScheduled { get; set; }
+		Result Add();
+	}
+
+	public interface IPeriodicInspectionScheduleCollection : IComponent, IComponentCollection, IEnumerable
+	{
+	}
+
+	public interface IPeriodicInspectionScheduleSetup : IComponent
+	{
+		int PeriodicInspectionScheduleSetupKey { get; set; }
+		IInspectionType InspectionType { get; set; }
+	}
+
+	public interface IPeriodicInspectionScheduleSetupCollection : IComponent, IComponentCollection, IEnumerable
+	{
+	}
+}
