@@ -1,23 +1,18 @@
 // Stand-in of the Welririx platform: namespaces that the module imports but from which it uses no type.
 // Each holds one internal marker so that the module's using directives resolve.
 namespace ServerControls { internal class NamespaceMarker { } }
-namespace Welririx { internal class NamespaceMarker { } }
 namespace Welririx.Address { internal class NamespaceMarker { } }
 namespace Welririx.Address.HousingUtility { internal class NamespaceMarker { } }
 namespace Welririx.Address.Localization { internal class NamespaceMarker { } }
 namespace Welririx.Address.Search { internal class NamespaceMarker { } }
 namespace Welririx.Addresses { internal class NamespaceMarker { } }
 namespace Welririx.Addresses.AddressUtil { internal class NamespaceMarker { } }
-namespace Welririx.AssetManagement { internal class NamespaceMarker { } }
-namespace Welririx.AssetManagement.Building { internal class NamespaceMarker { } }
 namespace Welririx.AssetManagement.Cache { internal class NamespaceMarker { } }
 namespace Welririx.AssetManagement.Roadway { internal class NamespaceMarker { } }
 namespace Welririx.AssetManagement.Search { internal class NamespaceMarker { } }
 namespace Welririx.BenchMark { internal class NamespaceMarker { } }
 namespace Welririx.BenchMark.Search { internal class NamespaceMarker { } }
-namespace Welririx.Billing { internal class NamespaceMarker { } }
 namespace Welririx.Business { internal class NamespaceMarker { } }
-namespace Welririx.CDR { internal class NamespaceMarker { } }
 namespace Welririx.CDR.Address { internal class NamespaceMarker { } }
 namespace Welririx.CDR.AddressApplet.Business { internal class NamespaceMarker { } }
 namespace Welririx.CDR.Business { internal class NamespaceMarker { } }
@@ -73,21 +68,15 @@ namespace Welririx.ContactAddress { internal class NamespaceMarker { } }
 namespace Welririx.ContactAddress.Cache { internal class NamespaceMarker { } }
 namespace Welririx.ContactPhone { internal class NamespaceMarker { } }
 namespace Welririx.ContactPhone.Cache { internal class NamespaceMarker { } }
-namespace Welririx.Core { internal class NamespaceMarker { } }
-namespace Welririx.Core.AccessControl { internal class NamespaceMarker { } }
 namespace Welririx.Core.Activity.ActivityCore.MGR { internal class NamespaceMarker { } }
 namespace Welririx.Core.Activity.ActivityLog.DAO { internal class NamespaceMarker { } }
 namespace Welririx.Core.AppInterface { internal class NamespaceMarker { } }
 namespace Welririx.Core.AppletDirectory { internal class NamespaceMarker { } }
-namespace Welririx.Core.BatchProcessing { internal class NamespaceMarker { } }
-namespace Welririx.Core.Business { internal class NamespaceMarker { } }
 namespace Welririx.Core.Cache { internal class NamespaceMarker { } }
 namespace Welririx.Core.Collections { internal class NamespaceMarker { } }
 namespace Welririx.Core.Configuration { internal class NamespaceMarker { } }
 namespace Welririx.Core.Container { internal class NamespaceMarker { } }
-namespace Welririx.Core.Data { internal class NamespaceMarker { } }
 namespace Welririx.Core.Data.DSN { internal class NamespaceMarker { } }
-namespace Welririx.Core.Data.Paging { internal class NamespaceMarker { } }
 namespace Welririx.Core.Data.Search { internal class NamespaceMarker { } }
 namespace Welririx.Core.Data.SearchBuilder { internal class NamespaceMarker { } }
 namespace Welririx.Core.Data.SystemMetadata { internal class NamespaceMarker { } }
@@ -108,7 +97,6 @@ namespace Welririx.Core.Permissions { internal class NamespaceMarker { } }
 namespace Welririx.Core.Printing { internal class NamespaceMarker { } }
 namespace Welririx.Core.Printing.Cde { internal class NamespaceMarker { } }
 namespace Welririx.Core.Queries { internal class NamespaceMarker { } }
-namespace Welririx.Core.Search { internal class NamespaceMarker { } }
 namespace Welririx.Core.SearchEngine { internal class NamespaceMarker { } }
 namespace Welririx.Core.Security { internal class NamespaceMarker { } }
 namespace Welririx.Core.Security.Client { internal class NamespaceMarker { } }
@@ -148,7 +136,6 @@ namespace Welririx.PersistentObjects { internal class NamespaceMarker { } }
 namespace Welririx.Presentation { internal class NamespaceMarker { } }
 namespace Welririx.Presentation.WebForms { internal class NamespaceMarker { } }
 namespace Welririx.Project { internal class NamespaceMarker { } }
-namespace Welririx.Property { internal class NamespaceMarker { } }
 namespace Welririx.Property.Address { internal class NamespaceMarker { } }
 namespace Welririx.Property.Address.Cache { internal class NamespaceMarker { } }
 namespace Welririx.Property.Cache { internal class NamespaceMarker { } }
@@ -156,8 +143,6 @@ namespace Welririx.Property.Parcel { internal class NamespaceMarker { } }
 namespace Welririx.Property.Parcel.Cache { internal class NamespaceMarker { } }
 namespace Welririx.Property.PropertyInfo { internal class NamespaceMarker { } }
 namespace Welririx.Property.PropertyInfo.Cache { internal class NamespaceMarker { } }
-namespace Welririx.Resources { internal class NamespaceMarker { } }
-namespace Welririx.Search { internal class NamespaceMarker { } }
 namespace Welririx.Search.SearchCommon { internal class NamespaceMarker { } }
 namespace Welririx.Search.SearchCore.DAO { internal class NamespaceMarker { } }
 namespace Welririx.Search.UI.Web.Controls { internal class NamespaceMarker { } }
@@ -169,11 +154,8 @@ namespace Welririx.Security.Client { internal class NamespaceMarker { } }
 namespace Welririx.Security.SecuredObjects { internal class NamespaceMarker { } }
 namespace Welririx.Transactions { internal class NamespaceMarker { } }
 namespace Welririx.UI { internal class NamespaceMarker { } }
-namespace Welririx.UI.Web { internal class NamespaceMarker { } }
-namespace Welririx.UI.Web.Controls { internal class NamespaceMarker { } }
 namespace Welririx.UI.Web.DetailPages { internal class NamespaceMarker { } }
 namespace Welririx.UI.Web.Drawing { internal class NamespaceMarker { } }
-namespace Welririx.UI.Web.Events { internal class NamespaceMarker { } }
 namespace Welririx.UI.Web.FormElements { internal class NamespaceMarker { } }
 namespace Welririx.UI.Web.Mapping { internal class NamespaceMarker { } }
 namespace Welririx.UI.Web.Navigation { internal class NamespaceMarker { } }
