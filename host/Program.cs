@@ -10,10 +10,14 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
+using Button = Welririx.UI.Web.Controls.Button;
+using CheckBox = Welririx.UI.Web.Controls.CheckBox;
+using Label = Welririx.UI.Web.Controls.Label;
 
 namespace Welririx.Host
 {
@@ -68,7 +72,7 @@ arguments: plain words, ""quoted text"", null";
 					string source = w.Count > 2 && w[2].StartsWith("@") ? w[2].Substring(1) : null;
 					return Shell.Fire(w[1], source, w.Skip(source == null ? 2 : 3).Select(Arg).ToArray());
 				case "close":
-					return applet.CloseView();
+					return Shell.CloseWindow();
 			}
 			throw new ArgumentException("unknown action " + w[0] + "\n" + Usage);
 		}
@@ -111,13 +115,17 @@ arguments: plain words, ""quoted text"", null";
 			Grid g = c as Grid;
 			if (g != null)
 			{
-				Console.WriteLine("  " + c.ID + ": " + g.State.Rows.Count + " row(s) [" + string.Join(" | ", g.Columns.Select(x => x.Bind ?? x.ID)) + "]");
+				// the columns shown: visible, and bound or holding a value
+				List<GridColumn> cols = g.Columns.Where(x => x.Visible && (x.Bind != null || g.State.Rows.Any(r => r.Cells[x].Value != null))).ToList();
+				Console.WriteLine("  " + c.ID + ": " + g.State.Rows.Count + " row(s) [" + string.Join(" | ", cols.Select(x => x.Bind ?? x.ID)) + "]");
 				HashSet<object> sel = new HashSet<object>(g.State.SelectedRows.Select(r => r.Key));
 				foreach (GridState.GridRow r in g.State.Rows)
-					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", g.Columns.Select(x => Show(r.Cells[x].Value))));
+					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", cols.Select(x => Show(r.Cells[x].Value))));
 			}
 			else if (c is IValueControl)
-				Console.WriteLine("  " + c.ID + " = " + Show(a.GetControlValue(c.ID)));
+				Console.WriteLine("  " + c.ID + " = " + Show(a.GetControlValue(c.ID)) + (((WebControl)c).Enabled ? "" : " (disabled)"));
+			else if (c is Welririx.UI.Web.Controls.Button)
+				Console.WriteLine("  [" + c.ID + (((WebControl)c).Enabled ? "" : " (disabled)") + "]");
 			else if (c is ITextControl && !string.IsNullOrEmpty(((ITextControl)c).Text))
 				Console.WriteLine("  " + c.ID + ": " + ((ITextControl)c).Text);
 		}

@@ -25,7 +25,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("PerformSearch");
 			Assert.Equal(new[] { "GENBUS", "GENFOOD" }, Types(Session.Grid("gdSearch")));
 
-			Session.Grid("gdSearch").Select("1");
+			Session.Grid("gdSearch").Select("2");
 			Session.Fire("OnSelect");
 			Assert.Null(Shell.Active);
 			GridState chosen = (GridState)Shell.Returned.Single()[0];

@@ -109,3 +109,65 @@ namespace Welririx.CDR.BusinessLicense
 		LICENSE_UNABLETO_UPDATE_ENDR_STAT_MILESTONE = 1275101
 	}
 }
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>An endorsement of a licence (table Endorsement), of an endorsement type of the licence's type.</summary>
+	public class Endorsement : Component, IEndorsement
+	{
+		public int EndorsementKey { get; set; } = 1;
+		public ILicenseApplication LicenseApplication { get; set; }
+		public IEndorsementType EndorsementType { get; set; }
+		public ILicenseProcessState ProcessState { get; set; }
+		public LicenseEndorsementStatus Status { get; set; }
+		public IAddress Address { get; set; }
+		public string Location { get; set; }
+		public string Comments { get; set; }
+		public IEmployee InitiatedBy { get; set; }
+		public bool IsComputerGenerated { get; set; }
+		public IConditionCollection Conditions { get; private set; }
+		public IInspectionCollection Inspections { get; private set; }
+		public IReviewCollection Reviews { get; private set; }
+		public IEndorsementActivityCollection EndorsementActivities { get; private set; }
+
+		public Result CopyFrom(IEndorsement source) { return CopyFields(source, false, false); }
+		public Result CopyFrom(IEndorsement source, bool copyKeys) { return CopyFields(source, copyKeys, false); }
+		public Result CopyFrom(IEndorsement source, bool copyKeys, bool copyChildren) { return CopyFields(source, copyKeys, copyChildren); }
+		/// <summary>Copies the endorsement's agency detail (its child components).</summary>
+		public Result CopyEndorsementDetail(IEndorsement source)
+		{
+			Component from = source as Component;
+			if (from != null) foreach (System.Collections.DictionaryEntry e in from.Children) Children.Add((IComponent)e.Value);
+			return Result.Success;
+		}
+		public Result Add(bool processNextState) { throw new NotImplementedException("Endorsement.Add"); }
+		public Result DeleteEndorsement() { throw new NotImplementedException("Endorsement.DeleteEndorsement"); }
+		public Result ProcessNextState() { throw new NotImplementedException("Endorsement.ProcessNextState"); }
+		public Result ProcessNextState(bool statusChecked) { throw new NotImplementedException("Endorsement.ProcessNextState"); }
+		public Result UpdateProcessState(IStatusLog statusLog) { throw new NotImplementedException("Endorsement.UpdateProcessState"); }
+		public bool CheckEndorsementStatus(bool showAll, ref DataTable status) { throw new NotImplementedException("Endorsement.CheckEndorsementStatus"); }
+	}
+
+	public class EndorsementCollection : ComponentCollection<Endorsement>, IEndorsementCollection
+	{
+		public int LicenseApplication { get { return ParentKeyInt; } set { ParentKey = value; } }
+		public Result TransferEndorsements(ILicenseApplication source, ILicenseApplication target) { throw new NotImplementedException("EndorsementCollection.TransferEndorsements"); }
+	}
+
+	/// <summary>A kind of endorsement a licence type offers (table EndorsementType).</summary>
+	public class EndorsementType : Component, IEndorsementType
+	{
+		public int EndorsementTypeKey { get; set; } = 1;
+		public string Code { get; set; }
+		public string Description { get; set; }
+		public ILicenseType LicenseType { get; set; }
+		public string DetailPageName { get; set; }
+		public string StandardOperatingProcedure { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		public bool IsEffective { get { return Effective.On(EffectiveDate, ExpireDate); } }
+		protected override string IDProperty { get { return "Code"; } }
+	}
+
+	public class EndorsementTypeCollection : ComponentCollection<EndorsementType>, IEndorsementTypeCollection { }
+}

@@ -1,55 +1,21 @@
-// The business license application component. Its fields hold values; its rules (load, save,
-// numbering, status and milestone, sites, contacts, ...) come with the jobs that run through them.
+// The business license application component (table LicenseApplication): its fields, its sites,
+// applicants, endorsements and details, and the rules that start it (numbering, initial milestone and
+// status, status log). Rules that other jobs run through come with those jobs.
 using System;
+using System.Collections;
+using System.Data;
+using System.Globalization;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
+using Welririx.Property;
 
 namespace Welririx.CDR.BusinessLicense
 {
 	public class LicenseApplication : Component, ILicenseApplication
 	{
-		public IAssociatedPropertyCollection AssociatedProperties { get; private set; }
-		public IAssociatedPropertyCollection AssociatedSites { get; private set; }
-		public IAssociatedPropertyCollection LinkedSites { get; private set; }
-		public ILicenseContactCollection LicenseContacts { get; private set; }
-		public IEndorsementCollection Endorsements { get; private set; }
-		public IConditionCollection Conditions { get; private set; }
-		public IInspectionCollection Inspections { get; private set; }
-		public IReviewCollection Reviews { get; private set; }
-		public ILicenseDetailCollection LicenseDetails { get; private set; }
-		public IPeriodicInspectionScheduleCollection PeriodicInspections { get; private set; }
-		public IParentChildRelationshipCollection ParentRelationships { get; private set; }
-		public IParentChildRelationshipCollection ChildrenRelationships { get; private set; }
-		public Result ClearAgencyChildren() { throw new NotImplementedException("LicenseApplication.ClearAgencyChildren"); }
-		public Result CheckInDatabase() { throw new NotImplementedException("LicenseApplication.CheckInDatabase"); }
-		public Result CopyFrom(ILicenseApplication source, bool copyKeys) { throw new NotImplementedException("LicenseApplication.CopyFrom"); }
-		public Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly) { throw new NotImplementedException("LicenseApplication.CopySites"); }
-		public Result AddBusinessLicense() { throw new NotImplementedException("LicenseApplication.AddBusinessLicense"); }
-		public Result UpdateLicense() { throw new NotImplementedException("LicenseApplication.UpdateLicense"); }
-		public Result DeleteBusinessLicense() { throw new NotImplementedException("LicenseApplication.DeleteBusinessLicense"); }
-		public Result AddStartLicenseDetails() { throw new NotImplementedException("LicenseApplication.AddStartLicenseDetails"); }
-		public Result FillLinkedProperties() { throw new NotImplementedException("LicenseApplication.FillLinkedProperties"); }
-		public Result isAssocPropADuplicate(IAssociatedProperty property) { throw new NotImplementedException("LicenseApplication.isAssocPropADuplicate"); }
-		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
-		public Result AddCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.AddCondition"); }
-		public Result UpdateCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.UpdateCondition"); }
-		public Result UpdateConditionWithNoNextState(ICondition condition) { throw new NotImplementedException("LicenseApplication.UpdateConditionWithNoNextState"); }
-		public Result DeleteCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.DeleteCondition"); }
-		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
-		public Result ProcessNextState() { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
-		public Result ProcessNextState(ISupervisorApproval approval) { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
-		public Result GetNextProcessState(out ILicenseProcessState nextState) { throw new NotImplementedException("LicenseApplication.GetNextProcessState"); }
-		public bool IsCurrentMilestoneValid() { throw new NotImplementedException("LicenseApplication.IsCurrentMilestoneValid"); }
-		public Result CheckLicenseStatus(bool showAll, ref System.Data.DataTable status, System.Collections.ArrayList statusCodes) { throw new NotImplementedException("LicenseApplication.CheckLicenseStatus"); }
-		public Result UpdateProcessState(IStatusLog statusLog) { throw new NotImplementedException("LicenseApplication.UpdateProcessState"); }
-		public Result UpdateStatusMilestoneForMultipleApplications(System.Collections.ArrayList licenses, IStatusLog statusLog, bool mixedTypes) { throw new NotImplementedException("LicenseApplication.UpdateStatusMilestoneForMultipleApplications"); }
-		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, Welririx.CDR.BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
-		public Result LoadAPInfoByAddressKey(out Welririx.Core.Data.Paging.DataSetPager data) { throw new NotImplementedException("LicenseApplication.LoadAPInfoByAddressKey"); }
-		public Welririx.CDR.IApplication Application { get; private set; }
-		public Welririx.CDR.ICommonApplicationType CommonApplicationType { get; private set; }
-		public Welririx.CDR.ICommonApplicantCollection ContactLinks { get; private set; }
-		public Result GetPrimaryApplicant(ref Welririx.CDR.ICommonApplicant primary) { throw new NotImplementedException("LicenseApplication.GetPrimaryApplicant"); }
-		public int LicenseKey { get; set; }
+		public int LicenseKey { get; set; } = 1;
 		public string LicenseNumber { get; set; }
 		public string BusinessName { get; set; }
 		public string DBAName { get; set; }
@@ -64,7 +30,7 @@ namespace Welririx.CDR.BusinessLicense
 		public ILicenseProcessState ProcessState { get; set; }
 		public Welririx.CDR.IPriority Priority { get; set; }
 		public Welririx.Resources.IContact Licensee { get; set; }
-		public Welririx.Property.IAddress Address { get; set; }
+		public IAddress Address { get; set; }
 		public Welririx.AssetManagement.IAsset Asset { get; set; }
 		public Welririx.AssetManagement.Building.IFloorDetail BuildingFloor { get; set; }
 		public Welririx.AssetManagement.Building.IRoomDetail BuildingRoom { get; set; }
@@ -72,5 +38,204 @@ namespace Welririx.CDR.BusinessLicense
 		public double LinearToFeet { get; set; }
 		public double LinearFromMeters { get; set; }
 		public double LinearToMeters { get; set; }
+		public Welririx.CDR.IApplication Application { get; private set; }
+
+		public IAssociatedPropertyCollection AssociatedProperties { get; private set; }
+		/// <summary>The sites entered for the licence (not linked from its primary site).</summary>
+		public IAssociatedPropertyCollection AssociatedSites { get { return new AssociatedSiteView(AssociatedProperties, false); } }
+		/// <summary>The sites linked from the licence's primary site.</summary>
+		public IAssociatedPropertyCollection LinkedSites { get { return new AssociatedSiteView(AssociatedProperties, true); } }
+		public ILicenseContactCollection LicenseContacts { get; private set; }
+		public IEndorsementCollection Endorsements { get; private set; }
+		public IConditionCollection Conditions { get; private set; }
+		public IInspectionCollection Inspections { get; private set; }
+		public IReviewCollection Reviews { get; private set; }
+		public ILicenseDetailCollection LicenseDetails { get; private set; }
+		public IPeriodicInspectionScheduleCollection PeriodicInspections { get; private set; }
+		public IParentChildRelationshipCollection ParentRelationships { get; private set; }
+		public IParentChildRelationshipCollection ChildrenRelationships { get; private set; }
+
+		/// <summary>The licence type, as the common CDR code sees it.</summary>
+		public Welririx.CDR.ICommonApplicationType CommonApplicationType { get { return LicenseType; } }
+		/// <summary>The applicants, as the common CDR code sees them.</summary>
+		public Welririx.CDR.ICommonApplicantCollection ContactLinks { get { return (Welririx.CDR.ICommonApplicantCollection)LicenseContacts; } }
+
+		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
+
+		/// <summary>Whether the licence is in the store: it counts as loaded when it is.</summary>
+		public Result CheckInDatabase()
+		{
+			SetLoaded(LicenseKey > 1 && StoredRow != null);
+			return IsLoaded ? Result.Success : Result.NoDataFound;
+		}
+
+		public Result CopyFrom(ILicenseApplication source, bool copyKeys) { return CopyFields(source, copyKeys, false); }
+
+		/// <summary>The licensee: the applicant marked as licensee (NoDataFound when none is).</summary>
+		public Result GetPrimaryApplicant(ref Welririx.CDR.ICommonApplicant primary)
+		{
+			primary = LicenseContacts.Cast<ILicenseContact>().FirstOrDefault(c => c.IsLicensee);
+			return primary == null ? Result.NoDataFound : Result.Success;
+		}
+
+		#region Start
+		/// <summary>
+		/// Saves a new licence: its number from the agency's number setup, the initial milestone of its type
+		/// and that milestone's status, the CDR application record, the licence with its sites, applicants,
+		/// endorsements and details, and a status-log entry. Nothing is kept when a step fails.
+		/// </summary>
+		public Result AddBusinessLicense()
+		{
+			Result r = BeginTransaction("AddBusinessLicense");
+			string number;
+			Result step = NextLicenseNumber(out number);
+			if (step.IsSuccess) step = SetInitialMilestone();
+			if (step.IsSuccess)
+			{
+				LicenseNumber = number;
+				LicenseDateTime = ServerApplication.GetDateNow();
+				ILicenseContact licensee = LicenseContacts.Cast<ILicenseContact>().FirstOrDefault(c => c.IsLicensee);
+				if (licensee != null) Licensee.ContactKey = licensee.Contact.ContactKey;
+				Application.CDRProductFamily = CDRProductFamily.BusinessLicense;
+				step = Application.Update();
+			}
+			if (step.IsSuccess)
+			{
+				ProcessCollectionsRecursively = true;
+				step = Update();
+			}
+			if (step.IsSuccess) step = LogStatus("License created");
+			if (!step.IsSuccess)
+			{
+				RollBackTransaction("AddBusinessLicense");
+				LicenseNumber = "";
+				LicenseKey = 1;
+				return step;
+			}
+			return r + CommitTransaction("AddBusinessLicense");
+		}
+
+		/// <summary>The next number of the number setup of the licence's type, else of the default setup (one without a type).</summary>
+		Result NextLicenseNumber(out string number)
+		{
+			number = "";
+			DataTable setups = DataStore.Current.Data.Tables["NumberSetup"];
+			if (setups == null || setups.Rows.Count == 0)
+				return new Result((long)Welririx.Core.Results.NumberGenSetupNotFound, ResultSeverity.Error, "No license number setup");
+			DataRow[] rows = DataStore.Current.Select("NumberSetup", null);
+			DataRow setup = rows.FirstOrDefault(s => s["LicenseTypeKey"] != DBNull.Value && Converter.CastToInt(s["LicenseTypeKey"]) == LicenseType.LicenseTypeKey)
+				?? rows.FirstOrDefault(s => s["LicenseTypeKey"] == DBNull.Value);
+			if (setup == null)
+				return new Result((long)Welririx.Core.Results.NoDefaultNumberGenSetup, ResultSeverity.Error, "No license number setup for " + LicenseType.LicenseType);
+			int next = Converter.CastToInt(setup["NextNumber"]);
+			number = setup["Prefix"].CastToString() + next.ToString(new string('0', Math.Max(1, Converter.CastToInt(setup["Digits"]))), CultureInfo.InvariantCulture);
+			setup["NextNumber"] = next + 1;
+			return Result.Success;
+		}
+
+		/// <summary>The milestone of the licence's type marked initial, and its status.</summary>
+		Result SetInitialMilestone()
+		{
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.LicenseTypeKey", ComparisonOperator.Equals, LicenseType.LicenseTypeKey));
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.IsInitialProcessState", ComparisonOperator.Equals, true));
+			DataRow row = DataStore.Current.Select("LicenseProcessState", where).FirstOrDefault();
+			if (row == null)
+				return new Result((long)Results.InitialMilestoneFailed, ResultSeverity.Error, "License type " + LicenseType.LicenseType + " has no initial milestone");
+			ProcessState.ProcessStateKey = Converter.CastToInt(row["ProcessStateKey"]);
+			Result r = ProcessState.LoadByKey();
+			BusinessLicenseStatus.Code = ProcessState.BusinessLicenseStatus.Code;
+			return r + BusinessLicenseStatus.LoadByKey();
+		}
+
+		/// <summary>Logs the licence's current milestone and status.</summary>
+		Result LogStatus(string comments)
+		{
+			StatusLog log = new StatusLog();
+			log.License = this;
+			log.ProcessState = ProcessState;
+			log.BusinessLicenseStatus = BusinessLicenseStatus;
+			log.LogDateTime = ServerApplication.GetDateNow();
+			log.UserName = Welririx.UI.Web.Shell.CurrentUser == null ? "" : Welririx.UI.Web.Shell.CurrentUser.UserName;
+			log.Comments = comments;
+			return log.Update();
+		}
+
+		/// <summary>Adds the details that the licence type asks for at the start (shown at start, in effect, at no or the initial milestone) and the licence lacks.</summary>
+		public Result AddStartLicenseDetails()
+		{
+			Result r = Result.Success;
+			foreach (ILicenseDetailType type in LicenseType.LicenseDetailTypes)
+			{
+				if (!type.IsShownInStartApplication || !type.IsEffective) continue;
+				if (!type.AddOnProcessState.IsInitialProcessState && type.AddOnProcessState.Code.Trim() != "") continue;
+				if (LicenseDetails.Cast<ILicenseDetail>().Any(d => d.LicenseDetailType.LicenseDetailTypeKey == type.LicenseDetailTypeKey)) continue;
+				LicenseDetail detail = new LicenseDetail();
+				detail.LicenseApplication = this;
+				detail.LicenseDetailType = type;
+				detail.LicenseDetailKey = ((LicenseDetailCollection)LicenseDetails).NextKey;
+				r += LicenseDetails.Add(detail);
+			}
+			return r;
+		}
+
+		/// <summary>The parcels of the primary address become the licence's linked sites.</summary>
+		public Result FillLinkedProperties()
+		{
+			Result r = Result.Success;
+			if (Address.AddressKey <= 1) return r;
+			if (!Address.IsLoaded) r += Address.LoadByKey();
+			foreach (IAddressParcelLink link in Address.AddressParcelLinks)
+			{
+				if (link.Parcel.ParcelKey <= 1 || AssociatedProperties.Cast<IAssociatedProperty>().Any(p => p.isLinkedLocation && p.Type == ApplicationSiteOption.Parcel && p.Parcel.ParcelKey == link.Parcel.ParcelKey))
+					continue;
+				AssociatedProperty site = new AssociatedProperty();
+				site.AssociatedPropertyKey = AssociatedProperties.NextAvailableKey;
+				site.Type = ApplicationSiteOption.Parcel;
+				site.Parcel = link.Parcel;
+				site.isLinkedLocation = true;
+				site.LicenseApplication = this;
+				r += AssociatedProperties.Add(site);
+			}
+			return r;
+		}
+
+		/// <summary>Success when another site of the licence is the same record as <paramref name="property"/>, else NoDataFound.</summary>
+		public Result isAssocPropADuplicate(IAssociatedProperty property)
+		{
+			AssociatedProperty p = property as AssociatedProperty;
+			if (p == null) return Result.NoDataFound;
+			bool duplicate = AssociatedProperties.Cast<AssociatedProperty>().Any(s => s != p && s.AssociatedPropertyKey != p.AssociatedPropertyKey
+				&& s.Type == p.Type && s.SiteKey == p.SiteKey && Math.Round(s.LinearFromFeet, 4) == Math.Round(p.LinearFromFeet, 4) && Math.Round(s.LinearToFeet, 4) == Math.Round(p.LinearToFeet, 4));
+			return duplicate ? Result.Success : Result.NoDataFound;
+		}
+		#endregion
+
+		public Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly) { throw new NotImplementedException("LicenseApplication.CopySites"); }
+		public Result UpdateLicense() { throw new NotImplementedException("LicenseApplication.UpdateLicense"); }
+		public Result DeleteBusinessLicense() { throw new NotImplementedException("LicenseApplication.DeleteBusinessLicense"); }
+		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
+		public Result AddCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.AddCondition"); }
+		public Result UpdateCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.UpdateCondition"); }
+		public Result UpdateConditionWithNoNextState(ICondition condition) { throw new NotImplementedException("LicenseApplication.UpdateConditionWithNoNextState"); }
+		public Result DeleteCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.DeleteCondition"); }
+		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
+		public Result ProcessNextState() { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
+		public Result ProcessNextState(ISupervisorApproval approval) { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
+		public Result GetNextProcessState(out ILicenseProcessState nextState) { throw new NotImplementedException("LicenseApplication.GetNextProcessState"); }
+		public bool IsCurrentMilestoneValid() { throw new NotImplementedException("LicenseApplication.IsCurrentMilestoneValid"); }
+		public Result CheckLicenseStatus(bool showAll, ref DataTable status, ArrayList statusCodes) { throw new NotImplementedException("LicenseApplication.CheckLicenseStatus"); }
+		public Result UpdateProcessState(IStatusLog statusLog) { throw new NotImplementedException("LicenseApplication.UpdateProcessState"); }
+		public Result UpdateStatusMilestoneForMultipleApplications(ArrayList licenses, IStatusLog statusLog, bool mixedTypes) { throw new NotImplementedException("LicenseApplication.UpdateStatusMilestoneForMultipleApplications"); }
+		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
+		public Result LoadAPInfoByAddressKey(out Welririx.Core.Data.Paging.DataSetPager data) { throw new NotImplementedException("LicenseApplication.LoadAPInfoByAddressKey"); }
+	}
+
+	/// <summary>A list of licences.</summary>
+	public class LicenseApplicationCollection : ComponentCollection<LicenseApplication>, ILicenseApplicationCollection
+	{
+		ILicenseApplication ILicenseApplicationCollection.this[int index] { get { return this[index]; } }
+		public Result LoadByLinkedAssociatedAddress(DBOperativeCollection keys, DBOperativeCollection criteria, DBOperativeCollection addressTree, DBOperativeCollection addressTidman, int maxRows) { throw new NotImplementedException("LicenseApplicationCollection.LoadByLinkedAssociatedAddress"); }
+		public Result UpdateLicensee(Welririx.Resources.IContact licensee, ISupervisorApproval approval, BillingAccountChangeTransferType transferType, ref ILicenseApplicationCollection failedApplications) { throw new NotImplementedException("LicenseApplicationCollection.UpdateLicensee"); }
 	}
 }

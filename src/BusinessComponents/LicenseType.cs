@@ -4,6 +4,7 @@ using System.Collections;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
+using System.Linq;
 
 namespace Welririx.CDR.BusinessLicense
 {
@@ -52,5 +53,80 @@ namespace Welririx.CDR.BusinessLicense
 
 	public interface IConstraintCollection : IComponent, IComponentCollection, IEnumerable
 	{
+	}
+}
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A licence type (table LicenseType); its code is its ID.</summary>
+	public class LicenseType : Component, ILicenseType
+	{
+		public int LicenseTypeKey { get; set; } = 1;
+		/// <summary>The type's code (explicit: a class cannot have a member of its own name).</summary>
+		string ILicenseType.LicenseType { get; set; }
+		public string Description { get; set; }
+		public string StandardOperatingProcedure { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		public bool HasSupervisorOverride { get; set; }
+		public CDRAccountTypeConfiguration AccountTypeConfiguration { get; set; }
+		public CDRRespAccountHolder RespAccountHolder { get; set; }
+		public short AccountType { get; set; }
+		/// <summary>The common CDR name of the type's code.</summary>
+		string ICommonApplicationType.ApplicationType { get { return ((ILicenseType)this).LicenseType; } set { ((ILicenseType)this).LicenseType = value; } }
+		public ILicenseCategoryCollection LicenseCategories { get; private set; }
+		public ILicenseDetailTypeCollection LicenseDetailTypes { get; private set; }
+		public IEndorsementTypeCollection EndorsementTypes { get; private set; }
+		public IInspectionTypeCollection LicenseInspectionTypes { get; private set; }
+		public IPeriodicInspectionScheduleSetupCollection PeriodicInspectionScheduleSetups { get; private set; }
+
+		protected override string IDProperty { get { return "LicenseType"; } }
+
+		/// <summary>The type's constraint on <paramref name="control"/> (Optional when it sets none).</summary>
+		public CDRConstraintsEnum GetConstraintSetting(CDRConstraintControlEnum control)
+		{
+			Constraint constraint = new Constraint();
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "Constraint.ConstraintControlType", ComparisonOperator.Equals, control));
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "Constraint.LicenseTypeKey", ComparisonOperator.Equals, LicenseTypeKey));
+			Result r = constraint.Load(where);
+			return r.IsSuccess && !r.IsNoDataFound ? constraint.Setting : CDRConstraintsEnum.Optional;
+		}
+	}
+
+	/// <summary>The setting a licence type gives one control or area (table Constraint).</summary>
+	public class Constraint : Component, IConstraint
+	{
+		public int ConstraintKey { get; set; } = 1;
+		public ILicenseType LicenseTypeKey { get; set; }
+		public CDRConstraintControlEnum ConstraintControlType { get; set; }
+		public CDRConstraintsEnum Setting { get; set; }
+
+		/// <summary>Loads the first constraint that meets <paramref name="criteria"/>.</summary>
+		public Result Load(DBOperativeCollection criteria)
+		{
+			System.Data.DataRow row = DataStore.Current.Select("Constraint", criteria).FirstOrDefault();
+			if (row == null) { Clear(); return Result.NoDataFound; }
+			ConstraintKey = Converter.CastToInt(row["ConstraintKey"]);
+			return LoadByKey();
+		}
+	}
+}
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A licence category (table LicenseCategory, keyed by its code).</summary>
+	public class LicenseCategory : Component, ILicenseCategory
+	{
+		public string Code { get; set; }
+		public string Description { get; set; }
+		public string DPDescription { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		protected override string KeyProperty { get { return "Code"; } }
+
+		public Result Add(int licenseTypeKey) { throw new NotImplementedException("LicenseCategory.Add"); }
+		public Result Update(int licenseTypeKey) { throw new NotImplementedException("LicenseCategory.Update"); }
+		public Result Delete() { throw new NotImplementedException("LicenseCategory.Delete"); }
 	}
 }

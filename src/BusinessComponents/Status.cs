@@ -111,3 +111,55 @@ namespace Welririx.CDR.BusinessLicense
 		LicenseType
 	}
 }
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A status code (table StatusCode, keyed by its code).</summary>
+	public class StatusCode : Component, IStatusCode
+	{
+		public string Code { get; set; }
+		public string Description { get; set; }
+		protected override string KeyProperty { get { return "Code"; } }
+	}
+
+	/// <summary>A status code allowed for a licence type (table StatusCodeLink).</summary>
+	public class StatusCodeLink : Component, IStatusCodeLink
+	{
+		public int StatusCodeLinkKey { get; set; } = 1;
+		public ILicenseType LicenseTypeKey { get; set; }
+		public IStatusCode StatusCode { get; set; }
+	}
+
+	public class StatusCodeLinkCollection : ComponentCollection<StatusCodeLink>, IStatusCodeLinkCollection
+	{
+		public int LicenseTypeKey { get { return ParentKeyInt; } set { ParentKey = value; } }
+		protected override string ParentColumn { get { return "LicenseTypeKey"; } }
+	}
+
+	/// <summary>A change of status and milestone of a licence or an endorsement (table StatusLog).</summary>
+	public class StatusLog : Component, IStatusLog
+	{
+		public int StatusLogKey { get; set; } = 1;
+		public ILicenseApplication License { get; set; }
+		public IEndorsement Endorsement { get; set; }
+		public ILicenseProcessState ProcessState { get; set; }
+		public IStatusCode BusinessLicenseStatus { get; set; }
+		public DateTime LogDateTime { get; set; }
+		public string UserName { get; set; }
+		public string Comments { get; set; }
+	}
+
+	/// <summary>A milestone of a licence type (table LicenseProcessState).</summary>
+	public class LicenseProcessState : Component, ILicenseProcessState
+	{
+		public int ProcessStateKey { get; set; } = 1;
+		public string Code { get; set; }
+		public string Comments { get; set; }
+		public ILicenseType LicenseType { get; set; }
+		public IStatusCode BusinessLicenseStatus { get; set; }
+		public bool IsInitialProcessState { get; set; }
+		public bool IsCompletedProcessState { get; set; }
+		public bool IsUsedForEndorsement { get; set; }
+		public IProcessStateStatusCheckCollection ProcessStateStatusChecks { get; private set; }
+	}
+}

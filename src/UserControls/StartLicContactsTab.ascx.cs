@@ -60,6 +60,9 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.UI.Web.Controls.GridColumn ColEffective;
         protected Welririx.UI.Web.Controls.GridColumn ColExpire;
 		protected Welririx.UI.Web.Controls.GridColumn ColContactKey;
+		protected Welririx.UI.Web.Controls.GridColumn ColRespAccountHolder;
+		protected Welririx.UI.Web.Controls.CheckBox cbRespAccountHolder;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbApplicantType;
 
 
 		private void Page_Load(object sender, System.EventArgs e)
@@ -81,6 +84,19 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gLicApplicantGrid.Bind = "LicenseApplication.LicenseContacts";
+			this.ColAPLKey.Bind = "ApplicantKey";
+			this.ColApplicantType.Bind = "ContactType";
+			this.ColCapacity.Bind = "Capacity.Code";
+			this.ColFirstName.Bind = "Contact.FirstName";
+			this.ColLastName.Bind = "Contact.LastName";
+			this.ColContractor.Bind = "Contact.ContractorId";
+			this.ColContactKey.Bind = "Contact.ContactKey";
+			this.ColRespAccountHolder.Bind = "IsRespAccountHolder";
+			this.cbRespAccountHolder.Bind = "Licensee.IsRespAccountHolder";
+			this.ddbApplicantType.Bind = "Licensee.ContactType";
+			this.ddbApplicantType.AddItem(new Welririx.UI.Web.Controls.DropDownItem { Value = "", Text = "---" });
+			this.ddbApplicantType.AddItem(new Welririx.UI.Web.Controls.DropDownItem { Value = "AssocLicensee", Text = "AssocLicensee" });
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

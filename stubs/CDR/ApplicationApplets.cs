@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
@@ -30,10 +31,43 @@ namespace Welririx.CDR
 
 		/// <summary>Replaces the child applet of the user-control container <paramref name="containerId"/>.</summary>
 		protected Result ChangeContainerChild(string containerId, EventDelegate callback, string moniker, string bind, bool isAsync, params object[] args) { throw new NotImplementedException("ApplicationAppletBase.ChangeContainerChild"); }
-		protected Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType applicationType, string checkBoxId) { throw new NotImplementedException("ApplicationAppletBase.SetRespAccountHolderCheckBoxProperties"); }
-		protected Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType applicationType, ICommonApplicant applicant, string checkBoxId, bool hasTypeChanged) { throw new NotImplementedException("ApplicationAppletBase.SetRespAccountHolderCheckBoxProperties"); }
-		protected Result ShowHideRespAccountHolderGridColumn(string gridId, ICommonApplicationType applicationType, string title, string columnId) { throw new NotImplementedException("ApplicationAppletBase.ShowHideRespAccountHolderGridColumn"); }
-		protected Result ShowHideRespAccountHolderGridColumn(GridState grid, ICommonApplicationType applicationType, string title, string columnId) { throw new NotImplementedException("ApplicationAppletBase.ShowHideRespAccountHolderGridColumn"); }
+		/// <summary>The responsible account holder is a billing role: shown with the CDR Billing product, for an application type that invoices one.</summary>
+		protected bool UsesRespAccountHolder(ICommonApplicationType applicationType)
+		{
+			return HasCDRBillingLicense && applicationType != null && applicationType.RespAccountHolder != CDRRespAccountHolder.ACDRRespAccountHolder_CM_None;
+		}
+
+		protected Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType applicationType, string checkBoxId)
+		{
+			return SetControlAttribute(checkBoxId, "Visible", UsesRespAccountHolder(applicationType));
+		}
+
+		/// <summary>Shows the checkbox (checked as the applicant is) when the application type uses a responsible account holder.</summary>
+		protected Result SetRespAccountHolderCheckBoxProperties(ICommonApplicationType applicationType, ICommonApplicant applicant, string checkBoxId, bool hasTypeChanged)
+		{
+			bool show = UsesRespAccountHolder(applicationType);
+			if (!show && applicant != null) applicant.IsRespAccountHolder = false;
+			Result r = SetControlAttribute(checkBoxId, "Visible", show);
+			if (show && applicant != null) r += SetControlValue(checkBoxId, applicant.IsRespAccountHolder);
+			return r;
+		}
+
+		protected Result ShowHideRespAccountHolderGridColumn(string gridId, ICommonApplicationType applicationType, string title, string columnId)
+		{
+			Grid grid = FindControl(gridId) as Grid;
+			return grid == null ? Result.Success : ShowHideRespAccountHolderGridColumn(grid.State, applicationType, title, columnId);
+		}
+
+		protected Result ShowHideRespAccountHolderGridColumn(GridState grid, ICommonApplicationType applicationType, string title, string columnId)
+		{
+			GridColumn column = grid.Columns.FirstOrDefault(c => c.ID == columnId);
+			if (column != null)
+			{
+				column.Visible = UsesRespAccountHolder(applicationType);
+				if (!string.IsNullOrEmpty(title)) column.Text = title;
+			}
+			return Result.Success;
+		}
 		/// <summary>Whether moving fee transactions to another billing account needs a supervisor's approval.</summary>
 		protected bool TransferRequiresApproval() { throw new NotImplementedException("ApplicationAppletBase.TransferRequiresApproval"); }
 		/// <summary>Sets the application's billing account from its responsible account holder or site.</summary>
@@ -58,9 +92,36 @@ namespace Welririx.CDR
 
 		protected virtual Result HasResponsibleAccountHolderChanged(ref bool changed) { throw new NotImplementedException("CDRStartApplicationAppletBase.HasResponsibleAccountHolderChanged"); }
 		protected Result SetCurrentTab(string tabPane, string tabPage) { return Page.AddCommand(new CmdSetCurrentTab(tabPane, tabPage)); }
-		protected Result ReturnToHomePage() { throw new NotImplementedException("CDRStartApplicationAppletBase.ReturnToHomePage"); }
-		protected Result DeleteApplicant(IComponentCollection applicants, string gridId) { throw new NotImplementedException("CDRStartApplicationAppletBase.DeleteApplicant"); }
-		protected Result ResetAccountHolder(ICommonApplication application, string primaryApplicantId) { throw new NotImplementedException("CDRStartApplicationAppletBase.ResetAccountHolder"); }
+		/// <summary>Leaves the start page for the user's home page: the applet closes.</summary>
+		protected Result ReturnToHomePage() { return CloseView(); }
+
+		/// <summary>Removes the applicants whose rows the user deleted in the grid <paramref name="gridId"/>.</summary>
+		protected Result DeleteApplicant(IComponentCollection applicants, string gridId)
+		{
+			GridState grid = GetControlValue(gridId) as GridState;
+			if (grid == null) return Result.NoDataFound;
+			Result r = Result.Success;
+			foreach (object key in grid.DeletedKeys)
+				foreach (IComponent applicant in ((IEnumerable)applicants).Cast<IComponent>().Where(a => Equals(Convert.ToString(a.PrimaryKey), Convert.ToString(key))).ToList())
+					r += applicants.Remove(applicant);
+			grid.AcceptEdits();
+			return r;
+		}
+
+		/// <summary>Empties the primary applicant (and the contact entry that shows it) when the application has none.</summary>
+		protected Result ResetAccountHolder(ICommonApplication application, string primaryApplicantId)
+		{
+			ICommonApplicant primary = CompList.GetById(primaryApplicantId) as ICommonApplicant;
+			Result r = Result.Success;
+			if (primary != null)
+			{
+				r += primary.Clear();
+				primary.IsPrimary = true;
+			}
+			VisualDelegate contact = FindChild("Welririx.Resources.ContactControlApplet");
+			if (contact != null) r += CallChildApplet(contact, "LoadContact", 0);
+			return r;
+		}
 	}
 
 	/// <summary>Base of an application viewer.</summary>
@@ -147,7 +208,25 @@ namespace Welririx.CDR
 		protected Result CloseAndCancel() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CloseAndCancel"); }
 		protected string GetConfirmApplicantChangeWindowTitle(long code) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetConfirmApplicantChangeWindowTitle"); }
 		protected string GetValidationMessage(ICommonApplication application, Result result) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetValidationMessage"); }
-		protected Result ApplicantEditSave(bool edit) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ApplicantEditSave"); }
+		/// <summary>
+		/// Saves the applicant into the application's applicants (replacing the one of its key when
+		/// <paramref name="edit"/>), hands it to the caller's SetParentValues and closes.
+		/// </summary>
+		protected Result ApplicantEditSave(bool edit)
+		{
+			ICommonApplication application = CompList.GetById(ApplicationComponentId) as ICommonApplication;
+			ICommonApplicant applicant = CompList.GetById(ApplicantComponentId) as ICommonApplicant;
+			if (application == null || applicant == null) return new Result(ResultCodesApplet.NULLComponent, ResultSeverity.Error, "No application or applicant to save");
+			Result r = Result.Success;
+			if (edit) r += application.ContactLinks.RemoveByKey(applicant.PrimaryKey);
+			if (applicant.IsPrimary)
+				foreach (ICommonApplicant other in ((IEnumerable)application.ContactLinks).Cast<ICommonApplicant>()) other.IsPrimary = false;
+			applicant.CommonApplication = application;
+			r += application.ContactLinks.Add(applicant);
+			if (!r.IsSuccess) return r;
+			if (SetParentValues != null) r += SetParentValues(applicant);
+			return r + CloseModalView(true, applicant);
+		}
 		protected Result ValidateContact() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ValidateContact"); }
 		protected Result ValidateApplicant(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ValidateApplicant"); }
 		protected Result DeleteApplicants(IComponentCollection applicants, string gridId) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.DeleteApplicants"); }
@@ -188,6 +267,17 @@ namespace Welririx.CDR
 		public CopyEnhancedCompDetails(ChildVisualApplet applet) { this.applet = applet; }
 
 		/// <summary>Copies the details of <paramref name="source"/> to <paramref name="target"/>; <typeparamref name="T"/> is the detail-type collection.</summary>
-		public Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy) { throw new NotImplementedException("CopyEnhancedCompDetails.CopyStartDetails"); }
+		public Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy)
+		{
+			Result r = Result.Success;
+			foreach (Component detail in ((IEnumerable)source).Cast<Component>())
+			{
+				Component copied = (Component)Activator.CreateInstance(detail.GetType());
+				r += copied.CopyFields(detail, false, false);
+				if (copy) foreach (DictionaryEntry e in detail.Children) copied.Children.Add((IComponent)e.Value);
+				r += target.Add(copied);
+			}
+			return r;
+		}
 	}
 }

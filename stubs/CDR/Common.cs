@@ -133,6 +133,34 @@ namespace Welririx.CDR
 		Paid
 	}
 
+	/// <summary>The agency's setup of a CDR product (table TemplateSetup, keyed by the product family).</summary>
+	public class TemplateSetup : Component, ITemplateSetup
+	{
+		public CDRProductFamily CDRProductFamily { get; set; }
+		public ApplicationSiteOption PropertyOption { get; set; }
+		public bool ShowAsset { get; set; }
+		public CDRStartTab StartTab { get; set; }
+		public bool IsAutomaticConfirmationOn { get; set; }
+	}
+
+	/// <summary>The CDR application record behind a module's application (table Application).</summary>
+	public class Application : Component, IApplication
+	{
+		public int ApplicationKey { get; set; } = 1;
+		public CDRProductFamily CDRProductFamily { get; set; }
+		public int Account { get; set; } = 1;
+		public decimal TotalUnpaidFees { get { throw new NotImplementedException("Application.TotalUnpaidFees"); } }
+		public decimal TotalOverpayments { get { throw new NotImplementedException("Application.TotalOverpayments"); } }
+		public IFeeCollection Fees { get; private set; }
+		public IFeePaymentCollection FeePayments { get; private set; }
+		public IApplicationAttachmentCollection ApplicationAttachments { get; private set; }
+		public Result GroupAddAttachments(IApplication source) { throw new NotImplementedException("Application.GroupAddAttachments"); }
+		public Result LoadFeeTransactionsBilling(ref DataTable transactions) { throw new NotImplementedException("Application.LoadFeeTransactionsBilling"); }
+	}
+
+	/// <summary>A priority code.</summary>
+	public class Priority : ComponentCode, IPriority { }
+
 	public static class ApplicationConstants
 	{
 		/// <summary>The key of no record: real keys are greater.</summary>

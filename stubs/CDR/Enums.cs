@@ -17,7 +17,8 @@ namespace Welririx.CDR
 		MANDATORY = 2,
 		// visible, not editable
 		Disabled = 3,
-		VisibleDisabled = 3,
+		// no setting: the field is shown as the page has it
+		VisibleDisabled = 7,
 		// read only
 		ReadOnly = 4,
 		READONLY = 4,

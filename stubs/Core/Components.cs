@@ -64,32 +64,12 @@ namespace Welririx.Core.Business
 		UpdateEvenIfClean = 1
 	}
 
-	/// <summary>Base of the business components: loads, saves and deletes its own fields, and keeps the agency's child components.</summary>
-	public abstract class Component : IComponent
+	/// <summary>The platform's name of a component class whose class name differs from it.</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class MonikerAttribute : Attribute
 	{
-		/// <summary>The agency's child components (enhanced components), as DictionaryEntry items.</summary>
-		public ComponentList Children { get; private set; }
-
-		protected Component() { Children = new ComponentList(null); }
-
-		public virtual object PrimaryKey { get { throw new NotImplementedException("Component.PrimaryKey"); } set { throw new NotImplementedException("Component.PrimaryKey"); } }
-		public virtual bool IsLoaded { get { throw new NotImplementedException("Component.IsLoaded"); } }
-		public virtual bool ProcessCollectionsRecursively { get; set; }
-		public virtual bool AutoLoad { get; set; }
-		public virtual Result Load() { throw new NotImplementedException("Component.Load"); }
-		public virtual Result Clear() { throw new NotImplementedException("Component.Clear"); }
-		public virtual Result LoadByKey() { throw new NotImplementedException("Component.LoadByKey"); }
-		public virtual Result LoadByID() { throw new NotImplementedException("Component.LoadByID"); }
-		public virtual Result Update() { throw new NotImplementedException("Component.Update"); }
-		/// <summary>No data miners are set up: nothing to run.</summary>
-		public virtual Result ProcessesDataMiners(string eventName, string category) { return Result.Success; }
-		public virtual Result BeginTransaction(string name) { throw new NotImplementedException("Component.BeginTransaction"); }
-		public virtual Result CommitTransaction(string name) { throw new NotImplementedException("Component.CommitTransaction"); }
-		public virtual Result RollBackTransaction(string name) { throw new NotImplementedException("Component.RollBackTransaction"); }
-		public virtual Result RemoveAgencyChildren() { throw new NotImplementedException("Component.RemoveAgencyChildren"); }
-
-		/// <summary>Whether a date holds no value (the platform's null date).</summary>
-		public static bool IsEmptyValue(DateTime value) { return value == NullDefault.DateTimeDefault; }
+		public MonikerAttribute(string name) { Name = name; }
+		public string Name { get; private set; }
 	}
 
 	/// <summary>The components an applet works on, by id. Enumerated directly it gives DictionaryEntry items (id, component).</summary>

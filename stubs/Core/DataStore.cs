@@ -77,18 +77,34 @@ namespace Welririx.Core.Data
 			return current[field];
 		}
 
-		DataRow Follow(DataRow row, string table)
+		/// <summary>
+		/// The row that the segment <paramref name="segment"/> of a field path leads to from <paramref name="row"/>:
+		/// through a relation of the schema whose child column is the segment (or the segment plus "Key"),
+		/// else to the table of that name through its key column, else through a column "XKey" to table X.
+		/// </summary>
+		DataRow Follow(DataRow row, string segment)
 		{
-			DataTable other = Data.Tables[table];
-			if (other == null)
-				throw new NotImplementedException("DataStore.FieldValue: no link from " + row.Table.TableName + " to " + table);
-			string key = KeyColumn(other);
+			foreach (DataRelation rel in row.Table.ParentRelations)
+			{
+				string col = rel.ChildColumns[0].ColumnName;
+				if (col == segment || col == segment + "Key")
+				{
+					object v = row[col];
+					return v == DBNull.Value ? null : rel.ParentTable.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && r[rel.ParentColumns[0]].Equals(v));
+				}
+			}
+			DataTable other = Data.Tables[segment];
+			string key;
+			if (other != null) key = KeyColumn(other);
+			else if (segment.EndsWith("Key") && row.Table.Columns.Contains(segment) && (other = Data.Tables[segment.Substring(0, segment.Length - 3)]) != null) key = segment;
+			else throw new NotImplementedException("DataStore.FieldValue: no link from " + row.Table.TableName + " to " + segment);
+			string otherKey = KeyColumn(other);
 			if (!row.Table.Columns.Contains(key)) return null;
-			object v = row[key];
-			return other.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && r[key].Equals(v));
+			object value = row[key];
+			return other.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && r[otherKey].Equals(value));
 		}
 
-		/// <summary>The next free key of a table (one above the largest).</summary>
+		/// <summary>The next free key of a table (one above the largest, at least 2: key 1 is the platform's empty key).</summary>
 		public int NextKey(string table)
 		{
 			DataTable t = Table(table);
@@ -96,7 +112,7 @@ namespace Welririx.Core.Data
 			int max = 0;
 			foreach (DataRow r in t.Rows)
 				if (r.RowState != DataRowState.Deleted && r[key] != DBNull.Value) max = Math.Max(max, Convert.ToInt32(r[key]));
-			return max + 1;
+			return Math.Max(max + 1, 2);
 		}
 	}
 }

@@ -17,6 +17,12 @@ namespace Welririx.Core
 		int HandlerKey { get; set; }
 	}
 
+	/// <summary>A handler formula (key 1: none set).</summary>
+	public class HandlerFormula : Welririx.Core.Business.Component, IHandlerFormula
+	{
+		public int HandlerKey { get; set; } = 1;
+	}
+
 	/// <summary>Result codes of the platform's number generator.</summary>
 	public enum Results : long
 	{
@@ -24,17 +30,55 @@ namespace Welririx.Core
 		NoDefaultNumberGenSetup = 1202
 	}
 
-	/// <summary>The module's local strings: texts by key (messages, titles, labels).</summary>
+	/// <summary>
+	/// The module's local strings: texts by key (messages, titles, labels), read from the module's strings
+	/// file (an embedded resource "*.strings" of a loaded assembly; one "key = text" a line, # starts a comment).
+	/// </summary>
 	public class LocalStrings
 	{
-		/// <summary>The text of <paramref name="id"/> for the module of <paramref name="owner"/> (an applet or its type).</summary>
-		public string LoadLocalString(string id, object owner) { throw new NotImplementedException("LocalStrings.LoadLocalString"); }
+		Dictionary<string, string> texts;
 
-		/// <summary>Sets <paramref name="text"/> to the text of <paramref name="id"/>, its {0}, {1}, ... filled from <paramref name="args"/>.</summary>
+		Dictionary<string, string> Texts
+		{
+			get
+			{
+				if (texts != null) return texts;
+				Dictionary<string, string> t = new Dictionary<string, string>(StringComparer.Ordinal);
+				foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					if (a.IsDynamic) continue;
+					foreach (string name in a.GetManifestResourceNames())
+					{
+						if (!name.EndsWith(".strings", StringComparison.Ordinal)) continue;
+						using (System.IO.StreamReader r = new System.IO.StreamReader(a.GetManifestResourceStream(name)))
+						{
+							string line;
+							while ((line = r.ReadLine()) != null)
+							{
+								int eq = line.IndexOf('=');
+								if (line.TrimStart().StartsWith("#") || eq < 0) continue;
+								t[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+							}
+						}
+					}
+				}
+				return texts = t;
+			}
+		}
+
+		/// <summary>The text of <paramref name="id"/> ("" when the module has none).</summary>
+		public string LoadLocalString(string id, object owner)
+		{
+			string text;
+			return Texts.TryGetValue(id ?? "", out text) ? text : "";
+		}
+
+		/// <summary>Sets <paramref name="text"/> to the text of <paramref name="id"/>, its {0}, {1}, ... filled from <paramref name="args"/>; NoDataFound when the module has none.</summary>
 		public Result LoadLocalString(ref string text, object owner, string id, params string[] args)
 		{
-			text = LoadLocalString(id, owner);
-			if (args != null && args.Length > 0) text = string.Format(CultureInfo.InvariantCulture, text, args);
+			string found;
+			if (!Texts.TryGetValue(id ?? "", out found)) return Result.NoDataFound;
+			text = args != null && args.Length > 0 ? string.Format(CultureInfo.InvariantCulture, found, args) : found;
 			return Result.Success;
 		}
 	}

@@ -36,13 +36,42 @@ namespace Welririx.Core
 		public bool HaveAccRight(string path, string otherPath) { return HaveAccRight(path) && HaveAccRight(otherPath); }
 
 		public bool HasAccess(IList<string> parts) { return HaveAccRight(string.Join("/", parts)); }
-		public bool HasAccess(int accessId) { throw new NotImplementedException("User.HasAccess(int)"); }
+		public bool HasAccess(int accessId)
+		{
+			string path;
+			return accessPaths.TryGetValue(accessId, out path) && HaveAccRight(path);
+		}
+
+		/// <summary>The access items met so far: each access path gets an id when first asked for.</summary>
+		static readonly Dictionary<int, string> accessPaths = new Dictionary<int, string>();
 
 		/// <summary>The id of the access item of <paramref name="path"/>.</summary>
-		public int GetAccessId(string path, out Result result) { throw new NotImplementedException("User.GetAccessId"); }
+		public int GetAccessId(string path, out Result result)
+		{
+			result = Result.Success;
+			string p = (path ?? "").Trim('/');
+			foreach (KeyValuePair<int, string> e in accessPaths)
+				if (string.Equals(e.Value, p, StringComparison.OrdinalIgnoreCase)) return e.Key;
+			int id = accessPaths.Count + 2;
+			accessPaths[id] = p;
+			return id;
+		}
+
 		/// <summary>The parts of the path of the access item <paramref name="accessId"/>.</summary>
-		public Result GetAccessPath(int accessId, out IList<string> parts) { throw new NotImplementedException("User.GetAccessPath"); }
-		public Result GetAccPath(int accessId, ref string path) { throw new NotImplementedException("User.GetAccPath"); }
+		public Result GetAccessPath(int accessId, out IList<string> parts)
+		{
+			string path;
+			parts = accessPaths.TryGetValue(accessId, out path) ? path.Split('/') : new string[0];
+			return parts.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
+
+		public Result GetAccPath(int accessId, ref string path)
+		{
+			string p;
+			if (!accessPaths.TryGetValue(accessId, out p)) return Result.NoDataFound;
+			path = p;
+			return Result.Success;
+		}
 
 		/// <summary>The maker's product licences: not purchased here.</summary>
 		public bool HasPurchasedServerLicense(string product) { return purchased.Contains(product); }

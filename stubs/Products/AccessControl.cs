@@ -25,6 +25,11 @@ namespace Welririx.Core.AccessControl
 		int AccessId { get; set; }
 	}
 
+	public class AccessItem : Component, IAccessItem
+	{
+		public int AccessId { get; set; } = 1;
+	}
+
 	public interface IAccessUserBase : IComponent
 	{
 		string UserName { get; set; }

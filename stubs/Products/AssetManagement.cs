@@ -11,6 +11,12 @@ namespace Welririx.AssetManagement
 	}
 
 	public interface IAsset : IBaseAsset { }
+
+	/// <summary>An asset (table Asset).</summary>
+	public class Asset : Component, IAsset
+	{
+		public int AssetKey { get; set; } = 1;
+	}
 }
 
 namespace Welririx.AssetManagement.Building
@@ -25,5 +31,15 @@ namespace Welririx.AssetManagement.Building
 	public interface IRoomDetail : IComponent
 	{
 		int RoomDetailKey { get; set; }
+	}
+
+	public class FloorDetail : Component, IFloorDetail
+	{
+		public int FloorDetailKey { get; set; } = 1;
+	}
+
+	public class RoomDetail : Component, IRoomDetail
+	{
+		public int RoomDetailKey { get; set; } = 1;
 	}
 }

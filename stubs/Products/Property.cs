@@ -54,8 +54,8 @@ namespace Welririx.Property
 		Result GetCurrentOwners(ArrayList contacts, int propertyKey, ref int primaryOwner);
 	}
 
-	/// <summary>The address entry control of a page.</summary>
-	public class AddressControl : System.Web.UI.WebControls.WebControl
+	/// <summary>The address entry control of a page: a container that holds the address entry applet.</summary>
+	public class AddressControl : Welririx.UI.Web.Controls.UserControlContainer
 	{
 		public enum ControlType
 		{
@@ -63,7 +63,46 @@ namespace Welririx.Property
 			DisplayOnly
 		}
 
-		public bool Required { get; set; }
+		public AddressControl() { AppletMoniker = "Welririx.Property.AddressFullApplet"; }
 		public ControlType Type { get; set; }
 	}
+
+	/// <summary>An address of the store (table Address); the platform names it Welririx.Property.Address, a name the product also gives a namespace.</summary>
+	[Moniker("Welririx.Property.Address")]
+	public class AddressRecord : Component, IAddress
+	{
+		protected override string TableName { get { return "Address"; } }
+		public int AddressKey { get; set; } = 1;
+		public string HouseNumber { get; set; }
+		public string StreetName { get; set; }
+		public string City { get; set; }
+		public IAddressParcelLinkCollection AddressParcelLinks { get; private set; }
+	}
+
+	/// <summary>A parcel of the store (table Parcel); the platform names it Welririx.Property.Parcel, a name the product also gives a namespace.</summary>
+	[Moniker("Welririx.Property.Parcel")]
+	public class ParcelRecord : Component, IParcel
+	{
+		protected override string TableName { get { return "Parcel"; } }
+		public int ParcelKey { get; set; } = 1;
+		public string ParcelID { get; set; }
+		public IAddressParcelLinkCollection AddressParcelLinks { get; private set; }
+	}
+
+	/// <summary>A property (development project) of the store (table PropertyInformation).</summary>
+	public class PropertyInformation : Component, IPropertyInformation
+	{
+		public int PropertyKey { get; set; } = 1;
+		public string PropertyID { get; set; }
+	}
+
+	public class AddressParcelLink : Component, IAddressParcelLink
+	{
+		public int AddressParcelLinkKey { get; set; } = 1;
+		public IAddress Address { get; set; }
+		public IParcel Parcel { get; set; }
+	}
+
+	/// <summary>The parcels of an address (or the addresses of a parcel).</summary>
+	public class AddressParcelLinkCollection : ComponentCollection<AddressParcelLink>, IAddressParcelLinkCollection { }
 }

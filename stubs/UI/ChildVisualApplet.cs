@@ -13,7 +13,7 @@ using Welririx.UI.Web.Events;
 
 namespace Welririx.UI.Web
 {
-	public class ChildVisualApplet : VisualApplet
+	public partial class ChildVisualApplet : VisualApplet
 	{
 		readonly List<string> pendingLoads = new List<string>();
 		ComponentList compList;
@@ -82,20 +82,25 @@ namespace Welririx.UI.Web
 		internal Result HandleEvent(string method, object[] args)
 		{
 			Result r = RetrieveStateSettings();
+			r += SyncFromPage();
 			r += AsResult(Shell.Invoke(this, method, args));
 			if (Shell.Stack.Contains(this)) SaveStateSettings(false);
 			return r;
 		}
 
-		internal void RunPendingLoads()
+		/// <summary>Platform side: the work an event leaves: loads of the views shown, continuations after child validation, tabs shown.</summary>
+		internal bool RunPendingLoads()
 		{
+			bool ran = false;
 			while (pendingLoads.Count > 0)
 			{
+				ran = true;
 				string id = pendingLoads[0];
 				pendingLoads.RemoveAt(0);
 				Result r = id == null ? InitialLoad() : InitialLoad(id);
 				if (!r.IsSuccess) Shell.Messages.Add("load: " + r);
 			}
+			return RunContinuations() | RunTabsShown() | ran;
 		}
 
 		static Result AsResult(object o) { return o as Result ?? Result.Success; }
@@ -108,12 +113,13 @@ namespace Welririx.UI.Web
 		public Control FindControl(string id) { return Shell.Find(View, id); }
 		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
 
+		/// <summary>The value of the control of that name in the open view, else the value posted under that name.</summary>
 		public object GetControlValue(string name)
 		{
 			Control c = FindControl(name);
 			if (c is Grid) return ((Grid)c).State;
-			if (VContext.ControlValues.ContainsKey(name)) return VContext.ControlValues[name];
-			return c is IValueControl ? ((IValueControl)c).Value : null;
+			if (c is IValueControl) return ((IValueControl)c).Value;
+			return VContext.ControlValues.ContainsKey(name) ? VContext.ControlValues[name] : null;
 		}
 
 		public T GetControlValue<T>(string name) { return Cast<T>(GetControlValue(name)); }
@@ -183,33 +189,29 @@ namespace Welririx.UI.Web
 			return Page.AddCommand(new CmdSetValidationMsg(name, message));
 		}
 
-		public Result SetControlAttribute(string name, string attribute, object value) { throw new NotImplementedException("ChildVisualApplet.SetControlAttribute"); }
 		/// <summary>Sets an attribute of the control through the client method <paramref name="method"/>.</summary>
 		public Result SetControlAttribute(string name, string attribute, string method, object value) { throw new NotImplementedException("ChildVisualApplet.SetControlAttribute"); }
-		/// <summary>Checks the required and typed controls of the page; false when one fails.</summary>
-		public bool ValidatePageControls() { throw new NotImplementedException("ChildVisualApplet.ValidatePageControls"); }
-		/// <summary>Sets a property of the applet's main component by its bind path.</summary>
-		public Result SetComponentProperty(string bind, object value) { throw new NotImplementedException("ChildVisualApplet.SetComponentProperty"); }
 		#endregion
 
 		#region Pages
-		public Result SetViewPage(string url) { return ShowView(url, false); }
-		public Result SetViewPage(string url, bool keep) { return ShowView(url, false); }
-		public Result OpenWindow(string url, int width, int height) { return ShowView(url, false); }
-		public Result OpenWindow(string url, int width, int height, string title) { Title = title; return ShowView(url, false); }
-		public Result OpenModalWindow(string url, int width, int height, string title) { Title = title; return ShowView(url, true); }
+		public Result SetViewPage(string url) { return ShowView(url, false, false, Title); }
+		public Result SetViewPage(string url, bool keep) { return ShowView(url, false, false, Title); }
+		public Result OpenWindow(string url, int width, int height) { return ShowView(url, false, true, Title); }
+		public Result OpenWindow(string url, int width, int height, string title) { return ShowView(url, false, true, title); }
+		public Result OpenModalWindow(string url, int width, int height, string title) { return ShowView(url, true, true, title); }
 
-		/// <summary>Shows the user control <paramref name="url"/> in the container <paramref name="containerId"/>.</summary>
-		public Result SwapView(string containerId, string url) { throw new NotImplementedException("ChildVisualApplet.SwapView"); }
-		/// <summary>Fills the tab page <paramref name="tabId"/> with the user control <paramref name="url"/>.</summary>
-		public Result FillTab(string tabId, string key, string url) { throw new NotImplementedException("ChildVisualApplet.FillTab"); }
-		public Result SetViewTabTitle(string title) { throw new NotImplementedException("ChildVisualApplet.SetViewTabTitle"); }
 		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
 		public Result ToChildApplets() { throw new NotImplementedException("ChildVisualApplet.ToChildApplets"); }
 
-		Result ShowView(string url, bool modal)
+		/// <summary>The windows this applet opened over its first view, the last on top.</summary>
+		readonly Stack<object[]> windows = new Stack<object[]>();
+
+		/// <summary>Shows the page or user control <paramref name="url"/>; a new window keeps the view it covers until it closes.</summary>
+		Result ShowView(string url, bool modal, bool newWindow, string title)
 		{
+			if (newWindow && View != null) windows.Push(new object[] { View, VContext.Page, IsModalWindow, Title });
 			IsModalWindow = modal;
+			Title = title;
 			View = Shell.LoadView(url);
 			Welririx.UI.Web.Controls.Page page = View as Welririx.UI.Web.Controls.Page;
 			if (page == null)
@@ -219,6 +221,7 @@ namespace Welririx.UI.Web
 			}
 			page.ViewPage = url;
 			VContext.Page = page;
+			ForgetSynced(View);
 			foreach (Control c in Shell.All(View))
 			{
 				IValueControl v = c as IValueControl;
@@ -226,9 +229,20 @@ namespace Welririx.UI.Web
 				if (VContext.ControlValues.ContainsKey(c.ID)) v.Value = VContext.ControlValues[c.ID];
 				VContext.ControlValues[c.ID] = v.Value;
 			}
-			if (!Shell.Stack.Contains(this)) Shell.Stack.Add(this);
+			if (!Shell.Stack.Contains(this) && !(ParentDelegate.Applet != null && ParentDelegate.Applet.ChildDelegates.Cast<VisualDelegate>().Any(d => d.Child == this)))
+				Shell.Stack.Add(this);
+			AttachChildren(View);
 			pendingLoads.Add(null);
 			return Result.Success;
+		}
+
+		/// <summary>Closes the window on top of this applet's first view; false when only that view is open.</summary>
+		internal bool CloseWindow()
+		{
+			if (windows.Count == 0) return false;
+			object[] w = windows.Pop();
+			View = (Control)w[0]; VContext.Page = (Welririx.UI.Web.Controls.Page)w[1]; IsModalWindow = (bool)w[2]; Title = (string)w[3];
+			return true;
 		}
 		#endregion
 
@@ -250,12 +264,6 @@ namespace Welririx.UI.Web
 			return null;
 		}
 
-		/// <summary>Creates the applet <paramref name="moniker"/> in the container <paramref name="containerId"/>, bound to the component property <paramref name="bind"/>.</summary>
-		public Result AddChildAppletEx(EventDelegate callback, string moniker, string containerId, string bind, params object[] args) { throw new NotImplementedException("ChildVisualApplet.AddChildAppletEx"); }
-		public Result RemoveChild(string appletId) { throw new NotImplementedException("ChildVisualApplet.RemoveChild"); }
-		public Result ValidateChildApplets() { throw new NotImplementedException("ChildVisualApplet.ValidateChildApplets"); }
-		public object GetDelegateProperty(VisualDelegate child, string property) { throw new NotImplementedException("ChildVisualApplet.GetDelegateProperty"); }
-		public Result SetDelegateProperty(VisualDelegate child, string property, object value) { throw new NotImplementedException("ChildVisualApplet.SetDelegateProperty"); }
 
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
 		{
@@ -265,8 +273,6 @@ namespace Welririx.UI.Web
 			return child.Start(args ?? new object[] { null });
 		}
 
-		/// <summary>Calls the public method <paramref name="method"/> of the child applet <paramref name="child"/>.</summary>
-		public Result CallChildApplet(VisualDelegate child, string method, params object[] args) { throw new NotImplementedException("ChildVisualApplet.CallChildApplet(VisualDelegate)"); }
 
 		public Result CallParentDelegate(string method, params object[] args)
 		{

@@ -2,7 +2,9 @@
 // page (focus, message boxes, validation messages, tabs, ...); the host prints them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Web.UI;
+using System.Web.UI.WebControls;
 using Welririx.Core;
 
 namespace Welririx.UI.Web.Controls
@@ -11,6 +13,14 @@ namespace Welririx.UI.Web.Controls
 	public abstract class Command
 	{
 		public override string ToString() { return GetType().Name; }
+		/// <summary>Does to the page's controls what the browser does; false when the command only shows something (it is printed).</summary>
+		internal virtual bool Apply(Page page) { return false; }
+
+		protected static bool Flag(object value)
+		{
+			object b;
+			return value is bool ? (bool)value : Shell.TryConvert(Convert.ToString(value), typeof(bool), out b) && (bool)b;
+		}
 	}
 
 	public class CommandCollection
@@ -54,6 +64,15 @@ namespace Welririx.UI.Web.Controls
 		public string TabPage { get; private set; }
 		public bool Show { get; private set; }
 		public CmdShowTab(string tabPane, string tabPage, bool show) { TabPane = tabPane; TabPage = tabPage; Show = show; }
+		internal override bool Apply(Page page)
+		{
+			TabPane pane = Shell.Find(page, TabPane) as TabPane;
+			Controls.TabPage tab = pane == null ? null : pane.Find(TabPage);
+			if (tab == null) return false;
+			tab.Visible = Show;
+			if (!Show && pane.Current == tab) pane.Current = pane.Pages.FirstOrDefault(p => p.Visible);
+			return true;
+		}
 		public override string ToString() { return (Show ? "show tab " : "hide tab ") + TabPane + "/" + TabPage; }
 	}
 
@@ -62,6 +81,14 @@ namespace Welririx.UI.Web.Controls
 		public string TabPane { get; private set; }
 		public string TabPage { get; private set; }
 		public CmdSetCurrentTab(string tabPane, string tabPage) { TabPane = tabPane; TabPage = tabPage; }
+		internal override bool Apply(Page page)
+		{
+			TabPane pane = Shell.Find(page, TabPane) as TabPane;
+			Controls.TabPage tab = pane == null ? null : pane.Find(TabPage);
+			if (tab == null) return false;
+			pane.Current = tab;
+			return true;
+		}
 		public override string ToString() { return "current tab " + TabPane + "/" + TabPage; }
 	}
 
@@ -88,6 +115,13 @@ namespace Welririx.UI.Web.Controls
 		public string ButtonId { get; private set; }
 		public bool Disabled { get; private set; }
 		public CmdSetInternalButtonDisabled(string buttonId, bool disabled) { ButtonId = buttonId; Disabled = disabled; }
+		internal override bool Apply(Page page)
+		{
+			WebControl c = Shell.Find(page, ButtonId) as WebControl;
+			if (c == null) return false;
+			c.Enabled = !Disabled;
+			return true;
+		}
 		public override string ToString() { return (Disabled ? "disable button " : "enable button ") + ButtonId; }
 	}
 
@@ -98,6 +132,20 @@ namespace Welririx.UI.Web.Controls
 		public string Attribute { get; private set; }
 		public object Value { get; private set; }
 		public CmdSetControlAttribute(string controlId, string attribute, object value) { ControlId = controlId; Attribute = attribute; Value = value; }
+		internal override bool Apply(Page page)
+		{
+			WebControl c = Shell.Find(page, ControlId) as WebControl;
+			if (c == null) return false;
+			switch ((Attribute ?? "").ToLowerInvariant())
+			{
+				case "visible": c.Visible = Flag(Value); return true;
+				case "enabled": c.Enabled = Flag(Value); return true;
+				case "disabled": c.Enabled = !Flag(Value); return true;
+				case "required": if (c is WelririxControl) { ((WelririxControl)c).Required = Flag(Value); return true; } return false;
+				case "checked": if (c is CheckBox) { ((CheckBox)c).Checked = Flag(Value); return true; } return false;
+			}
+			return false;
+		}
 		public override string ToString() { return "set " + ControlId + "." + Attribute + " = " + Value; }
 	}
 
@@ -113,6 +161,13 @@ namespace Welririx.UI.Web.Controls
 			ButtonId = buttonId; Internal = isInternal; Attribute = attribute; Value = value;
 		}
 		public override string ToString() { return "set button " + ButtonId + "." + Attribute + " = " + Value; }
+		internal override bool Apply(Page page)
+		{
+			WebControl c = Shell.Find(page, ButtonId) as WebControl;
+			if (c == null || !string.Equals(Attribute, "enabled", StringComparison.OrdinalIgnoreCase)) return false;
+			c.Enabled = Flag(Value);
+			return true;
+		}
 	}
 
 	/// <summary>Shows or hides one command (a MenuCommand) of an action button's menu.</summary>
@@ -144,6 +199,13 @@ namespace Welririx.UI.Web.Controls
 		public string Text { get; private set; }
 		public CmdRemoveDropDownSelection(string controlId) { ControlId = controlId; }
 		public CmdRemoveDropDownSelection(string controlId, string text) { ControlId = controlId; Text = text; }
+		internal override bool Apply(Page page)
+		{
+			DropDownBox box = Shell.Find(page, ControlId) as DropDownBox;
+			if (box == null) return false;
+			box.Items.RemoveAll(i => Text == null ? Equals(i.Value, Convert.ToString(box.Value)) : i.Text == Text);
+			return true;
+		}
 		public override string ToString() { return "remove drop-down selection " + (Text == null ? "" : "\"" + Text + "\" ") + "from " + ControlId; }
 	}
 

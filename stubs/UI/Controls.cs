@@ -27,10 +27,11 @@ namespace Welririx.UI.Web.Controls
 		public string ViewPage { get; set; }
 		public CommandCollection Commands { get; private set; }
 
+		/// <summary>Sends a command to the browser; what it does to a control of the page is done at once, the rest is printed.</summary>
 		public Result AddCommand(Command command)
 		{
 			Commands.Items.Add(command);
-			Shell.Messages.Add(command.ToString());
+			if (!command.Apply(this)) Shell.Messages.Add(command.ToString());
 			return Result.Success;
 		}
 		/// <summary>The applet the page belongs to.</summary>
@@ -46,10 +47,11 @@ namespace Welririx.UI.Web.Controls
 		public static void InitControlForInfoViewer(Control control) { throw new NotImplementedException("InfoViewerPage.InitControlForInfoViewer"); }
 	}
 
-	/// <summary>Base of the stand-in's controls: an ID, visibility, enabling, a bind and a text.</summary>
-	public class WelririxControl : WebControl
+	/// <summary>Base of the stand-in's controls: an ID, visibility, enabling, a bind and a text. Its client id is its ID (names are not decorated in this host).</summary>
+	public class WelririxControl : WebControl, ITextControl
 	{
 		public WelririxControl() : base(HtmlTextWriterTag.Span) { }
+		public override string ClientID { get { return ID; } }
 		public string Bind { get; set; }
 		public virtual string Text { get; set; }
 		public bool Required { get; set; }
@@ -113,10 +115,16 @@ namespace Welririx.UI.Web.Controls
 		public void AddAtBeginning(Button button) { Insert(0, button); }
 	}
 
+	/// <summary>A line of text made of labels; its text is theirs.</summary>
 	public class TextTemplate : WelririxControl
 	{
 		public TextTemplate() { Labels = new List<Label>(); }
 		public List<Label> Labels { get; private set; }
+		public override string Text
+		{
+			get { return string.Join(" ", Labels.Where(l => !string.IsNullOrEmpty(l.Text)).Select(l => l.Text)); }
+			set { }
+		}
 	}
 
 	public class MenuCommand : WelririxControl { }
@@ -139,14 +147,25 @@ namespace Welririx.UI.Web.Controls
 		public string Moniker { get; set; }
 		public string AppletId { get; set; }
 		public string Method { get; set; }
+		/// <summary>The applet method fired when the user selects the tab.</summary>
+		public string ClickRuleId { get; set; }
 		public Result LoadContent(string url) { throw new NotImplementedException("TabPage.LoadContent"); }
 	}
 
-	public class TabPane : WelririxControl
+	/// <summary>A tab pane; its value is the ID of the current tab page.</summary>
+	public class TabPane : WelririxControl, IValueControl
 	{
 		public TabPane() { Pages = new List<TabPage>(); }
 		public List<TabPage> Pages { get; private set; }
 		public TabPage Current { get; set; }
+		public object Value
+		{
+			get { return Current == null ? null : Current.ID; }
+			set { TabPage p = Find(Convert.ToString(value, CultureInfo.InvariantCulture)); if (p != null) Current = p; }
+		}
+
+		/// <summary>The tab page of that ID, tab id or title.</summary>
+		public TabPage Find(string tab) { return Pages.FirstOrDefault(p => p.ID == tab || p.TabId == tab || p.Title == tab); }
 	}
 
 	public class DropDownItem : WelririxControl
@@ -217,7 +236,7 @@ namespace Welririx.UI.Web.Controls
 	/// <summary>A box that shows a standard operating procedure.</summary>
 	public class SubProcessBox : WelririxControl
 	{
-		public string Inner { get; set; }
+		public string Inner { get { return Text; } set { Text = value; } }
 	}
 
 	public class GridMapCoordinatorControl : WelririxControl { }

@@ -44,7 +44,7 @@ namespace Welririx.UI.Web
 			ChildVisualApplet applet = CreateApplet(moniker);
 			Stack.Add(applet);
 			Result r = applet.Start(args);
-			RunPendingLoads();
+			Settle();
 			return r;
 		}
 
@@ -55,17 +55,45 @@ namespace Welririx.UI.Web
 			if (applet == null) throw new InvalidOperationException("No applet is open");
 			applet.VContext.SourceID = sourceId;
 			Result r = applet.HandleEvent(method, args);
-			RunPendingLoads();
+			Settle();
 			return r;
 		}
 
-		internal static void RunPendingLoads()
+		/// <summary>Closes the window on top: a window an applet opened over its view, else the active applet.</summary>
+		public static Result CloseWindow()
 		{
-			foreach (ChildVisualApplet a in Stack.ToList()) a.RunPendingLoads();
+			ChildVisualApplet applet = Active;
+			if (applet == null) throw new InvalidOperationException("No applet is open");
+			if (applet.CloseWindow()) return Result.Success;
+			Result r = applet.CloseView();
+			Settle();
+			return r;
+		}
+
+		/// <summary>Runs the work an action leaves (loads of the views shown, continuations, tabs shown), then shows the components' values on the pages.</summary>
+		internal static void Settle()
+		{
+			for (int pass = 0; pass < 20; pass++)
+			{
+				bool ran = false;
+				foreach (ChildVisualApplet a in Stack.ToList()) ran |= a.RunPendingLoads();
+				if (!ran) break;
+			}
+			foreach (ChildVisualApplet a in Stack.ToList()) a.SyncToPage();
 		}
 
 		/// <summary>The class of a full name, from the loaded assemblies or the module assembly its namespace names.</summary>
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
 		public static Type FindType(string fullName)
+		{
+			Type found;
+			lock (types)
+				if (!types.TryGetValue(fullName, out found)) types[fullName] = found = Search(fullName);
+			return found;
+		}
+
+		static Type Search(string fullName)
 		{
 			for (int pass = 0; pass < 2; pass++)
 			{
@@ -80,7 +108,9 @@ namespace Welririx.UI.Web
 					catch (System.IO.IOException) { }
 				}
 			}
-			return null;
+			return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(SafeTypes)
+				.FirstOrDefault(x => x.GetCustomAttributes(typeof(Welririx.Core.Business.MonikerAttribute), false)
+					.Cast<Welririx.Core.Business.MonikerAttribute>().Any(m => m.Name == fullName));
 		}
 
 		public static ChildVisualApplet CreateApplet(string moniker)
@@ -111,6 +141,13 @@ namespace Welririx.UI.Web
 		static bool TryBind(ParameterInfo[] ps, object[] args, out object[] call)
 		{
 			call = null;
+			// an event procedure that takes the event's values as one array
+			if (ps.Length == 1 && ps[0].ParameterType == typeof(object[]) && !ps[0].IsDefined(typeof(ParamArrayAttribute), false)
+				&& !(args.Length == 1 && (args[0] == null || args[0] is object[])))
+			{
+				call = new object[] { args };
+				return true;
+			}
 			bool hasParams = ps.Length > 0 && ps[ps.Length - 1].IsDefined(typeof(ParamArrayAttribute), false);
 			int fixedCount = hasParams ? ps.Length - 1 : ps.Length;
 			if (args.Length < fixedCount || (!hasParams && args.Length != ps.Length)) return false;

@@ -64,12 +64,15 @@ namespace Welririx.UI.Web
 		public string Moniker { get; internal set; }
 		public string AppletID { get; internal set; }
 		public string Bind { get; internal set; }
+		/// <summary>The embedded applet itself.</summary>
+		internal ChildVisualApplet Child { get; set; }
 	}
 
 	public class VisualDelegateCollection : CollectionBase
 	{
 		public VisualDelegate this[int index] { get { return (VisualDelegate)List[index]; } }
 		public int Add(VisualDelegate visualDelegate) { return List.Add(visualDelegate); }
+		public void Remove(VisualDelegate visualDelegate) { List.Remove(visualDelegate); }
 	}
 
 	/// <summary>Who opened an applet, and the method of the opener to call back when it closes.</summary>

@@ -709,7 +709,6 @@ namespace Welririx.CDR.BusinessLicense
             if (oLicApplicant != null)
             {
                 res += SetDelegateProperty(oLicApplicant, "IsLicensed", false);
-                res += CallChildApplet(oLicApplicant, "SetRequired", true);
             }
 
             // Show/Hide Responsible Account Holder column based on license category.

@@ -21,6 +21,8 @@ namespace Welririx.CDR.BusinessLicense
         protected TextTemplate Texttemplate4;
 		protected Button btCheckStatus;
 		protected TextTemplate ttTitle;
+		protected TextTemplate ttGroupAdd;
+		protected UserControlContainer uccBulkAddApplications;
 		protected HTMLComments HTMLComments1;
 		protected GroupBox GroupBox2;
 
@@ -46,6 +48,12 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ttTitle.Labels.Add(new Label { Text = "License application saved:" });
+			this.ttTitle.Labels.Add(new Label { InfoViewer = "LicApplicationViewerApplet" });
+			this.Texttemplate3.Labels.Add(new Label { Text = "Pay fees", InfoViewer = "LicenseFeePayApplet" });
+			this.Texttemplate4.Labels.Add(new Label { Text = "View license", InfoViewer = "LicApplicationViewerApplet" });
+			this.ttGroupAdd.Labels.Add(new Label { Text = "Group add", InfoViewer = "LicenseBulkAddApplet" });
+			this.ttGroupAdd.Labels.Add(new Label());
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

@@ -1,0 +1,37 @@
+using System;
+using Welririx.UI.Web.Controls;
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>
+	///		Details tab of the Start License page: the agency's detail pages are swapped into uccDetailSwap.
+	/// </summary>
+	public class StartLicDetailsTab : System.Web.UI.UserControl
+	{
+		protected UserControlContainer uccDetailSwap;
+
+		private void Page_Load(object sender, System.EventArgs e)
+		{
+		}
+
+		#region Web Form Designer generated code
+		override protected void OnInit(EventArgs e)
+		{
+			//
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
+			//
+			InitializeComponent();
+			base.OnInit(e);
+		}
+
+		/// <summary>
+		///		Required method for Designer support - do not modify
+		///		the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.Load += new System.EventHandler(this.Page_Load);
+		}
+		#endregion
+	}
+}

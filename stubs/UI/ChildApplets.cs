@@ -1,0 +1,384 @@
+// Stand-in of the Welririx platform (Welririx.UI.Web): the parts of the applet base that the page's
+// markup drives in ASP.NET — controls bound to the applet's components (a control's Bind is
+// "<component id in CompList>.<property path>"; a grid bound to a collection shows one row per item,
+// its columns bound to item properties), user controls swapped into containers and tab pages,
+// applets embedded in containers (a container's AppletMoniker and Bind) and their validation, and
+// the tabs the browser shows after a tab change.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web
+{
+	public partial class ChildVisualApplet
+	{
+		/// <summary>Per bound control: the component value last shown and the control value it gave (forgotten when the control is loaded anew).</summary>
+		readonly Dictionary<string, object[]> synced = new Dictionary<string, object[]>();
+
+		void ForgetSynced(Control view)
+		{
+			foreach (Control c in Shell.All(view))
+				if (c.ID != null) synced.Remove(c.ID);
+		}
+		readonly List<string> continuations = new List<string>();
+		readonly Dictionary<TabPane, TabPage> tabsShown = new Dictionary<TabPane, TabPage>();
+
+		/// <summary>The container this applet is shown in, when it is embedded in another applet's page.</summary>
+		internal UserControlContainer Container { get; set; }
+
+		#region Binding
+		/// <summary>The component a bind path starts from, and the rest of the path.</summary>
+		bool Resolve(string bind, out object root, out string path)
+		{
+			root = null; path = null;
+			if (string.IsNullOrEmpty(bind)) return false;
+			int dot = bind.IndexOf('.');
+			if (dot < 0) return false;
+			root = CompList.GetByID(bind.Substring(0, dot));
+			path = bind.Substring(dot + 1);
+			return root != null;
+		}
+
+		IEnumerable<WelririxControl> BoundControls()
+		{
+			return Shell.All(View).OfType<WelririxControl>().Where(c => c.ID != null && !string.IsNullOrEmpty(c.Bind) && !(c is GridColumn)).ToList();
+		}
+
+		/// <summary>Posted values that the user changed go into the bound component properties.</summary>
+		internal Result SyncFromPage()
+		{
+			Result r = Result.Success;
+			foreach (WelririxControl c in BoundControls())
+			{
+				object root; string path; object[] last;
+				if (c is Grid || !(c is IValueControl) || !Resolve(c.Bind, out root, out path)) continue;
+				object value = ((IValueControl)c).Value;
+				if (synced.TryGetValue(c.ID, out last) && Equals(last[1], value)) continue;
+				try
+				{
+					Bindings.SetPath(root, path, value);
+					synced[c.ID] = new[] { Bindings.GetPath(root, path), value };
+				}
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
+				{
+					r += SetValidationMessage(c.ID, "Invalid value");
+				}
+			}
+			return r;
+		}
+
+		/// <summary>Bound controls show the component values that changed; bound grids show their collection's items.</summary>
+		internal void SyncToPage()
+		{
+			foreach (WelririxControl c in BoundControls())
+			{
+				object root; string path; object[] last;
+				if (!Resolve(c.Bind, out root, out path)) continue;
+				object value = Bindings.GetPath(root, path);
+				Grid grid = c as Grid;
+				if (grid != null) { FillGrid(grid, value as IEnumerable); continue; }
+				if (!(c is IValueControl) || (synced.TryGetValue(c.ID, out last) && Equals(last[0], value))) continue;
+				SetControlValue(c.ID, Bindings.Display(value));
+				synced[c.ID] = new[] { value, ((IValueControl)c).Value };
+			}
+			foreach (VisualDelegate d in ChildDelegates) d.Child.SyncToPage();
+		}
+
+		/// <summary>One row per item, keyed by the primary column; the selection is kept.</summary>
+		static void FillGrid(Grid grid, IEnumerable items)
+		{
+			if (items == null) return;
+			GridState state = grid.State;
+			string[] selected = state.SelectedRows.Select(r => Convert.ToString(r.Key, CultureInfo.InvariantCulture)).ToArray();
+			state.ClearData();
+			GridColumn primary = state.PrimaryColumn;
+			foreach (object item in items)
+			{
+				GridState.GridRow row = state.AddRow(primary == null ? null : Bindings.GetPath(item, primary.Bind ?? primary.ID));
+				foreach (GridColumn col in grid.Columns)
+					if (!string.IsNullOrEmpty(col.Bind)) row.Cells[col].Value = Bindings.GetPath(item, col.Bind);
+			}
+			state.Select(selected.Where(k => state.Row(k) != null).ToArray());
+		}
+
+		/// <summary>Sets the component property that <paramref name="bind"/> names.</summary>
+		public Result SetComponentProperty(string bind, object value)
+		{
+			object root; string path;
+			if (!Resolve(bind, out root, out path)) return new Result(5, ResultSeverity.Error, "No component is bound to " + bind);
+			Bindings.SetPath(root, path, value);
+			return Result.Success;
+		}
+		#endregion
+
+		#region Page controls
+		/// <summary>Checks that the required controls that are shown and enabled hold a value; false when one fails.</summary>
+		public bool ValidatePageControls()
+		{
+			bool valid = true;
+			foreach (WelririxControl c in Shell.All(View).OfType<WelririxControl>())
+			{
+				if (!c.Required || !c.Visible || !c.Enabled || !(c is IValueControl) || c is Grid) continue;
+				object v = ((IValueControl)c).Value;
+				if (v == null || Convert.ToString(v, CultureInfo.InvariantCulture).Trim().Length == 0)
+				{
+					SetValidationMessage(c.ID, "Required");
+					valid = false;
+				}
+			}
+			return valid;
+		}
+
+		/// <summary>Sets an attribute ("Visible", "Enabled", "Required", "checked") of a control.</summary>
+		public Result SetControlAttribute(string name, string attribute, object value)
+		{
+			return Page.AddCommand(new CmdSetControlAttribute(name, attribute, value));
+		}
+
+		public Result SetViewTabTitle(string title)
+		{
+			Title = title;
+			return Result.Success;
+		}
+		#endregion
+
+		#region User controls
+		/// <summary>Shows the user control <paramref name="url"/> in the container <paramref name="containerId"/>.</summary>
+		public Result SwapView(string containerId, string url)
+		{
+			Control container = FindControl(containerId);
+			if (container == null) return new Result(6, ResultSeverity.Error, "The page has no container " + containerId);
+			LoadInto(container, url);
+			pendingLoads.Add(containerId);
+			return Result.Success;
+		}
+
+		/// <summary>Fills the tab page <paramref name="tabId"/> of the tab pane <paramref name="tabPaneId"/> with the user control <paramref name="url"/>.</summary>
+		public Result FillTab(string tabPaneId, string tabId, string url)
+		{
+			TabPane pane = FindControl(tabPaneId) as TabPane;
+			TabPage tab = pane == null ? FindControl(tabId) as TabPage : pane.Pages.FirstOrDefault(p => p.ID == tabId || p.TabId == tabId);
+			if (tab == null) return new Result(6, ResultSeverity.Error, "The page has no tab " + tabId);
+			LoadInto(tab, url);
+			pendingLoads.Add(pane != null ? pane.ID : tabId);
+			return Result.Success;
+		}
+
+		void LoadInto(Control container, string url)
+		{
+			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().Where(d => d.Child.Container != null && Shell.All(container).Contains(d.Child.Container)).ToList())
+				RemoveChild(d.AppletID);
+			container.Controls.Clear();
+			Control content = Shell.LoadView(url);
+			container.Controls.Add(content);
+			foreach (Control c in Shell.All(content))
+			{
+				IValueControl v = c as IValueControl;
+				if (c.ID != null) synced.Remove(c.ID);
+				if (v != null && c.ID != null && !(c is Grid)) VContext.ControlValues[c.ID] = v.Value;
+			}
+			AttachChildren(content);
+		}
+
+		/// <summary>The applets that the containers of a view name (what the markup declares) are created in them.</summary>
+		void AttachChildren(Control view)
+		{
+			foreach (UserControlContainer c in Shell.All(view).OfType<UserControlContainer>().ToList())
+				if (!string.IsNullOrEmpty(c.AppletMoniker) && string.IsNullOrEmpty(c.AppletId))
+					AddChildAppletEx(null, c.AppletMoniker, c.ID, c.Bind);
+		}
+
+		/// <summary>Shows a contained applet's user control in its container.</summary>
+		protected Result ShowInContainer(string url)
+		{
+			if (Container == null) return new Result(6, ResultSeverity.Error, GetType().Name + " is not in a container");
+			Container.Controls.Clear();
+			View = Shell.LoadView(url);
+			ForgetSynced(View);
+			Container.Controls.Add(View);
+			pendingLoads.Add(null);
+			return Result.Success;
+		}
+		#endregion
+
+		#region Embedded applets
+		/// <summary>Creates the applet <paramref name="moniker"/> in the container <paramref name="containerId"/>, bound to the component property <paramref name="bind"/>; it starts by InitViewEx(args, container).</summary>
+		public Result AddChildAppletEx(EventDelegate callback, string moniker, string containerId, string bind, params object[] args)
+		{
+			UserControlContainer container = FindControl(containerId) as UserControlContainer;
+			if (container == null) return new Result(6, ResultSeverity.Error, "The page has no container " + containerId);
+			ChildVisualApplet child = Shell.CreateApplet(moniker);
+			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
+			child.Container = container;
+			VisualDelegate d = new VisualDelegate { Moniker = moniker, AppletID = moniker + "_" + child.VContext.InstanceId, Bind = bind, Child = child };
+			ChildDelegates.Add(d);
+			container.AppletId = d.AppletID;
+			container.AppletMoniker = moniker;
+			object root; string path;
+			object bound = Resolve(bind, out root, out path) ? Bindings.GetPath(root, path) : null;
+			return child.SetDefaultValues() + (Shell.Invoke(child, "InitViewEx", new object[] { args ?? new object[0], container, bound }) as Result ?? Result.Success);
+		}
+
+		public Result RemoveChild(string appletId)
+		{
+			VisualDelegate d = ChildDelegates.Cast<VisualDelegate>().FirstOrDefault(x => x.AppletID == appletId);
+			if (d == null) return Result.NoDataFound;
+			d.Child.CleanUp();
+			ChildDelegates.Remove(d);
+			if (d.Child.Container != null)
+			{
+				d.Child.Container.Controls.Clear();
+				d.Child.Container.AppletId = null;
+			}
+			return Result.Success;
+		}
+
+		public object GetDelegateProperty(VisualDelegate child, string property)
+		{
+			PropertyInfo p = child.Child.GetType().GetProperty(property);
+			if (p == null) throw new MissingMemberException(child.Moniker, property);
+			return p.GetValue(child.Child);
+		}
+
+		public Result SetDelegateProperty(VisualDelegate child, string property, object value)
+		{
+			PropertyInfo p = child.Child.GetType().GetProperty(property);
+			if (p == null) throw new MissingMemberException(child.Moniker, property);
+			p.SetValue(child.Child, value);
+			return Result.Success;
+		}
+
+		/// <summary>Calls the public method <paramref name="method"/> of the embedded applet <paramref name="child"/>.</summary>
+		public Result CallChildApplet(VisualDelegate child, string method, params object[] args)
+		{
+			return Shell.Invoke(child.Child, method, args ?? new object[] { null }) as Result ?? Result.Success;
+		}
+
+		/// <summary>
+		/// Validates the embedded applets (their OnValidate). An applet whose pick changed (Information)
+		/// has its key written to the property its container binds; then, when this applet has a Continue
+		/// method, the action pauses (Warning) and the platform calls Continue with that applet as the source.
+		/// </summary>
+		public Result ValidateChildApplets()
+		{
+			Result r = Result.Success;
+			VisualDelegate changed = null;
+			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().ToList())
+			{
+				Result v = Shell.Invoke(d.Child, "OnValidate", new object[0]) as Result ?? Result.Success;
+				if (!v.IsSuccess) { r += v; continue; }
+				if (v.Severity == ResultSeverity.Information)
+				{
+					object root; string path;
+					if (Resolve(d.Bind, out root, out path)) Bindings.SetPath(root, path, GetDelegateProperty(d, "PrimaryKey"));
+					if (changed == null) changed = d;
+				}
+			}
+			if (!r.IsSuccess || changed == null || GetType().GetMethod("Continue", Type.EmptyTypes) == null) return r;
+			continuations.Add(changed.AppletID);
+			return new Result(0, ResultSeverity.Warning, changed.Moniker + " changed: continuing");
+		}
+
+		bool RunContinuations()
+		{
+			bool ran = false;
+			foreach (VisualDelegate d in ChildDelegates) ran |= d.Child.RunPendingLoads();
+			while (continuations.Count > 0)
+			{
+				ran = true;
+				VContext.SourceID = continuations[0];
+				continuations.RemoveAt(0);
+				Result r = Shell.Invoke(this, "Continue", new object[0]) as Result ?? Result.Success;
+				if (!r.IsSuccess) Shell.Messages.Add("result: " + r);
+			}
+			return ran;
+		}
+
+		/// <summary>A tab that became current is filled by its rule (when empty) and its select rule fires, as the browser does.</summary>
+		bool RunTabsShown()
+		{
+			bool ran = false;
+			foreach (TabPane pane in Shell.All(View).OfType<TabPane>().ToList())
+			{
+				TabPage current = pane.Current ?? pane.Pages.FirstOrDefault(p => p.Visible);
+				TabPage shown;
+				if (current == null || (tabsShown.TryGetValue(pane, out shown) && shown == current)) continue;
+				tabsShown[pane] = current;
+				ran = true;
+				if (!string.IsNullOrEmpty(current.Method) && current.Controls.Count == 0)
+					Report(Shell.Invoke(this, current.Method, new object[] { current.ID }));
+				if (!string.IsNullOrEmpty(current.ClickRuleId))
+					Report(Shell.Invoke(this, current.ClickRuleId, new object[0]));
+			}
+			return ran;
+		}
+
+		static void Report(object result)
+		{
+			Result r = result as Result;
+			if (r != null && !r.IsSuccess) Shell.Messages.Add("result: " + r);
+		}
+		#endregion
+	}
+
+	/// <summary>Reads and writes property paths ("LicenseType.LicenseType") of components.</summary>
+	public static class Bindings
+	{
+		/// <summary>The public property of that name, else one of the type's interfaces (an explicit implementation).</summary>
+		public static PropertyInfo FindProperty(Type type, string name)
+		{
+			PropertyInfo p = type.GetProperty(name);
+			if (p != null) return p;
+			foreach (Type i in type.GetInterfaces())
+				if ((p = i.GetProperty(name)) != null) return p;
+			return null;
+		}
+
+		/// <summary>The value at <paramref name="path"/>; a referenced component read through that is not loaded loads first (the platform's auto-load).</summary>
+		public static object GetPath(object target, string path)
+		{
+			string[] parts = path.Split('.');
+			for (int i = 0; i < parts.Length; i++)
+			{
+				if (target == null) return null;
+				PropertyInfo p = FindProperty(target.GetType(), parts[i]);
+				if (p == null) return null;
+				target = p.GetValue(target);
+				Component c = target as Component;
+				if (c != null && i < parts.Length - 1 && !c.IsLoaded && !c.IsStored && c.HasTable && !Component.IsEmptyKey(c.PrimaryKey) && !(c is ComponentCollectionBase))
+					c.LoadByKey();
+			}
+			return target;
+		}
+
+		public static void SetPath(object target, string path, object value)
+		{
+			string[] parts = path.Split('.');
+			for (int i = 0; i < parts.Length - 1 && target != null; i++)
+				target = GetPath(target, parts[i]);
+			if (target == null) return;
+			PropertyInfo p = FindProperty(target.GetType(), parts[parts.Length - 1]);
+			if (p == null) throw new ArgumentException(target.GetType().Name + " has no property " + parts[parts.Length - 1]);
+			if (p.PropertyType == typeof(string)) value = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
+			else value = Component.ConvertTo(value, p.PropertyType) ?? (p.PropertyType.IsValueType ? Activator.CreateInstance(p.PropertyType) : null);
+			if (p.PropertyType == typeof(DateTime) && (DateTime)value == default(DateTime)) value = NullDefault.DateTimeDefault;
+			p.SetValue(target, value);
+		}
+
+		/// <summary>How a control shows a component value: dates as dates (the null date as nothing), enumerations by name.</summary>
+		public static object Display(object value)
+		{
+			if (value is DateTime) return (DateTime)value == NullDefault.DateTimeDefault ? "" : ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+			if (value is Enum) return value.ToString();
+			return value;
+		}
+	}
+}
