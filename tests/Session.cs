@@ -30,6 +30,9 @@ namespace Welririx.CDR.BusinessLicense.Tests
 
 		public static Result Fire(string method, params object[] args) { return Shell.Fire(method, null, args); }
 
+		/// <summary>Types a value into a control of the open page, as the user does.</summary>
+		public static void Set(string control, object value) { Shell.Active.SetControlValue(control, value); }
+
 		public static GridState Grid(string id) { return ((Grid)Shell.Active.FindControl(id)).State; }
 	}
 }

@@ -29,6 +29,8 @@ namespace Welririx.UI.Web
 				if (c.ID != null) synced.Remove(c.ID);
 		}
 		readonly List<string> continuations = new List<string>();
+		/// <summary>Bound controls whose posted value did not fit their field.</summary>
+		readonly HashSet<string> invalidValues = new HashSet<string>();
 		readonly Dictionary<TabPane, TabPage> tabsShown = new Dictionary<TabPane, TabPage>();
 
 		/// <summary>The container this applet is shown in, when it is embedded in another applet's page.</summary>
@@ -66,10 +68,11 @@ namespace Welririx.UI.Web
 				{
 					Bindings.SetPath(root, path, value);
 					synced[c.ID] = new[] { Bindings.GetPath(root, path), value };
+					invalidValues.Remove(c.ID);
 				}
 				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
 				{
-					r += SetValidationMessage(c.ID, "Invalid value");
+					invalidValues.Add(c.ID);
 				}
 			}
 			return r;
@@ -120,21 +123,11 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Page controls
-		/// <summary>Checks that the required controls that are shown and enabled hold a value; false when one fails.</summary>
+		/// <summary>Checks the values posted into bound controls: false (with a message at each) when one could not be taken as the type its field has.</summary>
 		public bool ValidatePageControls()
 		{
-			bool valid = true;
-			foreach (WelririxControl c in Shell.All(View).OfType<WelririxControl>())
-			{
-				if (!c.Required || !c.Visible || !c.Enabled || !(c is IValueControl) || c is Grid) continue;
-				object v = ((IValueControl)c).Value;
-				if (v == null || Convert.ToString(v, CultureInfo.InvariantCulture).Trim().Length == 0)
-				{
-					SetValidationMessage(c.ID, "Required");
-					valid = false;
-				}
-			}
-			return valid;
+			foreach (string id in invalidValues) SetValidationMessage(id, "Invalid value");
+			return invalidValues.Count == 0;
 		}
 
 		/// <summary>Sets an attribute ("Visible", "Enabled", "Required", "checked") of a control.</summary>
