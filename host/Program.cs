@@ -27,6 +27,9 @@ namespace Welririx.Host
 actions, one a line:
   set <control> <value>                  type a value into a control
   pick <grid> <row key> [<row key> ...]  select grid rows
+  add <grid> <column>=<value> ...        add a grid row (column by ID or bind)
+  edit <grid> <row key> <column>=<value> ...  change cells of a grid row
+  delete <grid> <row key> [<row key> ...]     delete grid rows
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
   close                                  close the open window
   quit
@@ -64,9 +67,16 @@ arguments: plain words, ""quoted text"", null";
 				case "set":
 					return applet.SetControlValue(w[1], w.Count > 2 ? string.Join(" ", w.Skip(2)) : "");
 				case "pick":
-					Grid grid = applet.FindControl(w[1]) as Grid;
-					if (grid == null) throw new ArgumentException("no grid " + w[1]);
-					grid.State.Select(w.Skip(2).ToArray());
+					GridOf(applet, w[1]).Select(w.Skip(2).ToArray());
+					return Result.Success;
+				case "add":
+					GridOf(applet, w[1]).UserAdd(Cells(w.Skip(2)));
+					return Result.Success;
+				case "edit":
+					GridOf(applet, w[1]).UserEdit(w[2], Cells(w.Skip(3)));
+					return Result.Success;
+				case "delete":
+					GridOf(applet, w[1]).UserDelete(w.Skip(2).ToArray());
 					return Result.Success;
 				case "fire":
 					string source = w.Count > 2 && w[2].StartsWith("@") ? w[2].Substring(1) : null;
@@ -75,6 +85,18 @@ arguments: plain words, ""quoted text"", null";
 					return Shell.CloseWindow();
 			}
 			throw new ArgumentException("unknown action " + w[0] + "\n" + Usage);
+		}
+
+		static GridState GridOf(ChildVisualApplet applet, string id)
+		{
+			Grid grid = applet.FindControl(id) as Grid;
+			if (grid == null) throw new ArgumentException("no grid " + id);
+			return grid.State;
+		}
+
+		static Dictionary<string, string> Cells(IEnumerable<string> words)
+		{
+			return words.Select(x => x.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
 		}
 
 		static void Run(Func<Result> action)

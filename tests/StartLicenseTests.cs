@@ -12,6 +12,15 @@ namespace Welririx.CDR.BusinessLicense.Tests
 	{
 		static DataRow[] Rows(string table) { return DataStore.Current.Select(table, null); }
 
+		/// <summary>The rows of <paramref name="table"/> that belong to the licence of that number (other jobs' licences are in the data file too).</summary>
+		static DataRow[] RowsOf(string table, string number)
+		{
+			DataRow license = Rows("LicenseApplication").SingleOrDefault(r => (string)r["LicenseNumber"] == number);
+			return license == null ? new DataRow[0] : Rows(table).Where(r => Equals(r["LicenseKey"], license["LicenseKey"])).ToArray();
+		}
+
+		static bool Saved(string number) { return Rows("LicenseApplication").Any(r => (string)r["LicenseNumber"] == number); }
+
 		static string Text(string control) { return ((System.Web.UI.ITextControl)Shell.Active.FindControl(control)).Text; }
 
 		static bool Enabled(string control) { return ((System.Web.UI.WebControls.WebControl)Shell.Active.FindControl(control)).Enabled; }
@@ -49,19 +58,19 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnSaveClick");
 
 			Assert.Equal("License application saved: BL-00001", Text("ttTitle"));
-			DataRow license = Rows("LicenseApplication").Single();
-			Assert.Equal(new object[] { "BL-00001", 2, 2, "NEW", 101, 55, "Acme Bakery" },
-				new[] { license["LicenseNumber"], license["LicenseTypeKey"], license["ProcessStateKey"], license["BusinessLicenseStatus"], license["AddressKey"], license["LicenseeKey"], license["BusinessName"] });
-			Assert.Equal(new[] { 55, 57 }, Rows("LicenseContact").Select(r => (int)r["ContactKey"]).OrderBy(k => k));
-			Assert.Equal(201, Rows("AssociatedProperty").Single()["ParcelKey"]);
-			DataRow log = Rows("StatusLog").Single();
-			Assert.Equal(new object[] { license["LicenseKey"], 2, "NEW" }, new[] { log["LicenseKey"], log["ProcessStateKey"], log["BusinessLicenseStatus"] });
+			DataRow license = Rows("LicenseApplication").Single(r => (string)r["LicenseNumber"] == "BL-00001");
+			Assert.Equal(new object[] { 2, 2, "NEW", 101, 55, "Acme Bakery" },
+				new[] { license["LicenseTypeKey"], license["ProcessStateKey"], license["BusinessLicenseStatus"], license["AddressKey"], license["LicenseeKey"], license["BusinessName"] });
+			Assert.Equal(new[] { 55, 57 }, RowsOf("LicenseContact", "BL-00001").Select(r => (int)r["ContactKey"]).OrderBy(k => k));
+			Assert.Equal(201, RowsOf("AssociatedProperty", "BL-00001").Single()["ParcelKey"]);
+			DataRow log = RowsOf("StatusLog", "BL-00001").Single();
+			Assert.Equal(new object[] { 2, "NEW" }, new[] { log["ProcessStateKey"], log["BusinessLicenseStatus"] });
 
 			Session.Fire("NewAppSameInfo");
 			Session.Fire("OnValidateTabPage", "tpgApplJobDescription");
 			Session.Fire("OnSaveClick");
 			Assert.Equal("License application saved: BL-00002", Text("ttTitle"));
-			Assert.Equal(4, Rows("LicenseContact").Length);
+			Assert.Equal(2, RowsOf("LicenseContact", "BL-00002").Length);
 		}
 
 		[Fact]
@@ -86,7 +95,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.IsType<StartLicErrorsApplet>(Shell.Active);
 			GridState.GridRow error = Session.Grid("gdErrors").Rows.Single();
 			Assert.Equal(new object[] { "Constraint", "Business Name is required" }, new[] { error.Cells["colError"].Value, error.Cells["colDescription"].Value });
-			Assert.Empty(Rows("LicenseApplication"));
+			Assert.False(Saved("BL-00001"));
 		}
 
 		[Fact]
@@ -96,14 +105,15 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			SiteAndLicensee("102", "Cole");
 			Session.Set("ebBusinessName", "Corner Cafe");
 			Session.Fire("OnSaveClick");
-			Assert.Equal(2, Rows("LicenseDetail").Single()["LicenseDetailTypeKey"]);
-			Assert.Equal(4, Rows("LicenseApplication").Single()["ProcessStateKey"]);
+			Assert.Equal(2, RowsOf("LicenseDetail", "BL-00001").Single()["LicenseDetailTypeKey"]);
+			Assert.Equal(4, Rows("LicenseApplication").Single(r => (string)r["LicenseNumber"] == "BL-00001")["ProcessStateKey"]);
 		}
 
 		[Fact]
 		public void WithoutAnInitialMilestoneOrNumberSetupNothingIsSaved()
 		{
 			Session.Start("supervisor");
+			int licenses = Rows("LicenseApplication").Length, logs = Rows("StatusLog").Length;
 			Session.Open("BusinessLicenseApplet");
 			Session.Set("ebLicenseType", "CONTR");
 			Session.Fire("OnLicenseTypeChange");
@@ -111,13 +121,13 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Contains(Shell.Messages, m => m.Contains("License Create - Initial Milestone Failed: License type CONTR has no initial milestone"));
 
 			Shell.Messages.Clear();
-			Rows("NumberSetup").Single().Delete();
+			foreach (DataRow setup in Rows("NumberSetup")) setup.Delete();
 			Session.Set("ebLicenseType", "GENBUS");
 			Session.Fire("OnLicenseTypeChange");
 			Session.Fire("OnSaveClick");
 			Assert.Contains(Shell.Messages, m => m.Contains("License numbers are not set up"));
-			Assert.Empty(Rows("LicenseApplication"));
-			Assert.Empty(Rows("StatusLog"));
+			Assert.Equal(licenses, Rows("LicenseApplication").Length);
+			Assert.Equal(logs, Rows("StatusLog").Length);
 		}
 	}
 }

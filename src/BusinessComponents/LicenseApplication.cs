@@ -13,7 +13,7 @@ using Welririx.Property;
 
 namespace Welririx.CDR.BusinessLicense
 {
-	public class LicenseApplication : Component, ILicenseApplication
+	public partial class LicenseApplication : Component, ILicenseApplication
 	{
 		public int LicenseKey { get; set; } = 1;
 		public string LicenseNumber { get; set; }
@@ -61,6 +61,16 @@ namespace Welririx.CDR.BusinessLicense
 		public Welririx.CDR.ICommonApplicantCollection ContactLinks { get { return (Welririx.CDR.ICommonApplicantCollection)LicenseContacts; } }
 
 		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
+
+		/// <summary>Saves the licence's changes with its sites, applicants, endorsements and details.</summary>
+		public Result UpdateLicense()
+		{
+			Result r = BeginTransaction("UpdateLicense");
+			ProcessCollectionsRecursively = true;
+			Result step = Update();
+			if (!step.IsSuccess) { RollBackTransaction("UpdateLicense"); return step; }
+			return r + CommitTransaction("UpdateLicense");
+		}
 
 		/// <summary>Whether the licence is in the store: it counts as loaded when it is.</summary>
 		public Result CheckInDatabase()
@@ -211,24 +221,6 @@ namespace Welririx.CDR.BusinessLicense
 		}
 		#endregion
 
-		public Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly) { throw new NotImplementedException("LicenseApplication.CopySites"); }
-		public Result UpdateLicense() { throw new NotImplementedException("LicenseApplication.UpdateLicense"); }
-		public Result DeleteBusinessLicense() { throw new NotImplementedException("LicenseApplication.DeleteBusinessLicense"); }
-		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
-		public Result AddCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.AddCondition"); }
-		public Result UpdateCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.UpdateCondition"); }
-		public Result UpdateConditionWithNoNextState(ICondition condition) { throw new NotImplementedException("LicenseApplication.UpdateConditionWithNoNextState"); }
-		public Result DeleteCondition(ICondition condition) { throw new NotImplementedException("LicenseApplication.DeleteCondition"); }
-		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
-		public Result ProcessNextState() { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
-		public Result ProcessNextState(ISupervisorApproval approval) { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
-		public Result GetNextProcessState(out ILicenseProcessState nextState) { throw new NotImplementedException("LicenseApplication.GetNextProcessState"); }
-		public bool IsCurrentMilestoneValid() { throw new NotImplementedException("LicenseApplication.IsCurrentMilestoneValid"); }
-		public Result CheckLicenseStatus(bool showAll, ref DataTable status, ArrayList statusCodes) { throw new NotImplementedException("LicenseApplication.CheckLicenseStatus"); }
-		public Result UpdateProcessState(IStatusLog statusLog) { throw new NotImplementedException("LicenseApplication.UpdateProcessState"); }
-		public Result UpdateStatusMilestoneForMultipleApplications(ArrayList licenses, IStatusLog statusLog, bool mixedTypes) { throw new NotImplementedException("LicenseApplication.UpdateStatusMilestoneForMultipleApplications"); }
-		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
-		public Result LoadAPInfoByAddressKey(out Welririx.Core.Data.Paging.DataSetPager data) { throw new NotImplementedException("LicenseApplication.LoadAPInfoByAddressKey"); }
 	}
 
 	/// <summary>A list of licences.</summary>

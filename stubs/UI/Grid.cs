@@ -149,6 +149,37 @@ namespace Welririx.UI.Web.Controls
 
 		public Result ClearSelections() { selected.Clear(); return Result.Success; }
 
+		/// <summary>The user adds a row (what the grid's add line does): its cells by column ID or bind; it gets the next number as key.</summary>
+		public GridRow UserAdd(IDictionary<string, string> cells)
+		{
+			int key = rows.Select(r => r.Key).OfType<int>().DefaultIfEmpty(1).Max() + 1;
+			GridRow row = AddRow(key);
+			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = c.Value;
+			AddedRows.Add(row);
+			return row;
+		}
+
+		/// <summary>The user changes cells of a row.</summary>
+		public GridRow UserEdit(string key, IDictionary<string, string> cells)
+		{
+			GridRow row = RowOf(key);
+			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = c.Value;
+			if (!UpdatedRows.Contains(row) && !AddedRows.Contains(row)) UpdatedRows.Add(row);
+			return row;
+		}
+
+		/// <summary>The user deletes rows: their keys go to DeletedKeys.</summary>
+		public void UserDelete(params string[] keys)
+		{
+			foreach (string k in keys)
+			{
+				GridRow row = RowOf(k);
+				rows.Remove(row);
+				selected.Remove(k);
+				DeletedKeys.Add(row.Key);
+			}
+		}
+
 		public GridRow AddRow(object key)
 		{
 			GridRow r = new GridRow(this, key ?? rows.Count);
