@@ -80,7 +80,11 @@ arguments: plain words, ""quoted text"", null";
 					return Result.Success;
 				case "fire":
 					string source = w.Count > 2 && w[2].StartsWith("@") ? w[2].Substring(1) : null;
-					return Shell.Fire(w[1], source, w.Skip(source == null ? 2 : 3).Select(Arg).ToArray());
+					Result fired = Shell.Fire(w[1], source, w.Skip(source == null ? 2 : 3).Select(Arg).ToArray());
+					// the task scheduler stores the config of a task control that validated
+					if (w[1] == "OnValidate" && fired.IsSuccess && applet is Welririx.Core.BatchProcessing.ITaskApplet)
+						Console.WriteLine("TaskConfig: " + System.Text.RegularExpressions.Regex.Replace(((Welririx.Core.BatchProcessing.ITaskApplet)applet).TaskConfig, @">\s+<", "><"));
+					return fired;
 				case "close":
 					return Shell.CloseWindow();
 			}

@@ -71,3 +71,19 @@ namespace Welririx.CDR.BusinessLicense
 	{
 	}
 }
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A kind of inspection of a licence type (table InspectionType); its code is its ID.</summary>
+	public class InspectionType : Component, IInspectionType
+	{
+		public int InspectionTypeKey { get; set; } = 1;
+		public string Code { get; set; }
+		public string Description { get; set; }
+		public ILicenseType LicenseType { get; set; }
+		protected override string IDProperty { get { return "Code"; } }
+	}
+
+	/// <summary>The inspection types of a licence type.</summary>
+	public class InspectionTypeCollection : ComponentCollection<InspectionType>, IInspectionTypeCollection { }
+}

@@ -45,6 +45,8 @@ namespace Welririx.CDR.BusinessLicense {
         /// </summary>
         private void InitializeComponent()
         {
+            this.ebNumOfRec.DataType = Welririx.UI.Web.Controls.DataType.Number;
+            this.ebNumOfDays.DataType = Welririx.UI.Web.Controls.DataType.Number;
 
             this.Load += new System.EventHandler(this.Page_Load);
 

@@ -25,6 +25,8 @@ namespace Welririx.CDR.BusinessLicense {
       
         protected Welririx.UI.Web.Controls.Label lbRecordTitle;
 
+        protected Welririx.UI.Web.Controls.DropDownBox ddbFilterBy;
+
         private void Page_Load(object sender, System.EventArgs e)
         {
 
@@ -46,6 +48,9 @@ namespace Welririx.CDR.BusinessLicense {
         /// </summary>
         private void InitializeComponent()
         {
+            this.ebNumOfRec.DataType = Welririx.UI.Web.Controls.DataType.Number;
+            foreach (string filterBy in Enum.GetNames(typeof(ProcessLicenseNextStateFilterBy)))
+                this.ddbFilterBy.AddItem(new Welririx.UI.Web.Controls.DropDownItem { Value = filterBy, Text = filterBy });
 
             this.Load += new System.EventHandler(this.Page_Load);
 

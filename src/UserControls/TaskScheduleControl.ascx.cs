@@ -57,6 +57,12 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.APTypeEditBox.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory.Code";
+			this.ebPriority.Bind = "LicenseApplication.Priority.Code";
+			this.ebLicenseeLastName.Bind = "LicenseApplication.Licensee.Identity.LastName";
+			this.ebNumOfDays.DataType = Welririx.UI.Web.Controls.DataType.Number;
+			this.ebNumOfRec.DataType = Welririx.UI.Web.Controls.DataType.Number;
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

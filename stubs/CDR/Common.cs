@@ -158,8 +158,13 @@ namespace Welririx.CDR
 		public Result LoadFeeTransactionsBilling(ref DataTable transactions) { throw new NotImplementedException("Application.LoadFeeTransactionsBilling"); }
 	}
 
-	/// <summary>A priority code.</summary>
-	public class Priority : ComponentCode, IPriority { }
+	/// <summary>A priority code of the agency (table Priority, keyed by its code).</summary>
+	public class Priority : Component, IPriority
+	{
+		public string Code { get; set; }
+		public string Description { get; set; }
+		protected override string KeyProperty { get { return "Code"; } }
+	}
 
 	public static class ApplicationConstants
 	{

@@ -117,5 +117,15 @@ namespace Welririx.Core.Data.Paging
 
 namespace Welririx.Core.BatchProcessing
 {
-	public interface ITaskApplet { }
+	/// <summary>
+	/// A control of the platform's task scheduler: the scheduler opens it with InitViewEx(key, id, config),
+	/// shows its user control, calls OnValidate when the task is saved and then stores TaskConfig.
+	/// </summary>
+	public interface ITaskApplet
+	{
+		string TaskConfig { get; set; }
+		string TaskConfigPageName { get; }
+		Result InitViewEx(object key, string id, string config);
+		Result OnValidate();
+	}
 }

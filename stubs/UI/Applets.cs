@@ -14,9 +14,9 @@ namespace Welririx.UI.Web
 		public virtual Result InitViewEx(object vals, UserControlContainer container) { throw new NotImplementedException("ContainedVisualApplet.InitViewEx"); }
 		protected virtual Result LoadPrimaryComponent() { throw new NotImplementedException("ContainedVisualApplet.LoadPrimaryComponent"); }
 		/// <summary>Whether a task setting differs from the value the user chose.</summary>
-		protected bool IsValueChanged(object setting, object value) { throw new NotImplementedException("ContainedVisualApplet.IsValueChanged"); }
+		protected bool IsValueChanged(object setting, object value) { return !string.Equals(Convert.ToString(setting), Convert.ToString(value)); }
 		/// <summary>Shows the contained view's data error state.</summary>
-		protected void UpdateDisplayForDataError() { throw new NotImplementedException("ContainedVisualApplet.UpdateDisplayForDataError"); }
+		protected void UpdateDisplayForDataError() { IsClean = false; }
 	}
 
 	/// <summary>An applet that views one record of a list and steps to the previous or next one.</summary>

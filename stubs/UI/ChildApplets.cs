@@ -123,11 +123,13 @@ namespace Welririx.UI.Web
 		#endregion
 
 		#region Page controls
-		/// <summary>Checks the values posted into bound controls: false (with a message at each) when one could not be taken as the type its field has.</summary>
+		/// <summary>Checks the posted values: false (with a message at each) when one could not be taken as the type of its field or of its (numeric) box.</summary>
 		public bool ValidatePageControls()
 		{
-			foreach (string id in invalidValues) SetValidationMessage(id, "Invalid value");
-			return invalidValues.Count == 0;
+			List<string> invalid = invalidValues.Concat(Shell.All(View).OfType<EditBox>()
+				.Where(b => b.ID != null && b.DataType == DataType.Number && b.Value is string).Select(b => b.ID)).Distinct().ToList();
+			foreach (string id in invalid) SetValidationMessage(id, "Invalid value");
+			return invalid.Count == 0;
 		}
 
 		/// <summary>Sets an attribute ("Visible", "Enabled", "Required", "checked") of a control.</summary>

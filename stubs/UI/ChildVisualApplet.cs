@@ -66,14 +66,14 @@ namespace Welririx.UI.Web
 		public virtual Result InitView() { return Result.Success; }
 		public virtual Result InitView(object vals) { return InitView(); }
 		/// <summary>Starts the applet as a part of another applet's page, in the container <paramref name="id"/>.</summary>
-		public virtual Result InitViewEx(object key, string id) { throw new NotImplementedException("ChildVisualApplet.InitViewEx"); }
+		public virtual Result InitViewEx(object key, string id) { return SetViewPage(PageUrl); }
 
 		/// <summary>Platform side: set the defaults and call the InitView overload that fits the arguments.</summary>
 		internal Result Start(object[] args)
 		{
 			Result r = SetDefaultValues();
 			r += RetrieveStateSettings();
-			r += AsResult(Shell.Invoke(this, "InitView", args));
+			r += AsResult(Shell.Invoke(this, this is Welririx.Core.BatchProcessing.ITaskApplet ? "InitViewEx" : "InitView", args));
 			SaveStateSettings(false);
 			return r;
 		}

@@ -57,12 +57,20 @@ namespace Welririx.UI.Web.Controls
 		public bool Required { get; set; }
 	}
 
+	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, nothing when empty).</summary>
 	public class EditBox : WelririxControl, IValueControl
 	{
 		public event EventHandler TextChanged;
+		public DataType DataType { get; set; }
 		public object Value
 		{
-			get { return Text ?? ""; }
+			get
+			{
+				int n;
+				if (DataType != DataType.Number) return Text ?? "";
+				if (string.IsNullOrEmpty(Text)) return null;
+				return int.TryParse(Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? (object)n : Text;
+			}
 			set { Text = value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture); }
 		}
 	}

@@ -48,6 +48,7 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.ebNumOfRec.DataType = Welririx.UI.Web.Controls.DataType.Number;
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
