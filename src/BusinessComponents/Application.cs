@@ -123,7 +123,11 @@ namespace Welririx.CDR.BusinessLicense
 	{
 		Undefined = 0,
 		None = 0,
-		Blank = 0
+		Blank = 0,
+		Retail = 1,
+		Wholesale = 2,
+		Service = 3,
+		Manufacturing = 4
 	}
 
 	/// <summary>Result codes of the licence application's own rules.</summary>

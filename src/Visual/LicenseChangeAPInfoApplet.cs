@@ -206,7 +206,7 @@ namespace Welririx.CDR.BusinessLicense
 			Result _result = Welririx.Core.Result.Success;
 
 			_moniker = @"Welririx.Resources.ContactControlApplet";
-			_bind = "BusinessLicense.Licensee.ContactKey";
+			_bind = "LicenseApplication.Licensee.ContactKey";
 				
 
 			if ( _licApp == null || ChildDelegates.Count <= 0 )

@@ -16,7 +16,6 @@ namespace Welririx.UI.Web
 {
 	public abstract class RecordPickerApplet : ContainedVisualApplet
 	{
-		int validatedKey = 1;
 		bool required;
 
 		/// <summary>The record picked (1 when none).</summary>
@@ -37,7 +36,6 @@ namespace Welririx.UI.Web
 		{
 			Result r = ShowInContainer(Url);
 			Show(Converter.CastToInt(bound));
-			validatedKey = PrimaryKey;
 			return r;
 		}
 
@@ -52,7 +50,7 @@ namespace Welririx.UI.Web
 
 		/// <summary>
 		/// Picks the record the box names. Error when none or several match, or when required and empty;
-		/// Information when the pick changed since the last validation, else Success.
+		/// Information when a record is picked, Success when the box is empty.
 		/// </summary>
 		public override Result OnValidate()
 		{
@@ -78,9 +76,7 @@ namespace Welririx.UI.Web
 				return new Result(8, ResultSeverity.Error, What + " is required");
 			}
 			Show(key);
-			if (key == validatedKey) return Result.Success;
-			validatedKey = key;
-			return new Result(0, ResultSeverity.Information, What + " " + key + " picked");
+			return key <= 1 ? Result.Success : new Result(0, ResultSeverity.Information, What + " " + key + " picked");
 		}
 
 		/// <summary>The user control of a picker: one edit box.</summary>

@@ -258,9 +258,10 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Validates the embedded applets (their OnValidate). An applet whose pick changed (Information)
-		/// has its key written to the property its container binds; then, when this applet has a Continue
-		/// method, the action pauses (Warning) and the platform calls Continue with that applet as the source.
+		/// Validates the embedded applets (their OnValidate; Information: it holds a pick). A pick that differs
+		/// from the property its container binds (or from the applet's last pick) is written to that property;
+		/// then, when this applet has a Continue method, the action pauses (Warning) and the platform calls
+		/// Continue with that applet as the source.
 		/// </summary>
 		public Result ValidateChildApplets()
 		{
@@ -270,12 +271,13 @@ namespace Welririx.UI.Web
 			{
 				Result v = Shell.Invoke(d.Child, "OnValidate", new object[0]) as Result ?? Result.Success;
 				if (!v.IsSuccess) { r += v; continue; }
-				if (v.Severity == ResultSeverity.Information)
-				{
-					object root; string path;
-					if (Resolve(d.Bind, out root, out path)) Bindings.SetPath(root, path, GetDelegateProperty(d, "PrimaryKey"));
-					if (changed == null) changed = d;
-				}
+				object key = GetDelegateProperty(d, "PrimaryKey"), root; string path;
+				bool bound = Resolve(d.Bind, out root, out path);
+				object before = bound ? Bindings.GetPath(root, path) : d.LastKey;
+				d.LastKey = key;
+				if (Convert.ToString(key) == Convert.ToString(before ?? 1)) continue;
+				if (bound) Bindings.SetPath(root, path, key);
+				if (changed == null) changed = d;
 			}
 			if (!r.IsSuccess || changed == null || GetType().GetMethod("Continue", Type.EmptyTypes) == null) return r;
 			continuations.Add(changed.AppletID);

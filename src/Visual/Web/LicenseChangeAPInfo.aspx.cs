@@ -34,6 +34,7 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.EditBox ebDBAName;
 		protected Welririx.UI.Web.Controls.EditBox ebBusinessName;
 		protected Welririx.UI.Web.Controls.GroupBox GroupBox3;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccLicensee;
 		
 	
 
@@ -64,6 +65,21 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			// Set up page title
 			base.HeaderTitle = "Change License Information";
+			this.ebApNumber.Bind = "LicenseApplication.LicenseNumber";
+			this.ebApNumber.Enabled = false;
+			this.ebLicenseType.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.ebApplTypeDesc.Bind = "LicenseApplication.LicenseType.Description";
+			this.ebApplTypeDesc.Enabled = false;
+			this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory.Code";
+			this.ddTypeOfBusiness.Bind = "LicenseApplication.TypeOfBusiness";
+			foreach (string type in new[] { "Undefined", "Retail", "Wholesale", "Service", "Manufacturing" })
+				this.ddTypeOfBusiness.AddItem(new DropDownItem { Value = type, Text = type });
+			this.ebBusinessName.Bind = "LicenseApplication.BusinessName";
+			this.ebDBAName.Bind = "LicenseApplication.DBAName";
+			this.PriorityEditBox.Bind = "LicenseApplication.Priority.Code";
+			this.HTMLDescOfWork.Bind = "LicenseApplication.Comments";
+			this.uccLicensee.AppletMoniker = "Welririx.Resources.ContactControlApplet";
+			this.uccLicensee.Bind = "LicenseApplication.Licensee.ContactKey";
 
 			// Register event handlers
 			this.Load += new System.EventHandler(this.Page_Load);
