@@ -159,7 +159,7 @@ arguments: plain words, ""quoted text"", null";
 				return "grid " + gs.Grid.ID + " selected " + string.Join("; ", gs.SelectedRows.Select(r =>
 					string.Join(" ", gs.Grid.Columns.Select(c => (c.Bind ?? c.ID) + "=" + Show(r.Cells[c].Value)))));
 			if (v == null || v == DBNull.Value) return "";
-			if (v is DateTime) return ((DateTime)v).ToString("yyyy-MM-dd");
+			if (v is DateTime) return (DateTime)v == NullDefault.DateTimeDefault ? "" : ((DateTime)v).ToString("yyyy-MM-dd");
 			return v.ToString();
 		}
 

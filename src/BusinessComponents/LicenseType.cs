@@ -1,6 +1,7 @@
 // The licence types, categories and the constraints a type sets per milestone.
 using System;
 using System.Collections;
+using System.Data;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -125,8 +126,69 @@ namespace Welririx.CDR.BusinessLicense
 		public DateTime ExpireDate { get; set; }
 		protected override string KeyProperty { get { return "Code"; } }
 
-		public Result Add(int licenseTypeKey) { throw new NotImplementedException("LicenseCategory.Add"); }
-		public Result Update(int licenseTypeKey) { throw new NotImplementedException("LicenseCategory.Update"); }
-		public Result Delete() { throw new NotImplementedException("LicenseCategory.Delete"); }
+		/// <summary>Stores the new category and links it to the licence type (none when the key is empty).</summary>
+		public Result Add(int licenseTypeKey) { return Save(licenseTypeKey); }
+		/// <summary>Saves the category's fields and keeps it linked to the licence type.</summary>
+		public Result Update(int licenseTypeKey) { return Save(licenseTypeKey); }
+
+		Result Save(int licenseTypeKey)
+		{
+			Result r = Update();
+			if (r.IsSuccess && !IsEmptyKey(licenseTypeKey) && Links(licenseTypeKey).Length == 0)
+			{
+				DataTable t = DataStore.Current.Table("LicenseTypeCatLink");
+				DataRow link = t.NewRow();
+				link["LicenseTypeCatLinkKey"] = DataStore.Current.NextKey("LicenseTypeCatLink");
+				link["LicenseTypeKey"] = licenseTypeKey;
+				link["LicenseCategory"] = Code;
+				t.Rows.Add(link);
+			}
+			return r;
+		}
+
+		/// <summary>Deletes the category and its links to licence types.</summary>
+		public Result Delete()
+		{
+			foreach (DataRow link in Links(0)) link.Delete();
+			return DeleteRow();
+		}
+
+		/// <summary>The category's links (table LicenseTypeCatLink), to the type of that key or to any type (0).</summary>
+		DataRow[] Links(int licenseTypeKey)
+		{
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseTypeCatLink.LicenseCategory", ComparisonOperator.Equals, Code));
+			if (licenseTypeKey > 0)
+				where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseTypeCatLink.LicenseTypeKey", ComparisonOperator.Equals, licenseTypeKey));
+			return DataStore.Current.Select("LicenseTypeCatLink", where);
+		}
+	}
+
+	/// <summary>
+	/// Licence categories: those of a licence type are the ones its links (table LicenseTypeCatLink) name.
+	/// Criteria on LicenseTypeCatLink fields select the linked categories; others select categories directly.
+	/// </summary>
+	public class LicenseCategoryCollection : ComponentCollection<LicenseCategory>, ILicenseCategoryCollection
+	{
+		/// <summary>No column of a category holds the type's key: the links do.</summary>
+		protected override string ParentColumn { get { return null; } }
+
+		/// <summary>Loads the categories linked to the owning licence type.</summary>
+		public override Result Load()
+		{
+			if (IsEmptyKey(ParentKey)) { Clear(); return Result.NoDataFound; }
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseTypeCatLink.LicenseTypeKey", ComparisonOperator.Equals, ParentKey));
+			return Load(where);
+		}
+
+		public override Result Load(DBOperativeCollection criteria)
+		{
+			if (criteria == null || criteria.FirstTable() != "LicenseTypeCatLink") return base.Load(criteria);
+			DBOperativeCollection linked = new DBOperativeCollection();
+			linked.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseCategory.Code", ComparisonOperator.In,
+				DataStore.Current.Select("LicenseTypeCatLink", criteria).Select(r => r["LicenseCategory"]).ToList()));
+			return base.Load(linked);
+		}
 	}
 }

@@ -5,13 +5,23 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Welririx.Core;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR
 {
 	public static class CDRUtils
 	{
-		/// <summary>Whether <paramref name="code"/> is one of the filter codes of the group allowed for the application type.</summary>
-		public static bool ValidateFilterCode(CDRProductFamily family, CDRFilterCodeGroupType group, string applicationType, string code, User user) { throw new NotImplementedException("CDRUtils.ValidateFilterCode"); }
+		/// <summary>
+		/// Whether <paramref name="code"/> is one of the filter codes of the group allowed for the application type:
+		/// the license categories linked to the license type (table LicenseTypeCatLink).
+		/// </summary>
+		public static bool ValidateFilterCode(CDRProductFamily family, CDRFilterCodeGroupType group, string applicationType, string code, User user)
+		{
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR", "LicenseTypeCatLink.LicenseType.LicenseType", ComparisonOperator.Equals, applicationType));
+			where.Add(new IDOperativeByCommonID("CDR", "LicenseTypeCatLink.LicenseCategory", ComparisonOperator.Equals, code));
+			return DataStore.Current.Select("LicenseTypeCatLink", where).Length > 0;
+		}
 		/// <summary>Checks an applicant change against the application type's rules; the result code tells which confirmation the change needs.</summary>
 		/// <summary>
 		/// Checks an applicant change against the application's applicants: the same contact in the same

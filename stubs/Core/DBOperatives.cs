@@ -10,13 +10,13 @@ namespace Welririx.Core.Data
 {
 	public enum ComparisonOperator
 	{
-		Equals = 0, Equal = 0, EqualTo = 0, EqualsTo = 0, Eq = 0, EQ = 0, eEqual = 0, Is = 0,
+		Equals = 0, Equal = 0, EqualTo = 0, EqualsTo = 0, Eq = 0, EQ = 0, eEqual = 0,
 		NotEqual = 1,
 		LessThan = 2, LT = 2,
 		LessThanOrEqual = 3, LessThanEqual = 3, LessEqualThan = 3,
 		GreaterThan = 4,
 		GreaterThanOrEqual = 5, GT_EQ = 5, eGreaterOrEqualTo = 5,
-		IsNull = 6, eIsNull = 6,
+		IsNull = 6, eIsNull = 6, Is = 6,
 		Like = 7, eLike = 7,
 		BeginWith = 8,
 		Contains = 9,

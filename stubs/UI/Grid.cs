@@ -149,11 +149,12 @@ namespace Welririx.UI.Web.Controls
 
 		public Result ClearSelections() { selected.Clear(); return Result.Success; }
 
-		/// <summary>The user adds a row (what the grid's add line does): its cells by column ID or bind; it gets the next number as key.</summary>
+		/// <summary>The user adds a row (what the grid's add line does): its cells by column ID or bind, the others empty; it gets the next number as key.</summary>
 		public GridRow UserAdd(IDictionary<string, string> cells)
 		{
 			int key = rows.Select(r => r.Key).OfType<int>().DefaultIfEmpty(1).Max() + 1;
 			GridRow row = AddRow(key);
+			foreach (GridColumn c in grid.Columns) row.Cells[c].Value = "";
 			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = c.Value;
 			AddedRows.Add(row);
 			return row;

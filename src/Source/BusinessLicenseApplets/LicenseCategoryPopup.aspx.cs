@@ -9,6 +9,16 @@ namespace Welririx.CDR.BusinessLicense
 	/// </summary>
 	public class LicenseCategoryPopup : Welririx.UI.Web.Controls.Page
 	{
+		protected Welririx.UI.Web.Controls.EditBox ebLicenseType;
+		protected Welririx.UI.Web.Controls.EditBox ebCode;
+		protected Welririx.UI.Web.Controls.EditBox ebDesc;
+		protected Welririx.UI.Web.Controls.CheckBox cbEffectiveOnly;
+		protected Welririx.UI.Web.Controls.Grid gLicenseCategory;
+		protected Welririx.UI.Web.Controls.GridColumn gcCode;
+		protected Welririx.UI.Web.Controls.GridColumn gcDescription;
+		protected Welririx.UI.Web.Controls.GridColumn gcDPDescription;
+		protected Welririx.UI.Web.Controls.GridColumn gcEffectiveDate;
+		protected Welririx.UI.Web.Controls.GridColumn gcExpireDate;
 
 		#region Event Handling
 		/// <summary>
@@ -43,6 +53,13 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.cbEffectiveOnly.Checked = true;
+			this.gLicenseCategory.Bind = "LicenseType.LicenseCategories";
+			this.gcCode.Bind = "Code";
+			this.gcDescription.Bind = "Description";
+			this.gcDPDescription.Bind = "DPDescription";
+			this.gcEffectiveDate.Bind = "EffectiveDate";
+			this.gcExpireDate.Bind = "ExpireDate";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
