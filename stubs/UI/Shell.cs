@@ -182,6 +182,9 @@ namespace Welririx.UI.Web
 		{
 			result = value;
 			if (value == null) return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
+			int number;
+			// a whole number typed for a parameter that takes any object (a key) is passed as a number
+			if (type == typeof(object) && value is string && int.TryParse((string)value, NumberStyles.Integer, CultureInfo.InvariantCulture, out number)) { result = number; return true; }
 			if (type.IsInstanceOfType(value)) return true;
 			string s = value as string;
 			if (s == null) return false;
