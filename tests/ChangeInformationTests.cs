@@ -1,0 +1,51 @@
+using System.Data;
+using System.Linq;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Xunit;
+
+namespace Welririx.CDR.BusinessLicense.Tests
+{
+	/// <summary>J13: change a license's business information.</summary>
+	public class ChangeInformationTests
+	{
+		static DataRow License(int key) { return DataStore.Current.Select("LicenseApplication", null).Single(r => (int)r["LicenseKey"] == key); }
+
+		[Fact]
+		public void SavesTheNewInformationAndLicenseeAndCloses()
+		{
+			Session.Start();
+			Session.Open("LicenseChangeAPInfoApplet", 1901);
+			Session.Set("ebBusinessName", "Main Street Books and Cafe");
+			Session.Set("ddTypeOfBusiness", "Retail");
+			Session.Set("PriorityEditBox", "HIGH");
+			Session.Set("ebLicenseCategory", "OFFICE");
+			Session.Set("ebContact", "Diaz");
+			Session.Fire("OnChangeAPInfoSave");
+
+			Assert.Null(Shell.Active);
+			Assert.Equal("Successfully changed the License Information for License #BL-91901", Shell.Returned.Single()[4]);
+			DataRow license = License(1901);
+			Assert.Equal(new object[] { "Main Street Books and Cafe", 1, "HIGH", "OFFICE", 57 },
+				new[] { license["BusinessName"], license["TypeOfBusiness"], license["Priority"], license["LicenseCategory"], license["LicenseeKey"] });
+		}
+
+		[Fact]
+		public void ACategoryOfAnotherTypeOrAMissingMandatoryTypeOfBusinessSavesNothing()
+		{
+			Session.Start();
+			Session.Open("LicenseChangeAPInfoApplet", 1901);
+			Session.Set("ebBusinessName", "Not saved");
+			Session.Set("ebLicenseCategory", "REST");
+			Session.Fire("OnChangeAPInfoSave");
+			Assert.Contains("validation ebLicenseCategory: Invalid License Category", Shell.Messages);
+			Assert.Equal("Main Street Books", License(1901)["BusinessName"]);
+
+			Session.Start();
+			Session.Open("LicenseChangeAPInfoApplet", 1902);
+			Session.Fire("OnChangeAPInfoSave");
+			Assert.Contains("validation ddTypeOfBusiness: Required field", Shell.Messages);
+			Assert.NotNull(Shell.Active);
+		}
+	}
+}
