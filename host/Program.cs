@@ -33,7 +33,7 @@ actions, one a line:
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
   close                                  close the open window
   quit
-arguments: plain words, ""quoted text"", null";
+arguments: plain words, ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5";
 
 		public static int Main(string[] args)
 		{
@@ -165,7 +165,12 @@ arguments: plain words, ""quoted text"", null";
 
 		static string Quote(string s) { return s.Length == 0 || s.Contains(" ") ? "\"" + s + "\"" : s; }
 
-		static object Arg(string s) { return s == "null" ? null : s; }
+		static object Arg(string s)
+		{
+			if (s.StartsWith("int:")) return int.Parse(s.Substring(4), System.Globalization.CultureInfo.InvariantCulture);
+			if (s.StartsWith("double:")) return double.Parse(s.Substring(7), System.Globalization.CultureInfo.InvariantCulture);
+			return s == "null" ? null : s;
+		}
 
 		static List<string> Split(string line)
 		{

@@ -65,7 +65,15 @@ namespace Welririx.CDR.BusinessLicense
 		public Result CopyFrom(ILicenseContact source, bool copyKeys, bool copyChildren) { return CopyFields(source, copyKeys, copyChildren); }
 		public Result Delete() { return DeleteRow(); }
 		public Result DeleteLicenseContact() { return DeleteRow(); }
-		public Result LoadLicenseInfoByContractorID(out DataSetPager data) { throw new NotImplementedException("LicenseContact.LoadLicenseInfoByContractorID"); }
+
+		/// <summary>The licences of which the contractor whose id is set in Contact is an applicant (NoDataFound when none).</summary>
+		public Result LoadLicenseInfoByContractorID(out DataSetPager data)
+		{
+			Welririx.Core.Data.DBOperativeCollection where = new Welririx.Core.Data.DBOperativeCollection();
+			where.Add(new Welririx.Core.Data.IDOperativeByCommonID("CDR.BusinessLicense", "LicenseContact.Contact.ContractorId", Welririx.Core.Data.ComparisonOperator.Equals, Contact.Identity.ContractorId));
+			ArrayList keys = new ArrayList(Welririx.Core.Data.DataStore.Current.Select("LicenseContact", where).Select(r => r["LicenseKey"]).Distinct().ToArray());
+			return Welririx.CDR.BusinessLicense.LicenseApplication.APInfo(Welririx.Core.Data.DataStore.Current.Select("LicenseApplication", null).Where(r => keys.Contains(r["LicenseKey"])), out data);
+		}
 		public void Dispose() { }
 	}
 

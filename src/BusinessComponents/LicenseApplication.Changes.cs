@@ -16,6 +16,27 @@ namespace Welririx.CDR.BusinessLicense
 		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
 		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
 		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
-		public Result LoadAPInfoByAddressKey(out Welririx.Core.Data.Paging.DataSetPager data) { throw new NotImplementedException("LicenseApplication.LoadAPInfoByAddressKey"); }
+
+		/// <summary>The licences at the address set in Address (NoDataFound when none): one row each, as <see cref="APInfo"/> gives it.</summary>
+		public Result LoadAPInfoByAddressKey(out Welririx.Core.Data.Paging.DataSetPager data)
+		{
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseApplication.AddressKey", ComparisonOperator.Equals, Address.AddressKey));
+			return APInfo(DataStore.Current.Select("LicenseApplication", where), out data);
+		}
+
+		/// <summary>The list of the licences <paramref name="licenses"/> (rows of LicenseApplication): key, number, type, business name, status (LICSTATUS) and milestone.</summary>
+		internal static Result APInfo(System.Collections.Generic.IEnumerable<DataRow> licenses, out Welririx.Core.Data.Paging.DataSetPager data)
+		{
+			Welririx.Core.Data.Paging.DataTablePager table = new Welririx.Core.Data.Paging.DataTablePager("LicenseAPInfo");
+			table.Columns.Add("LicenseKey", typeof(int));
+			foreach (string column in new[] { "LicenseNumber", "LicenseType", "BusinessName", "LICSTATUS", "Milestone" }) table.Columns.Add(column, typeof(string));
+			foreach (DataRow r in licenses)
+				table.Rows.Add(r["LicenseKey"], r["LicenseNumber"], DataStore.Current.FieldValue(r, "LicenseType.LicenseType"), r["BusinessName"],
+					r["BusinessLicenseStatus"], DataStore.Current.FieldValue(r, "LicenseProcessState.Code"));
+			data = new Welririx.Core.Data.Paging.DataSetPager();
+			data.Tables.Add(table);
+			return table.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
+		}
 	}
 }

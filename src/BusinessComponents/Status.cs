@@ -122,6 +122,13 @@ namespace Welririx.CDR.BusinessLicense
 		protected override string KeyProperty { get { return "Code"; } }
 	}
 
+	/// <summary>The agency's status codes.</summary>
+	public class StatusCodeCollection : ComponentCollection<StatusCode>, IStatusCodeCollection
+	{
+		/// <summary>Loads every status code.</summary>
+		public override Result Load() { return Load(new DBOperativeCollection()); }
+	}
+
 	/// <summary>A status code allowed for a licence type (table StatusCodeLink).</summary>
 	public class StatusCodeLink : Component, IStatusCodeLink
 	{

@@ -48,6 +48,10 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebAPNo.Bind = "LicenseApplication.LicenseNumber";
+			this.ebState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
+			this.ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
+			this.ebExpireDttm.Bind = "LicenseApplication.ExpireDateTime";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -19,8 +19,8 @@ namespace Welririx.Core.Data.Paging
 	public class DataTablePager : DataTable
 	{
 		public DataTablePager(string name) : base(name) { }
-		/// <summary>A page over the rows of <paramref name="table"/>.</summary>
-		public DataTablePager(DataTable table) { throw new NotImplementedException("DataTablePager(DataTable)"); }
+		/// <summary>A page over the rows of <paramref name="table"/>: a copy of them.</summary>
+		public DataTablePager(DataTable table) : base(table.TableName) { Merge(table); }
 		/// <summary>The page's table (the page itself).</summary>
 		public DataTable DataTable { get { return this; } }
 	}

@@ -38,5 +38,11 @@ namespace Welririx.UI.Web
 	{
 		/// <summary>The key of the record the panel shows.</summary>
 		public object PrimaryKey { get; set; }
+
+		/// <summary>The browser starts the panel by InitViewEx(key, container id, ...).</summary>
+		internal override string EntryMethod { get { return "InitViewEx"; } }
+
+		/// <summary>Shows the panel's page (PageUrl) for the browser's container <paramref name="id"/>.</summary>
+		public override Result InitViewEx(object key, string id) { return SetViewPage(PageUrl); }
 	}
 }

@@ -68,12 +68,15 @@ namespace Welririx.UI.Web
 		/// <summary>Starts the applet as a part of another applet's page, in the container <paramref name="id"/>.</summary>
 		public virtual Result InitViewEx(object key, string id) { throw new NotImplementedException("ChildVisualApplet.InitViewEx"); }
 
+		/// <summary>The method the platform starts the applet by (a browser starts its detail panels by InitViewEx).</summary>
+		internal virtual string EntryMethod { get { return "InitView"; } }
+
 		/// <summary>Platform side: set the defaults and call the InitView overload that fits the arguments.</summary>
 		internal Result Start(object[] args)
 		{
 			Result r = SetDefaultValues();
 			r += RetrieveStateSettings();
-			r += AsResult(Shell.Invoke(this, "InitView", args));
+			r += AsResult(Shell.Invoke(this, EntryMethod, args));
 			SaveStateSettings(false);
 			return r;
 		}

@@ -105,8 +105,20 @@ namespace Welririx.UI.Web.Controls
 		{
 			SourceId = sourceId; TabStripId = tabStripId; Url = url; Flag = flag; Argument = argument;
 		}
-		/// <summary>Loads the user control into the tab now, so that the applet can reach its controls.</summary>
-		public Result PreloadChildControls() { throw new NotImplementedException("CmdFillTab.PreloadChildControls"); }
+		Page page;
+		internal override bool Apply(Page page) { this.page = page; return false; }
+
+		/// <summary>
+		/// Loads the user control into the tab now, so that the applet can reach its controls. The tab strip is
+		/// on the page that holds the applet (another product's page, e.g. an address page, which the host
+		/// plays): the user control becomes the view of the applet that sent the command.
+		/// </summary>
+		public Result PreloadChildControls()
+		{
+			ChildVisualApplet applet = Shell.Stack.FirstOrDefault(a => a.Page == page);
+			if (applet == null) return new Result(6, ResultSeverity.Error, "No open applet sent the fill of tab " + TabStripId);
+			return applet.SetViewPage(Url);
+		}
 		public override string ToString() { return "fill tab " + TabStripId + " (from " + SourceId + ") with " + Url; }
 	}
 

@@ -169,6 +169,7 @@ namespace Welririx.CDR.BusinessLicense
                             {
                                 filteredTable.DataTable.ImportRow(dr);
                             }
+                            else filterRecord.Add(dr);
                         }
 
                     }
@@ -179,7 +180,7 @@ namespace Welririx.CDR.BusinessLicense
             cnt = filterRecord.Count - 1;
             for (; cnt >= 0; cnt--)
             {
-                LookupData.Tables[0].Rows.RemoveAt(cnt);
+                LookupData.Tables[0].Rows.Remove((DataRow)filterRecord[cnt]);
             }
 
 

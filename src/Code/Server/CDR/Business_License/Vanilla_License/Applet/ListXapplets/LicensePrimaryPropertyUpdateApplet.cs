@@ -41,7 +41,7 @@ namespace Welririx.CDR.BusinessLicense
                     ILicenseApplication oApplication = (ILicenseApplication)CompList.GetByID("LicenseApplication");
                     if (oApplication != null)
                     {
-                        bool ApplViewRights = CurrentUser.HaveAccRight("CDR/Business License/Application Types/" + oApplication.LicenseType + "/License/View License/View License",
+                        bool ApplViewRights = CurrentUser.HaveAccRight("CDR/Business License/Application Types/" + oApplication.LicenseType.LicenseType + "/License/View License/View License",
                                                                         "CDR/Business License/Status Codes/License/View License/View/Status/" + oApplication.BusinessLicenseStatus.Code);
                         SaveStateValue("ApplViewRights", ApplViewRights);
                         return ApplViewRights;
