@@ -42,7 +42,5 @@ namespace Welririx.UI.Web
 		/// <summary>The browser starts the panel by InitViewEx(key, container id, ...).</summary>
 		internal override string EntryMethod { get { return "InitViewEx"; } }
 
-		/// <summary>Shows the panel's page (PageUrl) for the browser's container <paramref name="id"/>.</summary>
-		public override Result InitViewEx(object key, string id) { return SetViewPage(PageUrl); }
 	}
 }
