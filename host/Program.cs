@@ -33,7 +33,7 @@ actions, one a line:
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
   close                                  close the open window
   quit
-arguments: plain words, ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5";
+arguments: plain words, ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5, list:1403,1405";
 
 		public static int Main(string[] args)
 		{
@@ -173,6 +173,8 @@ arguments: plain words, ""quoted text"", null, typed values as a page passes the
 		{
 			if (s.StartsWith("int:")) return int.Parse(s.Substring(4), System.Globalization.CultureInfo.InvariantCulture);
 			if (s.StartsWith("double:")) return double.Parse(s.Substring(7), System.Globalization.CultureInfo.InvariantCulture);
+			// a list, as a search passes the keys of the rows selected: whole numbers as numbers
+			if (s.StartsWith("list:")) return new System.Collections.ArrayList(s.Substring(5).Split(',').Select(x => Shell.TryConvert(x, typeof(object), out object v) ? v : x).ToArray());
 			return s == "null" ? null : s;
 		}
 

@@ -96,7 +96,7 @@ namespace Welririx.CDR.BusinessLicense
                result = LoadLocalString(ref sTitle, "TTChild");
                if (result.IsSuccess)
                {
-                  result = OpenModalWindow(PagePath + "/LicenseViewerRelationShipEditorChild.aspx",
+                  result = OpenModalWindow(PagePath + "/LicenseViewerRelationshipEditorChild.aspx",
                      800, 636, sTitle);
                }
             }
@@ -105,7 +105,7 @@ namespace Welririx.CDR.BusinessLicense
                result = LoadLocalString(ref sTitle, "TTParent");
                if (result.IsSuccess)
                {
-                  result = OpenModalWindow(PagePath + "/LicenseViewerRelationShipEditorParent.aspx",
+                  result = OpenModalWindow(PagePath + "/LicenseViewerRelationshipEditorParent.aspx",
                      800, 636, sTitle);
                }
             }
@@ -123,7 +123,7 @@ namespace Welririx.CDR.BusinessLicense
 
          if (result.IsNoDataFound)
          {
-            result = result + LoadLocalString(ref messValidate, "NoAppExists");
+            result = LoadLocalString(ref messValidate, "NoAppExists");
             if (result.IsNoDataFound)
                messValidate = "Failed Validation";
          }

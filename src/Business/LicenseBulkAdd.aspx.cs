@@ -39,9 +39,9 @@ namespace Welririx.CDR.BusinessLicense
         protected CheckBox cbDetails;
 		protected CheckBox cbParentChild;
 		protected CheckBox cbApplicants;
-		protected CheckBox cbApData;
+		protected CheckBox cbLicData;
 		protected EditBox ebNumberToCreate;
-		protected EditBox APTypeEditBox;
+		protected EditBox ebLicType;
 		protected EditBox ebApGroupName;
 		protected CheckBox cbCreateAsGroup;
 		protected GroupBox Groupbox2;
@@ -51,6 +51,19 @@ namespace Welririx.CDR.BusinessLicense
 		protected DropDownBox ddbSite;
 		protected GroupBox GroupBox3;
 		protected GroupBox GroupBox1;
+		protected EditBox ebBusinessName;
+		protected EditBox ebDBAName;
+		protected CheckBox cbCreateLink;
+		protected EditBox ebCapacity;
+		protected CheckBox cbAssociated;
+		protected CheckBox cbEndorsement;
+		protected CheckBox cbAttachments;
+		protected CheckBox cbCase;
+		protected CheckBox cbBuilding;
+		protected CheckBox cbProject;
+		protected CheckBox cbPlanning;
+		protected CheckBox cbTradeLicense;
+		protected CheckBox cbUse;
 
 
 		private void Page_Load(object sender, EventArgs e)
@@ -68,6 +81,11 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			foreach (string site in new[] { "CopyPrimarySite", "EnterPrimarySites", "None" })
+				this.ddbSite.AddItem(new DropDownItem { Value = site, Text = site });
+			this.ddbSite.Value = "CopyPrimarySite";
+			this.ebNumberToCreate.DataType = DataType.Number;
+			this.ebCapacity.Enabled = false;
             this.Load += new System.EventHandler(this.Page_Load);
 		}
 	}

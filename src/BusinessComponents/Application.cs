@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -139,5 +140,97 @@ namespace Welririx.CDR.BusinessLicense
 		DetailNotCorrect = 1275004,
 		AgencyNotCreated = 1275005,
 		ParentNotCorrect = 1275006
+	}
+}
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A link between a parent licence and a child licence (table ParentChildRelationship).</summary>
+	public class ParentChildRelationship : Component, IParentChildRelationship
+	{
+		public int ParentChildRelationshipKey { get; set; } = 1;
+		public ILicenseApplication ParentApplication { get; set; }
+		public ILicenseApplication ChildApplication { get; set; }
+		public IComponentCode Capacity { get; set; }
+		public string Comments { get; set; }
+
+		/// <summary>Loads the link by its key, else the link between the parent and the child set (by key or number).</summary>
+		public override Result Load()
+		{
+			if (!IsEmptyKey(ParentChildRelationshipKey)) return LoadByKey();
+			if (!ParentApplication.Load().IsSuccess || !ChildApplication.Load().IsSuccess) return Result.NoDataFound;
+			DataRow link = Links(ParentApplication.LicenseKey, ChildApplication.LicenseKey).FirstOrDefault();
+			if (link == null) return Result.NoDataFound;
+			ParentChildRelationshipKey = Converter.CastToInt(link["ParentChildRelationshipKey"]);
+			return LoadByKey();
+		}
+
+		/// <summary>Stores a new link (a new row each time, so one link can join a parent to several children in turn).</summary>
+		public Result AddParentChildRelationship()
+		{
+			Result r = Validate(false);
+			if (!r.IsSuccess) return r;
+			ParentChildRelationshipKey = 1;
+			return Update();
+		}
+
+		/// <summary>Saves the link's changes; a licence number typed in replaces the licence of that side.</summary>
+		public Result UpdateParentChildRelationship()
+		{
+			Result r = Validate(true);
+			return r.IsSuccess ? Update() : r;
+		}
+
+		/// <summary>
+		/// Both licences exist (found by key, or by the number typed when <paramref name="byNumber"/> or no key is set),
+		/// they differ, and no other link joins them either way.
+		/// </summary>
+		Result Validate(bool byNumber)
+		{
+			foreach (ILicenseApplication license in new[] { ParentApplication, ChildApplication })
+			{
+				if (byNumber && !string.IsNullOrEmpty(license.LicenseNumber)) license.LicenseKey = 1;
+				if (!license.Load().IsSuccess || license.LicenseKey <= 1)
+					return new Result((long)Results.ParentNotCorrect, ResultSeverity.Error, "License " + license.LicenseNumber + " does not exist");
+			}
+			int parent = ParentApplication.LicenseKey, child = ChildApplication.LicenseKey;
+			if (parent == child)
+				return new Result((long)Results.ParentNotCorrect, ResultSeverity.Error, "A license cannot be its own parent");
+			if (Links(parent, child).Concat(Links(child, parent)).Any(l => Converter.CastToInt(l["ParentChildRelationshipKey"]) != ParentChildRelationshipKey))
+				return new Result((long)Results.ParentNotCorrect, ResultSeverity.Error, "License " + ParentApplication.LicenseNumber + " and license " + ChildApplication.LicenseNumber + " are already linked");
+			return Result.Success;
+		}
+
+		static DataRow[] Links(int parent, int child)
+		{
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ParentChildRelationship.ParentApplication", ComparisonOperator.Equals, parent));
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ParentChildRelationship.ChildApplication", ComparisonOperator.Equals, child));
+			return DataStore.Current.Select("ParentChildRelationship", where);
+		}
+	}
+
+	/// <summary>
+	/// The links of one licence: its parents (the links where it is the child) or its children (where it is the parent).
+	/// Setting ChildApplication or ParentApplication names the licence a load reads; by default it is the owning
+	/// licence, as its ParentRelationships or ChildrenRelationships.
+	/// </summary>
+	public class ParentChildRelationshipCollection : ComponentCollection<ParentChildRelationship>, IParentChildRelationshipCollection
+	{
+		string column;
+
+		public int ParentApplication { get { return column == "ParentApplication" ? ParentKeyInt : 1; } set { column = "ParentApplication"; ParentKey = value; } }
+		public int ChildApplication { get { return column == "ChildApplication" ? ParentKeyInt : 1; } set { column = "ChildApplication"; ParentKey = value; } }
+
+		protected override string ParentColumn
+		{
+			get
+			{
+				ILicenseApplication owner = Owner as ILicenseApplication;
+				return column ?? (owner != null && owner.ParentRelationships == this ? "ChildApplication" : "ParentApplication");
+			}
+		}
+
+		public override Result LoadByID() { return Load(); }
 	}
 }

@@ -1,4 +1,4 @@
-// The business license application component: changes after the start: sites copied, group add links, billing account transfer, licences at an address, payments, delete.
+// The business license application component: changes after the start: its ID (the number), sites copied, group add links, billing account transfer, licences at an address, payments, delete.
 using System;
 using System.Collections;
 using System.Data;
@@ -11,9 +11,62 @@ namespace Welririx.CDR.BusinessLicense
 {
 	public partial class LicenseApplication
 	{
-		public Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly) { throw new NotImplementedException("LicenseApplication.CopySites"); }
+		/// <summary>The licence's ID is its number: Load with no key set loads the licence of the number set.</summary>
+		protected override string IDProperty { get { return "LicenseNumber"; } }
+
+		/// <summary>
+		/// Gives <paramref name="target"/> this licence's primary site (unless <paramref name="associatedPropertiesOnly"/>,
+		/// and only when this licence has one) and, with <paramref name="copySites"/>, copies of its entered sites;
+		/// the parcels of the target's primary address become its linked sites.
+		/// </summary>
+		public Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly)
+		{
+			Result r = Result.Success;
+			if (!associatedPropertiesOnly && (Address.AddressKey > 1 || Asset.AssetKey > 1))
+			{
+				target.Address.AddressKey = Address.AddressKey;
+				target.Asset.AssetKey = Asset.AssetKey;
+				target.BuildingFloor.FloorDetailKey = BuildingFloor.FloorDetailKey;
+				target.BuildingRoom.RoomDetailKey = BuildingRoom.RoomDetailKey;
+				target.LinearFromFeet = LinearFromFeet;
+				target.LinearToFeet = LinearToFeet;
+				target.LinearFromMeters = LinearFromMeters;
+				target.LinearToMeters = LinearToMeters;
+			}
+			if (copySites)
+				foreach (IAssociatedProperty site in AssociatedSites)
+				{
+					AssociatedProperty copy = new AssociatedProperty();
+					r += copy.CopyFields(site, false, false);
+					copy.AssociatedPropertyKey = target.AssociatedProperties.NextAvailableKey;
+					copy.LicenseApplication = target;
+					r += target.AssociatedProperties.Add(copy);
+				}
+			return r + target.FillLinkedProperties();
+		}
+
 		public Result DeleteBusinessLicense() { throw new NotImplementedException("LicenseApplication.DeleteBusinessLicense"); }
-		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
+
+		/// <summary>Links this (new, saved) licence to the parents and the children of <paramref name="source"/>, as the source is linked.</summary>
+		public Result GroupAddParentChildLinks(ILicenseApplication source)
+		{
+			Result r = Result.Success;
+			foreach (IParentChildRelationship link in source.ParentRelationships)
+				r += AddLink(link.ParentApplication.LicenseKey, LicenseKey, link);
+			foreach (IParentChildRelationship link in source.ChildrenRelationships)
+				r += AddLink(LicenseKey, link.ChildApplication.LicenseKey, link);
+			return r;
+		}
+
+		static Result AddLink(int parent, int child, IParentChildRelationship like)
+		{
+			ParentChildRelationship link = new ParentChildRelationship();
+			link.ParentApplication.LicenseKey = parent;
+			link.ChildApplication.LicenseKey = child;
+			link.Capacity.Code = like.Capacity.Code;
+			link.Comments = like.Comments;
+			return link.AddParentChildRelationship();
+		}
 		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
 		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
 

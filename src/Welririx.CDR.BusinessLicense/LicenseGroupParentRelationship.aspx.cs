@@ -39,6 +39,8 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.ebAppNo.Bind = "ParentChildRelationship.ParentApplication.LicenseNumber";
+			this.HTMLComments1.Bind = "ParentChildRelationship.Comments";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
     

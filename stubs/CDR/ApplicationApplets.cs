@@ -252,11 +252,22 @@ namespace Welririx.CDR
 		protected virtual Result CheckContinue() { throw new NotImplementedException("BaseApplicationGroupAddApplet.CheckContinue"); }
 		protected Result NeedPrimaryApplicant(ICommonApplication source, ICommonApplicationType applicationType) { throw new NotImplementedException("BaseApplicationGroupAddApplet.NeedPrimaryApplicant"); }
 		protected string GetEditApplicantWindowTitle() { throw new NotImplementedException("BaseApplicationGroupAddApplet.GetEditApplicantWindowTitle"); }
-		protected Result CreateAgencyApplicationData(ICommonApplication target, ICommonApplication source, bool copy) { throw new NotImplementedException("BaseApplicationGroupAddApplet.CreateAgencyApplicationData"); }
+		/// <summary>Gives the new application the agency's own data (agency child components) of the source when <paramref name="copy"/>.</summary>
+		protected Result CreateAgencyApplicationData(ICommonApplication target, ICommonApplication source, bool copy)
+		{
+			Component from = source as Component, to = target as Component;
+			if (copy && from != null && to != null)
+				foreach (DictionaryEntry e in from.Children) to.Children.Add((IComponent)e.Value);
+			return Result.Success;
+		}
 		protected Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy) { return new CopyEnhancedCompDetails(this).CopyStartDetails<T>(target, source, copy); }
 		protected Result CopyDetails(IComponentCollection target, IComponentCollection source) { throw new NotImplementedException("BaseApplicationGroupAddApplet.CopyDetails"); }
 		/// <summary>Shows the user the errors of <paramref name="result"/>.</summary>
-		protected Result HandleUserErrors(Result result) { throw new NotImplementedException("BaseApplicationGroupAddApplet.HandleUserErrors"); }
+		protected Result HandleUserErrors(Result result)
+		{
+			if (!result.IsSuccess) OpenErrorBox(result);
+			return result;
+		}
 	}
 
 	/// <summary>Copies an application's agency-defined detail components (enhanced components) to another application.</summary>

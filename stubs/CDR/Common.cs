@@ -158,6 +158,17 @@ namespace Welririx.CDR
 		public Result LoadFeeTransactionsBilling(ref DataTable transactions) { throw new NotImplementedException("Application.LoadFeeTransactionsBilling"); }
 	}
 
+	/// <summary>A link between two applications of any CDR products (table ApplicationRelatedLink).</summary>
+	public class ApplicationRelatedLink : Component, IApplicationRelatedLink
+	{
+		public int ApplicationRelatedLinkKey { get; set; } = 1;
+		public IApplication Application1 { get; set; }
+		public IApplication Application2 { get; set; }
+		public Result AddLink() { return Update(); }
+	}
+
+	public class ApplicationRelatedLinkCollection : ComponentCollection<ApplicationRelatedLink>, IApplicationRelatedLinkCollection { }
+
 	/// <summary>A priority code of the agency (table Priority, keyed by its code).</summary>
 	public class Priority : Component, IPriority
 	{

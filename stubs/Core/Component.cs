@@ -280,7 +280,8 @@ namespace Welririx.Core.Business
 		#endregion
 
 		#region Load
-		public virtual Result Load() { return LoadByKey(); }
+		/// <summary>Loads by the key when one is set, else by the ID field (the component's code).</summary>
+		public virtual Result Load() { return IsEmptyKey(PrimaryKey) && IDProperty != KeyProperty ? LoadByID() : LoadByKey(); }
 
 		public virtual Result LoadByKey() { return LoadBy(KeyProperty, PrimaryKey); }
 

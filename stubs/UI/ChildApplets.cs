@@ -43,10 +43,10 @@ namespace Welririx.UI.Web
 			root = null; path = null;
 			if (string.IsNullOrEmpty(bind)) return false;
 			int dot = bind.IndexOf('.');
-			if (dot < 0) return false;
-			root = CompList.GetByID(bind.Substring(0, dot));
-			path = bind.Substring(dot + 1);
-			return root != null;
+			// a bind that names a component of the list is that component (a grid bound to a collection of the list)
+			root = CompList.GetByID(dot < 0 ? bind : bind.Substring(0, dot));
+			path = dot < 0 ? "" : bind.Substring(dot + 1);
+			return root != null && (path.Length > 0 || root is IEnumerable);
 		}
 
 		IEnumerable<WelririxControl> BoundControls()
@@ -342,6 +342,7 @@ namespace Welririx.UI.Web
 		/// <summary>The value at <paramref name="path"/>; a referenced component read through that is not loaded loads first (the platform's auto-load).</summary>
 		public static object GetPath(object target, string path)
 		{
+			if (path.Length == 0) return target;
 			string[] parts = path.Split('.');
 			for (int i = 0; i < parts.Length; i++)
 			{

@@ -44,6 +44,8 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{
 			this.HeaderTitle = "BusinessLicenseApplet";
+			this.ebLicNo.Bind = "ParentChildRelationship.ParentApplication.LicenseNumber";
+			this.HTMLComments1.Bind = "ParentChildRelationship.Comments";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
