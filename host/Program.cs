@@ -138,11 +138,21 @@ arguments: plain words, ""quoted text"", null";
 			if (g != null)
 			{
 				// the columns shown: visible, and bound or holding a value
-				List<GridColumn> cols = g.Columns.Where(x => x.Visible && (x.Bind != null || g.State.Rows.Any(r => r.Cells[x].Value != null))).ToList();
+				List<GridColumn> cols = g.Columns.Where(x => x.Visible && !x.HideAlways && (x.Bind != null || g.State.Rows.Any(r => r.Cells[x].Value != null))).ToList();
 				Console.WriteLine("  " + c.ID + ": " + g.State.Rows.Count + " row(s) [" + string.Join(" | ", cols.Select(x => x.Bind ?? x.ID)) + "]");
 				HashSet<object> sel = new HashSet<object>(g.State.SelectedRows.Select(r => r.Key));
 				foreach (GridState.GridRow r in g.State.Rows)
-					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", cols.Select(x => Show(r.Cells[x].Value))));
+				{
+					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", cols.Select(x => Show(r.Cells[x].Value) + Mark(r.Cells[x].ForeColor))) + Mark(r.ForeColor));
+					// the rows of the sub-grids under the row (a sub-grid shows the rows of SubDataSource whose PrimaryColumn matches the row's)
+					foreach (GridSubColumnBind sub in g.Columns.OfType<GridSubColumnBind>().Where(s => g.SubDataSource != null && g.Columns.Any(x => x.ID == s.PrimaryColumn)))
+						foreach (System.Data.DataRow d in g.SubDataSource.Rows.Cast<System.Data.DataRow>().Where(d => Show(d[sub.PrimaryColumn]) == Show(r.Cells[sub.PrimaryColumn].Value)))
+						{
+							System.Drawing.Color color;
+							g.State.DataRowColors.TryGetValue(d, out color);
+							Console.WriteLine("        - " + string.Join(" | ", sub.Columns.Where(x => !x.HideAlways).Select(x => Show(d[x.Field]))) + Mark(color));
+						}
+				}
 			}
 			else if (c is IValueControl)
 				Console.WriteLine("  " + c.ID + " = " + Show(a.GetControlValue(c.ID)) + (((WebControl)c).Enabled ? "" : " (disabled)"));
@@ -162,6 +172,9 @@ arguments: plain words, ""quoted text"", null";
 			if (v is DateTime) return ((DateTime)v).ToString("yyyy-MM-dd");
 			return v.ToString();
 		}
+
+		/// <summary>A colour the page gives a row or cell, other than the default black.</summary>
+		static string Mark(System.Drawing.Color color) { return color.IsEmpty || color.ToArgb() == System.Drawing.Color.Black.ToArgb() ? "" : " (" + color.Name + ")"; }
 
 		static string Quote(string s) { return s.Length == 0 || s.Contains(" ") ? "\"" + s + "\"" : s; }
 

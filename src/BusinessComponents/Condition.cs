@@ -57,3 +57,38 @@ namespace Welririx.CDR.BusinessLicense
 	{
 	}
 }
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A condition on a licence (table Condition).</summary>
+	public class Condition : Component, ICondition
+	{
+		public int ConditionKey { get; set; } = 1;
+		public ILicenseApplication License { get; set; }
+		public IConditionType ConditionType { get; set; }
+		public IComponentCode ApprovalCode { get; set; }
+		public bool IsApproved { get; set; }
+		public bool IsSupervisorRequired { get; set; }
+		public bool IsComputerGenerated { get; set; }
+		public IEmployee AppliedBy { get; set; }
+		public IEmployee ApprovedBy { get; set; }
+		public IEmployee AssignedTo { get; set; }
+		public DateTime AppliedDateTime { get; set; }
+		public DateTime ApprovedDateTime { get; set; }
+		public string Comments { get; set; }
+	}
+
+	public class ConditionCollection : ComponentCollection<Condition>, IConditionCollection { }
+
+	/// <summary>A kind of condition a licence type sets (table ConditionType).</summary>
+	public class ConditionType : Component, IConditionType
+	{
+		public int ConditionTypeKey { get; set; } = 1;
+		public string Code { get; set; }
+		public string Description { get; set; }
+		public ILicenseType LicenseType { get; set; }
+		public bool IsSupervisorApprovalRequired { get; set; }
+		public ILicenseProcessState AddOnProcessState { get; set; }
+		public Result ValidateConditionType() { throw new NotImplementedException("ConditionType.ValidateConditionType"); }
+	}
+}

@@ -71,3 +71,35 @@ namespace Welririx.CDR.BusinessLicense
 	{
 	}
 }
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>An inspection of a licence (table Inspection).</summary>
+	public class Inspection : Component, IInspection
+	{
+		public int InspectionKey { get; set; } = 1;
+		public ILicenseApplication LicenseApplication { get; set; }
+		public string Description { get; set; }
+		public string Status { get; set; }
+		public string AssignedTo { get; set; }
+		public DateTime ScheduledDate { get; set; }
+		public int SeriesNumber { get; set; }
+		public bool IsPartial { get; set; }
+	}
+
+	public class InspectionCollection : ComponentCollection<Inspection>, IInspectionCollection { }
+
+	/// <summary>A review of a licence (table Review).</summary>
+	public class Review : Component, IReview
+	{
+		public int ReviewKey { get; set; } = 1;
+		public ILicenseApplication LicenseApplication { get; set; }
+		public string Description { get; set; }
+		public string Status { get; set; }
+		public string AssignedTo { get; set; }
+		public DateTime DueDate { get; set; }
+		public int SeriesNumber { get; set; }
+	}
+
+	public class ReviewCollection : ComponentCollection<Review>, IReviewCollection { }
+}

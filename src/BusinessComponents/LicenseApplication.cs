@@ -62,6 +62,13 @@ namespace Welririx.CDR.BusinessLicense
 
 		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
 
+		/// <summary>Loads the licence of the key set; a key that no licence has is an error.</summary>
+		public override Result LoadByKey()
+		{
+			Result r = base.LoadByKey();
+			return r.IsNoDataFound && LicenseKey > 1 ? new Result(Result.NO_DATA_FOUND, ResultSeverity.Error, "License " + LicenseKey + " does not exist") : r;
+		}
+
 		/// <summary>Saves the licence's changes with its sites, applicants, endorsements and details.</summary>
 		public Result UpdateLicense()
 		{

@@ -1,6 +1,7 @@
 // Status codes and their links, the status log, milestones (process states) and their status checks.
 using System;
 using System.Collections;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -134,7 +135,13 @@ namespace Welririx.CDR.BusinessLicense
 	{
 		public int LicenseTypeKey { get { return ParentKeyInt; } set { ParentKey = value; } }
 		protected override string ParentColumn { get { return "LicenseTypeKey"; } }
+
+		/// <summary>Loads the links of the licence type set, or every link when no type is set.</summary>
+		public override Result Load() { return IsEmptyKey(ParentKey) ? Load((DBOperativeCollection)null) : base.Load(); }
 	}
+
+	/// <summary>A list of status codes.</summary>
+	public class StatusCodeCollection : ComponentCollection<StatusCode>, IStatusCodeCollection { }
 
 	/// <summary>A change of status and milestone of a licence or an endorsement (table StatusLog).</summary>
 	public class StatusLog : Component, IStatusLog
@@ -161,5 +168,49 @@ namespace Welririx.CDR.BusinessLicense
 		public bool IsCompletedProcessState { get; set; }
 		public bool IsUsedForEndorsement { get; set; }
 		public IProcessStateStatusCheckCollection ProcessStateStatusChecks { get; private set; }
+
+		/// <summary>Loads the milestone of the code set (of the licence type set, if one is); without a code, the one of the key set.</summary>
+		public override Result Load()
+		{
+			if (Code.Trim().Length == 0) return LoadByKey();
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.Code", ComparisonOperator.Equals, Code.Trim()));
+			if (LicenseType.LicenseTypeKey > 1)
+				where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.LicenseTypeKey", ComparisonOperator.Equals, LicenseType.LicenseTypeKey));
+			System.Data.DataRow row = DataStore.Current.Select("LicenseProcessState", where).FirstOrDefault();
+			if (row == null) return Result.NoDataFound;
+			ProcessStateKey = Converter.CastToInt(row["ProcessStateKey"]);
+			return LoadByKey();
+		}
+
+		public override Result LoadByID() { return Load(); }
 	}
+
+	/// <summary>A check a licence must pass before it leaves a milestone (table ProcessStateStatusCheck).</summary>
+	public class ProcessStateStatusCheck : Component, IProcessStateStatusCheck
+	{
+		public int ProcessStateStatusCheckKey { get; set; } = 1;
+		public LicenseProcessStateCheckType CheckType { get; set; }
+		public string Description { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		public bool IsEffective { get { return Effective.On(EffectiveDate, ExpireDate); } }
+		public IHandlerFormula CheckFormula { get; set; }
+		public IProcessStateCaseStatusCheckCollection ProcessStateCaseStatusChecks { get; private set; }
+	}
+
+	public class ProcessStateStatusCheckCollection : ComponentCollection<ProcessStateStatusCheck>, IProcessStateStatusCheckCollection
+	{
+		public int ProcessState { get { return ParentKeyInt; } set { ParentKey = value; } }
+		protected override string ParentColumn { get { return "ProcessStateKey"; } }
+	}
+
+	/// <summary>A case status that a status check looks for (table ProcessStateCaseStatusCheck).</summary>
+	public class ProcessStateCaseStatusCheck : Component, IProcessStateCaseStatusCheck
+	{
+		public int ProcessStateCaseStatusCheckKey { get; set; } = 1;
+		public string CaseInfoStatus { get; set; }
+	}
+
+	public class ProcessStateCaseStatusCheckCollection : ComponentCollection<ProcessStateCaseStatusCheck>, IProcessStateCaseStatusCheckCollection { }
 }

@@ -158,6 +158,22 @@ namespace Welririx.CDR
 		public Result LoadFeeTransactionsBilling(ref DataTable transactions) { throw new NotImplementedException("Application.LoadFeeTransactionsBilling"); }
 	}
 
+	/// <summary>A fee charged on an application (table Fee).</summary>
+	public class Fee : Component
+	{
+		public int FeeKey { get; set; } = 1;
+		public string Description { get; set; }
+		public decimal Amount { get; set; }
+		public decimal AmountPaid { get; set; }
+	}
+
+	/// <summary>The fees of an application (rows of Fee by ApplicationKey).</summary>
+	public class FeeCollection : ComponentCollection<Fee>, IFeeCollection
+	{
+		public int Application { get { return ParentKeyInt; } set { ParentKey = value; } }
+		protected override string ParentColumn { get { return "ApplicationKey"; } }
+	}
+
 	/// <summary>A priority code.</summary>
 	public class Priority : ComponentCode, IPriority { }
 

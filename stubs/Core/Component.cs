@@ -641,7 +641,7 @@ namespace Welririx.Core.Business
 		{
 			T item = Activator.CreateInstance<T>();
 			string parent = ParentColumn;
-			item.Fill(row, 1, new List<string>(), parent);
+			item.Fill(row, 1, new List<string>(), Owner != null ? parent : null);
 			if (Owner != null && parent != null) item.LinkTo(Owner, row.Table, parent);
 			return item;
 		}

@@ -61,11 +61,11 @@ namespace Welririx.Search
 		public Result InitView(bool popup, string url, DBOperativeCollection wheres) { return InitView(true, popup, url, wheres); }
 		public Result InitView(bool modal, bool popup, string url) { return InitView(modal, popup, url, null); }
 
-		/// <summary>Opens the search page; criteria given here are searched for at once.</summary>
+		/// <summary>Opens the search page; with criteria given here (even none) it searches at once.</summary>
 		public Result InitView(bool modal, bool popup, string url, DBOperativeCollection wheres)
 		{
 			Result result = modal ? OpenModalWindow(url, 0, 0, DefaultTitle) : SetViewPage(url);
-			if (result.IsSuccess && wheres != null && wheres.Count > 0)
+			if (result.IsSuccess && wheres != null)
 				result += PerformSearch(wheres, true);
 			return result;
 		}

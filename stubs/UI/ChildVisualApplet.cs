@@ -281,7 +281,14 @@ namespace Welririx.UI.Web
 		}
 
 		public Result CloseView(params object[] values) { return Close(values); }
-		public Result CloseModalView(params object[] values) { return Close(values); }
+		/// <summary>Closes the applet and returns the values to its caller; given the name of a method of this applet, closes its modal window and runs that method.</summary>
+		public Result CloseModalView(params object[] values)
+		{
+			string method = values != null && values.Length == 1 ? values[0] as string : null;
+			if (method == null || GetType().GetMethod(method, Type.EmptyTypes) == null) return Close(values);
+			if (!CloseWindow()) Shell.Stack.Remove(this);
+			return AsResult(Shell.Invoke(this, method, new object[0]));
+		}
 
 		/// <summary>Closes this applet and returns to its caller, calling the caller's callback with the values.</summary>
 		Result Close(object[] values)
@@ -315,7 +322,7 @@ namespace Welririx.UI.Web
 
 		public Result OpenErrorBox(Exception ex)
 		{
-			Shell.Messages.Add("error box: " + ex);
+			Shell.Messages.Add("error box: " + ex.GetType().FullName + ": " + ex.Message);
 			return Result.Success;
 		}
 

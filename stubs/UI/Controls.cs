@@ -199,7 +199,14 @@ namespace Welririx.UI.Web.Controls
 		}
 	}
 
-	public class HTMLComments : WelririxControl { }
+	public class HTMLComments : WelririxControl, IValueControl
+	{
+		public object Value
+		{
+			get { return Text ?? ""; }
+			set { Text = value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture); }
+		}
+	}
 
 	/// <summary>A from/to pair of search fields.</summary>
 	public class SearchRange : WelririxControl

@@ -50,6 +50,8 @@ namespace Welririx.UI.Web.Controls
 		public bool CanDelete { get { return State.CanDelete; } set { State.CanDelete = value; } }
 		/// <summary>The rows of the sub-grids (see GridSubColumnBind).</summary>
 		public DataTable SubDataSource { get { return State.SubDataSource; } set { State.SubDataSource = value; } }
+		/// <summary>The ID of the column whose value keys the rows, when the markup names one.</summary>
+		public string KeyColumn { get; set; }
 		/// <summary>The page names the grid's cells by the columns' binds instead of their IDs.</summary>
 		public bool UseBindForId { get; set; }
 		public bool FollowsBottomEdge { get; set; }
@@ -107,10 +109,10 @@ namespace Welririx.UI.Web.Controls
 		public bool CanEdit { get; set; }
 		public bool CanDelete { get; set; }
 
-		/// <summary>The column whose value keys each row: the first bound to a "...Key" field, else the first.</summary>
+		/// <summary>The column whose value keys each row: the grid's key column, else the first bound to a "...Key" field, else the first.</summary>
 		public GridColumn PrimaryColumn
 		{
-			get { return grid.Columns.FirstOrDefault(c => c.Field.EndsWith("Key", StringComparison.Ordinal)) ?? grid.Columns.FirstOrDefault(); }
+			get { return grid.Columns.FirstOrDefault(c => c.ID != null && c.ID == grid.KeyColumn) ?? grid.Columns.FirstOrDefault(c => c.Field.EndsWith("Key", StringComparison.Ordinal)) ?? grid.Columns.FirstOrDefault(); }
 		}
 
 		public GridRowCollection SelectedRows
@@ -202,7 +204,7 @@ namespace Welririx.UI.Web.Controls
 			return Result.Success;
 		}
 
-		public void ClearData() { rows.Clear(); selected.Clear(); AcceptEdits(); }
+		public void ClearData() { rows.Clear(); selected.Clear(); DataRowColors.Clear(); AcceptEdits(); }
 
 		public Result AcceptEdits() { AddedRows.Clear(); UpdatedRows.Clear(); DeletedKeys.Clear(); return Result.Success; }
 
@@ -219,7 +221,9 @@ namespace Welririx.UI.Web.Controls
 		public Result SetRowBackground(string key, Color color) { RowOf(key).BackColor = color; return Result.Success; }
 		public Result SetCellForeground(string key, string column, Color color) { RowOf(key).Cells[column].ForeColor = color; return Result.Success; }
 		/// <summary>Colours the row of the grid or its sub-grids that shows this data row.</summary>
-		public Result SetRowForeground(DataRow row, Color color) { throw new NotImplementedException("GridState.SetRowForeground"); }
+		public Result SetRowForeground(DataRow row, Color color) { DataRowColors[row] = color; return Result.Success; }
+		/// <summary>The colours set for data rows (of the sub-grids).</summary>
+		public Dictionary<DataRow, Color> DataRowColors { get; } = new Dictionary<DataRow, Color>();
 
 		public class GridRow
 		{
@@ -281,6 +285,7 @@ namespace Welririx.UI.Web.Controls
 		public GridSubColumnBind() { Columns = new List<GridColumn>(); }
 		public string PrimaryColumn { get; set; }
 		public List<GridColumn> Columns { get; private set; }
-		public void AddStyleColumn() { throw new NotImplementedException("GridSubColumnBind.AddStyleColumn"); }
+		/// <summary>Lets the sub-grid rows carry the styles set for them; the grid state keeps them (SetRowForeground).</summary>
+		public void AddStyleColumn() { }
 	}
 }

@@ -182,8 +182,18 @@ namespace Welririx.UI.Web
 		{
 			result = value;
 			if (value == null) return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
-			if (type.IsInstanceOfType(value)) return true;
 			string s = value as string;
+			int key;
+			// typed text meant as a key (an object parameter) is a number; a list is typed as "a,b,c"
+			if (s != null && type == typeof(object) && int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out key)) { result = key; return true; }
+			if (s != null && type == typeof(ArrayList))
+			{
+				ArrayList list = new ArrayList();
+				foreach (string item in s.Split(',')) { object v; TryConvert(item.Trim(), typeof(object), out v); list.Add(v); }
+				result = list;
+				return true;
+			}
+			if (type.IsInstanceOfType(value)) return true;
 			if (s == null) return false;
 			Type u = Nullable.GetUnderlyingType(type) ?? type;
 			try

@@ -35,6 +35,10 @@ namespace Welririx.CDR.BusinessLicense
         }
         private void InitializeComponent()
         {
+             ebApNumber.Bind = "LicenseApplication.LicenseNumber";
+             ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
+             ebApplicationState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
+             HTMLStatusLogComments.Bind = "StatusLog.Comments";
              HeaderTitle = "Change License Status/ Milestone";
              ID = "ChangeStateStatus";
              Load += new System.EventHandler(this.Page_Load);

@@ -47,6 +47,10 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.ebApNumber.Bind = "LicenseApplication.LicenseNumber";
+			this.ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
+			this.ebApplicationState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
+			this.HTMLStatusLogComments.Bind = "StatusLog.Comments";
 			this.HeaderTitle = "Change License Status/ Milestone";
 			this.ID = "ChangeStateStatus";
 			this.Load += new System.EventHandler(Page_Load);

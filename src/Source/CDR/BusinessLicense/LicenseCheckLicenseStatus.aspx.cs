@@ -31,6 +31,7 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.Button btRefresh;
 		protected Welririx.UI.Web.Controls.GridColumn gcItemNumber;
 		protected Welririx.UI.Web.Controls.GroupBox gbApInfo;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccStatusGrids;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -51,6 +52,12 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.ebAPNo.Bind = "LicenseApplication.LicenseNumber";
+			this.ebLicenseType.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.ebApplTypeDesc.Bind = "LicenseApplication.LicenseType.Description";
+			this.ebStatus.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
+			this.ebProcessState.Bind = "LicenseApplication.ProcessState.Code";
+			this.hcComments.Bind = "LicenseApplication.ProcessState.Comments";
 			this.ID = "CheckLicenseStatus";
 			this.Load += new System.EventHandler(Page_Load);
 		}

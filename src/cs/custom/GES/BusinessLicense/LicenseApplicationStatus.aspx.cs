@@ -43,6 +43,8 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{    
 			this.tbBeginMsg.Click += new System.EventHandler(this.tbBeginMsg_Click);
+			this.ebProcessState.Bind = "LicenseApplication.ProcessState.Code";
+			this.HTMLProcessStateComments.Bind = "LicenseApplication.ProcessState.Comments";
 			this.HeaderTitle = "License Status";
 			this.Load += new System.EventHandler(this.Page_Load);
 

@@ -23,6 +23,8 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.UI.Web.Controls.SearchGridLayout SearchGridLayout1;
         protected Welririx.UI.Web.Controls.EditBox ebApplType;
         protected Welririx.UI.Web.Controls.SearchGridLayout cvDiv;
+        protected Welririx.UI.Web.Controls.GridColumn gcStatusCode;
+        protected Welririx.UI.Web.Controls.GridColumn gcDescription;
         #endregion
 
         private void Page_Load(object sender, EventArgs e)
@@ -46,6 +48,10 @@ namespace Welririx.CDR.BusinessLicense
         /// </summary>
         private void InitializeComponent()
         {    
+            this.ebStatusCode.Bind = "StatusCodeLink.StatusCode.Code";
+            this.ebApplType.Bind = "StatusCodeLink.LicenseTypeKey.LicenseType";
+            this.gcStatusCode.Bind = "StatusCodeLink.StatusCode.Code";
+            this.gcDescription.Bind = "StatusCodeLink.StatusCode.Description";
             this.Load += new System.EventHandler(this.Page_Load);
         }
 

@@ -21,6 +21,8 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.UI.Web.Controls.EditBox ebStatusCode;
         protected Welririx.UI.Web.Controls.SearchGridLayout SearchGridLayout1;
         protected Welririx.UI.Web.Controls.SearchGridLayout cvDiv;
+        protected Welririx.UI.Web.Controls.GridColumn gcStatusCode;
+        protected Welririx.UI.Web.Controls.GridColumn gcDescription;
         #endregion
 
         private void Page_Load(object sender, EventArgs e)
@@ -44,6 +46,9 @@ namespace Welririx.CDR.BusinessLicense
         /// </summary>
         private void InitializeComponent()
         {    
+            this.ebStatusCode.Bind = "StatusCodeLink.StatusCode.Code";
+            this.gcStatusCode.Bind = "StatusCodeLink.StatusCode.Code";
+            this.gcDescription.Bind = "StatusCodeLink.StatusCode.Description";
             this.Load += new System.EventHandler(this.Page_Load);
         }
         #endregion

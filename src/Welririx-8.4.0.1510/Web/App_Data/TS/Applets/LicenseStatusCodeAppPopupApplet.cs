@@ -231,13 +231,13 @@ namespace Welririx.CDR.BusinessLicense
                     subWhere1.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "StatusCodeLink.StatusCode.EffectiveDate", ComparisonOperator.IsNull, "null"));
                     subWhere1.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "StatusCodeLink.StatusCode.EffectiveDate", ComparisonOperator.LessThanEqual, ServerApplication.GetDateToday()));
 
-                    wheres.Add(new IDOpNestCollection(subWhere1, Concatinator.And, Concatinator.Empty));
+                    wheres.Add(new IDOpNestCollection(subWhere1, Concatinator.Or, Concatinator.Empty));
                     
                     DBOperativeCollection subWhere2 = new DBOperativeCollection();
                     subWhere2.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "StatusCodeLink.StatusCode.ExpireDate", ComparisonOperator.IsNull, "null"));
                     subWhere2.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "StatusCodeLink.StatusCode.ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
 
-                    wheres.Add(new IDOpNestCollection(subWhere2, Concatinator.And, Concatinator.Empty));
+                    wheres.Add(new IDOpNestCollection(subWhere2, Concatinator.Or, Concatinator.Empty));
                     wheres.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "StatusCodeLink.StatusCode.Code", ComparisonOperator.NotEqual, " "));
                 }
                 status = base.PerformSearch(wheres, substitute);
