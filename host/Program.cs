@@ -33,7 +33,7 @@ actions, one a line:
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
   close                                  close the open window
   quit
-arguments: plain words, ""quoted text"", null";
+arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null";
 
 		public static int Main(string[] args)
 		{
@@ -165,7 +165,16 @@ arguments: plain words, ""quoted text"", null";
 
 		static string Quote(string s) { return s.Length == 0 || s.Contains(" ") ? "\"" + s + "\"" : s; }
 
-		static object Arg(string s) { return s == "null" ? null : s; }
+		/// <summary>An argument: null, a whole number, a list "[a,b]" (an ArrayList of arguments), else text.</summary>
+		static object Arg(string s)
+		{
+			int n;
+			if (s == "null") return null;
+			if (int.TryParse(s, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out n)) return n;
+			if (s.Length > 1 && s.StartsWith("[") && s.EndsWith("]"))
+				return new System.Collections.ArrayList(s.Substring(1, s.Length - 2).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Arg(x.Trim())).ToList());
+			return s;
+		}
 
 		static List<string> Split(string line)
 		{

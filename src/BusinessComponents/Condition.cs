@@ -57,3 +57,15 @@ namespace Welririx.CDR.BusinessLicense
 	{
 	}
 }
+
+namespace Welririx.CDR.BusinessLicense
+{
+	/// <summary>A supervisor's approval (of a billing account transfer or a milestone override); the change applets keep one to fill.</summary>
+	public class SupervisorApproval : Component, ISupervisorApproval
+	{
+		public int SupervisorApprovalKey { get; set; } = 1;
+		public IAccessUser Supervisor { get; set; }
+		public ILicenseProcessState MilestoneFrom { get; set; }
+		public ILicenseProcessState MilestoneTo { get; set; }
+	}
+}

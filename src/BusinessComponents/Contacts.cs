@@ -60,6 +60,14 @@ namespace Welririx.CDR.BusinessLicense
 			return o != null && o.Contact.ContactKey == Contact.ContactKey && o.ContactType == ContactType && o.IsLicensee == IsLicensee;
 		}
 
+		/// <summary>Saves the applicant; the licensee's contact becomes the licence's licensee (saved with the licence).</summary>
+		public override Result Update()
+		{
+			Result r = base.Update();
+			if (r.IsSuccess && IsLicensee && LicenseApplication != null) LicenseApplication.Licensee.ContactKey = Contact.ContactKey;
+			return r;
+		}
+
 		public Result CopyFrom(ICommonApplicant source) { return CopyFields(source, true, false); }
 		public Result CopyFrom(ILicenseContact source, bool copyKeys) { return CopyFields(source, copyKeys, false); }
 		public Result CopyFrom(ILicenseContact source, bool copyKeys, bool copyChildren) { return CopyFields(source, copyKeys, copyChildren); }

@@ -97,6 +97,8 @@ namespace Welririx.CDR.BusinessLicense
 	/// <summary>The sites of a licence.</summary>
 	public class AssociatedPropertyCollection : ComponentCollection<AssociatedProperty>, IAssociatedPropertyCollection
 	{
+		/// <summary>The sites of a licence hold its key, also when the collection is loaded on its own.</summary>
+		protected override string ParentColumn { get { return "LicenseKey"; } }
 		public int LicenseApplication { get { return ParentKeyInt; } set { ParentKey = value; } }
 		public int NextAvailableKey { get { return NextItemKey; } }
 		IAssociatedProperty IAssociatedPropertyCollection.this[int index] { get { return this[index]; } }

@@ -10,6 +10,9 @@ namespace Welririx.CDR.BusinessLicense
     {
         protected Welririx.UI.Web.Controls.EditBox ebApNumber;
         protected Welririx.UI.Web.Controls.Grid gApplicants;
+        protected Welririx.UI.Web.Controls.GridColumn gcLicenseKey;
+        protected Welririx.UI.Web.Controls.GridColumn gcLicenseNumber;
+        protected Welririx.UI.Web.Controls.GridColumn gcBusinessName;
         protected Welririx.UI.Web.Controls.Button button1;
         protected Welririx.UI.Web.Controls.MenuCommand mcAddApplicant;
         protected Welririx.UI.Web.Controls.MenuCommand mcUpdateApplicant;
@@ -41,6 +44,10 @@ namespace Welririx.CDR.BusinessLicense
         {
             base.HeaderTitle = "Change Applicants";
             this.ID = "BldgChangeApplicants";
+            this.gApplicants.Bind = "FailedApplications";
+            this.gcLicenseKey.Bind = "LicenseKey";
+            this.gcLicenseNumber.Bind = "LicenseNumber";
+            this.gcBusinessName.Bind = "BusinessName";
             this.Load += new System.EventHandler(this.Page_Load);
         }
     }

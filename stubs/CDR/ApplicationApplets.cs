@@ -30,7 +30,12 @@ namespace Welririx.CDR
 		protected bool HasCDRBillingLicense { get { return CurrentUser.HasPurchasedServerLicense("CDR Billing"); } }
 
 		/// <summary>Replaces the child applet of the user-control container <paramref name="containerId"/>.</summary>
-		protected Result ChangeContainerChild(string containerId, EventDelegate callback, string moniker, string bind, bool isAsync, params object[] args) { throw new NotImplementedException("ApplicationAppletBase.ChangeContainerChild"); }
+		protected Result ChangeContainerChild(string containerId, EventDelegate callback, string moniker, string bind, bool isAsync, params object[] args)
+		{
+			UserControlContainer container = FindControl(containerId) as UserControlContainer;
+			if (container != null && !string.IsNullOrEmpty(container.AppletId)) RemoveChild(container.AppletId);
+			return AddChildAppletEx(callback, moniker, containerId, bind, args);
+		}
 		/// <summary>The responsible account holder is a billing role: shown with the CDR Billing product, for an application type that invoices one.</summary>
 		protected bool UsesRespAccountHolder(ICommonApplicationType applicationType)
 		{
@@ -70,8 +75,12 @@ namespace Welririx.CDR
 		}
 		/// <summary>Whether moving fee transactions to another billing account needs a supervisor's approval.</summary>
 		protected bool TransferRequiresApproval() { throw new NotImplementedException("ApplicationAppletBase.TransferRequiresApproval"); }
-		/// <summary>Sets the application's billing account from its responsible account holder or site.</summary>
-		protected Result UpdateAccountKey(ICommonApplication application) { throw new NotImplementedException("ApplicationAppletBase.UpdateAccountKey"); }
+		/// <summary>Sets the application's billing account from its responsible account holder or site: billing accounts belong to CDR Billing, without it there is none to set.</summary>
+		protected Result UpdateAccountKey(ICommonApplication application)
+		{
+			if (!HasCDRBillingLicense) return Result.Success;
+			throw new NotImplementedException("ApplicationAppletBase.UpdateAccountKey (CDR Billing)");
+		}
 	}
 
 	/// <summary>Texts the CDR applets show.</summary>
@@ -207,7 +216,8 @@ namespace Welririx.CDR
 		/// <summary>Closes the change without saving.</summary>
 		protected Result CloseAndCancel() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CloseAndCancel"); }
 		protected string GetConfirmApplicantChangeWindowTitle(long code) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetConfirmApplicantChangeWindowTitle"); }
-		protected string GetValidationMessage(ICommonApplication application, Result result) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetValidationMessage"); }
+		/// <summary>The text shown for an applicant rule's result.</summary>
+		protected string GetValidationMessage(ICommonApplication application, Result result) { return result.Description; }
 		/// <summary>
 		/// Saves the applicant into the application's applicants (replacing the one of its key when
 		/// <paramref name="edit"/>), hands it to the caller's SetParentValues and closes.
@@ -227,13 +237,99 @@ namespace Welririx.CDR
 			if (SetParentValues != null) r += SetParentValues(applicant);
 			return r + CloseModalView(true, applicant);
 		}
-		protected Result ValidateContact() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ValidateContact"); }
-		protected Result ValidateApplicant(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ValidateApplicant"); }
-		protected Result DeleteApplicants(IComponentCollection applicants, string gridId) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.DeleteApplicants"); }
-		/// <summary>Whether adding or replacing the applicant on the applications <paramref name="applicationKeys"/> needs a supervisor's approval.</summary>
-		protected Result IsApprovalNeeded<T>(ICommonApplicant applicant, ArrayList applicationKeys, CDRApplicantChangeAction action) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.IsApprovalNeeded"); }
-		protected Result RemoveApplicants<T>(ICommonApplicant applicant, ArrayList applicationKeys, IComponentCollection failedApplications) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.RemoveApplicants"); }
-		protected Result AddOrUpdateContactLinkInformation() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.AddOrUpdateContactLinkInformation"); }
+		/// <summary>Validates the contact entries of the page; the applicant being changed must have a contact.</summary>
+		protected Result ValidateContact()
+		{
+			Result r = ValidateChildApplets();
+			if (!r.IsSuccess) return r;
+			ICommonApplicant applicant = CompList.GetById(ApplicantComponentId) as ICommonApplicant;
+			if (applicant == null || applicant.Contact.ContactKey <= ApplicationConstants.EmptyKey)
+				return new Result(ResultCodesApplet.NULLComponent, ResultSeverity.Error, "A contact is required");
+			return Result.Success;
+		}
+
+		/// <summary>Checks the applicant change against the application's applicants (CDRUtils.ValidateApplicants).</summary>
+		protected Result ValidateApplicant(ICommonApplication application, ICommonApplicant applicant)
+		{
+			return CDRUtils.ValidateApplicants(application, application.CommonApplicationType, applicant, ApplicantChangeAction);
+		}
+
+		/// <summary>Deletes the applicants whose rows the user deleted in the grid <paramref name="gridId"/>.</summary>
+		protected Result DeleteApplicants(IComponentCollection applicants, string gridId)
+		{
+			GridState grid = GetControlValue(gridId) as GridState;
+			if (grid == null) return Result.NoDataFound;
+			Result r = Result.Success;
+			foreach (object key in grid.DeletedKeys)
+				foreach (ICommonApplicant applicant in ((IEnumerable)applicants).Cast<ICommonApplicant>().Where(a => Equals(Convert.ToString(a.PrimaryKey), Convert.ToString(key))).ToList())
+				{
+					r += applicant.Delete();
+					r += applicants.Remove(applicant);
+				}
+			grid.AcceptEdits();
+			return r;
+		}
+
+		/// <summary>
+		/// Whether adding or replacing the applicant on the applications <paramref name="applicationKeys"/> needs a
+		/// supervisor's approval (code 2290971): only a responsible account holder of CDR Billing moves billing
+		/// accounts; otherwise NoDataFound.
+		/// </summary>
+		protected Result IsApprovalNeeded<T>(ICommonApplicant applicant, ArrayList applicationKeys, CDRApplicantChangeAction action)
+		{
+			if (!HasCDRBillingLicense || !applicant.IsRespAccountHolder) return Result.NoDataFound;
+			throw new NotImplementedException("CDRChangeApplicantsAppletBase.IsApprovalNeeded (CDR Billing)");
+		}
+
+		/// <summary>
+		/// Removes the applicant's contact from each application of <paramref name="applicationKeys"/>; an application
+		/// that does not have the contact, or has it as its primary applicant, goes to <paramref name="failedApplications"/>.
+		/// </summary>
+		protected Result RemoveApplicants<T>(ICommonApplicant applicant, ArrayList applicationKeys, IComponentCollection failedApplications) where T : class
+		{
+			Result r = Result.Success;
+			foreach (object key in applicationKeys)
+			{
+				ICommonApplication application = NewComponent<T>() as ICommonApplication;
+				application.PrimaryKey = key;
+				Result step = application.LoadByKey();
+				ICommonApplicant link = step.IsNoDataFound ? null : ((IEnumerable)application.ContactLinks).Cast<ICommonApplicant>().FirstOrDefault(a => a.Contact.ContactKey == applicant.Contact.ContactKey);
+				if (link == null || link.IsPrimary)
+				{
+					r += failedApplications.Add(application);
+					continue;
+				}
+				step = application.BeginTransaction("RemoveApplicant");
+				step += link.Delete();
+				step += step.IsSuccess ? application.CommitTransaction("RemoveApplicant") : application.RollBackTransaction("RemoveApplicant");
+				if (!step.IsSuccess) r += failedApplications.Add(application);
+			}
+			return r;
+		}
+
+		/// <summary>
+		/// Saves the applicant being changed into the application's applicants: a new one (key 1) is added, an
+		/// existing one takes the changed values; a primary applicant makes the others non-primary.
+		/// </summary>
+		protected Result AddOrUpdateContactLinkInformation()
+		{
+			ICommonApplication application = CompList.GetById(ApplicationComponentId) as ICommonApplication;
+			ICommonApplicant applicant = CompList.GetById(ApplicantComponentId) as ICommonApplicant;
+			if (application == null || applicant == null) return new Result(ResultCodesApplet.NULLComponent, ResultSeverity.Error, "No application or applicant to save");
+			Result r = Result.Success;
+			ICommonApplicant link = Component.IsEmptyKey(applicant.PrimaryKey) ? null
+				: ((IEnumerable)application.ContactLinks).Cast<ICommonApplicant>().FirstOrDefault(a => Equals(Convert.ToString(a.PrimaryKey), Convert.ToString(applicant.PrimaryKey)));
+			if (link == null)
+			{
+				link = applicant;
+				r += application.ContactLinks.Add(applicant);
+			}
+			else if (link != applicant) r += link.CopyFrom(applicant);
+			link.CommonApplication = application;
+			if (link.IsPrimary)
+				foreach (ICommonApplicant other in ((IEnumerable)application.ContactLinks).Cast<ICommonApplicant>().Where(a => a != link)) other.IsPrimary = false;
+			return r.IsSuccess ? r + application.ContactLinks.Update() : r;
+		}
 		protected Result ChangeAccountAndUpdate(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.ChangeAccountAndUpdate"); }
 	}
 

@@ -2,7 +2,8 @@
 // address entry of Welririx Property, the contact entry of Welririx Resources): plain stand-ins.
 // Each shows one edit box in its container; the user types a record's key or the start of its text,
 // and OnValidate picks the one record of the store that matches, as the real applets let the user
-// pick one. PrimaryKey is the record picked (1: none).
+// pick one. PrimaryKey is the record picked (1: none); a valid entry (a record, or none where none is
+// allowed) validates as Information, as the real entry applets report it.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,7 +17,6 @@ namespace Welririx.UI.Web
 {
 	public abstract class RecordPickerApplet : ContainedVisualApplet
 	{
-		int validatedKey = 1;
 		bool required;
 
 		/// <summary>The record picked (1 when none).</summary>
@@ -37,7 +37,6 @@ namespace Welririx.UI.Web
 		{
 			Result r = ShowInContainer(Url);
 			Show(Converter.CastToInt(bound));
-			validatedKey = PrimaryKey;
 			return r;
 		}
 
@@ -52,7 +51,7 @@ namespace Welririx.UI.Web
 
 		/// <summary>
 		/// Picks the record the box names. Error when none or several match, or when required and empty;
-		/// Information when the pick changed since the last validation, else Success.
+		/// else Information (the record picked, or none).
 		/// </summary>
 		public override Result OnValidate()
 		{
@@ -78,9 +77,7 @@ namespace Welririx.UI.Web
 				return new Result(8, ResultSeverity.Error, What + " is required");
 			}
 			Show(key);
-			if (key == validatedKey) return Result.Success;
-			validatedKey = key;
-			return new Result(0, ResultSeverity.Information, What + " " + key + " picked");
+			return new Result(0, ResultSeverity.Information, key > 1 ? What + " " + key + " picked" : "No " + What + " picked");
 		}
 
 		/// <summary>The user control of a picker: one edit box.</summary>
@@ -102,6 +99,7 @@ namespace Welririx.Property
 		protected override string Text(DataRow row) { return row["HouseNumber"] + " " + row["StreetName"] + ", " + row["City"]; }
 
 		public Result ClearAddress() { Show(1); return Result.Success; }
+		public Result ClearAddress(bool notify) { return ClearAddress(); }
 	}
 
 	public class AddressFull : RecordPickerApplet.PickerControl

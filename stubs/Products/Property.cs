@@ -83,9 +83,22 @@ namespace Welririx.Property
 	[Moniker("Welririx.Property.Parcel")]
 	public class ParcelRecord : Component, IParcel
 	{
+		string parcelID = "";
+
 		protected override string TableName { get { return "Parcel"; } }
 		public int ParcelKey { get; set; } = 1;
-		public string ParcelID { get; set; }
+		/// <summary>The parcel's id; an id entered picks the parcel of the store that has it (none: key 1), as the product's parcel entry does.</summary>
+		public string ParcelID
+		{
+			get { return parcelID; }
+			set
+			{
+				if ((value ?? "") == parcelID) return;
+				parcelID = value ?? "";
+				System.Data.DataRow row = System.Linq.Enumerable.FirstOrDefault(Welririx.Core.Data.DataStore.Current.Select("Parcel", null), r => string.Equals(Convert.ToString(r["ParcelID"]), parcelID.Trim(), StringComparison.OrdinalIgnoreCase));
+				ParcelKey = row == null ? 1 : Convert.ToInt32(row["ParcelKey"]);
+			}
+		}
 		public IAddressParcelLinkCollection AddressParcelLinks { get; private set; }
 	}
 

@@ -37,15 +37,14 @@ namespace Welririx.UI.Web
 		internal UserControlContainer Container { get; set; }
 
 		#region Binding
-		/// <summary>The component a bind path starts from, and the rest of the path.</summary>
+		/// <summary>The component a bind path starts from, and the rest of the path (none: the component itself).</summary>
 		bool Resolve(string bind, out object root, out string path)
 		{
 			root = null; path = null;
 			if (string.IsNullOrEmpty(bind)) return false;
 			int dot = bind.IndexOf('.');
-			if (dot < 0) return false;
-			root = CompList.GetByID(bind.Substring(0, dot));
-			path = bind.Substring(dot + 1);
+			root = CompList.GetByID(dot < 0 ? bind : bind.Substring(0, dot));
+			path = dot < 0 ? "" : bind.Substring(dot + 1);
 			return root != null;
 		}
 
@@ -61,7 +60,7 @@ namespace Welririx.UI.Web
 			foreach (WelririxControl c in BoundControls())
 			{
 				object root; string path; object[] last;
-				if (c is Grid || !(c is IValueControl) || !Resolve(c.Bind, out root, out path)) continue;
+				if (c is Grid || !(c is IValueControl) || !Resolve(c.Bind, out root, out path) || path.Length == 0) continue;
 				object value = ((IValueControl)c).Value;
 				if (synced.TryGetValue(c.ID, out last) && Equals(last[1], value)) continue;
 				try
@@ -256,9 +255,10 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Validates the embedded applets (their OnValidate). An applet whose pick changed (Information)
-		/// has its key written to the property its container binds; then, when this applet has a Continue
-		/// method, the action pauses (Warning) and the platform calls Continue with that applet as the source.
+		/// Validates the embedded applets (their OnValidate; a valid entry is Information). An applet whose
+		/// pick differs from the property its container binds has its key written there; then, when this
+		/// applet has a Continue method, the action pauses (Warning) and the platform calls Continue with
+		/// that applet as the source.
 		/// </summary>
 		public Result ValidateChildApplets()
 		{
@@ -267,11 +267,14 @@ namespace Welririx.UI.Web
 			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().ToList())
 			{
 				Result v = Shell.Invoke(d.Child, "OnValidate", new object[0]) as Result ?? Result.Success;
-				if (!v.IsSuccess) { r += v; continue; }
-				if (v.Severity == ResultSeverity.Information)
+				r += v;
+				if (!v.IsSuccess) continue;
+				object root; string path;
+				if (v.Severity == ResultSeverity.Information && Resolve(d.Bind, out root, out path))
 				{
-					object root; string path;
-					if (Resolve(d.Bind, out root, out path)) Bindings.SetPath(root, path, GetDelegateProperty(d, "PrimaryKey"));
+					object key = GetDelegateProperty(d, "PrimaryKey");
+					if (Equals(Convert.ToString(Bindings.GetPath(root, path), CultureInfo.InvariantCulture), Convert.ToString(key, CultureInfo.InvariantCulture))) continue;
+					Bindings.SetPath(root, path, key);
 					if (changed == null) changed = d;
 				}
 			}
@@ -338,6 +341,7 @@ namespace Welririx.UI.Web
 		/// <summary>The value at <paramref name="path"/>; a referenced component read through that is not loaded loads first (the platform's auto-load).</summary>
 		public static object GetPath(object target, string path)
 		{
+			if (path.Length == 0) return target;
 			string[] parts = path.Split('.');
 			for (int i = 0; i < parts.Length; i++)
 			{

@@ -270,7 +270,7 @@ namespace Welririx.UI.Web
 			ChildVisualApplet child = Shell.CreateApplet(moniker);
 			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
 			Shell.Stack.Add(child);
-			return child.Start(args ?? new object[] { null });
+			return child.Start(args ?? new object[0]);
 		}
 
 
@@ -282,14 +282,17 @@ namespace Welririx.UI.Web
 
 		public Result CloseView(params object[] values) { return Close(values); }
 		public Result CloseModalView(params object[] values) { return Close(values); }
+		/// <summary>Closes the modal applet; the caller's callback gets the values that follow the flag.</summary>
+		public Result CloseModalView(bool ok, params object[] values) { return Close(values); }
 
-		/// <summary>Closes this applet and returns to its caller, calling the caller's callback with the values.</summary>
+		/// <summary>Closes this applet and returns to its caller, calling the caller's callback with the values (a null list: one null value).</summary>
 		Result Close(object[] values)
 		{
+			values = values ?? new object[] { null };
 			Result r = CleanUp();
 			Shell.Stack.Remove(this);
 			if (ParentDelegate.Applet == null)
-				Shell.Returned.Add(values ?? new object[0]);
+				Shell.Returned.Add(values);
 			else if (ParentDelegate.Callback != null)
 				r += ParentDelegate.Callback(values);
 			return r;

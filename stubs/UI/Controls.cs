@@ -179,7 +179,9 @@ namespace Welririx.UI.Web.Controls
 	{
 		public DropDownBox() { Items = new List<DropDownItem>(); }
 		public List<DropDownItem> Items { get; private set; }
-		public object Value { get; set; }
+		object value;
+		/// <summary>The value chosen, else the default value.</summary>
+		public object Value { get { return value ?? DefaultValue; } set { this.value = value; } }
 		public string DefaultValue { get; set; }
 		public bool IsVisible { get { return Visible; } set { Visible = value; } }
 

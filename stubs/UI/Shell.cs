@@ -122,7 +122,8 @@ namespace Welririx.UI.Web
 
 		/// <summary>
 		/// Calls the public method of that name whose parameters fit the arguments (a params object[]
-		/// takes the rest); string arguments are converted to the parameter's type.
+		/// takes the rest), the one with the most specific parameters first; string and number arguments
+		/// are converted to the parameter's type.
 		/// </summary>
 		public static object Invoke(object target, string name, object[] args)
 		{
@@ -130,7 +131,7 @@ namespace Welririx.UI.Web
 			MethodInfo[] methods = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
 				.Where(m => m.Name == name).ToArray();
 			if (methods.Length == 0) throw new MissingMethodException(target.GetType().FullName, name);
-			foreach (MethodInfo m in methods.OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1))
+			foreach (MethodInfo m in methods.OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))))
 			{
 				object[] call;
 				if (TryBind(m.GetParameters(), args, out call)) return m.Invoke(target, call);
@@ -183,9 +184,15 @@ namespace Welririx.UI.Web
 			result = value;
 			if (value == null) return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
 			if (type.IsInstanceOfType(value)) return true;
-			string s = value as string;
-			if (s == null) return false;
 			Type u = Nullable.GetUnderlyingType(type) ?? type;
+			string s = value as string;
+			if (s == null)
+			{
+				// a number given for a number, text or enumeration parameter
+				if (!(value is IConvertible) || value is bool || !(u.IsPrimitive || u == typeof(decimal) || u == typeof(string) || u.IsEnum) || u == typeof(bool)) return false;
+				result = u.IsEnum ? Enum.ToObject(u, value) : Convert.ChangeType(value, u, CultureInfo.InvariantCulture);
+				return true;
+			}
 			try
 			{
 				if (u.IsEnum) { result = Enum.Parse(u, s, true); return true; }

@@ -763,7 +763,7 @@ namespace Welririx.CDR.BusinessLicense
                                                 "Successfully changed sites for License #",
                                                 sLicenseNum,
                                                 "",
-                                                "Welririx.CDR.BusinessLicense.LicenseApplicationViewerApplet",
+                                                "Welririx.CDR.BusinessLicense.LicApplicationViewerApplet",
                                                 nKey
                                                 );
                                 }

@@ -21,6 +21,10 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.NavigationBar nbTradeChangeApplicants;
 		protected Welririx.UI.Web.Controls.Grid gApplicants;
 		protected Welririx.UI.Web.Controls.GridColumn gcApplicantKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcLastName;
+		protected Welririx.UI.Web.Controls.GridColumn gcFirstName;
+		protected Welririx.UI.Web.Controls.GridColumn gcContactType;
+		protected Welririx.UI.Web.Controls.GridColumn gcLicensee;
 		protected Welririx.UI.Web.Controls.UserControlContainer UccLicenseContact;
 		protected Welririx.UI.Web.Controls.GroupBox GroupBox3;
 		
@@ -54,6 +58,13 @@ namespace Welririx.CDR.BusinessLicense
 			base.HeaderTitle = "Change Applicants";
 
 			this.ID = "LicenseChangeApplicants";
+			this.ebApNumber.Bind = "LicenseApplication.LicenseNumber";
+			this.gApplicants.Bind = "LicenseApplication.LicenseContacts";
+			this.gcApplicantKey.Bind = "ApplicantKey";
+			this.gcLastName.Bind = "Contact.LastName";
+			this.gcFirstName.Bind = "Contact.FirstName";
+			this.gcContactType.Bind = "ContactType";
+			this.gcLicensee.Bind = "IsLicensee";
 
 			// Register event handlers
 			this.Load += new System.EventHandler(this.Page_Load);

@@ -694,7 +694,7 @@ namespace Welririx.CDR.BusinessLicense
                 }
             }
 
-            if (!result.IsSuccess && result.Severity == ResultSeverity.Warning)
+            if (!result.IsSuccess || result.Severity == ResultSeverity.Warning)
                 result = OpenMessageBox(GetValidationMessage(license as ICommonApplication, result));
 
             return result;

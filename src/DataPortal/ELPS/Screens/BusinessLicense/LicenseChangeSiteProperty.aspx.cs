@@ -18,6 +18,18 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.Button btFill;
 		protected Welririx.UI.Web.Controls.EditBox ebApNumber;
 		protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
+		protected Welririx.UI.Web.Controls.DropDownBox ddbSiteType;
+		protected Welririx.UI.Web.Controls.GroupBox gbAssocSites;
+		protected Welririx.UI.Web.Controls.GridColumn gcAssocPropKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcAssocType;
+		protected Welririx.UI.Web.Controls.GridColumn gcAssocHouseNumber;
+		protected Welririx.UI.Web.Controls.GridColumn gcAssocStreetName;
+		protected Welririx.UI.Web.Controls.GridColumn gcAssocParcel;
+		protected Welririx.UI.Web.Controls.Grid grLinkSite;
+		protected Welririx.UI.Web.Controls.GridColumn gcLinkSiteKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcLinkType;
+		protected Welririx.UI.Web.Controls.GridColumn gcLinkParcel;
+		protected Welririx.UI.Web.Controls.Button btnMapDrawer;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -32,6 +44,20 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{
 			this.HeaderTitle = "Change Site/Property";
+			// the address entry is InfoAddress.ascx, swapped into ctlInfo: the page itself has none
+			this.Controls.Remove(this.uccLicApplicationAddress);
+			this.uccLicApplicationAddress = null;
+			this.ddbSiteType.AddItem(new Welririx.UI.Web.Controls.DropDownItem { ID = "ddiAddress", Value = "address", Text = "Address" });
+			this.grAssocProp.Bind = "LicenseApplication.AssociatedSites";
+			this.grAssocProp.AddColumn(this.gcAssocPropKey).Bind = "AssociatedPropertyKey";
+			this.grAssocProp.AddColumn(this.gcAssocType).Bind = "Type";
+			this.grAssocProp.AddColumn(this.gcAssocHouseNumber).Bind = "Address.HouseNumber";
+			this.grAssocProp.AddColumn(this.gcAssocStreetName).Bind = "Address.StreetName";
+			this.grAssocProp.AddColumn(this.gcAssocParcel).Bind = "Parcel.ParcelID";
+			this.grLinkSite.Bind = "LicenseApplication.LinkedSites";
+			this.grLinkSite.AddColumn(this.gcLinkSiteKey).Bind = "AssociatedPropertyKey";
+			this.grLinkSite.AddColumn(this.gcLinkType).Bind = "Type";
+			this.grLinkSite.AddColumn(this.gcLinkParcel).Bind = "Parcel.ParcelID";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 	}
