@@ -91,4 +91,13 @@ namespace Welririx.CDR.BusinessLicense
 		public ILicenseProcessState AddOnProcessState { get; set; }
 		public Result ValidateConditionType() { throw new NotImplementedException("ConditionType.ValidateConditionType"); }
 	}
+
+	/// <summary>A supervisor's approval (of a billing account transfer or a milestone override); the change applets keep one to fill.</summary>
+	public class SupervisorApproval : Component, ISupervisorApproval
+	{
+		public int SupervisorApprovalKey { get; set; } = 1;
+		public IAccessUser Supervisor { get; set; }
+		public ILicenseProcessState MilestoneFrom { get; set; }
+		public ILicenseProcessState MilestoneTo { get; set; }
+	}
 }
