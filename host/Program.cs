@@ -33,7 +33,7 @@ actions, one a line:
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
   close                                  close the open window
   quit
-arguments: plain words, ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5, list:1403,1405";
+arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5";
 
 		public static int Main(string[] args)
 		{
@@ -142,11 +142,21 @@ arguments: plain words, ""quoted text"", null, typed values as a page passes the
 			if (g != null)
 			{
 				// the columns shown: visible, and bound or holding a value
-				List<GridColumn> cols = g.Columns.Where(x => x.Visible && (x.Bind != null || g.State.Rows.Any(r => r.Cells[x].Value != null))).ToList();
+				List<GridColumn> cols = g.Columns.Where(x => x.Visible && !x.HideAlways && (x.Bind != null || g.State.Rows.Any(r => r.Cells[x].Value != null))).ToList();
 				Console.WriteLine("  " + c.ID + ": " + g.State.Rows.Count + " row(s) [" + string.Join(" | ", cols.Select(x => x.Bind ?? x.ID)) + "]");
 				HashSet<object> sel = new HashSet<object>(g.State.SelectedRows.Select(r => r.Key));
 				foreach (GridState.GridRow r in g.State.Rows)
-					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", cols.Select(x => Show(r.Cells[x].Value))));
+				{
+					Console.WriteLine("    " + (sel.Contains(r.Key) ? "*" : " ") + r.Key + ": " + string.Join(" | ", cols.Select(x => Show(r.Cells[x].Value) + Mark(r.Cells[x].ForeColor))) + Mark(r.ForeColor));
+					// the rows of the sub-grids under the row (a sub-grid shows the rows of SubDataSource whose PrimaryColumn matches the row's)
+					foreach (GridSubColumnBind sub in g.Columns.OfType<GridSubColumnBind>().Where(s => g.SubDataSource != null && g.Columns.Any(x => x.ID == s.PrimaryColumn)))
+						foreach (System.Data.DataRow d in g.SubDataSource.Rows.Cast<System.Data.DataRow>().Where(d => Show(d[sub.PrimaryColumn]) == Show(r.Cells[sub.PrimaryColumn].Value)))
+						{
+							System.Drawing.Color color;
+							g.State.DataRowColors.TryGetValue(d, out color);
+							Console.WriteLine("        - " + string.Join(" | ", sub.Columns.Where(x => !x.HideAlways).Select(x => Show(d[x.Field]))) + Mark(color));
+						}
+				}
 			}
 			else if (c is IValueControl)
 				Console.WriteLine("  " + c.ID + " = " + Show(a.GetControlValue(c.ID)) + (((WebControl)c).Enabled ? "" : " (disabled)"));
@@ -167,15 +177,22 @@ arguments: plain words, ""quoted text"", null, typed values as a page passes the
 			return v.ToString();
 		}
 
+		/// <summary>A colour the page gives a row or cell, other than the default black.</summary>
+		static string Mark(System.Drawing.Color color) { return color.IsEmpty || color.ToArgb() == System.Drawing.Color.Black.ToArgb() ? "" : " (" + color.Name + ")"; }
+
 		static string Quote(string s) { return s.Length == 0 || s.Contains(" ") ? "\"" + s + "\"" : s; }
 
+		/// <summary>An argument: null, int:N / double:N, a whole number, a list "[a,b]" (an ArrayList of arguments), else text.</summary>
 		static object Arg(string s)
 		{
+			int n;
+			if (s == "null") return null;
 			if (s.StartsWith("int:")) return int.Parse(s.Substring(4), System.Globalization.CultureInfo.InvariantCulture);
 			if (s.StartsWith("double:")) return double.Parse(s.Substring(7), System.Globalization.CultureInfo.InvariantCulture);
-			// a list, as a search passes the keys of the rows selected: whole numbers as numbers
-			if (s.StartsWith("list:")) return new System.Collections.ArrayList(s.Substring(5).Split(',').Select(x => Shell.TryConvert(x, typeof(object), out object v) ? v : x).ToArray());
-			return s == "null" ? null : s;
+			if (int.TryParse(s, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out n)) return n;
+			if (s.Length > 1 && s.StartsWith("[") && s.EndsWith("]"))
+				return new System.Collections.ArrayList(s.Substring(1, s.Length - 2).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Arg(x.Trim())).ToList());
+			return s;
 		}
 
 		static List<string> Split(string line)

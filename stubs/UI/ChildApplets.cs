@@ -37,16 +37,15 @@ namespace Welririx.UI.Web
 		internal UserControlContainer Container { get; set; }
 
 		#region Binding
-		/// <summary>The component a bind path starts from, and the rest of the path.</summary>
+		/// <summary>The component a bind path starts from, and the rest of the path (none: the component itself).</summary>
 		bool Resolve(string bind, out object root, out string path)
 		{
 			root = null; path = null;
 			if (string.IsNullOrEmpty(bind)) return false;
 			int dot = bind.IndexOf('.');
-			// a bind that names a component of the list is that component (a grid bound to a collection of the list)
 			root = CompList.GetByID(dot < 0 ? bind : bind.Substring(0, dot));
 			path = dot < 0 ? "" : bind.Substring(dot + 1);
-			return root != null && (path.Length > 0 || root is IEnumerable);
+			return root != null;
 		}
 
 		IEnumerable<WelririxControl> BoundControls()
@@ -61,7 +60,7 @@ namespace Welririx.UI.Web
 			foreach (WelririxControl c in BoundControls())
 			{
 				object root; string path; object[] last;
-				if (c is Grid || !(c is IValueControl) || !Resolve(c.Bind, out root, out path)) continue;
+				if (c is Grid || !(c is IValueControl) || !Resolve(c.Bind, out root, out path) || path.Length == 0) continue;
 				object value = ((IValueControl)c).Value;
 				if (synced.TryGetValue(c.ID, out last) && Equals(last[1], value)) continue;
 				try
@@ -258,7 +257,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Validates the embedded applets (their OnValidate; Information: it holds a pick). A pick that differs
+		/// Validates the embedded applets (their OnValidate, whose results it returns; a valid entry is Information). A pick that differs
 		/// from the property its container binds (or from the applet's last pick) is written to that property;
 		/// then, when this applet has a Continue method, the action pauses (Warning) and the platform calls
 		/// Continue with that applet as the source.
@@ -270,7 +269,8 @@ namespace Welririx.UI.Web
 			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().ToList())
 			{
 				Result v = Shell.Invoke(d.Child, "OnValidate", new object[0]) as Result ?? Result.Success;
-				if (!v.IsSuccess) { r += v; continue; }
+				r += v;
+				if (!v.IsSuccess) continue;
 				object key = GetDelegateProperty(d, "PrimaryKey"), root; string path;
 				bool bound = Resolve(d.Bind, out root, out path);
 				object before = bound ? Bindings.GetPath(root, path) : d.LastKey;

@@ -273,7 +273,7 @@ namespace Welririx.UI.Web
 			ChildVisualApplet child = Shell.CreateApplet(moniker);
 			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
 			Shell.Stack.Add(child);
-			return child.Start(args ?? new object[] { null });
+			return child.Start(args ?? new object[0]);
 		}
 
 
@@ -284,15 +284,25 @@ namespace Welririx.UI.Web
 		}
 
 		public Result CloseView(params object[] values) { return Close(values); }
-		public Result CloseModalView(params object[] values) { return Close(values); }
+		/// <summary>Closes the applet and returns the values to its caller; given the name of a method of this applet, closes its modal window and runs that method.</summary>
+		public Result CloseModalView(params object[] values)
+		{
+			string method = values != null && values.Length == 1 ? values[0] as string : null;
+			if (method == null || GetType().GetMethod(method, Type.EmptyTypes) == null) return Close(values);
+			if (!CloseWindow()) Shell.Stack.Remove(this);
+			return AsResult(Shell.Invoke(this, method, new object[0]));
+		}
+		/// <summary>Closes the modal applet; the caller's callback gets the values that follow the flag.</summary>
+		public Result CloseModalView(bool ok, params object[] values) { return Close(values); }
 
-		/// <summary>Closes this applet and returns to its caller, calling the caller's callback with the values.</summary>
+		/// <summary>Closes this applet and returns to its caller, calling the caller's callback with the values (a null list: one null value).</summary>
 		Result Close(object[] values)
 		{
+			values = values ?? new object[] { null };
 			Result r = CleanUp();
 			Shell.Stack.Remove(this);
 			if (ParentDelegate.Applet == null)
-				Shell.Returned.Add(values ?? new object[0]);
+				Shell.Returned.Add(values);
 			else if (ParentDelegate.Callback != null)
 				r += ParentDelegate.Callback(values);
 			return r;
@@ -318,7 +328,7 @@ namespace Welririx.UI.Web
 
 		public Result OpenErrorBox(Exception ex)
 		{
-			Shell.Messages.Add("error box: " + ex);
+			Shell.Messages.Add("error box: " + ex.GetType().FullName + ": " + ex.Message);
 			return Result.Success;
 		}
 
