@@ -428,7 +428,7 @@ namespace Welririx.CDR.BusinessLicense
 
 				if (!CurrentUser.HasLicense("CDR Trade License"))
 				{
-					CheckBox TradeLicCheckBox = (CheckBox)FindControl(GetDecoratedName("cdTradeLicense"));
+					CheckBox TradeLicCheckBox = (CheckBox)FindControl(GetDecoratedName("cbTradeLicense"));
 					if (TradeLicCheckBox != null)
 						TradeLicCheckBox.Visible = false;
 				}
@@ -686,7 +686,7 @@ namespace Welririx.CDR.BusinessLicense
 			//Get the button from the duplicate dialog
 			string button = (string) obj[0];
 			
-			if (button == "Ok")
+			if (button == "Yes")
 			{
 				IAssociatedPropertyCollection newLicProps = (IAssociatedPropertyCollection)CompList.GetByID(m_NEWPROPS);
 				if (newLicProps != null)

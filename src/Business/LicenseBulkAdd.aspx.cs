@@ -64,6 +64,7 @@ namespace Welririx.CDR.BusinessLicense
 		protected CheckBox cbPlanning;
 		protected CheckBox cbTradeLicense;
 		protected CheckBox cbUse;
+		protected Button btnMapDrawer;
 
 
 		private void Page_Load(object sender, EventArgs e)
@@ -85,6 +86,7 @@ namespace Welririx.CDR.BusinessLicense
 				this.ddbSite.AddItem(new DropDownItem { Value = site, Text = site });
 			this.ddbSite.Value = "CopyPrimarySite";
 			this.ebNumberToCreate.DataType = DataType.Number;
+			this.ebLicType.Bind = "LicenseType.LicenseType";
 			this.ebCapacity.Enabled = false;
             this.Load += new System.EventHandler(this.Page_Load);
 		}

@@ -47,14 +47,17 @@ namespace Welririx.CDR.BusinessLicense
 
 		public Result DeleteBusinessLicense() { throw new NotImplementedException("LicenseApplication.DeleteBusinessLicense"); }
 
-		/// <summary>Links this (new, saved) licence to the parents and the children of <paramref name="source"/>, as the source is linked.</summary>
+		/// <summary>
+		/// Links this (new, saved) licence to the parents and the children of <paramref name="source"/>, as the source is
+		/// linked; a link of the source to this licence itself (the new licence linked to its source) is not copied.
+		/// </summary>
 		public Result GroupAddParentChildLinks(ILicenseApplication source)
 		{
 			Result r = Result.Success;
 			foreach (IParentChildRelationship link in source.ParentRelationships)
-				r += AddLink(link.ParentApplication.LicenseKey, LicenseKey, link);
+				if (link.ParentApplication.LicenseKey != LicenseKey) r += AddLink(link.ParentApplication.LicenseKey, LicenseKey, link);
 			foreach (IParentChildRelationship link in source.ChildrenRelationships)
-				r += AddLink(LicenseKey, link.ChildApplication.LicenseKey, link);
+				if (link.ChildApplication.LicenseKey != LicenseKey) r += AddLink(LicenseKey, link.ChildApplication.LicenseKey, link);
 			return r;
 		}
 

@@ -783,7 +783,7 @@ namespace Welririx.CDR.BusinessLicense
 			ILicenseApplicationCollection linkedLicApps = (ILicenseApplicationCollection)CompList.GetByID(m_LINKEDAPPS);
 			if (linkedLicApps != null)
 			{
-				for (int i = 1; i < obj.Length - 1; i++)
+				for (int i = 1; i < obj.Length; i++)
 				{
 					ILicenseApplication newLinkedLicAppl = (ILicenseApplication)NewComponent("Welririx.CDR.BusinessLicense.LicenseApplication", CurrentUser.UserInfo);
 					newLinkedLicAppl.LicenseKey = (int)obj[i];

@@ -357,7 +357,18 @@ namespace Welririx.CDR
 			return Result.Success;
 		}
 		protected Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy) { return new CopyEnhancedCompDetails(this).CopyStartDetails<T>(target, source, copy); }
-		protected Result CopyDetails(IComponentCollection target, IComponentCollection source) { throw new NotImplementedException("BaseApplicationGroupAddApplet.CopyDetails"); }
+		/// <summary>
+		/// Copies the agency data (agency child components) of each detail of <paramref name="source"/> to the detail of
+		/// <paramref name="target"/> copied from it (CopyStartDetails copies them in the source's order), and saves them.
+		/// </summary>
+		protected Result CopyDetails(IComponentCollection target, IComponentCollection source)
+		{
+			Component[] from = ((IEnumerable)source).Cast<Component>().ToArray(), to = ((IEnumerable)target).Cast<Component>().ToArray();
+			for (int i = 0; i < Math.Min(from.Length, to.Length); i++)
+				foreach (DictionaryEntry e in from[i].Children)
+					if (!((System.Collections.Generic.IEnumerable<IComponent>)to[i].Children).Contains((IComponent)e.Value)) to[i].Children.Add((IComponent)e.Value);
+			return ((IComponent)target).Update();
+		}
 		/// <summary>Shows the user the errors of <paramref name="result"/>.</summary>
 		protected Result HandleUserErrors(Result result)
 		{

@@ -320,10 +320,10 @@ namespace Welririx.UI.Web
 			return Page.AddCommand(new CmdShowMessageBox(message, type));
 		}
 
-		/// <summary>A message box with the given buttons; the button the user presses is passed to <paramref name="callback"/>.</summary>
+		/// <summary>A message box with the given buttons; the button the user presses is passed to <paramref name="callback"/> (in the host: fire the callback's method with the button's name).</summary>
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
 		{
-			throw new NotImplementedException("ChildVisualApplet.OpenMessageBox(callback)");
+			return Page.AddCommand(new CmdShowMessageBox(message + " [" + string.Join(" / ", buttons) + "] -> fire " + callback.Method.Name + " <button>", type));
 		}
 
 		public Result OpenErrorBox(Exception ex)

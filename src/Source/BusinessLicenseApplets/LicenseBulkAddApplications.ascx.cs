@@ -13,6 +13,10 @@ namespace Welririx.CDR.BusinessLicense
         #region Fields
         //Begin Declaration - DO NOT REMOVE THIS COMMENT
         protected Welririx.UI.Web.Controls.Grid gdLicenseApplication;
+        protected Welririx.UI.Web.Controls.GridColumn gcLicenseKey;
+        protected Welririx.UI.Web.Controls.GridColumn gcLicenseNumber;
+        protected Welririx.UI.Web.Controls.GridColumn gcLicenseType;
+        protected Welririx.UI.Web.Controls.GridColumn gcStatus;
 
         //End of Declaration - DO NOT REMOVE THIS COMMENT
         #endregion
@@ -50,6 +54,11 @@ namespace Welririx.CDR.BusinessLicense
         /// </summary>
         private void InitializeComponent()
         {
+            this.gdLicenseApplication.Bind = "LicenseApplications";
+            this.gcLicenseKey.Bind = "LicenseKey";
+            this.gcLicenseNumber.Bind = "LicenseNumber";
+            this.gcLicenseType.Bind = "LicenseType.LicenseType";
+            this.gcStatus.Bind = "BusinessLicenseStatus.Code";
             this.Load += new System.EventHandler(this.Page_Load);
         }
         #endregion
