@@ -126,7 +126,8 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 			else
 			{
 				Console.WriteLine("[" + a.GetType().Name + "] " + a.Page.ViewPage + (a.IsModalWindow ? " (modal)" : "") + (a.Title != null ? " \"" + a.Title + "\"" : ""));
-				foreach (Control c in Shell.All(a.View).Skip(1)) PrintControl(a, c);
+				// the controls shown: those of the tab pages behind the current one are not
+				foreach (Control c in Shell.All(a.View).Skip(1)) if (!Behind(c)) PrintControl(a, c);
 			}
 			foreach (string m in Shell.Messages) Console.WriteLine("  ! " + m);
 			Shell.Messages.Clear();
@@ -139,7 +140,7 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 		{
 			if (c.ID == null || !c.Visible || c is GridColumn) return;
 			Grid g = c as Grid;
-			if (g != null)
+			if (g != null && g.Columns.Count > 0)
 			{
 				// the columns shown: visible, and bound or holding a value
 				List<GridColumn> cols = g.Columns.Where(x => x.Visible && !x.HideAlways && (x.Bind != null || g.State.Rows.Any(r => r.Cells[x].Value != null))).ToList();
@@ -158,12 +159,20 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 						}
 				}
 			}
-			else if (c is IValueControl)
-				Console.WriteLine("  " + c.ID + " = " + Show(a.GetControlValue(c.ID)) + (((WebControl)c).Enabled ? "" : " (disabled)"));
+			else if (c is TabPane && ((TabPane)c).Pages.Count > 0)
+				Console.WriteLine("  " + c.ID + " = " + Show(((TabPane)c).Value) + " [" + string.Join(" | ", ((TabPane)c).Pages.Where(p => p.Visible).Select(p => p.ID + " " + p.Title)) + "]");
+			else if (c is IValueControl && !(c is Grid) && !(c is TabPane))
+				Console.WriteLine("  " + c.ID + " = " + Show(((IValueControl)c).Value) + (((WebControl)c).Enabled ? "" : " (disabled)"));
 			else if (c is Welririx.UI.Web.Controls.Button)
 				Console.WriteLine("  [" + c.ID + (((WebControl)c).Enabled ? "" : " (disabled)") + "]");
 			else if (c is ITextControl && !string.IsNullOrEmpty(((ITextControl)c).Text))
 				Console.WriteLine("  " + c.ID + ": " + ((ITextControl)c).Text);
+		}
+
+		static bool Behind(Control c)
+		{
+			for (; c != null; c = c.Parent) if (Shell.IsBehind(c)) return true;
+			return false;
 		}
 
 		static string Show(object v)

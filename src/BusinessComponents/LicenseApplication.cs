@@ -234,7 +234,18 @@ namespace Welririx.CDR.BusinessLicense
 	public class LicenseApplicationCollection : ComponentCollection<LicenseApplication>, ILicenseApplicationCollection
 	{
 		ILicenseApplication ILicenseApplicationCollection.this[int index] { get { return this[index]; } }
-		public Result LoadByLinkedAssociatedAddress(DBOperativeCollection keys, DBOperativeCollection criteria, DBOperativeCollection addressTree, DBOperativeCollection addressTidman, int maxRows) { throw new NotImplementedException("LicenseApplicationCollection.LoadByLinkedAssociatedAddress"); }
+
+		/// <summary>
+		/// Loads the licences that meet <paramref name="criteria"/>, in number order, at most <paramref name="maxRows"/>
+		/// (<paramref name="keys"/> names the key returned; the address criteria come from an address search on the page).
+		/// </summary>
+		public Result LoadByLinkedAssociatedAddress(DBOperativeCollection keys, DBOperativeCollection criteria, DBOperativeCollection addressTree, DBOperativeCollection addressTidman, int maxRows)
+		{
+			if (addressTree.Count > 0 || addressTidman.Count > 0) throw new NotImplementedException("LicenseApplicationCollection.LoadByLinkedAssociatedAddress (address criteria)");
+			Clear();
+			foreach (DataRow row in DataStore.Current.Select("LicenseApplication", criteria).OrderBy(r => r["LicenseNumber"].CastToString()).Take(maxRows)) Add(ItemOf(row));
+			return Count == 0 ? Result.NoDataFound : Result.Success;
+		}
 		public Result UpdateLicensee(Welririx.Resources.IContact licensee, ISupervisorApproval approval, BillingAccountChangeTransferType transferType, ref ILicenseApplicationCollection failedApplications) { throw new NotImplementedException("LicenseApplicationCollection.UpdateLicensee"); }
 	}
 }

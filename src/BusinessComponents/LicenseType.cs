@@ -95,6 +95,12 @@ namespace Welririx.CDR.BusinessLicense
 		}
 	}
 
+	/// <summary>The constraints set at one milestone (the rows of Constraint whose MilestoneKey is the key loaded).</summary>
+	public class ConstraintCollection : ComponentCollection<Constraint>, IConstraintCollection
+	{
+		protected override string ParentColumn { get { return "MilestoneKey"; } }
+	}
+
 	/// <summary>The setting a licence type gives one control or area (table Constraint).</summary>
 	public class Constraint : Component, IConstraint
 	{

@@ -79,6 +79,15 @@ namespace Welririx.CDR.BusinessLicense
         /// </summary>
         private void InitializeComponent()
         {
+            this.grAssocProp.Bind = "LicenseApplication.AssociatedSites";
+            this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocPropKey", "Key", "AssociatedPropertyKey"));
+            this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocType", "Type", "Type"));
+            this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocHouseNumber", "House", "Address.HouseNumber"));
+            this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocStreetName", "Street", "Address.StreetName"));
+            this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocParcel", "Parcel", "Parcel.ParcelID"));
+            this.grLinkedSites.Bind = "LicenseApplication.LinkedSites";
+            this.grLinkedSites.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcLinkSiteKey", "Key", "AssociatedPropertyKey"));
+            this.grLinkedSites.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcLinkParcel", "Parcel", "Parcel.ParcelID"));
             this.Load += new System.EventHandler(this.Page_Load);
 
         }

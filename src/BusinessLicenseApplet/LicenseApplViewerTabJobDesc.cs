@@ -84,6 +84,17 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebBusinessName.Bind = "LicenseApplication.BusinessName";
+			this.ebDBAName.Bind = "LicenseApplication.DBAName";
+			this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory.Code";
+			this.ebTypeOfBusiness.Bind = "LicenseApplication.TypeOfBusiness";
+			this.PriorityEditBox.Bind = "LicenseApplication.Priority.Code";
+			this.htmlcWorkDesc.Bind = "LicenseApplication.Comments";
+			this.ebLocation.Bind = "LicenseApplication.Location";
+			this.ebState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
+			this.ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
+			this.ebProcessStatusDesc.Bind = "LicenseApplication.ProcessState.Comments";
+			this.ebAPExpires.Bind = "LicenseApplication.ExpireDateTime";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -54,6 +54,7 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.EBLicenseNumber.Bind = "SearchApplication.LicenseNumber";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

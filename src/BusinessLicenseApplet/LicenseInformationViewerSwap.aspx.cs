@@ -24,6 +24,8 @@ namespace Welririx.CDR.BusinessLicense
 {
 	public class LicenseInformationViewerSwap : System.Web.UI.UserControl
 	{
+		protected Welririx.UI.Web.Controls.UserControlContainer uccHeader;
+		protected Welririx.UI.Web.Controls.UserControlContainer uccTabPages;
 		protected Welririx.UI.Web.Controls.EditBox ebLicenseType;
 		protected Welririx.UI.Web.Controls.UserControlContainer uccAddress;
 		protected Welririx.UI.Web.Controls.EditBox ebPrimaryAppl;
@@ -55,6 +57,9 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebLicenseType.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.ebPrimaryAppl.Bind = "LicenseApplication.Licensee.FirstName";
+			this.ebPrimaryApplLastName.Bind = "LicenseApplication.Licensee.LastName";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

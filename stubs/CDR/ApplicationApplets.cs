@@ -147,7 +147,8 @@ namespace Welririx.CDR
 		protected string CurrentFeesSubtab { get; set; }
 		protected bool HasCDRBillingLicense { get { return CurrentUser.HasPurchasedServerLicense("CDR Billing"); } }
 
-		protected virtual Result SetHeaderAreaText() { throw new NotImplementedException("ApplicationViewerBaseApplet.SetHeaderAreaText"); }
+		/// <summary>The header text the platform adds to the module's own: none.</summary>
+		protected virtual Result SetHeaderAreaText() { return Result.Success; }
 		protected virtual Result SetAccessOnFeesArea() { throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccessOnFeesArea"); }
 		protected virtual Result SetAccessFromApType(TabPane tabs) { throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccessFromApType"); }
 		public virtual Result OnApplicationReload(params object[] values) { throw new NotImplementedException("ApplicationViewerBaseApplet.OnApplicationReload"); }
@@ -160,15 +161,41 @@ namespace Welririx.CDR
 			return Result.Success;
 		}
 
+		/// <summary>The fees tab: the application's fees (LicenseApplViewerTabAllFees.ascx), with the access the module gives the fees area.</summary>
+		public virtual Result Rule_swpFees(params object[] keys)
+		{
+			if (UseCDRBilling) throw new NotImplementedException("ApplicationViewerBaseApplet.Rule_swpFees (CDR Billing)");
+			SaveStateValue("CurrentTab", "Fees");
+			Result r = FillTab(TabDecorator + "tpApplInfo", (string)keys[0], PagePath + "/LicenseApplViewerTabAllFees.ascx");
+			AddTabId("Fees", (string)keys[0], "Rule_swpFees");
+			return r.IsSuccess ? r + RefreshFeeGrids() + SetAccessOnFeesArea() : r;
+		}
+
 		/// <summary>Reloads the fees after a payment or a fee change.</summary>
 		public virtual Result UpdateFees(params object[] values) { throw new NotImplementedException("ApplicationViewerBaseApplet.UpdateFees"); }
-		protected Result RefreshFeeGrids() { throw new NotImplementedException("ApplicationViewerBaseApplet.RefreshFeeGrids"); }
-		protected Result RegisterSearchGB() { throw new NotImplementedException("ApplicationViewerBaseApplet.RegisterSearchGB"); }
-		protected Result CollapseSearchGB() { throw new NotImplementedException("ApplicationViewerBaseApplet.CollapseSearchGB"); }
-		/// <summary>The constraints of the application type at the milestone <paramref name="milestoneKey"/>.</summary>
-		protected T GetConstraints<T>(int milestoneKey) where T : IEnumerable { throw new NotImplementedException("ApplicationViewerBaseApplet.GetConstraints"); }
-		/// <summary>Shows the number of the billing account <paramref name="account"/>.</summary>
-		protected Result SetAccountNumber(int account) { throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccountNumber"); }
+		/// <summary>Reloads the application's fees, which the fee grids show.</summary>
+		protected Result RefreshFeeGrids()
+		{
+			IApplication application = GetCDRApplicationObject();
+			return application == null ? Result.Success : application.Fees.Load();
+		}
+		/// <summary>The search group box of a viewer's search page: the browser collapses and expands it, nothing to keep here.</summary>
+		protected Result RegisterSearchGB() { return Result.Success; }
+		protected Result CollapseSearchGB() { return Result.Success; }
+		/// <summary>The constraints set at the milestone <paramref name="milestoneKey"/> (<typeparamref name="T"/>: the module's constraint collection, loaded by the milestone's key).</summary>
+		protected T GetConstraints<T>(int milestoneKey) where T : IEnumerable
+		{
+			IComponent constraints = ServerApplication.NewComponent(typeof(T).Namespace + "." + typeof(T).Name.Substring(1), null, CurrentUser);
+			constraints.PrimaryKey = milestoneKey;
+			constraints.Load();
+			return (T)constraints;
+		}
+		/// <summary>Shows the number of the billing account <paramref name="account"/>: billing accounts belong to CDR Billing, without it there is none to show.</summary>
+		protected Result SetAccountNumber(int account)
+		{
+			if (!HasCDRBillingLicense) return Result.Success;
+			throw new NotImplementedException("ApplicationViewerBaseApplet.SetAccountNumber (CDR Billing)");
+		}
 		protected string GetResponsibleAccountHolderName() { throw new NotImplementedException("ApplicationViewerBaseApplet.GetResponsibleAccountHolderName"); }
 		protected Result ShowHideRespAccountHolderGridColumn(Grid grid, ICommonApplicationType applicationType, string title, string columnId) { throw new NotImplementedException("ApplicationViewerBaseApplet.ShowHideRespAccountHolderGridColumn"); }
 

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.Data;
@@ -149,13 +150,21 @@ namespace Welririx.CDR
 		public int ApplicationKey { get; set; } = 1;
 		public CDRProductFamily CDRProductFamily { get; set; }
 		public int Account { get; set; } = 1;
-		public decimal TotalUnpaidFees { get { throw new NotImplementedException("Application.TotalUnpaidFees"); } }
+		/// <summary>What is left to pay of the application's fees.</summary>
+		public decimal TotalUnpaidFees { get { return Fees.Cast<Fee>().Sum(f => f.Amount - f.AmountPaid); } }
 		public decimal TotalOverpayments { get { throw new NotImplementedException("Application.TotalOverpayments"); } }
 		public IFeeCollection Fees { get; private set; }
 		public IFeePaymentCollection FeePayments { get; private set; }
 		public IApplicationAttachmentCollection ApplicationAttachments { get; private set; }
 		public Result GroupAddAttachments(IApplication source) { throw new NotImplementedException("Application.GroupAddAttachments"); }
 		public Result LoadFeeTransactionsBilling(ref DataTable transactions) { throw new NotImplementedException("Application.LoadFeeTransactionsBilling"); }
+	}
+
+	/// <summary>A bond posted for an application (no bonds are kept here: no table).</summary>
+	public class BondApplication : Component, IBondApplication
+	{
+		public int BondApplicationKey { get; set; } = 1;
+		public Result DeleteBondApplication() { throw new NotImplementedException("BondApplication.DeleteBondApplication"); }
 	}
 
 	/// <summary>A link between two applications of any CDR products (table ApplicationRelatedLink).</summary>
@@ -176,6 +185,7 @@ namespace Welririx.CDR
 		public string Description { get; set; }
 		public decimal Amount { get; set; }
 		public decimal AmountPaid { get; set; }
+		public decimal UnpaidAmount { get { return Amount - AmountPaid; } }
 	}
 
 	/// <summary>The fees of an application (rows of Fee by ApplicationKey).</summary>

@@ -58,8 +58,8 @@ namespace Welririx.Core
 			return a;
 		}
 
-		/// <summary>Checks that the result is a success.</summary>
-		public void Assert() { throw new NotImplementedException("Result.Assert"); }
+		/// <summary>Checks that the result is a success: a failure is reported as a failed assertion (trace), as the platform's debug check does.</summary>
+		public void Assert() { System.Diagnostics.Trace.WriteLineIf(!IsSuccess, "Assertion failed: " + this); }
 
 		public override string ToString()
 		{

@@ -66,7 +66,8 @@ namespace Welririx.UI.Web
 	/// <summary>Client scripts that reach the page's controls.</summary>
 	public static class ControlUtils
 	{
-		public static string GetFindControlScript(string variable, string controlId) { throw new NotImplementedException("ControlUtils.GetFindControlScript"); }
+		/// <summary>A script that puts the page's control <paramref name="controlId"/> into the variable <paramref name="variable"/>.</summary>
+		public static string GetFindControlScript(string variable, string controlId) { return "var " + variable + " = findControl(\"" + controlId + "\");"; }
 	}
 }
 

@@ -2,6 +2,7 @@
 // applet — one contained in another applet's page, an information viewer with previous/next
 // navigation, and a browser detail panel.
 using System;
+using System.Collections;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
@@ -22,7 +23,14 @@ namespace Welririx.UI.Web
 	/// <summary>An applet that views one record of a list and steps to the previous or next one.</summary>
 	public class InfoViewerApplet : ChildVisualApplet
 	{
-		public virtual Result InitInfoViewer(object vals, string id) { throw new NotImplementedException("InfoViewerApplet.InitInfoViewer"); }
+		/// <summary>Starts the viewer on <paramref name="vals"/> (a key or a list of keys, kept for previous/next), shown by the component <paramref name="id"/>.</summary>
+		public virtual Result InitInfoViewer(object vals, string id)
+		{
+			ArrayList keys = vals is ICollection && !(vals is string) ? new ArrayList((ICollection)vals) : new ArrayList { vals };
+			SaveStateValue("InfoViewerKeys", keys);
+			SaveStateValue("InfoViewerComponent", id);
+			return Result.Success;
+		}
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoNextButtonClicked"); }
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoPreviousButtonClicked"); }
 		protected virtual Result DeleteGridRows(GridState state) { throw new NotImplementedException("InfoViewerApplet.DeleteGridRows"); }

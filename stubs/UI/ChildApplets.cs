@@ -21,12 +21,11 @@ namespace Welririx.UI.Web
 	public partial class ChildVisualApplet
 	{
 		/// <summary>Per bound control: the component value last shown and the control value it gave (forgotten when the control is loaded anew).</summary>
-		readonly Dictionary<string, object[]> synced = new Dictionary<string, object[]>();
+		readonly Dictionary<Control, object[]> synced = new Dictionary<Control, object[]>();
 
 		void ForgetSynced(Control view)
 		{
-			foreach (Control c in Shell.All(view))
-				if (c.ID != null) synced.Remove(c.ID);
+			foreach (Control c in Shell.All(view)) synced.Remove(c);
 		}
 		readonly List<string> continuations = new List<string>();
 		/// <summary>Bound controls whose posted value did not fit their field.</summary>
@@ -62,11 +61,11 @@ namespace Welririx.UI.Web
 				object root; string path; object[] last;
 				if (c is Grid || !(c is IValueControl) || !Resolve(c.Bind, out root, out path) || path.Length == 0) continue;
 				object value = ((IValueControl)c).Value;
-				if (synced.TryGetValue(c.ID, out last) && Equals(last[1], value)) continue;
+				if (synced.TryGetValue(c, out last) && Equals(last[1], value)) continue;
 				try
 				{
 					Bindings.SetPath(root, path, value);
-					synced[c.ID] = new[] { Bindings.GetPath(root, path), value };
+					synced[c] = new[] { Bindings.GetPath(root, path), value };
 					invalidValues.Remove(c.ID);
 				}
 				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
@@ -87,9 +86,10 @@ namespace Welririx.UI.Web
 				object value = Bindings.GetPath(root, path);
 				Grid grid = c as Grid;
 				if (grid != null) { FillGrid(grid, value as IEnumerable); continue; }
-				if (!(c is IValueControl) || (synced.TryGetValue(c.ID, out last) && Equals(last[0], value))) continue;
-				SetControlValue(c.ID, Bindings.Display(value));
-				synced[c.ID] = new[] { value, ((IValueControl)c).Value };
+				if (!(c is IValueControl) || (synced.TryGetValue(c, out last) && Equals(last[0], value))) continue;
+				((IValueControl)c).Value = Bindings.Display(value);
+				VContext.ControlValues[c.ID] = ((IValueControl)c).Value;
+				synced[c] = new[] { value, ((IValueControl)c).Value };
 			}
 			foreach (VisualDelegate d in ChildDelegates) d.Child.SyncToPage();
 		}
@@ -161,6 +161,8 @@ namespace Welririx.UI.Web
 			TabPane pane = FindControl(tabPaneId) as TabPane;
 			TabPage tab = pane == null ? FindControl(tabId) as TabPage : pane.Pages.FirstOrDefault(p => p.ID == tabId || p.TabId == tabId);
 			if (tab == null) return new Result(6, ResultSeverity.Error, "The page has no tab " + tabId);
+			// the platform fills the tab it shows
+			if (pane != null) pane.Current = tab;
 			LoadInto(tab, url);
 			pendingLoads.Add(pane != null ? pane.ID : tabId);
 			return Result.Success;
@@ -176,7 +178,7 @@ namespace Welririx.UI.Web
 			foreach (Control c in Shell.All(content))
 			{
 				IValueControl v = c as IValueControl;
-				if (c.ID != null) synced.Remove(c.ID);
+				synced.Remove(c);
 				if (v != null && c.ID != null && !(c is Grid)) VContext.ControlValues[c.ID] = v.Value;
 			}
 			AttachChildren(content);

@@ -146,7 +146,7 @@ namespace Welririx.UI.Web
 		/// <summary>The name of the open view's first control, else of the first posted value, that contains <paramref name="part"/>.</summary>
 		string NameContaining(string part)
 		{
-			foreach (Control c in Shell.All(View))
+			foreach (Control c in Shell.ShownFirst(View ?? new Control()))
 				if (c.ID != null && c.ID.Contains(part)) return c.ID;
 			foreach (object key in VContext.ControlValues.Keys)
 				if (((string)key).Contains(part)) return (string)key;
@@ -193,7 +193,7 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>Sets an attribute of the control through the client method <paramref name="method"/>.</summary>
-		public Result SetControlAttribute(string name, string attribute, string method, object value) { throw new NotImplementedException("ChildVisualApplet.SetControlAttribute"); }
+		public Result SetControlAttribute(string name, string attribute, string method, object value) { return SetControlAttribute(name, attribute, value); }
 		#endregion
 
 		#region Pages
@@ -204,7 +204,12 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string url, int width, int height, string title) { return ShowView(url, true, true, title); }
 
 		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
-		public Result ToChildApplets() { throw new NotImplementedException("ChildVisualApplet.ToChildApplets"); }
+		/// <summary>Shows the components' values in the embedded applets.</summary>
+		public Result ToChildApplets()
+		{
+			foreach (VisualDelegate d in ChildDelegates) d.Child.SyncToPage();
+			return Result.Success;
+		}
 
 		/// <summary>The windows this applet opened over its first view, the last on top.</summary>
 		readonly Stack<object[]> windows = new Stack<object[]>();
@@ -288,7 +293,8 @@ namespace Welririx.UI.Web
 		public Result CloseModalView(params object[] values)
 		{
 			string method = values != null && values.Length == 1 ? values[0] as string : null;
-			if (method == null || GetType().GetMethod(method, Type.EmptyTypes) == null) return Close(values);
+			if (method == null || !GetType().GetMethods().Any(m => m.Name == method && (m.GetParameters().Length == 0
+				|| (m.GetParameters().Length == 1 && m.GetParameters()[0].IsDefined(typeof(ParamArrayAttribute), false))))) return Close(values);
 			if (!CloseWindow()) Shell.Stack.Remove(this);
 			return AsResult(Shell.Invoke(this, method, new object[0]));
 		}

@@ -226,6 +226,13 @@ namespace Welririx.UI.Web.Controls
 		public string GroupId { get; private set; }
 		public string Title { get; private set; }
 		public CmdSetGroupTitle(string groupId, string title) { GroupId = groupId; Title = title; }
+		internal override bool Apply(Page page)
+		{
+			GroupBox box = Shell.Find(page, GroupId) as GroupBox;
+			if (box == null) return false;
+			box.GroupBoxTitle = Title;
+			return true;
+		}
 		public override string ToString() { return "title of " + GroupId + ": " + Title; }
 	}
 

@@ -109,6 +109,8 @@ namespace Welririx.UI.Web.Controls
 	public class GroupBox : WelririxControl
 	{
 		public string GroupBoxTitle { get; set; }
+		/// <summary>The title the group box shows.</summary>
+		public override string Text { get { return GroupBoxTitle; } set { GroupBoxTitle = value; } }
 	}
 
 	public class NavigationBar : WelririxControl
@@ -160,11 +162,11 @@ namespace Welririx.UI.Web.Controls
 		public Result LoadContent(string url) { throw new NotImplementedException("TabPage.LoadContent"); }
 	}
 
-	/// <summary>A tab pane; its value is the ID of the current tab page.</summary>
+	/// <summary>A tab pane; its value is the ID of the current tab page. Its tab pages are its child controls.</summary>
 	public class TabPane : WelririxControl, IValueControl
 	{
-		public TabPane() { Pages = new List<TabPage>(); }
-		public List<TabPage> Pages { get; private set; }
+		public TabPane() { Pages = new TabPageCollection(this); }
+		public TabPageCollection Pages { get; private set; }
 		public TabPage Current { get; set; }
 		public object Value
 		{
@@ -174,6 +176,28 @@ namespace Welririx.UI.Web.Controls
 
 		/// <summary>The tab page of that ID, tab id or title.</summary>
 		public TabPage Find(string tab) { return Pages.FirstOrDefault(p => p.ID == tab || p.TabId == tab || p.Title == tab); }
+	}
+
+	/// <summary>The tab pages of a tab pane, kept among its child controls.</summary>
+	public class TabPageCollection : System.Collections.ObjectModel.Collection<TabPage>
+	{
+		readonly TabPane pane;
+		public TabPageCollection(TabPane pane) { this.pane = pane; }
+		protected override void InsertItem(int index, TabPage item)
+		{
+			base.InsertItem(index, item);
+			pane.Controls.Add(item);
+		}
+		protected override void RemoveItem(int index)
+		{
+			pane.Controls.Remove(this[index]);
+			base.RemoveItem(index);
+		}
+		protected override void ClearItems()
+		{
+			foreach (TabPage p in this) pane.Controls.Remove(p);
+			base.ClearItems();
+		}
 	}
 
 	public class DropDownItem : WelririxControl

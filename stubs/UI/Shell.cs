@@ -280,17 +280,33 @@ namespace Welririx.UI.Web
 			return c;
 		}
 
-		/// <summary>Depth-first search of a control tree by ID.</summary>
+		/// <summary>Depth-first search of a control tree by ID; the tab pages shown come before those behind them (user controls repeat IDs: the page names the one the user sees).</summary>
 		public static Control Find(Control root, string id)
 		{
 			if (root == null || id == null) return null;
-			if (root.ID == id) return root;
-			foreach (Control c in root.Controls)
-			{
-				Control f = Find(c, id);
-				if (f != null) return f;
-			}
-			return null;
+			return ShownFirst(root).FirstOrDefault(c => c.ID == id);
+		}
+
+		/// <summary>The controls of a tree, depth first, those of the tab pages behind the current one of their pane last.</summary>
+		public static IEnumerable<Control> ShownFirst(Control root)
+		{
+			List<Control> shown = new List<Control>(), behind = new List<Control>();
+			Collect(root, shown, behind);
+			return shown.Concat(behind.SelectMany(ShownFirst));
+		}
+
+		static void Collect(Control c, List<Control> shown, List<Control> behind)
+		{
+			shown.Add(c);
+			foreach (Control child in c.Controls)
+				if (IsBehind(child)) behind.Add(child); else Collect(child, shown, behind);
+		}
+
+		/// <summary>Whether the control is a tab page other than the one its pane shows.</summary>
+		public static bool IsBehind(Control c)
+		{
+			Welririx.UI.Web.Controls.TabPane pane = c.Parent as Welririx.UI.Web.Controls.TabPane;
+			return c is Welririx.UI.Web.Controls.TabPage && pane != null && (pane.Current ?? pane.Pages.FirstOrDefault(p => p.Visible)) != c;
 		}
 
 		public static IEnumerable<Control> All(Control root)

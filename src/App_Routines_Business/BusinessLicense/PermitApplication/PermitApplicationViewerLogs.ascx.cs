@@ -88,6 +88,20 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.gEventLog.Bind = "LicenseApplication.EventLogs";
+			this.gEventLog.AddColumn(this.gcApplicationLogKey).Bind = "LogKey";
+			this.gEventLog.AddColumn(new GridColumn("gcLogType", "Type", "LogType"));
+			this.gEventLog.AddColumn(new GridColumn("gcLogFrom", "From", "LogFromDate"));
+			this.gEventLog.AddColumn(new GridColumn("gcLogTo", "To", "LogToDate"));
+			this.gEventLog.AddColumn(this.gdTotalTime).Bind = "TotalTime";
+			this.gEventLog.AddColumn(new GridColumn("gcLogStartedBy", "Started by", "StartedBy"));
+			this.gEventLog.AddColumn(new GridColumn("gcLogComments", "Comments", "Comments"));
+			this.gStatus.Bind = "LicenseApplication.StatusLogs";
+			this.gStatus.AddColumn(new GridColumn("gcStatusLogKey", "Key", "StatusLogKey"));
+			this.gStatus.AddColumn(new GridColumn("gcStatusDate", "Date", "LogDateTime"));
+			this.gStatus.AddColumn(new GridColumn("gcStatusMilestone", "Milestone", "ProcessState.Code"));
+			this.gStatus.AddColumn(new GridColumn("gcStatusCode", "Status", "BusinessLicenseStatus.Code"));
+			this.gStatus.AddColumn(new GridColumn("gcStatusComments", "Comments", "Comments"));
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

@@ -12,6 +12,18 @@ namespace Welririx.CDR.BusinessLicense
     /// </summary>
     public class LicApplicationViewer : InfoViewerPage
     {
+        protected Welririx.UI.Web.Controls.GroupBox GBInformation;
+
+        protected Welririx.UI.Web.Controls.UserControlContainer uccHeader;
+
+        protected Welririx.UI.Web.Controls.UserControlContainer uccTabPages;
+
+        protected Welririx.UI.Web.Controls.Button btAction;
+
+        protected Welririx.UI.Web.Controls.Button btnCheckStatus;
+
+        protected Welririx.UI.Web.Controls.Button btnInformation;
+
         protected System.Web.UI.WebControls.TextBox TextBox1;
 
         protected Welririx.UI.Web.Controls.NavigationBar NavigationBar1;
@@ -172,6 +184,8 @@ namespace Welririx.CDR.BusinessLicense
             // If there is no applet associated with the page, specify the applet to use
             // Instead you can also specify the Applet in the ASPX file
             Applet = "Welririx.CDR.BusinessLicense.LicApplicationViewerApplet";
+            this.btnCheckStatus.ClickRuleId = "OnCheckStatus";
+            this.btnInformation.ClickRuleId = "OpenSOP";
 
             this.Load += new System.EventHandler(this.Page_Load);
 

@@ -441,7 +441,7 @@ namespace Welririx.CDR.BusinessLicense
 
 			if(result.IsNoDataFound == true)
 			{
-				result += LoadLocalString(out validation, "NoAppExists");
+				result = LoadLocalString(out validation, "NoAppExists");
 				if(result.IsNoDataFound == true )
 				{
 					validation = "No license exists with this number";
@@ -516,7 +516,7 @@ namespace Welririx.CDR.BusinessLicense
 			IParentChildRelationship Relation =(IParentChildRelationship)CompList.GetByID(m_Relationship);
 			Relation.Clear();
 			this.SaveStateValue("IsAddNotUpdate",true);
-			result = OpenModalWindow(PagePath + "/LicenseViewerRelationShipEditorParent.aspx", 575, 366,"Parent Relationship");
+			result = OpenModalWindow(PagePath + "/LicenseViewerRelationshipEditorParent.aspx", 575, 366,"Parent Relationship");
 			return result;
 		}
 
@@ -528,7 +528,7 @@ namespace Welririx.CDR.BusinessLicense
 			Relation.ParentChildRelationshipKey = (int)obj[0];
 			Relation.Load();
 			this.SaveStateValue("IsAddNotUpdate",false);
-			result = OpenModalWindow(PagePath + "/LicenseViewerRelationShipEditorParent.aspx", 575, 366,"Parent Relationship");
+			result = OpenModalWindow(PagePath + "/LicenseViewerRelationshipEditorParent.aspx", 575, 366,"Parent Relationship");
 			return result;
 		}
 
@@ -538,7 +538,7 @@ namespace Welririx.CDR.BusinessLicense
 			IParentChildRelationship Relation =(IParentChildRelationship)CompList.GetByID(m_Relationship);
 			Relation.Clear();
 			this.SaveStateValue("IsAddNotUpdate",true);
-			result = OpenModalWindow(PagePath + "/LicenseViewerRelationShipEditorChild.aspx", 575, 366,"Child Relationship");
+			result = OpenModalWindow(PagePath + "/LicenseViewerRelationshipEditorChild.aspx", 575, 366,"Child Relationship");
 			return result;
 		}
 
@@ -550,7 +550,7 @@ namespace Welririx.CDR.BusinessLicense
 			Relation.ParentChildRelationshipKey = (int)obj[0];
 			Relation.Load();
 			this.SaveStateValue("IsAddNotUpdate",false);
-			result = OpenModalWindow(PagePath + "/LicenseViewerRelationShipEditorChild.aspx", 575, 366,"Child Relationship");
+			result = OpenModalWindow(PagePath + "/LicenseViewerRelationshipEditorChild.aspx", 575, 366,"Child Relationship");
 			return result;
 		}
 
@@ -789,7 +789,7 @@ namespace Welririx.CDR.BusinessLicense
 			// Store control ID for popup source in Session array.
 			VContext.Session[SessionPopupSource] = VContext.SourceID;
 
-			result = CallChildApplet("Welririx.CDR.BusinessLicense.LicApplicationsPopupApplet", new EventDelegate(PopupClosed), parameters);
+			result = CallChildApplet("Welririx.CDR.BusinessLicense.LicensesPopupApplet", new EventDelegate(PopupClosed), parameters);
 
 			return result;
 		}

@@ -278,7 +278,7 @@ namespace Welririx.CDR.BusinessLicense
 
             VContext.Session[SessionPopupSource] = VContext.SourceID;
 
-            objResult = CallChildApplet("Welririx.CDR.BusinessLicense.LicConditionTypePopupApplet", new EventDelegate(ConditionPopupClosed), parms);
+            objResult = CallChildApplet("Welririx.CDR.BusinessLicense.LicenseConditionTypePopupApplet", new EventDelegate(ConditionPopupClosed), parms);
             return objResult;
         }
 
@@ -377,7 +377,7 @@ namespace Welririx.CDR.BusinessLicense
                 if (licApp.LicenseKey > 1)
                 {
                     objResult = CallChildApplet(
-                        "Welririx.CDR.BusinessLicense.LicChangeSitePropertyApplet",
+                        "Welririx.CDR.BusinessLicense.LicenseChangeSitePropertyApplet",
                         new EventDelegate(UpdateAddress),
                         new object[] { licApp.LicenseKey });
                 }

@@ -71,6 +71,11 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gAllFees.Bind = "LicenseApplication.Application.Fees";
+			this.gcFeeKey.Bind = "FeeKey";
+			this.gcFeeDescription.Bind = "Description";
+			this.gcAmount.Bind = "Amount";
+			this.gcUnpaidAmount.Bind = "UnpaidAmount";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -441,8 +441,8 @@ namespace Welririx.CDR.BusinessLicense
 					result = new Result(this, 1, ResultSeverity.Error, "License Application is null in IntialLoad.");
 				}
 			}
-			else if(Page.ViewPage.IndexOf("LicenseViewerRelationShipEditorParent.aspx")!=-1
-				|| Page.ViewPage.IndexOf("LicenseViewerRelationShipEditorChild.aspx")!=-1)
+			else if(Page.ViewPage.IndexOf("LicenseViewerRelationshipEditorParent.aspx")!=-1
+				|| Page.ViewPage.IndexOf("LicenseViewerRelationshipEditorChild.aspx")!=-1)
 			{
 				bool isAddNotUpdate;
 				isAddNotUpdate = (bool)GetStateValue(m_STATE_IsAddNotUpdate);
