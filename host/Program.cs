@@ -33,7 +33,8 @@ actions, one a line:
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
   close                                  close the open window
   quit
-arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5";
+arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5,
+  ucc:<id> a container of the host's page to show the applet in (it starts by InitViewEx(key, container))";
 
 		public static int Main(string[] args)
 		{
@@ -182,13 +183,14 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 
 		static string Quote(string s) { return s.Length == 0 || s.Contains(" ") ? "\"" + s + "\"" : s; }
 
-		/// <summary>An argument: null, int:N / double:N, a whole number, a list "[a,b]" (an ArrayList of arguments), else text.</summary>
+		/// <summary>An argument: null, int:N / double:N, ucc:ID (a container), a whole number, a list "[a,b]" (an ArrayList of arguments), else text.</summary>
 		static object Arg(string s)
 		{
 			int n;
 			if (s == "null") return null;
 			if (s.StartsWith("int:")) return int.Parse(s.Substring(4), System.Globalization.CultureInfo.InvariantCulture);
 			if (s.StartsWith("double:")) return double.Parse(s.Substring(7), System.Globalization.CultureInfo.InvariantCulture);
+			if (s.StartsWith("ucc:")) return new UserControlContainer { ID = s.Substring(4) };
 			if (int.TryParse(s, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out n)) return n;
 			if (s.Length > 1 && s.StartsWith("[") && s.EndsWith("]"))
 				return new System.Collections.ArrayList(s.Substring(1, s.Length - 2).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(x => Arg(x.Trim())).ToList());

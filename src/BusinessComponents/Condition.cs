@@ -1,9 +1,12 @@
 // Conditions on a licence or endorsement, their types, and supervisor approvals.
 using System;
 using System.Collections;
+using System.Data;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.BusinessLicense
 {
@@ -63,6 +66,8 @@ namespace Welririx.CDR.BusinessLicense
 	/// <summary>A condition on a licence (table Condition).</summary>
 	public class Condition : Component, ICondition
 	{
+		internal const long InvalidApprovalCode = 1275613, NoSuchEmployee = 1275614, ConditionTypeNotOfLicense = 1275615, SupervisorApprovalRequired = 1275616;
+
 		public int ConditionKey { get; set; } = 1;
 		public ILicenseApplication License { get; set; }
 		public IConditionType ConditionType { get; set; }
@@ -76,6 +81,26 @@ namespace Welririx.CDR.BusinessLicense
 		public DateTime AppliedDateTime { get; set; }
 		public DateTime ApprovedDateTime { get; set; }
 		public string Comments { get; set; }
+
+		/// <summary>The approval code the stored condition has ("" for a new one).</summary>
+		internal string StoredApprovalCode
+		{
+			get { DataRow row = IsStored ? StoredRow : null; return row == null ? "" : row["ApprovalCode"].CastToString(); }
+		}
+
+		/// <summary>Saves the condition when its approval code is one of the agency's approval codes and whom it is assigned to is an employee.</summary>
+		public override Result Update()
+		{
+			string code = ApprovalCode.Code.Trim();
+			if (code.Length > 0 && !DataStore.Current.Select("ApprovalCode", null).Any(r => string.Equals(r["Code"].CastToString(), code, StringComparison.OrdinalIgnoreCase)))
+				return new Result(InvalidApprovalCode, ResultSeverity.Error, "Invalid approval code " + code);
+			string assignedTo = AssignedTo.EmployeeID.Trim();
+			if (assignedTo.Length > 0 && AssignedTo.LoadByKey().IsNoDataFound)
+				return new Result(NoSuchEmployee, ResultSeverity.Error, "No employee has the ID " + assignedTo);
+			return base.Update();
+		}
+
+		internal Result Delete() { return DeleteRow(); }
 	}
 
 	public class ConditionCollection : ComponentCollection<Condition>, IConditionCollection { }
@@ -88,8 +113,32 @@ namespace Welririx.CDR.BusinessLicense
 		public string Description { get; set; }
 		public ILicenseType LicenseType { get; set; }
 		public bool IsSupervisorApprovalRequired { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		public bool IsEffective { get { return Effective.On(EffectiveDate, ExpireDate); } }
 		public ILicenseProcessState AddOnProcessState { get; set; }
 		public Result ValidateConditionType() { throw new NotImplementedException("ConditionType.ValidateConditionType"); }
+
+		/// <summary>Loads the condition type of the code set (of the licence type set, if one is); without a code, the one of the key set.</summary>
+		public override Result Load()
+		{
+			if (Code.Trim().Length == 0) return LoadByKey();
+			DBOperativeCollection where = new DBOperativeCollection();
+			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ConditionType.Code", ComparisonOperator.Equals, Code.Trim()));
+			if (LicenseType.LicenseTypeKey > 1)
+				where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ConditionType.LicenseTypeKey", ComparisonOperator.Equals, LicenseType.LicenseTypeKey));
+			DataRow row = DataStore.Current.Select("ConditionType", where).FirstOrDefault();
+			if (row == null) return Result.NoDataFound;
+			ConditionTypeKey = Converter.CastToInt(row["ConditionTypeKey"]);
+			return LoadByKey();
+		}
+	}
+
+	/// <summary>The condition types of a licence type.</summary>
+	public class ConditionTypeCollection : ComponentCollection<ConditionType>, IConditionTypeCollection
+	{
+		public int LicenseType { get { return ParentKeyInt; } set { ParentKey = value; } }
+		protected override string ParentColumn { get { return "LicenseTypeKey"; } }
 	}
 
 	/// <summary>A supervisor's approval (of a billing account transfer or a milestone override); the change applets keep one to fill.</summary>
@@ -99,5 +148,8 @@ namespace Welririx.CDR.BusinessLicense
 		public IAccessUser Supervisor { get; set; }
 		public ILicenseProcessState MilestoneFrom { get; set; }
 		public ILicenseProcessState MilestoneTo { get; set; }
+		/// <summary>The licence a milestone override moved, and when.</summary>
+		public ILicenseApplication License { get; set; }
+		public DateTime ApprovalDateTime { get; set; }
 	}
 }

@@ -13,7 +13,7 @@ namespace Welririx.CDR.BusinessLicense
 {
 	public partial class LicenseApplication
 	{
-		const long MilestoneNotOfType = 1275601, StatusCodeNotFound = 1275602;
+		const long MilestoneNotOfType = 1275601, StatusCodeNotFound = 1275602, NoNextMilestone = 1275617;
 		const string Passed = "Successful", Failed = "Failed";
 
 		/// <summary>
@@ -41,7 +41,32 @@ namespace Welririx.CDR.BusinessLicense
 			return r + CommitTransaction("ProcessNextState");
 		}
 
-		public Result ProcessNextState(ISupervisorApproval approval) { throw new NotImplementedException("LicenseApplication.ProcessNextState"); }
+		/// <summary>
+		/// A supervisor's override: moves the licence to the next milestone of its current one, with that milestone's status,
+		/// whatever its checks say; the approval (supervisor, milestones, when) is stored and the move logged.
+		/// </summary>
+		public Result ProcessNextState(ISupervisorApproval approval)
+		{
+			ILicenseProcessState next;
+			GetNextProcessState(out next);
+			if (next == null || ProcessState.IsCompletedProcessState)
+				return new Result(NoNextMilestone, ResultSeverity.Error, "License " + LicenseNumber + " has no next milestone");
+			SupervisorApproval record = (SupervisorApproval)approval;
+			record.License = this;
+			record.MilestoneFrom = ProcessState;
+			record.MilestoneTo = next;
+			record.ApprovalDateTime = ServerApplication.GetDateNow();
+			string from = ProcessState.Code;
+			ProcessState = next;
+			BusinessLicenseStatus.Code = next.BusinessLicenseStatus.Code;
+			Result r = BusinessLicenseStatus.LoadByKey();
+			r += BeginTransaction("ProcessNextStateOverride");
+			Result step = Update();
+			if (step.IsSuccess) step = record.Update();
+			if (step.IsSuccess) step = LogStatus("Milestone " + from + " overridden by supervisor " + approval.Supervisor.UserName);
+			if (!step.IsSuccess) { RollBackTransaction("ProcessNextStateOverride"); return step; }
+			return r + CommitTransaction("ProcessNextStateOverride");
+		}
 
 		/// <summary>The milestone that follows the licence's current one (NoDataFound and null when none does).</summary>
 		public Result GetNextProcessState(out ILicenseProcessState nextState)

@@ -42,6 +42,7 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{
 			this.ID = "LicenseConditionSupervisor";
+			this.ebUserName.Bind = "SupervisorApproval.Supervisor.UserName";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

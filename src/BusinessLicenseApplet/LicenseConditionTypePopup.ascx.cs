@@ -21,6 +21,12 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.SearchGridLayout SearchGridLayout1;
 		protected Welririx.UI.Web.Controls.CheckBox cbEffectiveOnly;
 		protected Welririx.UI.Web.Controls.Grid gdSearch;
+		protected Welririx.UI.Web.Controls.GridColumn gcConditionTypeKey;
+		protected Welririx.UI.Web.Controls.GridColumn gcCode;
+		protected Welririx.UI.Web.Controls.GridColumn gcDescription;
+		protected Welririx.UI.Web.Controls.GridColumn gcSupervisor;
+		protected Welririx.UI.Web.Controls.GridColumn gcEffectiveDate;
+		protected Welririx.UI.Web.Controls.GridColumn gcExpireDate;
 		/// <summary>
 		/// Handles the Load event.
 		/// </summary>
@@ -52,6 +58,16 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebConditionType.Bind = "ConditionType.Code";
+			this.ebDesc.Bind = "ConditionType.Description";
+			this.cbEffectiveOnly.Checked = true;
+			this.gcConditionTypeKey.Bind = "ConditionType.ConditionTypeKey";
+			this.gcCode.Bind = "ConditionType.Code";
+			this.gcCode.Field = "CONDTYPE";
+			this.gcDescription.Bind = "ConditionType.Description";
+			this.gcSupervisor.Bind = "ConditionType.IsSupervisorApprovalRequired";
+			this.gcEffectiveDate.Bind = "ConditionType.EffectiveDate";
+			this.gcExpireDate.Bind = "ConditionType.ExpireDate";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

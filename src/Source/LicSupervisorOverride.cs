@@ -26,6 +26,12 @@ namespace Welririx.CDR.BusinessLicense
 	/// </summary>
 	public class LicSupervisorOverride : Welririx.UI.Web.Controls.Page 
 	{
+		protected Welririx.UI.Web.Controls.EditBox ebLicenseNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebCurrentMilestone;
+		protected Welririx.UI.Web.Controls.EditBox ebNextMilestone;
+		protected Welririx.UI.Web.Controls.EditBox ebUserName;
+		protected Welririx.UI.Web.Controls.EditBox ebPassword;
+
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			
@@ -45,6 +51,10 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			ebLicenseNumber.Bind = "LicenseApplication.LicenseNumber";
+			ebCurrentMilestone.Bind = "SupervisorApproval.MilestoneFrom.Code";
+			ebNextMilestone.Bind = "SupervisorApproval.MilestoneTo.Code";
+			ebUserName.Bind = "SupervisorApproval.Supervisor.UserName";
 			HeaderTitle =  "Primary Applicant Confirmation";
 			this.Load += new System.EventHandler(this.Page_Load);
 

@@ -241,7 +241,7 @@ namespace Welririx.CDR.BusinessLicense
                                             }
                                             else
                                             {
-                                                result = SetValidationMessage("ebUsername",LoadLocalString("NoAccess"));
+                                                result = SetValidationMessage("ebUserName",LoadLocalString("NoAccess"));
                                             }
                                         }
                                         else
@@ -252,7 +252,7 @@ namespace Welririx.CDR.BusinessLicense
                                 }
                                 else
                                 {
-                                    result = SetValidationMessage("ebUsername", LoadLocalString("InvalidUsername"));
+                                    result = SetValidationMessage("ebUserName", LoadLocalString("InvalidUsername"));
                                 }
                             }
                         }

@@ -17,7 +17,7 @@ namespace Welririx.Core
 		public DataRow Row { get; private set; }
 		public User UserInfo { get { return this; } }
 		/// <summary>The employee record of the user.</summary>
-		public override Welririx.Core.AccessControl.IEmployee Employee { get { throw new NotImplementedException("User.Employee"); } }
+		public override Welririx.Core.AccessControl.IEmployee Employee { get { return base.Employee; } }
 		/// <summary>The user's data provider: the data store.</summary>
 		public DataStore UsersDefaultProvider { get { return DataStore.Current; } }
 

@@ -19,6 +19,20 @@ namespace Welririx.Core.AccessControl
 
 	public interface IEmployee : IEmployeeBase { }
 
+	/// <summary>An employee of the agency (table Employee, keyed by the employee ID), the user of UserName.</summary>
+	public class Employee : Component, IEmployee
+	{
+		public string EmployeeID { get; set; }
+		public string UserName { get; set; }
+		public string FirstName { get; set; }
+		public string LastName { get; set; }
+		public bool IsSupervisor { get; set; }
+		public DateTime ExpireDate { get; set; }
+
+		/// <summary>Loads the employee record of the user <paramref name="userName"/>.</summary>
+		public Result LoadByUserName(string userName) { return LoadBy("UserName", userName); }
+	}
+
 	/// <summary>An item of the access-rights tree (a node of an access path).</summary>
 	public interface IAccessItem : IComponent
 	{
@@ -46,15 +60,34 @@ namespace Welririx.Core.AccessControl
 
 	/// <summary>
 	/// The user component (created by name as Welririx.Core.AccessControl.AccessUser): a user of the
-	/// data file's Users table, whose access rights come from its AccessRights table.
+	/// data file's Users table (keyed by the user name), whose access rights come from its AccessRights table.
 	/// </summary>
 	public class AccessUser : Component, IAccessUser
 	{
 		List<string> rights;
 
 		public string UserName { get; set; }
-		public virtual IEmployee Employee { get { throw new NotImplementedException("AccessUser.Employee"); } }
-		public Result ComparePassword(string password, ref bool matches) { throw new NotImplementedException("AccessUser.ComparePassword"); }
+		protected override string TableName { get { return "Users"; } }
+
+		/// <summary>The user's employee record (an empty one when the user has none).</summary>
+		public virtual IEmployee Employee
+		{
+			get
+			{
+				Employee employee = new Employee();
+				employee.LoadByUserName(UserName);
+				return employee;
+			}
+		}
+
+		/// <summary>Whether <paramref name="password"/> is the stored user's password (a user without one matches none).</summary>
+		public Result ComparePassword(string password, ref bool matches)
+		{
+			DataRow row = StoredRow;
+			if (row == null) return Result.NoDataFound;
+			matches = row["Password"] != DBNull.Value && (string)row["Password"] == (password ?? "");
+			return Result.Success;
+		}
 
 		/// <summary>A right covers its own path and every path below it.</summary>
 		public bool HaveAccRight(string path)

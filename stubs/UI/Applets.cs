@@ -11,7 +11,12 @@ namespace Welririx.UI.Web
 	/// <summary>An applet shown inside a user-control container of another applet's page.</summary>
 	public class ContainedVisualApplet : ChildVisualApplet
 	{
-		public virtual Result InitViewEx(object vals, UserControlContainer container) { throw new NotImplementedException("ContainedVisualApplet.InitViewEx"); }
+		/// <summary>Shows the applet's user control in the container.</summary>
+		public virtual Result InitViewEx(object vals, UserControlContainer container)
+		{
+			Container = container;
+			return ShowInContainer(PageUrl);
+		}
 		protected virtual Result LoadPrimaryComponent() { throw new NotImplementedException("ContainedVisualApplet.LoadPrimaryComponent"); }
 		/// <summary>Whether a task setting differs from the value the user chose.</summary>
 		protected bool IsValueChanged(object setting, object value) { return !string.Equals(Convert.ToString(setting), Convert.ToString(value)); }

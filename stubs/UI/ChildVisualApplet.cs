@@ -71,12 +71,16 @@ namespace Welririx.UI.Web
 		/// <summary>The method the platform starts the applet by (the task scheduler starts its task controls, and a browser its detail panels, by InitViewEx).</summary>
 		internal virtual string EntryMethod { get { return this is Welririx.Core.BatchProcessing.ITaskApplet ? "InitViewEx" : "InitView"; } }
 
-		/// <summary>Platform side: set the defaults and call the InitView overload that fits the arguments.</summary>
+		/// <summary>
+		/// Platform side: set the defaults and call the InitView overload that fits the arguments (the state settings are
+		/// retrieved from the next request on). Given a container, the applet is shown in the opener's page: InitViewEx(key, container).
+		/// </summary>
 		internal Result Start(object[] args)
 		{
 			Result r = SetDefaultValues();
-			r += RetrieveStateSettings();
-			r += AsResult(Shell.Invoke(this, EntryMethod, args));
+			bool contained = args.Any(a => a is UserControlContainer);
+			if (contained && ParentDelegate.AppletID == null) ParentDelegate.AppletID = "Host";
+			r += AsResult(Shell.Invoke(this, contained ? "InitViewEx" : EntryMethod, args));
 			SaveStateSettings(false);
 			return r;
 		}

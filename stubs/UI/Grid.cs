@@ -31,10 +31,12 @@ namespace Welririx.UI.Web.Controls
 		public string Zoom { get; set; }
 		public string ZoomColumn { get; set; }
 		public string ZoomDelegate { get; set; }
-		/// <summary>The field of the data column: the last part of the bind.</summary>
+		string field;
+		/// <summary>The field of the data column: the one the markup names (the search's name for the bound value), else the last part of the bind.</summary>
 		public string Field
 		{
-			get { string b = Bind ?? ID ?? ""; return b.Substring(b.LastIndexOf('.') + 1); }
+			get { if (field != null) return field; string b = Bind ?? ID ?? ""; return b.Substring(b.LastIndexOf('.') + 1); }
+			set { field = value; }
 		}
 	}
 

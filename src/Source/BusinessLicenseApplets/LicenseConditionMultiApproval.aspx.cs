@@ -61,6 +61,11 @@ namespace Welririx.CDR.BusinessLicense
         /// </summary>
         private void InitializeComponent()
         {
+            this.ebConditionType.Bind = "Condition.ConditionType.Code";
+            this.ebApproval.Bind = "Condition.ApprovalCode.Code";
+            this.ebAssignedTo.Bind = "Condition.AssignedTo.EmployeeID";
+            this.ebApprovedBy.Bind = "Condition.ApprovedBy.EmployeeID";
+            this.HTMLComments2.Bind = "Condition.Comments";
             this.Load += new System.EventHandler(this.Page_Load);
         }
 

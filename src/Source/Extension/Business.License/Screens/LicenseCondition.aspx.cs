@@ -47,6 +47,11 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			ebConditionType.Bind = "Condition.ConditionType.Code";
+			ebApproval.Bind = "Condition.ApprovalCode.Code";
+			ebAssignedTo.Bind = "Condition.AssignedTo.EmployeeID";
+			ebApprovedBy.Bind = "Condition.ApprovedBy.EmployeeID";
+			HTMLComments2.Bind = "Condition.Comments";
 			Load += new System.EventHandler(Page_Load);
 		}
 

@@ -20,6 +20,13 @@ namespace Welririx.CDR.BusinessLicense
 		protected GridColumn gcCondTypeKey;
 
 		protected Grid gConditions;
+		protected GridColumn gcConditionKey;
+		protected GridColumn gcCondType;
+		protected GridColumn gcIsApproved;
+		protected GridColumn gcApprovalCode;
+		protected GridColumn gcAssignedTo;
+		protected GridColumn gcApprovedBy;
+		protected GridColumn gcComments;
 		
 		
 		private void Page_Load(object sender, System.EventArgs e)
@@ -41,6 +48,17 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.gConditions.Bind = "LicenseApplication.Conditions";
+			this.gConditions.KeyColumn = "gcConditionKey";
+			this.gConditions.AddColumn(this.gcConditionKey).Bind = "ConditionKey";
+			this.gConditions.AddColumn(this.gcCondType).Bind = "ConditionType.Code";
+			this.gConditions.AddColumn(this.gcIsApproved).Bind = "IsApproved";
+			this.gConditions.AddColumn(this.gcApprovalCode).Bind = "ApprovalCode.Code";
+			this.gConditions.AddColumn(this.gcAssignedTo).Bind = "AssignedTo.EmployeeID";
+			this.gConditions.AddColumn(this.gcApprovedBy).Bind = "ApprovedBy.EmployeeID";
+			this.gConditions.AddColumn(this.gcComments).Bind = "Comments";
+			this.gConditions.AddColumn(this.gcCondTypeKey).Bind = "ConditionType.ConditionTypeKey";
+			this.gcCondTypeKey.HideAlways = true;
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
