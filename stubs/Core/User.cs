@@ -29,7 +29,7 @@ namespace Welririx.Core
 			DataRow row = store.Table("Users").Rows.Cast<DataRow>()
 				.FirstOrDefault(r => string.Equals((string)r["UserName"], userName, StringComparison.OrdinalIgnoreCase));
 			if (row == null) throw new InvalidOperationException("No user " + userName + " in the data file");
-			return new User((string)row["UserName"]) { Row = row };
+			return new User((string)row["UserName"]) { Row = row, IsStored = true };
 		}
 
 		/// <summary>Both rights are needed (e.g. a licence type's right and the status's right).</summary>
