@@ -12,7 +12,49 @@ namespace Welririx.CDR.BusinessLicense
 	public partial class LicenseApplication
 	{
 		public Result CopySites(ILicenseApplication target, bool copySites, bool associatedPropertiesOnly) { throw new NotImplementedException("LicenseApplication.CopySites"); }
-		public Result DeleteBusinessLicense() { throw new NotImplementedException("LicenseApplication.DeleteBusinessLicense"); }
+		/// <summary>The status of a licence kept for its fees after a delete, and the result of deleting it again.</summary>
+		const string DeletedStatus = "DELETED";
+		const long CannotDelete = 6012;
+
+		/// <summary>
+		/// Deletes the licence with the records that name it (applicants, sites, endorsements, details, conditions, reviews,
+		/// inspections, status log) and its CDR application record. A licence with fees is kept for them, marked deleted (its
+		/// status becomes DELETED, logged); one marked deleted already cannot be deleted (6012).
+		/// </summary>
+		public Result DeleteBusinessLicense()
+		{
+			if (BusinessLicenseStatus.Code == DeletedStatus)
+				return new Result(CannotDelete, ResultSeverity.Error, "License " + LicenseNumber + " is kept for its fees and is marked deleted already");
+			Welririx.CDR.FeeCollection fees = new Welririx.CDR.FeeCollection();
+			fees.Application = Application.ApplicationKey;
+			fees.Load();
+			Result r = BeginTransaction("DeleteBusinessLicense");
+			Result step;
+			if (fees.Count > 0)
+			{
+				BusinessLicenseStatus.Code = DeletedStatus;
+				step = BusinessLicenseStatus.LoadByKey();
+				if (step.IsNoDataFound) step = new Result(CannotDelete, ResultSeverity.Error, "The status " + DeletedStatus + " is not set up");
+				if (step.IsSuccess) step = Update();
+				if (step.IsSuccess) step = LogStatus("License marked as deleted");
+			}
+			else
+			{
+				foreach (DataTable t in DataStore.Current.Data.Tables)
+					if (t.TableName != TableName && t.Columns.Contains("LicenseKey"))
+						foreach (DataRow row in t.Rows.Cast<DataRow>().Where(x => x.RowState != DataRowState.Deleted && Equals(x["LicenseKey"], LicenseKey)).ToList())
+							row.Delete();
+				foreach (DataRow row in DataStore.Current.Table("Application").Rows.Cast<DataRow>().Where(x => x.RowState != DataRowState.Deleted && Equals(x["ApplicationKey"], Application.ApplicationKey)).ToList())
+					row.Delete();
+				step = DeleteRow();
+			}
+			if (!step.IsSuccess)
+			{
+				RollBackTransaction("DeleteBusinessLicense");
+				return step;
+			}
+			return r + CommitTransaction("DeleteBusinessLicense");
+		}
 		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
 		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
 		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }

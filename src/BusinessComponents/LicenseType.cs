@@ -83,6 +83,9 @@ namespace Welririx.CDR.BusinessLicense
 
 		protected override string IDProperty { get { return "LicenseType"; } }
 
+		/// <summary>Loads the type of the key set, or without one the type of the code set.</summary>
+		public override Result Load() { return IsEmptyKey(LicenseTypeKey) && ((ILicenseType)this).LicenseType.Trim().Length > 0 ? LoadByID() : LoadByKey(); }
+
 		/// <summary>The type's constraint on <paramref name="control"/> (Optional when it sets none).</summary>
 		public CDRConstraintsEnum GetConstraintSetting(CDRConstraintControlEnum control)
 		{

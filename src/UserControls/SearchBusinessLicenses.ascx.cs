@@ -93,6 +93,8 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.UI.Web.Controls.GridColumn gcAddress;
         protected Welririx.UI.Web.Controls.GridColumn gcStatus;
         protected Welririx.UI.Web.Controls.GridColumn gcApplKey;
+        protected Welririx.UI.Web.Controls.GridColumn gcLicenseTypeKey;
+        protected Welririx.UI.Web.Controls.CheckBox cbPrimaryOnly;
 	 
 
 		private void Page_Load(object sender, System.EventArgs e)
@@ -114,6 +116,64 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.ebApNumber.Bind = "LicenseApplication.LicenseNumber";
+			this.ebApplType.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory";
+			this.ebPriority.Bind = "LicenseApplication.Priority";
+			this.ebBusinessName.Bind = "LicenseApplication.BusinessName";
+			this.ebDBAName.Bind = "LicenseApplication.DBAName";
+			this.ddbLocationType.AddItem(this.ddiPrimary);
+			this.ddbLocationType.AddItem(this.ddiAssociated);
+			this.ddiPrimary.Value = "Y";
+			this.ddiPrimary.Text = "Primary";
+			this.ddiAssociated.Value = "N";
+			this.ddiAssociated.Text = "Associated";
+			this.ddbLocationType.DefaultValue = "Y";
+			this.AddressControl1.AppletMoniker = "Welririx.Property.AddressSearchApplet";
+			this.ebLicenseeLastName.Bind = "LicenseApplication.Licensee.LastName";
+			this.ebLicenseeFirstName.Bind = "LicenseApplication.Licensee.FirstName";
+			this.ddbApplicantType.AddItem(this.ddiNone);
+			this.ddbApplicantType.AddItem(this.ddiContractor);
+			this.ddbApplicantType.AddItem(this.ddiOtherContact);
+			this.ddiNone.Value = "0";
+			this.ddiNone.Text = "Any";
+			this.ddiContractor.Value = "Licensed";
+			this.ddiContractor.Text = "Contractor";
+			this.ddiOtherContact.Value = "OtherContact";
+			this.ddiOtherContact.Text = "Other Contact";
+			this.ddbApplicantType.DefaultValue = "0";
+			this.ebCapacityType.Bind = "LicenseApplication.LicenseContacts.Capacity";
+			this.ebLastName.Bind = "LicenseApplication.LicenseContacts.Contact.LastName";
+			this.ebFirstName.Bind = "LicenseApplication.LicenseContacts.Contact.FirstName";
+			this.ebProcessState.Bind = "LicenseApplication.LicenseProcessState.Code";
+			this.ebApplStatus.Bind = "LicenseApplication.BusinessLicenseStatus";
+			this.srLicenseDate.Bind = "LicenseApplication.LicenseDateTime";
+			this.srLicenseDate.Items.Add(this._ctl0_srFromLicDate);
+			this.srLicenseDate.Items.Add(this._ctl0_srToLicDate);
+			this.srPermitIssuedDate.Bind = "LicenseApplication.IssueDateTime";
+			this.srPermitIssuedDate.Items.Add(this._ctl0_srFromIssueDate);
+			this.srPermitIssuedDate.Items.Add(this._ctl0_srToIssueDate);
+			this.srInactiveDate.Bind = "LicenseApplication.InactiveDateTime";
+			this.srInactiveDate.Items.Add(this._ctl0_srFromInactiveDate);
+			this.srInactiveDate.Items.Add(this._ctl0_srToInactiveDate);
+			this.srExpireDate.Bind = "LicenseApplication.ExpireDateTime";
+			this.srExpireDate.Items.Add(this._ctl0_srFromExpireDate);
+			this.srExpireDate.Items.Add(this._ctl0_srToExpireDate);
+			this.ebEndorsement.DataType = Welririx.UI.Web.Controls.DataType.Number;
+			this.ebEndorsementType.Bind = "LicenseApplication.Endorsements.EndorsementType.Code";
+			this.gcAPNo.Bind = "LicenseApplication.LicenseNumber";
+			this.gcLicenseType.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.gcLicPriority.Bind = "LicenseApplication.Priority";
+			this.gcLicCategory.Bind = "LicenseApplication.LicenseCategory";
+			this.gcProcessDate.Bind = "LicenseApplication.LicenseDateTime";
+			this.gcIssueDate.Bind = "LicenseApplication.IssueDateTime";
+			this.gcFinalDate.Bind = "LicenseApplication.ExpireDateTime";
+			this.gcProcessState.Bind = "LicenseApplication.LicenseProcessState.Code";
+			this.gcAddress.Bind = "LicenseApplication.Address.StreetName";
+			this.gcStatus.Bind = "LicenseApplication.BusinessLicenseStatus";
+			this.gcApplKey.Bind = "LicenseApplication.LicenseKey";
+			this.gcLicenseTypeKey.Bind = "LicenseApplication.LicenseType.LicenseTypeKey";
+			this.gcLicenseTypeKey.HideAlways = true;
 			this.Load += new System.EventHandler(this.Page_Load);
 		
 		}

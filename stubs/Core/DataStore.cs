@@ -45,9 +45,69 @@ namespace Welririx.Core.Data
 			return t;
 		}
 
+		/// <summary>
+		/// The rows of <paramref name="table"/> that meet <paramref name="where"/>, each once. Where the criteria reach
+		/// into a collection ("LicenseApplication.LicenseContacts.IsLicensee"), a row meets them when one of its
+		/// child rows (the same one for every criterion on that collection) does, as a search's join does.
+		/// </summary>
 		public DataRow[] Select(string table, DBOperativeCollection where)
 		{
-			return Table(table).Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && (where == null || where.Matches(r))).ToArray();
+			DataTable t = Table(table);
+			List<string> paths = new List<string>();
+			if (where != null) CollectionPaths(t, where, paths);
+			try { return t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && (where == null || Joins(r, where, paths, 0))).ToArray(); }
+			finally { joined.Clear(); }
+		}
+
+		/// <summary>The child row chosen for each collection path while a row is tested.</summary>
+		readonly Dictionary<string, DataRow> joined = new Dictionary<string, DataRow>();
+
+		bool Joins(DataRow row, DBOperativeCollection where, List<string> paths, int i)
+		{
+			if (i == paths.Count) return where.Matches(row);
+			List<DataRow> children = ChildRows(row, paths[i]);
+			if (children.Count == 0) children.Add(null);
+			foreach (DataRow child in children)
+			{
+				joined[paths[i]] = child;
+				if (Joins(row, where, paths, i + 1)) return true;
+			}
+			joined.Remove(paths[i]);
+			return false;
+		}
+
+		/// <summary>The paths ("LicenseContacts") of the collections that the criteria's fields go through.</summary>
+		void CollectionPaths(DataTable t, DBOperativeCollection where, List<string> paths)
+		{
+			foreach (IDOperative op in where)
+			{
+				if (op is IDOpNestCollection) { CollectionPaths(t, ((IDOpNestCollection)op).Operatives, paths); continue; }
+				if (op.CommonID == null) continue;
+				string[] parts = op.CommonID.Split('.');
+				DataTable current = t;
+				string path = null;
+				for (int i = parts[0].Equals(t.TableName, StringComparison.OrdinalIgnoreCase) ? 1 : 0; i < parts.Length - 1 && current != null; i++)
+				{
+					path = path == null ? parts[i] : path + "." + parts[i];
+					string column, otherColumn; bool many;
+					if (!Link(current, parts[i], out current, out column, out otherColumn, out many)) break;
+					if (many && !paths.Contains(path)) paths.Add(path);
+				}
+			}
+		}
+
+		/// <summary>The child rows of the collection at <paramref name="path"/> from <paramref name="row"/>.</summary>
+		List<DataRow> ChildRows(DataRow row, string path)
+		{
+			DataRow current = row;
+			string[] parts = path.Split('.');
+			for (int i = 0; i < parts.Length - 1 && current != null; i++)
+				current = Follow(current, parts[i], string.Join(".", parts, 0, i + 1));
+			DataTable other; string column, otherColumn; bool many;
+			if (current == null || !Link(current.Table, parts[parts.Length - 1], out other, out column, out otherColumn, out many)
+				|| !current.Table.Columns.Contains(column) || current[column] == DBNull.Value)
+				return new List<DataRow>();
+			return RowsOf(other, otherColumn, current[column]).ToList();
 		}
 
 		/// <summary>The key column of a table: its primary key, else the column named after the table plus "Key".</summary>
@@ -69,7 +129,7 @@ namespace Welririx.Core.Data
 			DataRow current = row;
 			int start = parts[0].Equals(row.Table.TableName, StringComparison.OrdinalIgnoreCase) ? 1 : 0;
 			for (int i = start; i < parts.Length - 1 && current != null; i++)
-				current = Follow(current, parts[i]);
+				current = Follow(current, parts[i], string.Join(".", parts, start, i - start + 1));
 			if (current == null) return null;
 			string field = parts[parts.Length - 1];
 			if (!current.Table.Columns.Contains(field))
@@ -78,30 +138,69 @@ namespace Welririx.Core.Data
 		}
 
 		/// <summary>
-		/// The row that the segment <paramref name="segment"/> of a field path leads to from <paramref name="row"/>:
-		/// through a relation of the schema whose child column is the segment (or the segment plus "Key"),
-		/// else to the table of that name through its key column, else through a column "XKey" to table X.
+		/// The row that the segment <paramref name="segment"/> (at <paramref name="path"/>) of a field path leads to
+		/// from <paramref name="row"/>; for a collection, the child row chosen in the search's join, else its first.
 		/// </summary>
-		DataRow Follow(DataRow row, string segment)
+		DataRow Follow(DataRow row, string segment, string path)
 		{
-			foreach (DataRelation rel in row.Table.ParentRelations)
+			DataTable other; string column, otherColumn; bool many;
+			if (!Link(row.Table, segment, out other, out column, out otherColumn, out many))
+				throw new NotImplementedException("DataStore.FieldValue: no link from " + row.Table.TableName + " to " + segment);
+			DataRow chosen;
+			if (many && joined.TryGetValue(path, out chosen)) return chosen;
+			if (!row.Table.Columns.Contains(column) || row[column] == DBNull.Value) return null;
+			return RowsOf(other, otherColumn, row[column]).FirstOrDefault();
+		}
+
+		/// <summary>
+		/// How a segment of a field path leads from table <paramref name="t"/> to table <paramref name="other"/> (rows whose
+		/// <paramref name="otherColumn"/> holds this row's <paramref name="column"/>): through a relation of the schema whose
+		/// child column is the segment (or the segment plus "Key"), else to the table of that name through its key column,
+		/// else through a column "XKey" to table X, else (<paramref name="many"/>) to the rows of the table named by the
+		/// segment in the plural ("LicenseContacts", "AssociatedProperties") that hold this table's key.
+		/// </summary>
+		bool Link(DataTable t, string segment, out DataTable other, out string column, out string otherColumn, out bool many)
+		{
+			many = false;
+			foreach (DataRelation rel in t.ParentRelations)
 			{
 				string col = rel.ChildColumns[0].ColumnName;
 				if (col == segment || col == segment + "Key")
 				{
-					object v = row[col];
-					return v == DBNull.Value ? null : rel.ParentTable.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && r[rel.ParentColumns[0]].Equals(v));
+					other = rel.ParentTable; column = col; otherColumn = rel.ParentColumns[0].ColumnName;
+					return true;
 				}
 			}
-			DataTable other = Data.Tables[segment];
-			string key;
-			if (other != null) key = KeyColumn(other);
-			else if (segment.EndsWith("Key") && row.Table.Columns.Contains(segment) && (other = Data.Tables[segment.Substring(0, segment.Length - 3)]) != null) key = segment;
-			else throw new NotImplementedException("DataStore.FieldValue: no link from " + row.Table.TableName + " to " + segment);
-			string otherKey = KeyColumn(other);
-			if (!row.Table.Columns.Contains(key)) return null;
-			object value = row[key];
-			return other.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && r[otherKey].Equals(value));
+			other = Data.Tables[segment];
+			if (other != null) { column = otherColumn = KeyColumn(other); return true; }
+			if (segment.EndsWith("Key") && t.Columns.Contains(segment) && (other = Data.Tables[segment.Substring(0, segment.Length - 3)]) != null)
+			{
+				column = segment; otherColumn = KeyColumn(other);
+				return true;
+			}
+			string singular = segment.EndsWith("ies") ? segment.Substring(0, segment.Length - 3) + "y" : segment.TrimEnd('s');
+			other = Data.Tables[singular];
+			column = otherColumn = KeyColumn(t);
+			return many = other != null && other != t && other.Columns.Contains(column);
+		}
+
+		static IEnumerable<DataRow> RowsOf(DataTable t, string column, object value)
+		{
+			return t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted && r[column].Equals(value));
+		}
+
+		/// <summary>The table whose field "Table.Link...Field" names (the table the last link leads to).</summary>
+		public DataTable TableOf(string commonId)
+		{
+			string[] parts = commonId.Split('.');
+			DataTable t = Table(parts[0]);
+			for (int i = 1; i < parts.Length - 1; i++)
+			{
+				string column, otherColumn; bool many;
+				if (!Link(t, parts[i], out t, out column, out otherColumn, out many))
+					throw new NotImplementedException("DataStore.TableOf: no link to " + parts[i] + " (" + commonId + ")");
+			}
+			return t;
 		}
 
 		/// <summary>The next free key of a table (one above the largest, at least 2: key 1 is the platform's empty key).</summary>

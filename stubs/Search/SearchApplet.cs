@@ -57,8 +57,9 @@ namespace Welririx.Search
 		/// <summary>Whether the search shows its results in a window of their own.</summary>
 		public bool SearchPerformToWindow { get; set; }
 
-		public Result InitView(bool popup, string url) { return InitView(true, popup, url, null); }
-		public Result InitView(bool popup, string url, DBOperativeCollection wheres) { return InitView(true, popup, url, wheres); }
+		/// <summary>Opens the search page: as a popup (a modal window), or else in the applet's own view.</summary>
+		public Result InitView(bool popup, string url) { return InitView(popup, popup, url, null); }
+		public Result InitView(bool popup, string url, DBOperativeCollection wheres) { return InitView(popup, popup, url, wheres); }
 		public Result InitView(bool modal, bool popup, string url) { return InitView(modal, popup, url, null); }
 
 		/// <summary>Opens the search page; with criteria given here (even none) it searches at once.</summary>
@@ -82,12 +83,14 @@ namespace Welririx.Search
 		/// <summary>Searches as <see cref="PerformSearch(DBOperativeCollection, bool)"/> does; the data store follows the builder's joins itself.</summary>
 		protected Result PerformSearch(DBOperativeCollection wheres, bool substitute, SqlBuilder sql) { return Search(wheres, substitute); }
 
-		/// <summary>Searches for the rows that meet any of the criteria sets in <paramref name="wheres"/>.</summary>
+		/// <summary>Searches for the rows that meet any of the criteria sets in <paramref name="wheres"/> and the page's criteria.</summary>
 		protected Result PerformSearch(System.Collections.ArrayList wheres, SqlBuilder sql, UnionType union)
 		{
 			DBOperativeCollection any = new DBOperativeCollection();
 			foreach (DBOperativeCollection w in wheres) any.Add(new IDOpNestCollection(w, Concatinator.And, Concatinator.Or));
-			return Search(any, true);
+			DBOperativeCollection all = new DBOperativeCollection();
+			all.Add(any);
+			return Search(all, false);
 		}
 
 		Result Search(DBOperativeCollection wheres, bool substitute)
@@ -103,6 +106,16 @@ namespace Welririx.Search
 					object v = GetControlValue(c.ID);
 					if (v == null || v.ToString().Trim().Length == 0) continue;
 					criteria.Add(new IDOperativeByCommonID("", c.Bind, c is EditBox ? ComparisonOperator.Like : ComparisonOperator.Equals, v.ToString().Trim()));
+				}
+				// a search range's from and to boxes: on or after the first, on or before the second (a date: that whole day)
+				foreach (SearchRange range in Shell.All(View).OfType<SearchRange>().Where(x => !string.IsNullOrEmpty(x.Bind) && x.Items.Count == 2))
+				{
+					string from = Convert.ToString(GetControlValue(range.Items[0].ID)).Trim(), to = Convert.ToString(GetControlValue(range.Items[1].ID)).Trim();
+					DateTime day;
+					if (from.Length > 0) criteria.Add(new IDOperativeByCommonID("", range.Bind, ComparisonOperator.GreaterThanOrEqual, from));
+					if (to.Length > 0 && DateTime.TryParse(to, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out day) && day == day.Date)
+						criteria.Add(new IDOperativeByCommonID("", range.Bind, ComparisonOperator.LessThan, day.AddDays(1)));
+					else if (to.Length > 0) criteria.Add(new IDOperativeByCommonID("", range.Bind, ComparisonOperator.LessThanOrEqual, to));
 				}
 			}
 			string table = grid.Columns.Where(c => c.Bind != null).Select(c => c.Bind.Split('.')[0]).FirstOrDefault() ?? criteria.FirstTable();
@@ -133,11 +146,11 @@ namespace Welririx.Search
 		/// <summary>Empties the criteria and the result grid.</summary>
 		public virtual Result ClearForm() { return ForcedClearForm(); }
 
-		/// <summary>Empties every criteria control and the result grid.</summary>
+		/// <summary>Empties every criteria control (unless <see cref="OnClearingControlValue"/> clears it its own way) and the result grid.</summary>
 		public Result ForcedClearForm()
 		{
-			foreach (Control c in Shell.All(View))
-				if (c is IValueControl && !(c is Grid) && c.ID != null) SetControlValue(c.ID, null);
+			foreach (Control c in Shell.All(View).ToList())
+				if (c is IValueControl && !(c is Grid) && c.ID != null && !OnClearingControlValue(c.ID, GetControlValue(c.ID))) SetControlValue(c.ID, null);
 			ResultGrid().State.ClearData();
 			return Result.Success;
 		}
@@ -151,9 +164,13 @@ namespace Welririx.Search
 		public virtual Result OnCancel() { return CloseModalView(); }
 
 		/// <summary>Opens the system search popup for the field <paramref name="commonId"/> of component <paramref name="moniker"/>; <paramref name="callback"/> receives the pick.</summary>
-		public Result SystemPopupSearch(string moniker, string commonId, Welririx.UI.Web.Events.EventDelegate callback) { throw new NotImplementedException("SearchApplet.SystemPopupSearch"); }
+		public Result SystemPopupSearch(string moniker, string commonId, Welririx.UI.Web.Events.EventDelegate callback)
+		{
+			return CallChildApplet("Welririx.Search.SystemPopupSearchApplet", callback, moniker, commonId);
+		}
 
-		protected virtual bool OnClearingControlValue(string controlId, object currentValue) { throw new NotImplementedException("SearchApplet.OnClearingControlValue"); }
+		/// <summary>Clears a control its own way (true), or leaves it to be emptied (false).</summary>
+		protected virtual bool OnClearingControlValue(string controlId, object currentValue) { return false; }
 
 		/// <summary>The grid named gdSearch, else the page's first grid.</summary>
 		protected Grid ResultGrid()
@@ -162,5 +179,31 @@ namespace Welririx.Search
 			if (g == null) throw new InvalidOperationException("The search page has no result grid");
 			return g;
 		}
+	}
+
+	/// <summary>
+	/// The platform's system popup search of a component's field ("LicenseApplication.AssociatedProperties.Parcel.ParcelID"):
+	/// lists the records of the table the field belongs to (its key and the field), searched by the field; selecting a
+	/// row closes it and hands back the grid state, keyed by the record's key.
+	/// </summary>
+	public class SystemPopupSearchApplet : SearchApplet
+	{
+		public Result InitView(string moniker, string commonId)
+		{
+			DataTable t = DataStore.Current.TableOf(commonId);
+			string key = DataStore.KeyColumn(t), field = commonId.Substring(commonId.LastIndexOf('.') + 1);
+			Result r = OpenModalWindow("SystemPopupSearchPage.ascx", 0, 0, "Search " + field);
+			ResultGrid().AddColumn(new GridColumn("gcKey", key, t.TableName + "." + key));
+			if (field != key) ResultGrid().AddColumn(new GridColumn("gcField", field, t.TableName + "." + field));
+			FindControl<EditBox>("ebSearch").Bind = t.TableName + "." + field;
+			return r + PerformSearch(null, false);
+		}
+	}
+
+	/// <summary>The page of the system popup search: a box for the field and the result grid.</summary>
+	public class SystemPopupSearchPage : UserControl
+	{
+		protected EditBox ebSearch;
+		protected Grid gdSearch;
 	}
 }

@@ -3,6 +3,7 @@
 // by its instance — and the helpers for page extensions and client scripts.
 using System;
 using System.Collections;
+using System.Linq;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -30,7 +31,13 @@ namespace Welririx.UI.Web
 	public class VisualApplet : Applet
 	{
 		/// <summary>The open applet instance the context names.</summary>
-		public static Result GetAppletInstance(out VisualApplet applet, VisualContext context) { throw new NotImplementedException("VisualApplet.GetAppletInstance"); }
+		public static Result GetAppletInstance(out VisualApplet applet, VisualContext context)
+		{
+			string id = context.InstanceId;
+			applet = Shell.Stack.FirstOrDefault(a => a.VContext.InstanceId == id)
+				?? Shell.Stack.SelectMany(a => a.ChildDelegates.Cast<VisualDelegate>()).Where(d => d.AppletID == id).Select(d => d.Child).FirstOrDefault();
+			return applet == null ? Result.NoDataFound : Result.Success;
+		}
 
 		/// <summary>Calls the public method <paramref name="method"/> of the context's applet.</summary>
 		public static Result CallEventProc(VisualContext context, string method, object sender, object[] args)

@@ -177,7 +177,7 @@ namespace Welririx.UI.Web
 			{
 				IValueControl v = c as IValueControl;
 				if (c.ID != null) synced.Remove(c.ID);
-				if (v != null && c.ID != null && !(c is Grid)) VContext.ControlValues[c.ID] = v.Value;
+				if (v != null && c.ID != null) VContext.ControlValues[c.ID] = v.Value;
 			}
 			AttachChildren(content);
 		}

@@ -113,7 +113,12 @@ namespace Welririx.UI.Web
 		/// <summary>Control names are not decorated in this host: a control's name is its ID.</summary>
 		public string GetDecoratedName(string id) { return id; }
 
-		public Control FindControl(string id) { return Shell.Find(View, id); }
+		/// <summary>The control of that ID in the open view; a name decorated as a page names it ("_ctl0_SearchEdit_ebApplType") finds the control of its last part.</summary>
+		public Control FindControl(string id)
+		{
+			Control c = Shell.Find(View, id);
+			return c == null && id != null && id.StartsWith("_ctl") ? Shell.Find(View, id.Substring(id.LastIndexOf('_') + 1)) : c;
+		}
 		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
 
 		/// <summary>The value of the control of that name in the open view, else the value posted under that name.</summary>
@@ -212,6 +217,7 @@ namespace Welririx.UI.Web
 		/// <summary>Shows the page or user control <paramref name="url"/>; a new window keeps the view it covers until it closes.</summary>
 		Result ShowView(string url, bool modal, bool newWindow, string title)
 		{
+			if (callerValues) { VContext.ControlValues.Clear(); callerValues = false; }
 			if (newWindow && View != null) windows.Push(new object[] { View, VContext.Page, IsModalWindow, Title });
 			IsModalWindow = modal;
 			Title = title;
@@ -228,8 +234,8 @@ namespace Welririx.UI.Web
 			foreach (Control c in Shell.All(View))
 			{
 				IValueControl v = c as IValueControl;
-				if (v == null || c.ID == null || c is Grid) continue;
-				if (VContext.ControlValues.ContainsKey(c.ID)) v.Value = VContext.ControlValues[c.ID];
+				if (v == null || c.ID == null) continue;
+				if (VContext.ControlValues.ContainsKey(c.ID) && !(c is Grid)) v.Value = VContext.ControlValues[c.ID];
 				VContext.ControlValues[c.ID] = v.Value;
 			}
 			if (!Shell.Stack.Contains(this) && !(ParentDelegate.Applet != null && ParentDelegate.Applet.ChildDelegates.Cast<VisualDelegate>().Any(d => d.Child == this)))
@@ -268,10 +274,17 @@ namespace Welririx.UI.Web
 		}
 
 
+		/// <summary>Whether the control values are those of the caller's page, posted with the request that opened this applet.</summary>
+		bool callerValues;
+
+		/// <summary>Opens the applet <paramref name="moniker"/>; its InitView sees the request that opened it (the caller's source control and control values) until it shows its view.</summary>
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
 		{
 			ChildVisualApplet child = Shell.CreateApplet(moniker);
 			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
+			child.VContext.SourceID = VContext.SourceID;
+			foreach (DictionaryEntry e in VContext.ControlValues) child.VContext.ControlValues[e.Key] = e.Value;
+			child.callerValues = true;
 			Shell.Stack.Add(child);
 			return child.Start(args ?? new object[0]);
 		}

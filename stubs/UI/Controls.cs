@@ -57,7 +57,7 @@ namespace Welririx.UI.Web.Controls
 		public bool Required { get; set; }
 	}
 
-	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, nothing when empty).</summary>
+	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, 0 when empty).</summary>
 	public class EditBox : WelririxControl, IValueControl
 	{
 		public event EventHandler TextChanged;
@@ -68,7 +68,7 @@ namespace Welririx.UI.Web.Controls
 			{
 				int n;
 				if (DataType != DataType.Number) return Text ?? "";
-				if (string.IsNullOrEmpty(Text)) return null;
+				if (string.IsNullOrWhiteSpace(Text)) return 0;
 				return int.TryParse(Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? (object)n : Text;
 			}
 			set { Text = value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture); }

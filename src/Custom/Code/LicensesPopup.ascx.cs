@@ -81,6 +81,26 @@ namespace Welririx.CDR.BusinessLicense
       private void InitializeComponent()
       {
          this.ID = "LicensesPopup";
+         this.ebApNumber.Bind = "LicenseApplication.LicenseNumber";
+         this.ebApplType.Bind = "LicenseApplication.LicenseType.LicenseType";
+         this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory";
+         this.ebBusinessName.Bind = "LicenseApplication.BusinessName";
+         this.ebApplStatus.Bind = "LicenseApplication.BusinessLicenseStatus";
+         this.ddbApplicantType.AddItem(this.ddiApplicantTypeNone);
+         this.ddiApplicantTypeNone.Value = "All";
+         this.ddiApplicantTypeNone.Text = "All";
+         foreach (string type in new[] { "Licensee", "AssocLicensee", "OtherContact" })
+            this.ddbApplicantType.AddItem(new DropDownItem { Value = type, Text = type });
+         this.ddbApplicantType.DefaultValue = "All";
+         this.gdSearch.KeyColumn = "gridColumn1";
+         this.gridColumn1.Bind = "LicenseApplication.LicenseNumber";
+         this.gridColumn2.Bind = "LicenseApplication.LicenseType.LicenseType";
+         this.gridColumn3.Bind = "LicenseApplication.BusinessName";
+         this.gridColumn4.Bind = "LicenseApplication.BusinessLicenseStatus";
+         this.gridColumn5.Bind = "LicenseApplication.LicenseProcessState.Code";
+         this.gridColumn6.Bind = "LicenseApplication.ExpireDateTime";
+         this.gridColumn10.Bind = "LicenseApplication.Address.StreetName";
+         this.gcApplKey.Bind = "LicenseApplication.LicenseKey";
          this.Load += new System.EventHandler(this.Page_Load);
       }
       #endregion
