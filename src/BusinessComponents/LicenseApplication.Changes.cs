@@ -113,7 +113,6 @@ namespace Welririx.CDR.BusinessLicense
 			}
 			return r + CommitTransaction("DeleteBusinessLicense");
 		}
-		public Result GroupAddParentChildLinks(ILicenseApplication source) { throw new NotImplementedException("LicenseApplication.GroupAddParentChildLinks"); }
 		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
 		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
 
