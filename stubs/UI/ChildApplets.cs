@@ -179,7 +179,7 @@ namespace Welririx.UI.Web
 			{
 				IValueControl v = c as IValueControl;
 				synced.Remove(c);
-				if (v != null && c.ID != null && !(c is Grid)) VContext.ControlValues[c.ID] = v.Value;
+				if (v != null && c.ID != null) VContext.ControlValues[c.ID] = v.Value;
 			}
 			AttachChildren(content);
 		}
