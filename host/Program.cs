@@ -161,7 +161,7 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 				}
 			}
 			else if (c is TabPane && ((TabPane)c).Pages.Count > 0)
-				Console.WriteLine("  " + c.ID + " = " + Show(((TabPane)c).Value) + " [" + string.Join(" | ", ((TabPane)c).Pages.Where(p => p.Visible).Select(p => p.ID + " " + p.Title)) + "]");
+				Console.WriteLine("  " + c.ID + " = " + Show(((TabPane)c).Value) + " [" + string.Join(" | ", ((TabPane)c).Pages.Where(p => p.Visible).Select(p => p.Title ?? p.ID)) + "]");
 			else if (c is IValueControl && !(c is Grid) && !(c is TabPane))
 				Console.WriteLine("  " + c.ID + " = " + Show(((IValueControl)c).Value) + (((WebControl)c).Enabled ? "" : " (disabled)"));
 			else if (c is Welririx.UI.Web.Controls.Button)

@@ -172,6 +172,9 @@ namespace Welririx.UI.Web
 		{
 			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().Where(d => d.Child.Container != null && Shell.All(container).Contains(d.Child.Container)).ToList())
 				RemoveChild(d.AppletID);
+			// the tab each pane shows, as the request posted it: a pane swapped in for it keeps that tab
+			Dictionary<string, object> posted = new Dictionary<string, object>();
+			foreach (TabPane pane in Shell.All(container).OfType<TabPane>()) if (pane.ID != null) posted[pane.ID] = pane.Value;
 			container.Controls.Clear();
 			Control content = Shell.LoadView(url);
 			container.Controls.Add(content);
@@ -179,6 +182,7 @@ namespace Welririx.UI.Web
 			{
 				IValueControl v = c as IValueControl;
 				synced.Remove(c);
+				if (c is TabPane && posted.ContainsKey(c.ID ?? "")) v.Value = posted[c.ID];
 				if (v != null && c.ID != null) VContext.ControlValues[c.ID] = v.Value;
 			}
 			AttachChildren(content);

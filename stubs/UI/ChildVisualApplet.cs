@@ -155,7 +155,7 @@ namespace Welririx.UI.Web
 		/// <summary>The name of the open view's first control, else of the first posted value, that contains <paramref name="part"/>.</summary>
 		string NameContaining(string part)
 		{
-			foreach (Control c in Shell.ShownFirst(View ?? new Control()))
+			foreach (Control c in Shell.ShownFirst(View))
 				if (c.ID != null && c.ID.Contains(part)) return c.ID;
 			foreach (object key in VContext.ControlValues.Keys)
 				if (((string)key).Contains(part)) return (string)key;

@@ -162,16 +162,20 @@ namespace Welririx.UI.Web.Controls
 		public Result LoadContent(string url) { throw new NotImplementedException("TabPage.LoadContent"); }
 	}
 
-	/// <summary>A tab pane; its value is the ID of the current tab page. Its tab pages are its child controls.</summary>
+	/// <summary>
+	/// A tab pane; its value is the current tab page, by its title (its ID when it has none), as the browser posts it:
+	/// a value posted before the pane has that tab stays its value. Its tab pages are its child controls.
+	/// </summary>
 	public class TabPane : WelririxControl, IValueControl
 	{
+		string posted;
 		public TabPane() { Pages = new TabPageCollection(this); }
 		public TabPageCollection Pages { get; private set; }
 		public TabPage Current { get; set; }
 		public object Value
 		{
-			get { return Current == null ? null : Current.ID; }
-			set { TabPage p = Find(Convert.ToString(value, CultureInfo.InvariantCulture)); if (p != null) Current = p; }
+			get { return Current == null ? posted : Current.Title ?? Current.ID; }
+			set { posted = Convert.ToString(value, CultureInfo.InvariantCulture); TabPage p = Find(posted); if (p != null) Current = p; }
 		}
 
 		/// <summary>The tab page of that ID, tab id or title.</summary>
@@ -187,16 +191,6 @@ namespace Welririx.UI.Web.Controls
 		{
 			base.InsertItem(index, item);
 			pane.Controls.Add(item);
-		}
-		protected override void RemoveItem(int index)
-		{
-			pane.Controls.Remove(this[index]);
-			base.RemoveItem(index);
-		}
-		protected override void ClearItems()
-		{
-			foreach (TabPage p in this) pane.Controls.Remove(p);
-			base.ClearItems();
 		}
 	}
 

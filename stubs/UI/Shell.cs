@@ -291,7 +291,7 @@ namespace Welririx.UI.Web
 		public static IEnumerable<Control> ShownFirst(Control root)
 		{
 			List<Control> shown = new List<Control>(), behind = new List<Control>();
-			Collect(root, shown, behind);
+			if (root != null) Collect(root, shown, behind);
 			return shown.Concat(behind.SelectMany(ShownFirst));
 		}
 

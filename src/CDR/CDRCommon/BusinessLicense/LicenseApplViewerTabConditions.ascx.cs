@@ -12,10 +12,15 @@ namespace Welririx.CDR.BusinessLicense
 		protected Grid gConditions;
 		protected GridColumn gcConditionKey;
 		protected GridColumn gcConditionType;
-		protected GridColumn gcConditionDescription;
-		protected GridColumn gcApproved;
+		protected GridColumn gcApprovalCode;
 		protected GridColumn gcAppliedDate;
+		protected GridColumn gcAppliedBy;
+		protected GridColumn gcAssignedTo;
+		protected GridColumn gcApprovedDate;
+		protected GridColumn gcApprovedBy;
+		protected GridColumn gcSupervisorRequired;
 		protected GridColumn gcComments;
+		protected GridColumn gcConditionTypeKey;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -41,10 +46,16 @@ namespace Welririx.CDR.BusinessLicense
 			this.gConditions.Bind = "LicenseApplication.Conditions";
 			this.gcConditionKey.Bind = "ConditionKey";
 			this.gcConditionType.Bind = "ConditionType.Code";
-			this.gcConditionDescription.Bind = "ConditionType.Description";
-			this.gcApproved.Bind = "IsApproved";
+			this.gcApprovalCode.Bind = "ApprovalCode.Code";
 			this.gcAppliedDate.Bind = "AppliedDateTime";
+			this.gcAppliedBy.Bind = "AppliedBy.EmployeeID";
+			this.gcAssignedTo.Bind = "AssignedTo.EmployeeID";
+			this.gcApprovedDate.Bind = "ApprovedDateTime";
+			this.gcApprovedBy.Bind = "ApprovedBy.EmployeeID";
+			this.gcSupervisorRequired.Bind = "IsSupervisorRequired";
 			this.gcComments.Bind = "Comments";
+			this.gcConditionTypeKey.Bind = "ConditionType.ConditionTypeKey";
+			this.gcConditionTypeKey.HideAlways = true;
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
