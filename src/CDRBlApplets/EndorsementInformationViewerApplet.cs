@@ -869,7 +869,7 @@ namespace Welririx.CDR.BusinessLicense
 					if (resMsg.IsNoDataFound)
 						strMessage = "Invalid endorsement milestone";
 
-					EditBox ebLicProcessState = (EditBox)GetControlValueContaining("EBProcessState");
+					EditBox ebLicProcessState = (EditBox)FindControl("EBProcessState");
 					if (ebLicProcessState != null)
 						base.SetValidationMessage("EBProcessState", strMessage);
 					else

@@ -53,7 +53,25 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.EBEndorsementType.Bind = "Endorsement.EndorsementType.Code";
+			this.ddbEndrStatus.Bind = "Endorsement.Status";
+			this.htmlEndrComments.Bind = "Endorsement.Comments";
+			this.uccEndrAddress.Bind = "Endorsement.Address.AddressKey";
+			this.btnSOP.ClickRuleId = "OpenSOP";
+			this.AddNavButton("btnEndrNext", "OnEndorsementNext");
+			this.AddNavButton("btnEndrSave", "OnEndorsementSave");
+			this.AddNavButton("btnEndrFinish", "OnFinishEndorsementSave");
 			this.Load += new System.EventHandler(this.Page_Load);
+		}
+
+		/// <summary>A button of the navigation bar (Next, Save, Finish).</summary>
+		private void AddNavButton(string id, string rule)
+		{
+			Welririx.UI.Web.Controls.Button button = new Welririx.UI.Web.Controls.Button();
+			button.ID = id;
+			button.ClickRuleId = rule;
+			this.NBCreateEndorsement.Items.Add(button);
+			this.NBCreateEndorsement.Controls.Add(button);
 		}
 		#endregion
 	}

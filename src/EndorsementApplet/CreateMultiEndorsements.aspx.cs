@@ -29,6 +29,12 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.UI.Web.Controls.GroupBox GBEndorsements;
         protected Welririx.UI.Web.Controls.Label lbEndrText;
         protected Welririx.UI.Web.Controls.NavigationBar NBCreateMultiEndorsements;
+        protected Welririx.UI.Web.Controls.GridColumn gcEndorsementKey;
+        protected Welririx.UI.Web.Controls.GridColumn gcEndorsementType;
+        protected Welririx.UI.Web.Controls.GridColumn gcEndrStatus;
+        protected Welririx.UI.Web.Controls.GridColumn gcEndrMilestone;
+        protected Welririx.UI.Web.Controls.GridColumn gcEndrHouseNumber;
+        protected Welririx.UI.Web.Controls.GridColumn gcEndrStreetName;
         
         #endregion
 
@@ -51,6 +57,16 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{    
             this.HeaderTitle = "BusinessLicenseApplet";
+            this.ebLicNumber.Bind = "LicenseApplication.LicenseNumber";
+            this.ebLicenseType.Bind = "LicenseApplication.LicenseType.LicenseType";
+            this.ebApplTypeDesc.Bind = "LicenseApplication.LicenseType.Description";
+            this.gEndorsements.Bind = "LicenseApplication.Endorsements";
+            this.gcEndorsementKey.Bind = "EndorsementKey";
+            this.gcEndorsementType.Bind = "EndorsementType.Code";
+            this.gcEndrStatus.Bind = "Status";
+            this.gcEndrMilestone.Bind = "ProcessState.Code";
+            this.gcEndrHouseNumber.Bind = "Address.HouseNumber";
+            this.gcEndrStreetName.Bind = "Address.StreetName";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -29,6 +29,13 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.Property.AddressControl uccEndrAddress;
         protected Welririx.UI.Web.Controls.Button btnSOP;
         protected Welririx.UI.Web.Controls.TabPane tpEndrInfo;
+        protected Welririx.UI.Web.Controls.TabPage tpgEndrViewerEndr;
+        protected Welririx.UI.Web.Controls.TabPage tpgEndrViewerStatus;
+        protected Welririx.UI.Web.Controls.TabPage tpgEndrViewerFees;
+        protected Welririx.UI.Web.Controls.TabPage tpgEndrViewerAct;
+        protected Welririx.UI.Web.Controls.TabPage tpgEndrDetail;
+        protected Welririx.UI.Web.Controls.Button btSave;
+        protected Welririx.UI.Web.Controls.Button btAction;
 
         #endregion
 
@@ -50,7 +57,25 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{    
             this.HeaderTitle = "Endorsement Information Viewer";
+            this.EBEndorsementKey.Bind = "Endorsement.EndorsementKey";
+            this.EBEndorsementType.Bind = "Endorsement.EndorsementType.Code";
+            this.uccEndrAddress.Bind = "Endorsement.Address.AddressKey";
+            this.btnSOP.ClickRuleId = "OpenSOP";
+            this.btSave.ClickRuleId = "SaveEndorsement";
+            this.AddTab(this.tpgEndrViewerEndr, "Endorsement", "Rule_swpEndorsementInfo");
+            this.AddTab(this.tpgEndrViewerStatus, "Status History", "Rule_swpStatus");
+            this.AddTab(this.tpgEndrViewerFees, "Fees", "Rule_swpFees");
+            this.AddTab(this.tpgEndrViewerAct, "Activities", "Rule_swpActivities");
+            this.AddTab(this.tpgEndrDetail, "Detail", "Rule_swpEndrDetail");
 			this.Load += new System.EventHandler(this.Page_Load);
+		}
+
+		private void AddTab(Welririx.UI.Web.Controls.TabPage tab, string title, string fillRule)
+		{
+			tab.Title = title;
+			tab.Method = fillRule;
+			this.tpEndrInfo.Pages.Add(tab);
+			this.tpEndrInfo.Controls.Add(tab);
 		}
 		#endregion
 	}

@@ -19,6 +19,17 @@ namespace Welririx.Core.AccessControl
 
 	public interface IEmployee : IEmployeeBase { }
 
+	/// <summary>An employee (table Employee, keyed by the employee ID).</summary>
+	public class Employee : Component, IEmployee
+	{
+		public string EmployeeID { get; set; }
+		public string FirstName { get; set; }
+		public string LastName { get; set; }
+		public bool IsSupervisor { get; set; }
+		public DateTime ExpireDate { get; set; }
+		protected override string KeyProperty { get { return "EmployeeID"; } }
+	}
+
 	/// <summary>An item of the access-rights tree (a node of an access path).</summary>
 	public interface IAccessItem : IComponent
 	{

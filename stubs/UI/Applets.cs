@@ -22,7 +22,13 @@ namespace Welririx.UI.Web
 	/// <summary>An applet that views one record of a list and steps to the previous or next one.</summary>
 	public class InfoViewerApplet : ChildVisualApplet
 	{
-		public virtual Result InitInfoViewer(object vals, string id) { throw new NotImplementedException("InfoViewerApplet.InitInfoViewer"); }
+		/// <summary>Starts viewing: the key (or list of keys) of the records to step through, and the ID of the component in CompList that shows them.</summary>
+		public virtual Result InitInfoViewer(object vals, string id)
+		{
+			SaveStateValue("InfoViewerKeys", vals);
+			SaveStateValue("InfoViewerComponent", id);
+			return Result.Success;
+		}
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoNextButtonClicked"); }
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoPreviousButtonClicked"); }
 		protected virtual Result DeleteGridRows(GridState state) { throw new NotImplementedException("InfoViewerApplet.DeleteGridRows"); }

@@ -128,7 +128,10 @@ namespace Welririx.UI.Web
 			List<string> invalid = invalidValues.Concat(Shell.All(View).OfType<EditBox>()
 				.Where(b => b.ID != null && b.DataType == DataType.Number && b.Value is string).Select(b => b.ID)).Distinct().ToList();
 			foreach (string id in invalid) SetValidationMessage(id, "Invalid value");
-			return invalid.Count == 0;
+			// the boxes the page marks required must hold a value
+			List<string> empty = Shell.All(View).OfType<EditBox>().Where(b => b.ID != null && b.Required && b.Visible && b.Enabled && string.IsNullOrWhiteSpace(b.Text)).Select(b => b.ID).ToList();
+			foreach (string id in empty) SetValidationMessage(id, "Required field");
+			return invalid.Count == 0 && empty.Count == 0;
 		}
 
 		/// <summary>Sets an attribute ("Visible", "Enabled", "Required", "checked") of a control.</summary>
@@ -221,6 +224,19 @@ namespace Welririx.UI.Web
 			return child.SetDefaultValues() + (Shell.Invoke(child, "InitViewEx", new object[] { args ?? new object[0], container, bound }) as Result ?? Result.Success);
 		}
 
+		/// <summary>The embedded applets show anew the values they are bound to (after the components were reloaded).</summary>
+		public Result ToChildApplets()
+		{
+			Result r = Result.Success;
+			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().Where(x => x.Child.Container != null).ToList())
+			{
+				object root; string path;
+				object bound = Resolve(d.Bind, out root, out path) ? Bindings.GetPath(root, path) : null;
+				r += Shell.Invoke(d.Child, "InitViewEx", new object[] { new object[0], d.Child.Container, bound }) as Result ?? Result.Success;
+			}
+			return r;
+		}
+
 		public Result RemoveChild(string appletId)
 		{
 			VisualDelegate d = ChildDelegates.Cast<VisualDelegate>().FirstOrDefault(x => x.AppletID == appletId);
@@ -311,7 +327,13 @@ namespace Welririx.UI.Web
 				tabsShown[pane] = current;
 				ran = true;
 				if (!string.IsNullOrEmpty(current.Method) && current.Controls.Count == 0)
+				{
+					// the browser fills the tab with the tab pane as the source
+					string source = VContext.SourceID;
+					VContext.SourceID = pane.ID;
 					Report(Shell.Invoke(this, current.Method, new object[] { current.ID }));
+					VContext.SourceID = source;
+				}
 				if (!string.IsNullOrEmpty(current.ClickRuleId))
 					Report(Shell.Invoke(this, current.ClickRuleId, new object[0]));
 			}

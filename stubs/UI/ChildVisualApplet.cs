@@ -204,7 +204,6 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string url, int width, int height, string title) { return ShowView(url, true, true, title); }
 
 		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
-		public Result ToChildApplets() { throw new NotImplementedException("ChildVisualApplet.ToChildApplets"); }
 
 		/// <summary>The windows this applet opened over its first view, the last on top.</summary>
 		readonly Stack<object[]> windows = new Stack<object[]>();

@@ -23,6 +23,7 @@ namespace Welririx.CDR.BusinessLicense
         protected Welririx.UI.Web.Controls.GroupBox gbStatus;
         protected Welririx.UI.Web.Controls.Button btRefresh;
         protected Welririx.UI.Web.Controls.GroupBox gbApInfo;
+        protected Welririx.UI.Web.Controls.UserControlContainer uccStatusGrids;
         #region Instance Variables
         
         #endregion
@@ -43,6 +44,12 @@ namespace Welririx.CDR.BusinessLicense
 
         private void InitializeComponent()
         {
+            this.ebAPNo.Bind = "Endorsement.LicenseApplication.LicenseNumber";
+            this.ebApplicationType.Bind = "Endorsement.EndorsementType.Code";
+            this.ebApplTypeDesc.Bind = "Endorsement.EndorsementType.Description";
+            this.ebStatus.Bind = "Endorsement.Status";
+            this.ebProcessState.Bind = "Endorsement.ProcessState.Code";
+            this.hcComments.Bind = "Endorsement.ProcessState.Comments";
             this.Load += new System.EventHandler(this.Page_Load);
         }
         #endregion

@@ -45,6 +45,13 @@ namespace Welririx.CDR.BusinessLicense
 
         private void InitializeComponent()
         {
+            ebEndorsementNumber.Bind = "Endorsement.EndorsementKey";
+            ebEndorsementType.Bind = "Endorsement.EndorsementType.Code";
+            ebEndrTypeDesc.Bind = "Endorsement.EndorsementType.Description";
+            ebInitiatedBy.Bind = "Endorsement.InitiatedBy.EmployeeID";
+            ebInitiatedBy.Required = true;
+            btnSave.ClickRuleId = "OnChangeEndrInfoSave";
+            btnClose.ClickRuleId = "OnChangeAPInfoCancel";
             HeaderTitle = "Change Endorsement Information";
             this.Load += new System.EventHandler(this.Page_Load);
 

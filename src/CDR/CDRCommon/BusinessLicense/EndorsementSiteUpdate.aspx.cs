@@ -36,6 +36,9 @@ namespace Welririx.CDR.BusinessLicense
 
         private void InitializeComponent()
         {
+            this.button1.ClickRuleId = "OnSaveEndorsementAddress";
+            this.button2.ClickRuleId = "OnClearEndorseAddr";
+            this.button3.ClickRuleId = "OnSiteClosed";
             this.Load += new System.EventHandler(this.Page_Load);
         }
         #endregion

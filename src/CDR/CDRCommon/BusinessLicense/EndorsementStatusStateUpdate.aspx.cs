@@ -45,6 +45,11 @@ namespace Welririx.CDR.BusinessLicense
 
         private void InitializeComponent()
         {
+            ebProcessStatus.Bind = "Endorsement.ProcessState.Code";
+            ddbEndrStatus.Bind = "Endorsement.Status";
+            HTMLStatusLogComments.Bind = "StatusLog.Comments";
+            btnSave.ClickRuleId = "OnChangeStateStatusSave";
+            btnClose.ClickRuleId = "OnChangeStateStatusCancel";
             HeaderTitle = "Change Endorsement Status/ Milestone";
             this.ID = "EndorsementStatusStateUpdate";
             this.Load += new System.EventHandler(this.Page_Load);

@@ -27,6 +27,7 @@ namespace Welririx.CDR.BusinessLicense
 
         private void InitializeComponent()
         {
+            this.uccLicenseApplicationAddress.Bind = "Endorsement.Address.AddressKey";
             this.Load += new System.EventHandler(this.Page_Load);
         }
     }

@@ -753,6 +753,7 @@ namespace Welririx.CDR.BusinessLicense
             {
                 foreach (IEndorsement endrs in app.Endorsements)
                 {
+                    if (endrs.EndorsementKey >= 1000) continue;
                     nKey++;
                     endrs.EndorsementKey = nKey;
                 }

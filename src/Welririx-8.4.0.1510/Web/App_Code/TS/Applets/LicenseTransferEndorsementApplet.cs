@@ -224,6 +224,7 @@ namespace Welririx.CDR.BusinessLicense
                             {
                                 if (gridcell.Column.ID != null && gridcell.Column.Bind == "EndorsementKey")
                                 {
+                                    iEndorsement = (IEndorsement)NewComponent("Welririx.CDR.BusinessLicense.Endorsement", Context.CurrentUser);
                                     iEndorsement.EndorsementKey = (int)gridcell.Value;
                                     iEndorsement.LoadByKey();
                                     iEndorsementCollection.Add(iEndorsement);
