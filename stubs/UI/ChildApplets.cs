@@ -128,9 +128,10 @@ namespace Welririx.UI.Web
 			List<string> invalid = invalidValues.Concat(Shell.All(View).OfType<EditBox>()
 				.Where(b => b.ID != null && b.DataType == DataType.Number && b.Value is string).Select(b => b.ID)).Distinct().ToList();
 			foreach (string id in invalid) SetValidationMessage(id, "Invalid value");
-			// the boxes the page marks required must hold a value
-			List<string> empty = Shell.All(View).OfType<EditBox>().Where(b => b.ID != null && b.Required && b.Visible && b.Enabled && string.IsNullOrWhiteSpace(b.Text)).Select(b => b.ID).ToList();
-			foreach (string id in empty) SetValidationMessage(id, "Required field");
+			// the page's required-field validators: their control must hold a value
+			List<System.Web.UI.WebControls.RequiredFieldValidator> empty = Shell.All(View).OfType<System.Web.UI.WebControls.RequiredFieldValidator>()
+				.Where(v => FindControl(v.ControlToValidate) is IValueControl && Convert.ToString(((IValueControl)FindControl(v.ControlToValidate)).Value).Trim().Length == 0).ToList();
+			foreach (System.Web.UI.WebControls.RequiredFieldValidator v in empty) SetValidationMessage(v.ControlToValidate, v.ErrorMessage);
 			return invalid.Count == 0 && empty.Count == 0;
 		}
 

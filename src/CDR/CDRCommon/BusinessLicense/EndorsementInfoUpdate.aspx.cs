@@ -33,6 +33,8 @@ namespace Welririx.CDR.BusinessLicense
 
         private Welririx.UI.Web.Controls.GroupBox gbComments;
 
+        private System.Web.UI.WebControls.RequiredFieldValidator rfvInitiatedBy;
+
       private void Page_Load(object sender, System.EventArgs e)
       {
       }
@@ -49,7 +51,8 @@ namespace Welririx.CDR.BusinessLicense
             ebEndorsementType.Bind = "Endorsement.EndorsementType.Code";
             ebEndrTypeDesc.Bind = "Endorsement.EndorsementType.Description";
             ebInitiatedBy.Bind = "Endorsement.InitiatedBy.EmployeeID";
-            ebInitiatedBy.Required = true;
+            rfvInitiatedBy.ControlToValidate = "ebInitiatedBy";
+            rfvInitiatedBy.ErrorMessage = "Initiated By is required";
             btnSave.ClickRuleId = "OnChangeEndrInfoSave";
             btnClose.ClickRuleId = "OnChangeAPInfoCancel";
             HeaderTitle = "Change Endorsement Information";
