@@ -373,13 +373,16 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			if (source.LicenseKey <= 1 || target.LicenseKey <= 1 || source.LicenseKey == target.LicenseKey || source.LicenseType.LicenseTypeKey != target.LicenseType.LicenseTypeKey)
 				return new Result(NotTransferable, ResultSeverity.Error, "Endorsements move only to another license of the same type");
-			Result r = Result.Success;
 			foreach (Endorsement e in Items)
 			{
 				if (e.LicenseApplication.LicenseKey != source.LicenseKey)
 					return new Result(NotTransferable, ResultSeverity.Error, "Endorsement " + e.EndorsementKey + " is not an endorsement of license " + source.LicenseNumber);
 				if (e.Status == LicenseEndorsementStatus.Created || e.Status == LicenseEndorsementStatus.Pending)
 					return new Result(NotTransferable, ResultSeverity.Error, "Endorsement " + e.EndorsementKey + " is " + e.Status + ": it cannot be transferred");
+			}
+			Result r = Result.Success;
+			foreach (Endorsement e in Items)
+			{
 				e.LicenseApplication = target;
 				r += e.Update();
 			}
@@ -445,12 +448,11 @@ namespace Welririx.CDR.BusinessLicense
 		public EndorsementActivityType ActivityType { get; set; }
 		public IEndorsement Endorsement { get; set; }
 
-		/// <summary>Stores the new condition on the licence and links it to the endorsement.</summary>
+		/// <summary>Adds the new condition to the licence and links it to the endorsement.</summary>
 		public Result AddEndorsementActivity(ILicenseApplication license, ICondition condition)
 		{
 			Result r = BeginTransaction("AddEndorsementActivity");
-			condition.License = license;
-			Result step = condition.Update();
+			Result step = license.AddCondition(condition);
 			if (step.IsSuccess)
 			{
 				ActivityType = EndorsementActivityType.Nt;
