@@ -92,17 +92,20 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
-		public void AnEditedEndorsementIsSavedUnderItsKey()
+		public void AnEditedEndorsementIsSavedUnderItsKeyAndADeletedOneStaysDeleted()
 		{
 			Session.Start();
-			Session.Open("CreateEndorsementApplet", 1201);
-			Session.Fire("OnChangeEndorsement", 1201);
-			Assert.Equal("Patio issued", Value("htmlEndrComments"));
+			Session.Open("CreateEndorsementApplet", 1203);
+			Session.Fire("OnChangeEndorsement", 1203);
+			Assert.Equal("Six tables", Value("htmlEndrComments"));
 			Session.Set("htmlEndrComments", "Eight tables");
 			Session.Fire("OnEndorsementSave");
-			Assert.Equal(new[] { "1201" }, Keys("gEndorsements"));
+			Session.Grid("gEndorsements").UserDelete("1205");
+			Session.Fire("OnDeleteEndorsement");
+			Assert.Equal(new[] { "1203", "1204" }, Keys("gEndorsements").OrderBy(k => k));
 			Session.Fire("OnSaveAllEndorsements");
-			Assert.Equal("Eight tables", Endorsements(1201).Single()["Comments"]);
+			Assert.Equal(new[] { 1203, 1204 }, Endorsements(1203).Select(r => (int)r["EndorsementKey"]).OrderBy(k => k));
+			Assert.Equal("Eight tables", Row("Endorsement", 1203)["Comments"]);
 		}
 
 		[Fact]

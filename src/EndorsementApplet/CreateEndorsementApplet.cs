@@ -282,7 +282,7 @@ namespace Welririx.CDR.BusinessLicense
                         {
                             if (iEndorsement.EndorsementKey >= 1000)
                                 rResult = iEndorsement.DeleteEndorsement();
-                            else
+                            if (rResult.IsSuccess)
                                 rResult = iLicense.Endorsements.Remove(iEndorsement);
                             break;
                         }
