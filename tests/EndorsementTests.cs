@@ -289,6 +289,22 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Equal(new[] { 1207, 1208 }, Endorsements(1204).Select(r => (int)r["EndorsementKey"]).OrderBy(k => k));
 		}
 
+		[Fact]
+		public void ThePickerListsOnlyLicensesOfTheTargetsTypeAndLoadsThePickedOne()
+		{
+			Session.Start();
+			Session.Open("LicenseTransferEndorsementApplet", "BL-91203");
+			Shell.Fire("OnSourceLicensePopUp", "ebSourceLicenseNumber");
+			Assert.Equal("CAFE", Value("ebApplType"));
+			Session.Fire("PerformSearch");
+			Assert.Contains("BL-91204", Keys("gdSearch"));
+			Assert.All(Session.Grid("gdSearch").Rows, r => Assert.Equal("CAFE", r.Cells["LicenseApplication.LicenseType.LicenseType"].Value));
+			Session.Grid("gdSearch").Select("BL-91204");
+			Session.Fire("OnSelect");
+			Assert.Equal("BL-91204", Value("ebSourceLicenseNumber"));
+			Assert.Equal(new[] { "1206", "1209" }, Keys("gEndorsements"));
+		}
+
 		[Theory]
 		[InlineData("BL-99999")]
 		[InlineData("BL-91290")]                                            // GENBUS

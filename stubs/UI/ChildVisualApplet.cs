@@ -117,11 +117,11 @@ namespace Welririx.UI.Web
 		/// <summary>Control names are not decorated in this host: a control's name is its ID.</summary>
 		public string GetDecoratedName(string id) { return id; }
 
-		/// <summary>The control of that ID in the open view; a name decorated as a page names it ("_ctl0_SearchEdit_ebApplType") finds the control of its last part.</summary>
+		/// <summary>The control of that ID in the open view; a name decorated as a page names it ("_ctl0_SearchEdit_ebApplType", "SearchEdit_ebApplType") finds the control of its last part.</summary>
 		public Control FindControl(string id)
 		{
 			Control c = Shell.Find(View, id);
-			return c == null && id != null && id.StartsWith("_ctl") ? Shell.Find(View, id.Substring(id.LastIndexOf('_') + 1)) : c;
+			return c == null && id != null && (id.StartsWith("_ctl") || id.StartsWith("SearchEdit_")) ? Shell.Find(View, id.Substring(id.LastIndexOf('_') + 1)) : c;
 		}
 		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
 
