@@ -62,9 +62,6 @@ namespace Welririx.CDR.BusinessLicense
 
 		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
 
-		/// <summary>Loads the licence of the key set, or without one the licence of the number set.</summary>
-		public override Result Load() { return IsEmptyKey(LicenseKey) ? LoadBy("LicenseNumber", LicenseNumber) : LoadByKey(); }
-
 		/// <summary>Loads the licence of the key set; a key that no licence has is an error.</summary>
 		public override Result LoadByKey()
 		{
