@@ -115,4 +115,39 @@ namespace Welririx.CDR.BusinessLicense
 	}
 
 	public class ReviewCollection : ComponentCollection<Review>, IReviewCollection { }
+
+	/// <summary>A licence's periodic inspection (table PeriodicInspectionSchedule): its inspection type, the setup it follows and its recurrence.</summary>
+	public class PeriodicInspectionSchedule : Component, IPeriodicInspectionSchedule
+	{
+		public int PeriodicInspectionScheduleKey { get; set; } = 1;
+		public ILicenseApplication LicenseApplication { get; set; }
+		public IInspectionType InspectionType { get; set; }
+		public IPeriodicInspectionScheduleSetup PeriodicInspectionScheduleSetup { get; set; }
+		public ITimeSchedule TimeSchedule { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+		public string AssignedTo { get; set; }
+		public bool IsAutoAssign { get; set; }
+		public bool IsOnHold { get; set; }
+		public DateTime NextScheduled { get; set; }
+		public string Comments { get; set; }
+		/// <summary>Stores the new schedule on its licence.</summary>
+		public Result Add() { return Update(); }
+	}
+
+	public class PeriodicInspectionScheduleCollection : ComponentCollection<PeriodicInspectionSchedule>, IPeriodicInspectionScheduleCollection { }
+
+	/// <summary>A periodic inspection a licence type sets up (table PeriodicInspectionScheduleSetup), in effect from EffectiveDate until ExpireDate.</summary>
+	public class PeriodicInspectionScheduleSetup : Component, IPeriodicInspectionScheduleSetup
+	{
+		public int PeriodicInspectionScheduleSetupKey { get; set; } = 1;
+		public ILicenseType LicenseType { get; set; }
+		public IInspectionType InspectionType { get; set; }
+		public string Description { get; set; }
+		public DateTime EffectiveDate { get; set; }
+		public DateTime ExpireDate { get; set; }
+	}
+
+	/// <summary>The periodic inspection setups of a licence type.</summary>
+	public class PeriodicInspectionScheduleSetupCollection : ComponentCollection<PeriodicInspectionScheduleSetup>, IPeriodicInspectionScheduleSetupCollection { }
 }

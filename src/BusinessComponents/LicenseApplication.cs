@@ -54,6 +54,7 @@ namespace Welririx.CDR.BusinessLicense
 		public IPeriodicInspectionScheduleCollection PeriodicInspections { get; private set; }
 		public IParentChildRelationshipCollection ParentRelationships { get; private set; }
 		public IParentChildRelationshipCollection ChildrenRelationships { get; private set; }
+		public StatusLogCollection StatusLogs { get; private set; }
 
 		/// <summary>The licence type, as the common CDR code sees it.</summary>
 		public Welririx.CDR.ICommonApplicationType CommonApplicationType { get { return LicenseType; } }
@@ -61,6 +62,16 @@ namespace Welririx.CDR.BusinessLicense
 		public Welririx.CDR.ICommonApplicantCollection ContactLinks { get { return (Welririx.CDR.ICommonApplicantCollection)LicenseContacts; } }
 
 		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
+
+		/// <summary>A licence's ID is its number.</summary>
+		protected override string IDProperty { get { return "LicenseNumber"; } }
+
+		/// <summary>The licence's key; a licence number given names the licence by its ID (LoadByID).</summary>
+		public override object PrimaryKey
+		{
+			get { return base.PrimaryKey; }
+			set { int key; if (value is string && !int.TryParse((string)value, out key)) LicenseNumber = (string)value; else base.PrimaryKey = value; }
+		}
 
 		/// <summary>Loads the licence of the key set; a key that no licence has is an error.</summary>
 		public override Result LoadByKey()

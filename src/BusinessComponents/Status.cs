@@ -160,6 +160,9 @@ namespace Welririx.CDR.BusinessLicense
 		public string Comments { get; set; }
 	}
 
+	/// <summary>The status log of a licence (its status and milestone history).</summary>
+	public class StatusLogCollection : ComponentCollection<StatusLog> { }
+
 	/// <summary>A milestone of a licence type (table LicenseProcessState).</summary>
 	public class LicenseProcessState : Component, ILicenseProcessState
 	{

@@ -84,6 +84,19 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.ebBusinessName.Bind = "LicenseApplication.BusinessName";
+			this.ebDBAName.Bind = "LicenseApplication.DBAName";
+			this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory.Code";
+			this.PriorityEditBox.Bind = "LicenseApplication.Priority.Code";
+			this.ebTypeOfBusiness.Bind = "LicenseApplication.TypeOfBusiness";
+			this.ebLocation.Bind = "LicenseApplication.Location";
+			this.htmlcWorkDesc.Bind = "LicenseApplication.Comments";
+			// The tab shows the license's information: the other records are in the other tabs' user controls.
+			System.Collections.Generic.List<System.Web.UI.Control> shown = new System.Collections.Generic.List<System.Web.UI.Control> { this.ebBusinessName, this.ebDBAName,
+				this.ebLicenseCategory, this.PriorityEditBox, this.ebTypeOfBusiness, this.ebLocation, this.htmlcWorkDesc, this.gbWorkDesc, this.uccAddress, this.gbProperty };
+			foreach (System.Web.UI.Control c in new System.Collections.ArrayList(this.Controls))
+				if (!shown.Contains(c))
+					this.Controls.Remove(c);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -77,6 +77,11 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			// The tab shows its own records: the other records are in the other tabs' user controls.
+			System.Collections.Generic.List<System.Web.UI.Control> shown = new System.Collections.Generic.List<System.Web.UI.Control> { this.gEmployees, this.gEventLog, this.gbEmployee, this.gbLog };
+			foreach (System.Web.UI.Control c in new System.Collections.ArrayList(this.Controls))
+				if (!shown.Contains(c))
+					this.Controls.Remove(c);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -52,6 +52,12 @@ namespace Welririx.CDR.BusinessLicense
 			this.ebState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
 			this.ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
 			this.ebExpireDttm.Bind = "LicenseApplication.ExpireDateTime";
+			this.gStatus.Bind = "LicenseApplication.StatusLogs";
+			this.gStatus.AddColumn(new GridColumn("gcStatusLogKey", "Key", "StatusLogKey"));
+			this.gStatus.AddColumn(new GridColumn("gcLogDate", "Date", "LogDateTime"));
+			this.gStatus.AddColumn(new GridColumn("gcMilestone", "Milestone", "ProcessState.Code"));
+			this.gStatus.AddColumn(new GridColumn("gcStatus", "Status", "BusinessLicenseStatus.Code"));
+			this.gStatus.AddColumn(new GridColumn("gcLogComments", "Comments", "Comments"));
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -12,6 +12,14 @@ namespace Welririx.CDR.BusinessLicense
 {
 	public class LicenseViewerDetailCommentsTab : System.Web.UI.UserControl
 	{
+		protected Welririx.UI.Web.Controls.HTMLComments hcComments;
+
+		protected override void OnInit(EventArgs e)
+		{
+			this.hcComments.Bind = "LicenseDetail.Comments";
+			base.OnInit(e);
+		}
+
         /// <summary>
         /// page load event handling
         /// </summary>

@@ -12,6 +12,8 @@ namespace Welririx.CDR.BusinessLicense
 {
 	public class LicenseViewerDetailsTab : System.Web.UI.UserControl
 	{
+		protected Welririx.UI.Web.Controls.UserControlContainer UserControlUcc;
+
         /// <summary>
         /// page load event handling
         /// </summary>

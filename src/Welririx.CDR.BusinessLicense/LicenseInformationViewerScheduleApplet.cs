@@ -29,6 +29,7 @@ namespace Welririx.CDR.BusinessLicense
         public Result InitView(IPeriodicInspectionSchedule oInspectionSchedule, ILicenseApplication oLicenseApplication)
         {
             CompList.Add(oLicenseApplication, m_APPLICATION);
+            oInspectionSchedule.LicenseApplication = oLicenseApplication;
             return InitView(oInspectionSchedule);
         }
 

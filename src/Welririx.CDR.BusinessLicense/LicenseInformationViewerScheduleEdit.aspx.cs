@@ -43,6 +43,16 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{
 			this.HeaderTitle = "BusinessLicenseApplet";
+			this.ebInspectionType.Bind = "InspectionSchedule.InspectionType.Code";
+			this.ebInspectionType.Enabled = false;
+			this.ebEffective.Bind = "InspectionSchedule.EffectiveDate";
+			this.ebExpire.Bind = "InspectionSchedule.ExpireDate";
+			this.ebAssignTo.Bind = "InspectionSchedule.AssignedTo";
+			this.cbAutoAssign.Bind = "InspectionSchedule.IsAutoAssign";
+			this.cbHold.Bind = "InspectionSchedule.IsOnHold";
+			this.htmlComments.Bind = "InspectionSchedule.Comments";
+			this.UserControlContainer1.AppletMoniker = "Welririx.Resources.TimeSchedulingApplet";
+			this.UserControlContainer1.Bind = "InspectionSchedule.TimeSchedule";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}	
 	}

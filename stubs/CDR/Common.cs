@@ -149,9 +149,13 @@ namespace Welririx.CDR
 		public int ApplicationKey { get; set; } = 1;
 		public CDRProductFamily CDRProductFamily { get; set; }
 		public int Account { get; set; } = 1;
-		public decimal TotalUnpaidFees { get { throw new NotImplementedException("Application.TotalUnpaidFees"); } }
-		public decimal TotalOverpayments { get { throw new NotImplementedException("Application.TotalOverpayments"); } }
+		/// <summary>What is still due on the fees.</summary>
+		public decimal TotalUnpaidFees { get { decimal t = 0; foreach (Fee f in Fees) t += Math.Max(0, f.Amount - f.AmountPaid); return t; } }
+		/// <summary>What was paid beyond the fees.</summary>
+		public decimal TotalOverpayments { get { decimal t = 0; foreach (Fee f in Fees) t += Math.Max(0, f.AmountPaid - f.Amount); return t; } }
 		public IFeeCollection Fees { get; private set; }
+		public FeeTransactionCollection FeeTransactions { get; private set; }
+		public DepositAccountCollection DepositAccounts { get; private set; }
 		public IFeePaymentCollection FeePayments { get; private set; }
 		public IApplicationAttachmentCollection ApplicationAttachments { get; private set; }
 		public Result GroupAddAttachments(IApplication source) { throw new NotImplementedException("Application.GroupAddAttachments"); }
@@ -171,6 +175,40 @@ namespace Welririx.CDR
 	public class FeeCollection : ComponentCollection<Fee>, IFeeCollection
 	{
 		public int Application { get { return ParentKeyInt; } set { ParentKey = value; } }
+		protected override string ParentColumn { get { return "ApplicationKey"; } }
+	}
+
+	/// <summary>A charge, payment, refund, ... on a fee of an application (table FeeTransaction).</summary>
+	public class FeeTransaction : Component
+	{
+		public int FeeTransactionKey { get; set; } = 1;
+		public int FeeKey { get; set; }
+		public string TransactionType { get; set; }
+		public string Description { get; set; }
+		public decimal Amount { get; set; }
+		public DateTime TransactionDateTime { get; set; }
+		public string UserName { get; set; }
+	}
+
+	/// <summary>The fee transactions of an application (rows of FeeTransaction by ApplicationKey).</summary>
+	public class FeeTransactionCollection : ComponentCollection<FeeTransaction>
+	{
+		protected override string ParentColumn { get { return "ApplicationKey"; } }
+	}
+
+	/// <summary>A deposit account that pays an application's fees (table DepositAccount).</summary>
+	public class DepositAccount : Component
+	{
+		public int DepositAccountKey { get; set; } = 1;
+		public string AccountNumber { get; set; }
+		public string Description { get; set; }
+		public decimal Balance { get; set; }
+		public DateTime OpenedDate { get; set; }
+	}
+
+	/// <summary>The deposit accounts of an application (rows of DepositAccount by ApplicationKey).</summary>
+	public class DepositAccountCollection : ComponentCollection<DepositAccount>
+	{
 		protected override string ParentColumn { get { return "ApplicationKey"; } }
 	}
 

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 
 namespace Welririx.Core.Business
 {
@@ -111,6 +112,8 @@ namespace Welririx.Core.Business
 	/// <summary>An agency's page extension: a page the agency adds for a component, with the components it shows.</summary>
 	public class AgencyPageExtension
 	{
+		/// <summary>The agency's class the page shows (its extension component's moniker).</summary>
+		public string ClassName { get; set; }
 		public IComponent ParentComponent { get; set; }
 		public IComponent ChildComponent { get; set; }
 	}
@@ -118,6 +121,81 @@ namespace Welririx.Core.Business
 	public class AgencyPageExtensionColl : CollectionBase
 	{
 		public AgencyPageExtension this[int index] { get { return (AgencyPageExtension)List[index]; } }
+		public int Add(AgencyPageExtension extension) { return List.Add(extension); }
+	}
+
+	/// <summary>
+	/// An agency's extension of a component (an enhanced component, one of its parent's Children): the agency's
+	/// fields, the columns of the data file's table named by its moniker, whose key column holds the parent's key.
+	/// </summary>
+	public class AgencyExtension : Component, IEnhancedComponent
+	{
+		readonly Dictionary<string, object> values = new Dictionary<string, object>();
+		object parentKey;
+
+		public string MonikerName { get; set; }
+		public string ParentProperty { get; set; }
+		public string ChildProperty { get; set; }
+		protected override string TableName { get { return MonikerName; } }
+		public override object PrimaryKey { get { return parentKey; } set { parentKey = value; } }
+		public override bool IsLoaded { get { return Row != null; } }
+
+		/// <summary>The agency's fields: the table's columns but its key.</summary>
+		public IEnumerable<string> FieldNames
+		{
+			get { foreach (System.Data.DataColumn c in Table.Columns) if (c.ColumnName != Welririx.Core.Data.DataStore.KeyColumn(Table)) yield return c.ColumnName; }
+		}
+
+		public bool HasField(string name) { return HasTable && Table.Columns.Contains(name) && name != Welririx.Core.Data.DataStore.KeyColumn(Table); }
+
+		/// <summary>A field's value (null when it has none); a value set is taken as the column's type.</summary>
+		public object this[string field]
+		{
+			get { object v; return values.TryGetValue(field, out v) ? v : null; }
+			set { values[field] = value is string && ((string)value).Trim().Length == 0 ? null : ConvertTo(value, Table.Columns[field].DataType); }
+		}
+
+		System.Data.DataRow Row
+		{
+			get { return HasTable ? Welririx.Core.Data.DataStore.Current.Select(TableName, null).FirstOrDefault(r => Convert.ToString(r[0], CultureInfo.InvariantCulture) == Convert.ToString(parentKey, CultureInfo.InvariantCulture)) : null; }
+		}
+
+		/// <summary>Reads the fields of the parent's row (none: all empty).</summary>
+		public override Result LoadByKey()
+		{
+			values.Clear();
+			System.Data.DataRow row = Row;
+			if (row == null) return Result.NoDataFound;
+			foreach (string f in FieldNames) values[f] = row[f] == DBNull.Value ? null : row[f];
+			return Result.Success;
+		}
+
+		/// <summary>The fields whose value differs from the stored one: name, stored value, value.</summary>
+		public IEnumerable<object[]> Changes()
+		{
+			System.Data.DataRow row = Row;
+			foreach (string f in FieldNames)
+			{
+				object before = row == null || row[f] == DBNull.Value ? null : row[f];
+				if (!Equals(before, this[f])) yield return new[] { f, before, this[f] };
+			}
+		}
+
+		/// <summary>Writes the fields to the parent's row (added when it has none).</summary>
+		public override Result Update()
+		{
+			System.Data.DataRow row = Row;
+			if (row == null)
+			{
+				row = Table.NewRow();
+				row[0] = parentKey;
+				Table.Rows.Add(row);
+			}
+			foreach (string f in FieldNames) row[f] = this[f] ?? DBNull.Value;
+			return Result.Success;
+		}
+
+		public Result CopyFrom(IEnhancedComponent source) { throw new NotImplementedException("AgencyExtension.CopyFrom"); }
 	}
 
 	/// <summary>The pages of an applet and the components they show, for the platform's page services.</summary>
@@ -167,10 +245,13 @@ namespace Welririx.Core
 		public static DateTime GetDateNow() { return DateTime.Now; }
 		public static DateTime GetDateToday() { return DateTime.Today; }
 
-		/// <summary>The agency's page extensions for the named classes: none are set up here.</summary>
+		/// <summary>The agency's page extensions for the named classes: one for each class set up (a table of the data file holds its fields).</summary>
 		public static Result GetPageExtensionCollection(ArrayList classNames, out AgencyPageExtensionColl extensions)
 		{
 			extensions = new AgencyPageExtensionColl();
+			foreach (object name in classNames)
+				if (Welririx.Core.Data.DataStore.Current.Data.Tables.Contains(Convert.ToString(name)))
+					extensions.Add(new AgencyPageExtension { ClassName = Convert.ToString(name) });
 			return Result.Success;
 		}
 

@@ -39,11 +39,21 @@ namespace Welririx.Core
 		public bool HasAccess(int accessId)
 		{
 			string path;
-			return accessPaths.TryGetValue(accessId, out path) && HaveAccRight(path);
+			return TryGetAccessPath(accessId, out path) && HaveAccRight(path);
 		}
 
-		/// <summary>The access items met so far: each access path gets an id when first asked for.</summary>
+		/// <summary>The access items met so far: each access path gets an id when first asked for (the agency's items, the data file's AccessItem table, have theirs).</summary>
 		static readonly Dictionary<int, string> accessPaths = new Dictionary<int, string>();
+
+		/// <summary>The path of the access item <paramref name="accessId"/>: one met so far, else one of the AccessItem table.</summary>
+		static bool TryGetAccessPath(int accessId, out string path)
+		{
+			if (accessPaths.TryGetValue(accessId, out path)) return true;
+			DataTable items = DataStore.Current.Data.Tables["AccessItem"];
+			DataRow row = items == null ? null : items.Rows.Cast<DataRow>().FirstOrDefault(r => r.RowState != DataRowState.Deleted && Equals(r["AccessId"], accessId));
+			path = row == null ? null : ((string)row["Path"]).Trim('/');
+			return path != null;
+		}
 
 		/// <summary>The id of the access item of <paramref name="path"/>.</summary>
 		public int GetAccessId(string path, out Result result)
@@ -53,6 +63,8 @@ namespace Welririx.Core
 			foreach (KeyValuePair<int, string> e in accessPaths)
 				if (string.Equals(e.Value, p, StringComparison.OrdinalIgnoreCase)) return e.Key;
 			int id = accessPaths.Count + 2;
+			string other;
+			while (TryGetAccessPath(id, out other)) id++;
 			accessPaths[id] = p;
 			return id;
 		}
@@ -61,14 +73,14 @@ namespace Welririx.Core
 		public Result GetAccessPath(int accessId, out IList<string> parts)
 		{
 			string path;
-			parts = accessPaths.TryGetValue(accessId, out path) ? path.Split('/') : new string[0];
+			parts = TryGetAccessPath(accessId, out path) ? new List<string>(path.Split('/')) : new List<string>();
 			return parts.Count == 0 ? Result.NoDataFound : Result.Success;
 		}
 
 		public Result GetAccPath(int accessId, ref string path)
 		{
 			string p;
-			if (!accessPaths.TryGetValue(accessId, out p)) return Result.NoDataFound;
+			if (!TryGetAccessPath(accessId, out p)) return Result.NoDataFound;
 			path = p;
 			return Result.Success;
 		}

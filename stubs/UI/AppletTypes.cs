@@ -3,6 +3,7 @@
 // by its instance — and the helpers for page extensions and client scripts.
 using System;
 using System.Collections;
+using System.Linq;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
@@ -56,7 +57,27 @@ namespace Welririx.UI.Web
 	/// <summary>Puts the agency's page extensions on a page.</summary>
 	public static class ServerControlUtils
 	{
-		public static Result AddPageExtensionCollection(AgencyPageExtensionColl extensions, string page, Control parent) { throw new NotImplementedException("ServerControlUtils.AddPageExtensionCollection"); }
+		/// <summary>
+		/// Puts each extension's page into <paramref name="parent"/>: one edit box per field of the agency's extension
+		/// component (of the extended component, one of the applet's, whose Children hold it), bound to its field.
+		/// </summary>
+		public static Result AddPageExtensionCollection(AgencyPageExtensionColl extensions, string page, Control parent)
+		{
+			ChildVisualApplet applet = Shell.Stack.LastOrDefault(a => Shell.All(a.View).Contains(parent));
+			if (applet == null) return new Result(6, ResultSeverity.Error, "No open applet shows " + page);
+			foreach (AgencyPageExtension ext in extensions)
+			{
+				AgencyExtension child = ext.ChildComponent as AgencyExtension ?? ((System.Collections.Generic.IEnumerable<IComponent>)applet.CompList).Where(c => c is Component)
+					.SelectMany(c => ((Component)c).Children.Cast<DictionaryEntry>().Select(e => e.Value)).OfType<AgencyExtension>().FirstOrDefault(x => x.MonikerName == ext.ClassName);
+				if (child == null) continue;
+				applet.CompList.Add(child, child.MonikerName);
+				UserControl view = new UserControl { ID = child.MonikerName };
+				foreach (string field in child.FieldNames)
+					view.Controls.Add(new Welririx.UI.Web.Controls.EditBox { ID = field, Bind = child.MonikerName + "." + field });
+				parent.Controls.Add(view);
+			}
+			return Result.Success;
+		}
 		public static Result AddPageExtension(AgencyPageExtension extension, Control parent, string page) { throw new NotImplementedException("ServerControlUtils.AddPageExtension"); }
 		/// <summary>Swaps the agency's extension page into the container <paramref name="containerId"/>; <paramref name="swap"/> is the command that shows it.</summary>
 		public static Result SwapPageExtension(AgencyPageExtensionColl extensions, VisualContext context, string containerId, out Welririx.UI.Web.Controls.CmdSwapAgencyView swap) { throw new NotImplementedException("ServerControlUtils.SwapPageExtension"); }

@@ -22,14 +22,48 @@ namespace Welririx.UI.Web
 	/// <summary>An applet that views one record of a list and steps to the previous or next one.</summary>
 	public class InfoViewerApplet : ChildVisualApplet
 	{
-		public virtual Result InitInfoViewer(object vals, string id) { throw new NotImplementedException("InfoViewerApplet.InitInfoViewer"); }
+		/// <summary>Starts the viewer on the record(s) <paramref name="vals"/> (a key, or a list whose first key is shown) of its component <paramref name="id"/>.</summary>
+		public virtual Result InitInfoViewer(object vals, string id)
+		{
+			SaveStateValue("InfoViewerKeys", vals is System.Collections.IList ? vals : new System.Collections.ArrayList { vals });
+			SaveStateValue("InfoViewerComponent", id);
+			return Result.Success;
+		}
 		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoNextButtonClicked"); }
 		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoPreviousButtonClicked"); }
-		protected virtual Result DeleteGridRows(GridState state) { throw new NotImplementedException("InfoViewerApplet.DeleteGridRows"); }
+
+		/// <summary>The rule of the grids' remove-row button (btRemoveRow): the rows the user removed from a grid of the page are deleted.</summary>
+		public Result OnRemoveRow()
+		{
+			Result r = Result.Success;
+			foreach (Grid g in System.Linq.Enumerable.ToList(System.Linq.Enumerable.OfType<Grid>(Shell.All(View))))
+				if (g.State.DeletedKeys.Count > 0) r += DeleteGridRows(g.State);
+			return r;
+		}
+
+		/// <summary>Deletes the items of the deleted rows from the collection the grid binds, and saves it.</summary>
+		protected virtual Result DeleteGridRows(GridState state)
+		{
+			object root; string path;
+			ComponentCollectionBase items = Resolve(state.Grid.Bind, out root, out path) ? Bindings.GetPath(root, path) as ComponentCollectionBase : null;
+			if (items == null) return new Result(6, ResultSeverity.Error, "The grid " + state.ID + " shows no collection");
+			foreach (object key in state.DeletedKeys)
+				foreach (IComponent item in (System.Collections.IEnumerable)items)
+					if (Convert.ToString(item.PrimaryKey) == Convert.ToString(key)) ((IComponentCollection)items).Remove(item);
+			return items.Update();
+		}
+
 		/// <summary>Whether the viewer shows its own page (rather than a panel of another page).</summary>
-		public bool InViewPage { get { throw new NotImplementedException("InfoViewerApplet.InViewPage"); } }
-		/// <summary>The save the viewer's Save button does when the applet sets none of its own.</summary>
-		protected Result DefaultSaveRule() { throw new NotImplementedException("InfoViewerApplet.DefaultSaveRule"); }
+		public bool InViewPage { get { return Container == null; } }
+
+		/// <summary>The save the viewer's Save button does when the applet sets none of its own: the viewer's component is saved.</summary>
+		protected Result DefaultSaveRule()
+		{
+			IComponent main = CompList.GetByID(GetStateValue<string>("InfoViewerComponent") ?? "");
+			Result r = main == null ? Result.Success : main.Update();
+			if (r.IsSuccess) r += Page.AddCommand(new CmdUpdateRecordSuccess());
+			return r;
+		}
 		protected Result RemoveExtensionChild(AgencyPageExtension extension) { throw new NotImplementedException("InfoViewerApplet.RemoveExtensionChild"); }
 	}
 

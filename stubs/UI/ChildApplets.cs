@@ -38,7 +38,7 @@ namespace Welririx.UI.Web
 
 		#region Binding
 		/// <summary>The component a bind path starts from, and the rest of the path (none: the component itself).</summary>
-		bool Resolve(string bind, out object root, out string path)
+		internal bool Resolve(string bind, out object root, out string path)
 		{
 			root = null; path = null;
 			if (string.IsNullOrEmpty(bind)) return false;
@@ -177,7 +177,7 @@ namespace Welririx.UI.Web
 			{
 				IValueControl v = c as IValueControl;
 				if (c.ID != null) synced.Remove(c.ID);
-				if (v != null && c.ID != null && !(c is Grid)) VContext.ControlValues[c.ID] = v.Value;
+				if (v != null && c.ID != null) VContext.ControlValues[c.ID] = v.Value;
 			}
 			AttachChildren(content);
 		}
@@ -311,7 +311,7 @@ namespace Welririx.UI.Web
 				tabsShown[pane] = current;
 				ran = true;
 				if (!string.IsNullOrEmpty(current.Method) && current.Controls.Count == 0)
-					Report(Shell.Invoke(this, current.Method, new object[] { current.ID }));
+					Report(Shell.Invoke(this, current.Method, GetType().GetMethod(current.Method, Type.EmptyTypes) != null ? new object[0] : new object[] { current.ID }));
 				if (!string.IsNullOrEmpty(current.ClickRuleId))
 					Report(Shell.Invoke(this, current.ClickRuleId, new object[0]));
 			}
@@ -348,6 +348,8 @@ namespace Welririx.UI.Web
 			{
 				if (target == null) return null;
 				PropertyInfo p = FindProperty(target.GetType(), parts[i]);
+				AgencyExtension extension = target as AgencyExtension;
+				if (p == null && extension != null && extension.HasField(parts[i])) { target = extension[parts[i]]; continue; }
 				if (p == null) return null;
 				target = p.GetValue(target);
 				Component c = target as Component;
@@ -363,6 +365,7 @@ namespace Welririx.UI.Web
 			for (int i = 0; i < parts.Length - 1 && target != null; i++)
 				target = GetPath(target, parts[i]);
 			if (target == null) return;
+			if (target is AgencyExtension && ((AgencyExtension)target).HasField(parts[parts.Length - 1])) { ((AgencyExtension)target)[parts[parts.Length - 1]] = value; return; }
 			PropertyInfo p = FindProperty(target.GetType(), parts[parts.Length - 1]);
 			if (p == null) throw new ArgumentException(target.GetType().Name + " has no property " + parts[parts.Length - 1]);
 			if (p.PropertyType == typeof(string)) value = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";

@@ -204,7 +204,8 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string url, int width, int height, string title) { return ShowView(url, true, true, title); }
 
 		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
-		public Result ToChildApplets() { throw new NotImplementedException("ChildVisualApplet.ToChildApplets"); }
+		/// <summary>Shows the components' values (after a reload) on the page and in the embedded applets.</summary>
+		public Result ToChildApplets() { SyncToPage(); return Result.Success; }
 
 		/// <summary>The windows this applet opened over its first view, the last on top.</summary>
 		readonly Stack<object[]> windows = new Stack<object[]>();
@@ -228,8 +229,8 @@ namespace Welririx.UI.Web
 			foreach (Control c in Shell.All(View))
 			{
 				IValueControl v = c as IValueControl;
-				if (v == null || c.ID == null || c is Grid) continue;
-				if (VContext.ControlValues.ContainsKey(c.ID)) v.Value = VContext.ControlValues[c.ID];
+				if (v == null || c.ID == null) continue;
+				if (VContext.ControlValues.ContainsKey(c.ID) && !(c is Grid)) v.Value = VContext.ControlValues[c.ID];
 				VContext.ControlValues[c.ID] = v.Value;
 			}
 			if (!Shell.Stack.Contains(this) && !(ParentDelegate.Applet != null && ParentDelegate.Applet.ChildDelegates.Cast<VisualDelegate>().Any(d => d.Child == this)))

@@ -194,6 +194,13 @@ namespace Welririx.UI.Web.Controls
 			ButtonId = buttonId; Internal = isInternal; CommandId = commandId; Visible = visible;
 		}
 		public override string ToString() { return (Visible ? "show " : "hide ") + ButtonId + " command " + CommandId; }
+		internal override bool Apply(Page page)
+		{
+			MenuCommand c = Shell.Find(page, CommandId) as MenuCommand;
+			if (c == null) return false;
+			c.Visible = Visible;
+			return true;
+		}
 	}
 
 	public class CmdSetControlValue : Command

@@ -57,7 +57,7 @@ namespace Welririx.UI.Web.Controls
 		public bool Required { get; set; }
 	}
 
-	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, nothing when empty).</summary>
+	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, nothing when empty), one of DataType Date a date.</summary>
 	public class EditBox : WelririxControl, IValueControl
 	{
 		public event EventHandler TextChanged;
@@ -67,11 +67,13 @@ namespace Welririx.UI.Web.Controls
 			get
 			{
 				int n;
+				DateTime d;
+				if (DataType == DataType.Date && DateTime.TryParse(Text, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return d;
 				if (DataType != DataType.Number) return Text ?? "";
 				if (string.IsNullOrEmpty(Text)) return null;
 				return int.TryParse(Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? (object)n : Text;
 			}
-			set { Text = value == null ? "" : Convert.ToString(value, CultureInfo.InvariantCulture); }
+			set { Text = value == null ? "" : value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture); }
 		}
 	}
 
@@ -157,7 +159,12 @@ namespace Welririx.UI.Web.Controls
 		public string Method { get; set; }
 		/// <summary>The applet method fired when the user selects the tab.</summary>
 		public string ClickRuleId { get; set; }
-		public Result LoadContent(string url) { throw new NotImplementedException("TabPage.LoadContent"); }
+		/// <summary>Fills the tab with the user control <paramref name="url"/> for its applet (<see cref="AppletId"/>).</summary>
+		public Result LoadContent(string url)
+		{
+			ChildVisualApplet applet = Shell.Stack.FirstOrDefault(a => a.VContext.InstanceId == AppletId);
+			return applet == null ? new Result(6, ResultSeverity.Error, "No open applet " + AppletId + " fills the tab " + ID) : applet.FillTab(null, ID, url);
+		}
 	}
 
 	/// <summary>A tab pane; its value is the ID of the current tab page.</summary>

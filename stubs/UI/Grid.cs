@@ -14,7 +14,7 @@ using Welririx.Core;
 namespace Welririx.UI.Web.Controls
 {
 	/// <summary>The kind of value a grid column shows.</summary>
-	public enum DataType { String, Number }
+	public enum DataType { String, Number, Date }
 
 	public class GridColumn : WelririxControl
 	{

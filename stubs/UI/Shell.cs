@@ -131,12 +131,21 @@ namespace Welririx.UI.Web
 			MethodInfo[] methods = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
 				.Where(m => m.Name == name).ToArray();
 			if (methods.Length == 0) throw new MissingMethodException(target.GetType().FullName, name);
-			foreach (MethodInfo m in methods.OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))))
+			foreach (MethodInfo m in methods.OrderBy(m => m.GetParameters().Length == args.Length ? 0 : 1).ThenBy(m => NumbersAsText(m.GetParameters(), args)).ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object))))
 			{
 				object[] call;
 				if (TryBind(m.GetParameters(), args, out call)) return m.Invoke(target, call);
 			}
 			throw new MissingMethodException(target.GetType().FullName + "." + name + " taking " + args.Length + " argument(s)");
+		}
+
+		/// <summary>How many numbers the method would take as text: a number is a key, which fits text only when nothing else does.</summary>
+		static int NumbersAsText(ParameterInfo[] ps, object[] args)
+		{
+			int n = 0;
+			for (int i = 0; i < ps.Length && i < args.Length; i++)
+				if (ps[i].ParameterType == typeof(string) && (args[i] is int || args[i] is double)) n++;
+			return n;
 		}
 
 		static bool TryBind(ParameterInfo[] ps, object[] args, out object[] call)
@@ -195,6 +204,15 @@ namespace Welririx.UI.Web
 				return true;
 			}
 			if (type.IsInstanceOfType(value)) return true;
+			// a whole number given for a business component: the record of that key (1, the empty key: a new one)
+			if (value is int && type.IsInterface && typeof(Welririx.Core.Business.IComponent).IsAssignableFrom(type) && !typeof(Welririx.Core.Business.IComponentCollection).IsAssignableFrom(type))
+			{
+				Welririx.Core.Business.IComponent component = Welririx.Core.ServerApplication.NewComponent(type.Namespace + "." + type.Name.Substring(1), null, CurrentUser);
+				component.PrimaryKey = value;
+				if ((int)value > 1) component.LoadByKey();
+				result = component;
+				return true;
+			}
 			Type u = Nullable.GetUnderlyingType(type) ?? type;
 			if (s == null)
 			{

@@ -58,7 +58,7 @@ namespace Welririx.CDR.BusinessLicense
 				}
 				
 				if(result.IsSuccess)
-					result += OpenWindow(PagePath + "/LicenseDetailLog.aspx", 673, 536);
+					result += OpenWindow(PagePath + "/LicenseDetailLogPage.aspx", 673, 536);
 			}
 			return result;
 		}

@@ -35,6 +35,15 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{    
 			HeaderTitle = "BusinessLicenseApplet";
+			this.ebDescription.Bind = "Detail.LicenseDetailType.Description";
+			this.ebDescription.Enabled = false;
+			this.gDetailsLog.Bind = "DetailLog";
+			this.gDetailsLog.AddColumn(new GridColumn("gcLogKey", "Key", "LicenseDetailLogKey"));
+			this.gDetailsLog.AddColumn(new GridColumn("gcLogDate", "Changed", "LogDateTime"));
+			this.gDetailsLog.AddColumn(new GridColumn("gcField", "Field", "FieldName"));
+			this.gDetailsLog.AddColumn(new GridColumn("gcOldValue", "From", "OldValue"));
+			this.gDetailsLog.AddColumn(new GridColumn("gcNewValue", "To", "NewValue"));
+			this.gDetailsLog.AddColumn(new GridColumn("gcUserName", "By", "UserName"));
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 	}

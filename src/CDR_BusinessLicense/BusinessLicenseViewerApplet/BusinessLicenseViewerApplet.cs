@@ -938,9 +938,9 @@ namespace Welririx.CDR.BusinessLicense
 
                     // When CheckStatus returns open LicenseStatusApplet with corresponding colorcode
                     // and color to indicate.
-                    if (keys.Length > 2)
+                    if (keys.Length > 9)
                     {
-                        r = CallChildApplet("Welririx.CDR.BusinessLicense.LicenseStatusApplet", null,
+                        r = CallChildApplet("Welririx.CDR.BusinessLicense.LicenseApplicationStatusApplet", null,
                                             keys[2], keys[3], keys[4],
                                             keys[5], keys[6], keys[7],
                                             keys[8], keys[9]);

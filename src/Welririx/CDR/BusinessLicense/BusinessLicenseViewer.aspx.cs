@@ -92,6 +92,16 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.Button btCheckStatus;
 		protected Welririx.UI.Web.Controls.TabPage tpgApplViewer8;
 		protected System.Web.UI.WebControls.Label Label1;
+		protected Welririx.UI.Web.Controls.TabPage tpgApplViewer6;
+		protected Welririx.UI.Web.Controls.TabPage tpgApplViewer9;
+		protected Welririx.UI.Web.Controls.MenuCommand mcChangeLicenseInfo;
+		protected Welririx.UI.Web.Controls.MenuCommand mcChangeApplicants;
+		protected Welririx.UI.Web.Controls.MenuCommand mcChangeStatusState;
+		protected Welririx.UI.Web.Controls.MenuCommand mcRecalcFee;
+		protected Welririx.UI.Web.Controls.MenuCommand mcRefundFee;
+		protected Welririx.UI.Web.Controls.MenuCommand mcXferOverpayment;
+		protected Welririx.UI.Web.Controls.MenuCommand mcRefundOverpayment;
+		protected Welririx.UI.Web.Controls.MapDrawer MapDrawer1;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -117,9 +127,46 @@ namespace Welririx.CDR.BusinessLicense
 		{    
 			this.ebLicenseType.TextChanged += new System.EventHandler(this.ebLicenseType_TextChanged);
 			this.ebApplTypeDesc.TextChanged += new System.EventHandler(this.ebApplTypeDesc_TextChanged);
+			this.ebAPNo.Bind = "LicenseApplication.LicenseNumber";
+			this.ebLicenseType.Bind = "LicenseApplication.LicenseType.LicenseType";
+			this.ebApplTypeDesc.Bind = "LicenseApplication.LicenseType.Description";
+			this.ebState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
+			this.ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
+			this.btCheckStatus.ClickRuleId = "OnCheckStatus";
+			this.AddTab(this.tpgApplViewer1, "License Information", "Rule_swpJobDescription");
+			this.tpgApplViewer1.Moniker = "Welririx.CDR.BusinessLicense.BusinessLicenseViewerApplet";
+			this.AddTab(this.tpgApplViewer9, "Contacts", "Rule_swpContacts");
+			this.AddTab(this.tpgFees, "Fees", "Rule_swpFees");
+			this.AddTab(this.tpgApplViewer4, "Status History", "Rule_swpStatus");
+			this.AddTab(this.tpgApplViewer5, "Activities", "Rule_swpActivities");
+			this.AddTab(this.tpgApplViewer8, "License Details", "Rule_swpLicenseDetails");
+			this.AddTab(this.tpgApplViewer6, "Supplementary", "Rule_swpSupplementary");
+			this.AddTab(this.tpgApplViewer7, "Attachments", "Rule_swpAttachments");
+			this.AddTab(this.tpgApplViewer2, "Related Licenses", "Rule_swpParentChild");
+			MenuCommand[] menu = { this.mcChangeLicenseInfo, this.mcChangeApplicants, this.mcChangeStatusState, this.mcPayFee, this.mcRecalcFee, this.mcRefundFee, this.mcWaiveFee,
+				this.mcConfirmPayment, this.mcReversePayment, this.mcVoidPayment, this.mcXferOverpayment, this.mcRefundOverpayment, this.mcCreateReview, this.mcCreateInspection };
+			string[] titles = { "Change License Information", "Change Applicants", "Change Status and Milestone", "Pay Fee", "Recalculate Fee", "Refund Fee", "Waive Fee",
+				"Confirm Payment", "Reverse Payment", "Void Payment", "Transfer Overpayment", "Refund Overpayment", "Create Review", "Create Inspection" };
+			for (int i = 0; i < menu.Length; i++)
+				menu[i].Text = titles[i];
+			// The page shows the license's number, type and state, the action menu and the tabs: the records are in the tabs' user controls.
+			System.Collections.Generic.List<Control> header = new System.Collections.Generic.List<Control> { this.NavigationBar1, this.nbTradeApplViewer, this.ebAPNo, this.ebLicenseType,
+				this.ebApplTypeDesc, this.ebState, this.ebProcessStatus, this.gbApplInfo, this.tpApplInfo, this.btCheckStatus, this.MapDrawer1 };
+			foreach (Control c in new System.Collections.ArrayList(this.Controls))
+				if (!header.Contains(c) && !(c is MenuCommand))
+					this.Controls.Remove(c);
 			//Set Applet before OnInit
 			base.Applet = "Welririx.CDR.BusinessLicense.BusinessLicenseViewerApplet";
             this.Load += new System.EventHandler(this.Page_Load);
+		}
+
+		private void AddTab(TabPage tab, string title, string fillRule)
+		{
+			tab.Title = title;
+			tab.Text = title;
+			tab.Method = fillRule;
+			this.tpApplInfo.Pages.Add(tab);
+			this.tpApplInfo.Controls.Add(tab);
 		}
 
 		private void ebOccupancyType_TextChanged(object sender, System.EventArgs e)

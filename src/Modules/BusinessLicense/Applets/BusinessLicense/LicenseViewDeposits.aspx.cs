@@ -39,6 +39,12 @@ namespace Welririx.CDR.BusinessLicense
 		private void InitializeComponent()
 		{
 			this.HeaderTitle = "BusinessLicenseApplet";
+			this.gDepositAccts.Bind = "LicenseApplication.Application.DepositAccounts";
+			this.gDepositAccts.AddColumn(new GridColumn("gcDepositKey", "Key", "DepositAccountKey"));
+			this.gDepositAccts.AddColumn(new GridColumn("gcAccountNumber", "Account", "AccountNumber"));
+			this.gDepositAccts.AddColumn(new GridColumn("gcDescription", "Description", "Description"));
+			this.gDepositAccts.AddColumn(new GridColumn("gcBalance", "Balance", "Balance"));
+			this.gDepositAccts.AddColumn(new GridColumn("gcOpened", "Opened", "OpenedDate"));
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

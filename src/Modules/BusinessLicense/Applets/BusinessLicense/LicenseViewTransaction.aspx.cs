@@ -40,6 +40,13 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.gFeeTransactions.Bind = "LicenseApplication.Application.FeeTransactions";
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransKey", "Key", "FeeTransactionKey"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransDate", "Date", "TransactionDateTime"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransType", "Type", "TransactionType"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransDesc", "Description", "Description"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransAmount", "Amount", "Amount"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransUser", "By", "UserName"));
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -21,6 +21,13 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.NavigationBar nbDetail;
 
 		protected Welririx.UI.Web.Controls.TabPane tpApplicationDetail;
+		protected Welririx.UI.Web.Controls.EditBox ebLicenseNumber;
+		protected Welririx.UI.Web.Controls.EditBox ebDetailType;
+		protected Welririx.UI.Web.Controls.TabPage tbDetail;
+		protected Welririx.UI.Web.Controls.TabPage tbComment;
+		protected Welririx.UI.Web.Controls.Button btnSave;
+		protected Welririx.UI.Web.Controls.Button btnSaveClose;
+		protected Welririx.UI.Web.Controls.Button btnClose;
 
 
 		private void Page_Load(object sender, System.EventArgs e)
@@ -44,6 +51,23 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.ebLicenseNumber.Bind = "LicenseDetail.LicenseApplication.LicenseNumber";
+			this.ebLicenseNumber.Enabled = false;
+			this.ebDetailType.Bind = "LicenseDetail.LicenseDetailType.Description";
+			this.ebDetailType.Enabled = false;
+			this.tbDetail.Title = this.tbDetail.Text = "Details";
+			this.tbDetail.Method = "Rule_swpDetails";
+			this.tbComment.Title = this.tbComment.Text = "Comments";
+			this.tbComment.Method = "Rule_swpComments";
+			this.tbComment.ClickRuleId = "OnSelectComments";
+			foreach (TabPage tab in new[] { this.tbDetail, this.tbComment })
+			{
+				this.tpApplicationDetail.Pages.Add(tab);
+				this.tpApplicationDetail.Controls.Add(tab);
+			}
+			this.btnSave.ClickRuleId = "OnSave";
+			this.btnSaveClose.ClickRuleId = "OnClickSaveAndClose";
+			this.btnClose.ClickRuleId = "OnClose";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

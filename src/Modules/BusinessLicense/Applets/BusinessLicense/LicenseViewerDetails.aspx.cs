@@ -40,6 +40,15 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.gridLicenseDetails.Bind = "LicenseApplication.LicenseDetails";
+			this.gcKey.Bind = "LicenseDetailKey";
+			this.gridLicenseDetails.AddColumn(this.gcKey);
+			this.gridLicenseDetails.AddColumn(new GridColumn("gcDescription", "Detail", "LicenseDetailType.Description"));
+			this.gridLicenseDetails.AddColumn(new GridColumn("gcComments", "Comments", "Comments"));
+			this.gLog.Text = "Log";
+			this.gLog.Zoom = "Welririx.CDR.BusinessLicense.LicenseDetailLogApplet";
+			this.gLog.ZoomColumn = "gcKey";
+			this.gridLicenseDetails.AddColumn(this.gLog);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -48,6 +48,19 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.gFees.Bind = "LicenseApplication.Application.Fees";
+			this.gFees.AddColumn(new GridColumn("gcFeeKey", "Key", "FeeKey"));
+			this.gFees.AddColumn(new GridColumn("gcFeeDesc", "Fee", "Description"));
+			this.gFees.AddColumn(new GridColumn("gcAmount", "Amount", "Amount"));
+			this.gFees.AddColumn(new GridColumn("gcAmountPaid", "Paid", "AmountPaid"));
+			this.gFeeTransactions.Bind = "LicenseApplication.Application.FeeTransactions";
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransKey", "Key", "FeeTransactionKey"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransType", "Type", "TransactionType"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransDesc", "Description", "Description"));
+			this.gFeeTransactions.AddColumn(new GridColumn("gcTransAmount", "Amount", "Amount"));
+			this.ebUnpaidFees.Bind = "LicenseApplication.Application.TotalUnpaidFees";
+			this.ebOverPayments.Bind = "LicenseApplication.Application.TotalOverpayments";
+			this.gFeePayments.AddColumn(this.gcPaymentMethod);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
