@@ -63,9 +63,6 @@ namespace Welririx.CDR.BusinessLicense
 
 		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
 
-		/// <summary>A licence's ID is its number.</summary>
-		protected override string IDProperty { get { return "LicenseNumber"; } }
-
 		/// <summary>The licence's key; a licence number given names the licence by its ID (LoadByID).</summary>
 		public override object PrimaryKey
 		{

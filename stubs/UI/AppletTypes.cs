@@ -31,7 +31,13 @@ namespace Welririx.UI.Web
 	public class VisualApplet : Applet
 	{
 		/// <summary>The open applet instance the context names.</summary>
-		public static Result GetAppletInstance(out VisualApplet applet, VisualContext context) { throw new NotImplementedException("VisualApplet.GetAppletInstance"); }
+		public static Result GetAppletInstance(out VisualApplet applet, VisualContext context)
+		{
+			string id = context.InstanceId;
+			applet = Shell.Stack.FirstOrDefault(a => a.VContext.InstanceId == id)
+				?? Shell.Stack.SelectMany(a => a.ChildDelegates.Cast<VisualDelegate>()).Where(d => d.AppletID == id).Select(d => d.Child).FirstOrDefault();
+			return applet == null ? Result.NoDataFound : Result.Success;
+		}
 
 		/// <summary>Calls the public method <paramref name="method"/> of the context's applet.</summary>
 		public static Result CallEventProc(VisualContext context, string method, object sender, object[] args)

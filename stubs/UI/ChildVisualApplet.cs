@@ -71,12 +71,16 @@ namespace Welririx.UI.Web
 		/// <summary>The method the platform starts the applet by (the task scheduler starts its task controls, and a browser its detail panels, by InitViewEx).</summary>
 		internal virtual string EntryMethod { get { return this is Welririx.Core.BatchProcessing.ITaskApplet ? "InitViewEx" : "InitView"; } }
 
-		/// <summary>Platform side: set the defaults and call the InitView overload that fits the arguments.</summary>
+		/// <summary>
+		/// Platform side: set the defaults and call the InitView overload that fits the arguments (the state settings are
+		/// retrieved from the next request on). Given a container, the applet is shown in the opener's page: InitViewEx(key, container).
+		/// </summary>
 		internal Result Start(object[] args)
 		{
 			Result r = SetDefaultValues();
-			r += RetrieveStateSettings();
-			r += AsResult(Shell.Invoke(this, EntryMethod, args));
+			bool contained = args.Any(a => a is UserControlContainer);
+			if (contained && ParentDelegate.AppletID == null) ParentDelegate.AppletID = "Host";
+			r += AsResult(Shell.Invoke(this, contained ? "InitViewEx" : EntryMethod, args));
 			SaveStateSettings(false);
 			return r;
 		}
@@ -113,7 +117,12 @@ namespace Welririx.UI.Web
 		/// <summary>Control names are not decorated in this host: a control's name is its ID.</summary>
 		public string GetDecoratedName(string id) { return id; }
 
-		public Control FindControl(string id) { return Shell.Find(View, id); }
+		/// <summary>The control of that ID in the open view; a name decorated as a page names it ("_ctl0_SearchEdit_ebApplType") finds the control of its last part.</summary>
+		public Control FindControl(string id)
+		{
+			Control c = Shell.Find(View, id);
+			return c == null && id != null && id.StartsWith("_ctl") ? Shell.Find(View, id.Substring(id.LastIndexOf('_') + 1)) : c;
+		}
 		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
 
 		/// <summary>The value of the control of that name in the open view, else the value posted under that name.</summary>
@@ -213,6 +222,7 @@ namespace Welririx.UI.Web
 		/// <summary>Shows the page or user control <paramref name="url"/>; a new window keeps the view it covers until it closes.</summary>
 		Result ShowView(string url, bool modal, bool newWindow, string title)
 		{
+			if (callerValues) { VContext.ControlValues.Clear(); callerValues = false; }
 			if (newWindow && View != null) windows.Push(new object[] { View, VContext.Page, IsModalWindow, Title });
 			IsModalWindow = modal;
 			Title = title;
@@ -269,10 +279,17 @@ namespace Welririx.UI.Web
 		}
 
 
+		/// <summary>Whether the control values are those of the caller's page, posted with the request that opened this applet.</summary>
+		bool callerValues;
+
+		/// <summary>Opens the applet <paramref name="moniker"/>; its InitView sees the request that opened it (the caller's source control and control values) until it shows its view.</summary>
 		public Result CallChildApplet(string moniker, EventDelegate callback, params object[] args)
 		{
 			ChildVisualApplet child = Shell.CreateApplet(moniker);
 			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
+			child.VContext.SourceID = VContext.SourceID;
+			foreach (DictionaryEntry e in VContext.ControlValues) child.VContext.ControlValues[e.Key] = e.Value;
+			child.callerValues = true;
 			Shell.Stack.Add(child);
 			return child.Start(args ?? new object[0]);
 		}
@@ -321,10 +338,10 @@ namespace Welririx.UI.Web
 			return Page.AddCommand(new CmdShowMessageBox(message, type));
 		}
 
-		/// <summary>A message box with the given buttons; the button the user presses is passed to <paramref name="callback"/>.</summary>
+		/// <summary>A message box with the given buttons; the button the user presses is passed to <paramref name="callback"/> (in the host: fire the callback's method with the button's name).</summary>
 		public Result OpenMessageBox(string message, CmdShowMessageBox.MessageBoxType type, EventDelegate callback, params CmdShowMessageBox.MessageBoxButton[] buttons)
 		{
-			throw new NotImplementedException("ChildVisualApplet.OpenMessageBox(callback)");
+			return Page.AddCommand(new CmdShowMessageBox(message + " [" + string.Join(" / ", buttons) + "] -> fire " + callback.Method.Name + " <button>", type));
 		}
 
 		public Result OpenErrorBox(Exception ex)

@@ -57,7 +57,7 @@ namespace Welririx.UI.Web.Controls
 		public bool Required { get; set; }
 	}
 
-	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, nothing when empty), one of DataType Date a date.</summary>
+	/// <summary>An edit box; one of DataType Number holds a whole number (its text when that is not one, 0 when empty), one of DataType Date a date.</summary>
 	public class EditBox : WelririxControl, IValueControl
 	{
 		public event EventHandler TextChanged;
@@ -70,7 +70,7 @@ namespace Welririx.UI.Web.Controls
 				DateTime d;
 				if (DataType == DataType.Date && DateTime.TryParse(Text, CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return d;
 				if (DataType != DataType.Number) return Text ?? "";
-				if (string.IsNullOrEmpty(Text)) return null;
+				if (string.IsNullOrWhiteSpace(Text)) return 0;
 				return int.TryParse(Text, NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? (object)n : Text;
 			}
 			set { Text = value == null ? "" : value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture); }

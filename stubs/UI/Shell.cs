@@ -204,15 +204,6 @@ namespace Welririx.UI.Web
 				return true;
 			}
 			if (type.IsInstanceOfType(value)) return true;
-			// a whole number given for a business component: the record of that key (1, the empty key: a new one)
-			if (value is int && type.IsInterface && typeof(Welririx.Core.Business.IComponent).IsAssignableFrom(type) && !typeof(Welririx.Core.Business.IComponentCollection).IsAssignableFrom(type))
-			{
-				Welririx.Core.Business.IComponent component = Welririx.Core.ServerApplication.NewComponent(type.Namespace + "." + type.Name.Substring(1), null, CurrentUser);
-				component.PrimaryKey = value;
-				if ((int)value > 1) component.LoadByKey();
-				result = component;
-				return true;
-			}
 			Type u = Nullable.GetUnderlyingType(type) ?? type;
 			if (s == null)
 			{
