@@ -38,7 +38,7 @@ namespace Welririx.UI.Web
 
 		#region Binding
 		/// <summary>The component a bind path starts from, and the rest of the path (none: the component itself).</summary>
-		bool Resolve(string bind, out object root, out string path)
+		internal bool Resolve(string bind, out object root, out string path)
 		{
 			root = null; path = null;
 			if (string.IsNullOrEmpty(bind)) return false;
@@ -225,9 +225,10 @@ namespace Welririx.UI.Web
 			return child.SetDefaultValues() + (Shell.Invoke(child, "InitViewEx", new object[] { args ?? new object[0], container, bound }) as Result ?? Result.Success);
 		}
 
-		/// <summary>The embedded applets show anew the values they are bound to (after the components were reloaded).</summary>
+		/// <summary>The page and the embedded applets show anew the values they are bound to (after the components were reloaded).</summary>
 		public Result ToChildApplets()
 		{
+			SyncToPage();
 			Result r = Result.Success;
 			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().Where(x => x.Child.Container != null).ToList())
 			{
@@ -332,7 +333,7 @@ namespace Welririx.UI.Web
 					// the browser fills the tab with the tab pane as the source
 					string source = VContext.SourceID;
 					VContext.SourceID = pane.ID;
-					Report(Shell.Invoke(this, current.Method, new object[] { current.ID }));
+					Report(Shell.Invoke(this, current.Method, GetType().GetMethod(current.Method, Type.EmptyTypes) != null ? new object[0] : new object[] { current.ID }));
 					VContext.SourceID = source;
 				}
 				if (!string.IsNullOrEmpty(current.ClickRuleId))
@@ -371,6 +372,8 @@ namespace Welririx.UI.Web
 			{
 				if (target == null) return null;
 				PropertyInfo p = FindProperty(target.GetType(), parts[i]);
+				AgencyExtension extension = target as AgencyExtension;
+				if (p == null && extension != null && extension.HasField(parts[i])) { target = extension[parts[i]]; continue; }
 				if (p == null) return null;
 				target = p.GetValue(target);
 				Component c = target as Component;
@@ -386,6 +389,7 @@ namespace Welririx.UI.Web
 			for (int i = 0; i < parts.Length - 1 && target != null; i++)
 				target = GetPath(target, parts[i]);
 			if (target == null) return;
+			if (target is AgencyExtension && ((AgencyExtension)target).HasField(parts[parts.Length - 1])) { ((AgencyExtension)target)[parts[parts.Length - 1]] = value; return; }
 			PropertyInfo p = FindProperty(target.GetType(), parts[parts.Length - 1]);
 			if (p == null) throw new ArgumentException(target.GetType().Name + " has no property " + parts[parts.Length - 1]);
 			if (p.PropertyType == typeof(string)) value = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";
