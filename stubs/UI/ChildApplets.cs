@@ -28,7 +28,6 @@ namespace Welririx.UI.Web
 			foreach (Control c in Shell.All(view))
 				if (c.ID != null) synced.Remove(c.ID);
 		}
-		readonly List<string> continuations = new List<string>();
 		/// <summary>Bound controls whose posted value did not fit their field.</summary>
 		readonly HashSet<string> invalidValues = new HashSet<string>();
 		readonly Dictionary<TabPane, TabPage> tabsShown = new Dictionary<TabPane, TabPage>();
@@ -275,45 +274,30 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Validates the embedded applets (their OnValidate, whose results it returns; a valid entry is Information). A pick that differs
-		/// from the property its container binds (or from the applet's last pick) is written to that property;
-		/// then, when this applet has a Continue method, the action pauses (Warning) and the platform calls
-		/// Continue with that applet as the source.
+		/// Validates the embedded applets (their OnValidate, whose results it returns; a valid entry is Information).
+		/// A pick that differs from the property its container binds is written to that property. (The platform
+		/// pauses an action and later calls the applet's Continue when an embedded applet must first ask the user
+		/// something; the stand-in's entries never do.)
 		/// </summary>
 		public Result ValidateChildApplets()
 		{
 			Result r = Result.Success;
-			VisualDelegate changed = null;
 			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().ToList())
 			{
 				Result v = Shell.Invoke(d.Child, "OnValidate", new object[0]) as Result ?? Result.Success;
 				r += v;
-				if (!v.IsSuccess) continue;
-				object key = GetDelegateProperty(d, "PrimaryKey"), root; string path;
-				bool bound = Resolve(d.Bind, out root, out path);
-				object before = bound ? Bindings.GetPath(root, path) : d.LastKey;
-				d.LastKey = key;
-				if (Convert.ToString(key) == Convert.ToString(before ?? 1)) continue;
-				if (bound) Bindings.SetPath(root, path, key);
-				if (changed == null) changed = d;
+				object root; string path;
+				if (!v.IsSuccess || !Resolve(d.Bind, out root, out path)) continue;
+				object key = GetDelegateProperty(d, "PrimaryKey");
+				if (Convert.ToString(key) != Convert.ToString(Bindings.GetPath(root, path) ?? 1)) Bindings.SetPath(root, path, key);
 			}
-			if (!r.IsSuccess || changed == null || GetType().GetMethod("Continue", Type.EmptyTypes) == null) return r;
-			continuations.Add(changed.AppletID);
-			return new Result(0, ResultSeverity.Warning, changed.Moniker + " changed: continuing");
+			return r;
 		}
 
-		bool RunContinuations()
+		bool RunChildLoads()
 		{
 			bool ran = false;
 			foreach (VisualDelegate d in ChildDelegates) ran |= d.Child.RunPendingLoads();
-			while (continuations.Count > 0)
-			{
-				ran = true;
-				VContext.SourceID = continuations[0];
-				continuations.RemoveAt(0);
-				Result r = Shell.Invoke(this, "Continue", new object[0]) as Result ?? Result.Success;
-				if (!r.IsSuccess) Shell.Messages.Add("result: " + r);
-			}
 			return ran;
 		}
 

@@ -95,7 +95,7 @@ namespace Welririx.UI.Web
 			return r;
 		}
 
-		/// <summary>Platform side: the work an event leaves: loads of the views shown, continuations after child validation, tabs shown.</summary>
+		/// <summary>Platform side: the work an event leaves: loads of the views shown (also in embedded applets), tabs shown.</summary>
 		internal bool RunPendingLoads()
 		{
 			bool ran = false;
@@ -107,7 +107,7 @@ namespace Welririx.UI.Web
 				Result r = id == null ? InitialLoad() : InitialLoad(id);
 				if (!r.IsSuccess) Shell.Messages.Add("load: " + r);
 			}
-			return RunContinuations() | RunTabsShown() | ran;
+			return RunChildLoads() | RunTabsShown() | ran;
 		}
 
 		static Result AsResult(object o) { return o as Result ?? Result.Success; }

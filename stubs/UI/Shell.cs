@@ -70,7 +70,7 @@ namespace Welririx.UI.Web
 			return r;
 		}
 
-		/// <summary>Runs the work an action leaves (loads of the views shown, continuations, tabs shown), then shows the components' values on the pages.</summary>
+		/// <summary>Runs the work an action leaves (loads of the views shown, tabs shown), then shows the components' values on the pages.</summary>
 		internal static void Settle()
 		{
 			for (int pass = 0; pass < 20; pass++)

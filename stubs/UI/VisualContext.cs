@@ -66,8 +66,6 @@ namespace Welririx.UI.Web
 		public string Bind { get; internal set; }
 		/// <summary>The embedded applet itself.</summary>
 		internal ChildVisualApplet Child { get; set; }
-		/// <summary>The embedded applet's pick when it was last validated.</summary>
-		internal object LastKey { get; set; }
 	}
 
 	public class VisualDelegateCollection : CollectionBase
