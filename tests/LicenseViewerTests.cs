@@ -1,170 +1,179 @@
+using System.Data;
 using System.Linq;
-using System.Web.UI;
+using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Xunit;
 
 namespace Welririx.CDR.BusinessLicense.Tests
 {
-	/// <summary>J4: view a license (BL-90801 and its neighbours BL-908xx) and work on it from its tabs and action menu.</summary>
+	/// <summary>
+	/// J5 the license information viewer, J21 a license detail and its log, J22 deposits and fee transactions; on the licences
+	/// BL-90901..03 of the data file (GENBUS; detail types Fire safety and Signage have agency fields; the clerk may only view signage).
+	/// </summary>
 	public class LicenseViewerTests
 	{
-		static string Text(string control) { return ((ITextControl)Shell.Active.FindControl(control)).Text; }
-		static string Page { get { return Shell.Active.Page.ViewPage; } }
-		static bool Said(string text) { return Shell.Messages.Any(m => m.Contains(text)); }
+		internal static DataRow Row(string table, int key) { return DataStore.Current.Select(table, null).SingleOrDefault(r => (int)r[0] == key); }
+		internal static string[] Keys(string grid) { return Session.Grid(grid).Rows.Select(r => r.Key.ToString()).ToArray(); }
+		internal static object Value(string control) { return Shell.Active.GetControlValue(control); }
+		static string[] Shown<T>() where T : WelririxControl { return Shell.All(Shell.Active.View).OfType<T>().Where(c => c.Visible).Select(c => c.ID).ToArray(); }
 
-		/// <summary>The values of a column of a grid of the page shown, row by row.</summary>
-		static string[] Column(string grid, string column)
+		[Fact]
+		public void J5_ShowsTheLicenseAndEachTabShowsItsRecords()
 		{
-			return Session.Grid(grid).Rows.Select(r => System.Convert.ToString(r.Cells[column].Value)).ToArray();
-		}
-
-		/// <summary>Shows a tab of the viewer, as a click on it does (the platform fires the tab's rule).</summary>
-		static void ShowTab(string rule, string tab) { Shell.Fire(rule, "tpApplInfo", tab); }
-
-		static string ParentSaved(string number)
-		{
-			Shell.Messages.Clear();
-			Session.Set("ebLicNo", number);
-			Session.Fire("OnParentChildSave", "Parent");
-			return Shell.Messages.Where(m => m.StartsWith("validation ebLicNo: ")).Select(m => m.Substring(20)).SingleOrDefault();
+			Session.Start();
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Assert.Equal(new object[] { "BL-90901", "GENBUS", "NEW", "Harbor Bakery" }, new[] { Value("ebAPNo"), Value("ebLicenseType"), Value("ebState"), Value("ebBusinessName") });
+			string[][] tabs = { new[] { "Rule_swpContacts", "tpgApplViewer9", "gApplicants", "901" }, new[] { "Rule_swpFees", "tpgFees", "gFees", "901,902" },
+				new[] { "Rule_swpStatus", "tpgApplViewer4", "gStatus", "901" }, new[] { "Rule_swpActivities", "tpgApplViewer5", "gConditions", "901" },
+				new[] { "Rule_swpLicenseDetails", "tpgApplViewer8", "gridLicenseDetails", "901,902" }, new[] { "Rule_swpParentChild", "tpgApplViewer2", "grChildren", "901" } };
+			foreach (string[] tab in tabs)
+			{
+				Session.Fire(tab[0], tab[1]);
+				Assert.Equal(tab[3], string.Join(",", Keys(tab[2])));
+			}
+			Assert.Equal("FIREANNUAL", Session.Grid("gInspectionSchedules").Rows.Single().Cells["InspectionType.Code"].Value);
+			Assert.Equal("25", Value("ebUnpaidFees"));
+			Session.Open("BusinessLicenseViewerApplet", "BL-90903");
+			Session.Fire("Rule_swpParentChild", "tpgApplViewer2");
+			Assert.Equal("BL-90901", Session.Grid("grParents").Rows.Single().Cells["ParentApplication.LicenseNumber"].Value);
 		}
 
 		[Fact]
-		public void TheViewerShowsTheLicenseAndLinksATypedParent()
+		public void TabsAndActionItemsAreThoseTheUserHasTheRightsTo()
 		{
-			Session.Start();
-			Session.Open("LicApplicationViewerApplet", 801);
-			Assert.EndsWith("/LicApplicationViewer.aspx", Page);
-			Assert.Equal("License BL-90801", Text("GBInformation"));
-			Assert.Equal(new[] { "Status: NEW", "Milestone: APPLIED", "Unpaid fees: 25.00" }, new[] { Text("labelAppStat1"), Text("labelAppStat2"), Text("labelAppStat3") });
-			Assert.Equal("License Description", Shell.Active.FindControl<TabPane>("tpApplInfo").Current.Title);
-			Assert.Equal("Harbor Light Bakery", Shell.Active.GetControlValue("ebBusinessName"));
-
-			ShowTab("Rule_swpRelatedRecords", "tpgRelatedRecords");
-			Assert.Equal(new[] { "BL-90803" }, Column("grChildren", "ChildApplication.LicenseNumber"));
-			Session.Fire("OnParentAdd");
-			Assert.EndsWith("/LicenseViewerRelationshipEditorParent.aspx", Page);
-			Assert.Null(ParentSaved("BL-90802"));
-			Assert.EndsWith("/LicApplicationViewer.aspx", Page);
-			Assert.Equal(new[] { "BL-90802" }, Column("grParents", "ParentApplication.LicenseNumber"));
-
-			Session.Open("LicApplicationViewerApplet", 802);
-			ShowTab("Rule_swpRelatedRecords", "tpgRelatedRecords");
-			Assert.Equal(new[] { "BL-90801" }, Column("grChildren", "ChildApplication.LicenseNumber"));
+			Session.Start("counter9");
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Assert.Equal(new[] { "tpgApplViewer1", "tpgFees", "tpgApplViewer2" }, Shown<TabPage>());
+			Assert.Equal(new[] { "mcPayFee", "mcCreateInspection" }, Shown<MenuCommand>());
 		}
 
 		[Fact]
-		public void ANewParentMustBeAnotherUnexpiredLicenseNotYetLinked()
+		public void J5_AConditionAddedShowsOnReturnAndAStatusChangeReloadsTheLicense()
 		{
 			Session.Start();
-			Session.Open("LicApplicationViewerApplet", 801);
-			ShowTab("Rule_swpRelatedRecords", "tpgRelatedRecords");
-			Session.Fire("OnParentAdd");
-			Assert.Equal("Cannot set a relationship of the license with itself.", ParentSaved("BL-90801"));
-			Assert.Equal("Application does not exist.", ParentSaved("BL-90899"));
-			Assert.Equal("Expired license", ParentSaved("BL-90804"));
-			Assert.Equal("Application is already set as a child.", ParentSaved("BL-90803"));
-			Assert.EndsWith("/LicenseViewerRelationshipEditorParent.aspx", Page);
-			Assert.Empty(((ILicenseApplication)Shell.Active.CompList.GetByID("LicenseApplication")).ParentRelationships.Cast<object>());
+			Session.Open("BusinessLicenseViewerApplet", 903);
+			Session.Fire("Rule_swpActivities", "tpgApplViewer5");
+			Session.Fire("OnConditionAdd");
+			Session.Set("ebConditionType", "SIGNAGE");
+			Session.Fire("OnConditionSave");
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Assert.Equal("SIGNAGE", Session.Grid("gConditions").Rows.Single().Cells["ConditionType.Code"].Value);
+
+			Session.Fire("OnChangeStatusState");
+			Session.Set("ebProcessStatus", "ISSUED");
+			Session.Fire("OnProcessStateTextChanged");
+			Session.Fire("OnChangeStateStatusSave");
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Assert.Equal(new object[] { "ACTIVE", "ISSUED" }, new[] { Value("ebState"), Value("ebProcessStatus") });
 		}
 
 		[Fact]
-		public void EachTabShowsTheLicensesOwnRecords()
+		public void AChangeThatReturnsTheResultOpensTheStatusResultWindow()
 		{
 			Session.Start();
-			Session.Open("LicApplicationViewerApplet", 801);
-			ShowTab("Rule_swpLicenseDetails", "tpgApplDetails");
-			Assert.Equal(new[] { "Floor area" }, Column("gridLicenseDetails", "LicenseDetailType.Description"));
-			ShowTab("Rule_swpEndorsements", "tpgEndorsements");
-			Assert.Equal(new[] { "Issued", "Created" }, Column("gEndorsements", "Status"));
-			ShowTab("Rule_swpFees", "tpgFees");
-			Assert.Equal(new[] { "0", "25" }, Column("gAllFees", "UnpaidAmount"));
-			ShowTab("Rule_swpApplicants", "tpgApplicants");
-			Assert.Equal(new[] { "Quill", "Reyes" }, Column("gLicApplicants", "Contact.LastName"));
-			ShowTab("Rule_swpProperty", "tpgSites");
-			Assert.Equal(new[] { "HARBOR ST" }, Column("grAssocProp", "Address.StreetName"));
-			Assert.Equal(new[] { "P-90800" }, Column("grLinkedSites", "Parcel.ParcelID"));
-			ShowTab("Rule_swpLogs", "tpgLogs");
-			Assert.Equal(new[] { "SITEVISIT", "PHONE" }, Column("gEventLog", "LogType"));
-			Assert.Equal(new[] { "License created" }, Column("gStatus", "Comments"));
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			string viewer = "Welririx.CDR.BusinessLicense.LicApplicationViewerApplet";
+			Session.Fire("OnLicenseReload", 901, true, true, 901, "Successfully changed ...", "", viewer, 901);   // the status change's form: reload only
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Session.Fire("OnLicenseReload", 901, null, true, true, 901, "Successfully changed sites for License #", "BL-90901", "", viewer, 901);
+			Assert.IsType<LicenseApplicationStatusApplet>(Shell.Active);
+			Assert.Equal("BL-90901", ((WelririxControl)Shell.Active.FindControl("tbZoomMsg")).Text);
 		}
 
 		[Fact]
-		public void AnEventLogEntryIsAddedAndChanged()
+		public void J5_AddsADetailOfAPickedTypeOnceAndEditsTheDetails()
 		{
 			Session.Start();
-			Session.Open("LicApplicationViewerApplet", 801);
-			ShowTab("Rule_swpLogs", "tpgLogs");
-			Session.Fire("OngEventLogRowAdd");
-			Assert.EndsWith("/BusinessLicenseInformationViewerEventLogGridUpdate.aspx", Page);
-			Session.Set("ebLogType", "INSPECT");
-			Session.Set("ebTotalTime", "2");
-			Session.Fire("OnClickSaveEventLog");
-			Assert.Equal(new[] { "SITEVISIT", "PHONE", "INSPECT" }, Column("gEventLog", "LogType"));
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("Rule_swpLicenseDetails", "tpgApplViewer8");
+			foreach (string type in new[] { "902", "900" })   // Opening hours, then Fire safety: already on the license
+			{
+				Session.Fire("OnAddDetail");
+				Assert.Equal(new[] { "900", "901", "902" }, Keys("gdSearch"));
+				Session.Grid("gdSearch").Select(type);
+				Session.Fire("OnSelect");
+			}
+			Assert.Equal(new[] { "Fire safety", "Signage", "Opening hours" }, Session.Grid("gridLicenseDetails").Rows.Select(r => r.Cells["LicenseDetailType.Description"].Value));
 
-			Session.Fire("OngEventLogRowChange", 801);
-			Assert.Equal("PHONE", Shell.Active.GetControlValue("ebLogType"));
-			Session.Set("ebTotalTime", "half");
-			Session.Fire("OnClickSaveEventLog");
-			Assert.True(Said("validation ebTotalTime: Invalid value"));
-			Session.Set("ebTotalTime", "0.5");
-			Session.Fire("OnClickSaveEventLog");
-			Assert.Equal(new[] { "1.5", "0.5", "2" }, Column("gEventLog", "TotalTime"));
+			Session.Fire("OnEditDetail");
+			Assert.IsType<LicenseDetailApplet>(Shell.Active);
+			Session.Grid("gDetails").Select("901");
+			Session.Fire("OnOpenDetail");
+			Session.Set("Extinguishers", "6");
+			Session.Fire("OnClickSaveAndClose");
+			Session.Fire("OnCloseDetails");
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Assert.Equal(6, Row("FireSafetyDetail", 901)["Extinguishers"]);
+			Assert.IsType<LicenseDetailApplet>(Shell.CreateApplet("Welririx.CDR.BusinessLicense.LicApplicationDetailApplet"));   // the license viewer's name for it
 		}
 
 		[Fact]
-		public void TheSopWindowShowsTheTypesProcedure()
+		public void ADetailIsDeletedOnlyWithTheDeleteRightOfItsType()
 		{
 			Session.Start();
-			Session.Open("LicApplicationViewerApplet", 801);
-			Session.Fire("OpenSOP");
-			Assert.Equal("Check the zoning of the site before the license is issued.", Text("spbStdOpProc"));
-			Shell.CloseWindow();
-			Assert.EndsWith("/LicApplicationViewer.aspx", Page);
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("Rule_swpLicenseDetails", "tpgApplViewer8");
+			Session.Grid("gridLicenseDetails").UserDelete("902");
+			Session.Fire("OnRemoveRow");
+			Assert.Contains("validation gridLicenseDetails: User does not have access to delete Signage license details.", Shell.Messages);
+			Assert.NotNull(Row("LicenseDetail", 902));
+			Session.Grid("gridLicenseDetails").UserDelete("901");
+			Session.Fire("OnRemoveRow");
+			Assert.Null(Row("LicenseDetail", 901));
+			Assert.Equal(new[] { "902" }, Keys("gridLicenseDetails"));
 		}
 
 		[Fact]
-		public void AUserSeesOnlyWhatTheRightsOfTheTypeAndStatusAllow()
+		public void WithoutAnOverpaymentNothingIsTransferred()
 		{
 			Session.Start();
-			Session.Open("LicApplicationViewerApplet", 805);
-			Assert.Equal("You do not have the rights to view this license.", Text("labelNoAccess"));
-			Assert.Null(Shell.Active.FindControl("tpApplInfo").Controls.OfType<TabPage>().FirstOrDefault());
-			Assert.False(Shell.Active.FindControl<Button>("btAction").Enabled);
-
-			Session.Start("frontdesk");
-			Session.Open("LicApplicationViewerApplet", 802);
-			Assert.Equal(new[] { "License Description" }, Shell.Active.FindControl<TabPane>("tpApplInfo").Pages.Where(p => p.Visible).Select(p => p.Title));
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("OnLicenseTransferOverpayment");
+			Assert.Contains("message box (Information): Overpayment balance is $0.00", Shell.Messages);
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
 		}
 
 		[Fact]
-		public void TheSearchPagesThroughTheLicensesOfANumberPrefix()
+		public void J21_SavesAChangedFieldLogsItAndMovesTheLicenseOn()
 		{
 			Session.Start();
-			Session.Open("LicApplicationViewerApplet");
-			Assert.EndsWith("/LicenseInformationViewerSearch.aspx", Page);
-			Session.Fire("OnSearchApplications");
-			Assert.True(Said("Enter a license number to search for."));
-			Session.Set("EBLicenseNumber", "BL-9089");
-			Session.Fire("OnSearchApplications");
-			Assert.Equal("No record found.", Text("labelNoAccess"));
+			Session.Open("LicenseViewerDetailApplet", 903);
+			Assert.Equal(new object[] { "BL-90902", "Fire safety", "2" }, new[] { Value("ebLicenseNumber"), Value("ebDetailType"), Value("Extinguishers") });
+			Session.Set("Extinguishers", "3");
+			Session.Fire("OnClickSaveAndClose");
+			Assert.Null(Shell.Active);
+			Assert.Equal(3, Row("FireSafetyDetail", 903)["Extinguishers"]);
+			DataRow log = DataStore.Current.Select("LicenseDetailLog", null).Last();
+			Assert.Equal(new object[] { 903, "Extinguishers", "2", "3", "clerk" }, new[] { log["LicenseDetailKey"], log["FieldName"], log["OldValue"], log["NewValue"], log["UserName"] });
+			Assert.Equal(new object[] { 3, "ACTIVE" }, new[] { Row("LicenseApplication", 902)["ProcessStateKey"], Row("LicenseApplication", 902)["BusinessLicenseStatus"] });
+		}
 
-			Session.Set("EBLicenseNumber", "BL-908");
-			Session.Fire("OnSearchApplications");
-			Assert.Equal("5 license(s) found", Text("GBSearch"));
-			Assert.Equal("Status: NEW", Text("labelAppStat1"));
-			Session.Fire("OnViewPrevious");
-			Assert.True(Said("This is the first license found."));
-			Session.Fire("OnViewNext");
-			Assert.Equal("License BL-90802", Text("GBInformation"));
-			Session.Fire("OnViewNext");
-			Session.Fire("OnViewNext");
-			Session.Fire("OnViewNext");
-			Assert.NotNull(Shell.Active.FindControl("labelNoAccess"));
-			Assert.Null(Shell.Active.FindControl("labelAppStat1"));
-			Session.Fire("OnViewNext");
-			Assert.True(Said("This is the last license found."));
+		[Fact]
+		public void WithoutTheUpdateRightSaveIsDisabledAndTheLogListsTheDetailsChanges()
+		{
+			Session.Start();
+			Session.Open("LicenseViewerDetailApplet", 905);   // Signage: the clerk may only view
+			Assert.Equal("1", Value("SignCount"));
+			Assert.False(((Button)Shell.Active.FindControl("btnSaveClose")).Enabled);
+			Session.Open("LicenseDetailLogApplet", 901);
+			Assert.Equal(new[] { "901", "902" }, Keys("gDetailsLog"));
+			Session.Open("LicenseDetailLogApplet", "");
+			Assert.Empty(Keys("gDetailsLog"));
+		}
+
+		[Fact]
+		public void J22_ListsTheLicensesDepositAccountsAndFeeTransactions()
+		{
+			Session.Start();
+			Session.Open("LicenseViewDepositsApplet", 901);
+			Assert.Equal("Deposit Accounts", Shell.Active.Title);
+			Assert.Equal(new[] { "901", "902" }, Keys("gDepositAccts"));
+			Session.Open("LicenseViewTransactionApplet", 901);
+			Assert.IsType<LicenseViewTransaction>(Shell.Active.View);
+			Assert.Equal(new[] { "901", "902", "903" }, Keys("gFeeTransactions"));
+			Assert.False(Shell.Open("Welririx.CDR.BusinessLicense.LicenseViewTransactionApplet", 999).IsSuccess);
+			Assert.Null(Shell.Active.View);
 		}
 	}
 }

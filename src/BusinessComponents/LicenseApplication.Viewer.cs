@@ -1,4 +1,4 @@
-// The business license application component: what the license viewer shows of it besides its own records (its logs).
+// The business license application component: what the license viewer shows of it besides its own records (its event log).
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -8,7 +8,5 @@ namespace Welririx.CDR.BusinessLicense
 	{
 		/// <summary>The licence's event log.</summary>
 		public LogCollection EventLogs { get; private set; }
-		/// <summary>The licence's status and milestone changes.</summary>
-		public StatusLogCollection StatusLogs { get; private set; }
 	}
 }

@@ -160,7 +160,7 @@ namespace Welririx.CDR.BusinessLicense
 		public string Comments { get; set; }
 	}
 
-	/// <summary>The status log of a licence.</summary>
+	/// <summary>The status log of a licence (its status and milestone history).</summary>
 	public class StatusLogCollection : ComponentCollection<StatusLog> { }
 
 	/// <summary>A milestone of a licence type (table LicenseProcessState).</summary>

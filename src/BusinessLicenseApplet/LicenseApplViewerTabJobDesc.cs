@@ -87,14 +87,16 @@ namespace Welririx.CDR.BusinessLicense
 			this.ebBusinessName.Bind = "LicenseApplication.BusinessName";
 			this.ebDBAName.Bind = "LicenseApplication.DBAName";
 			this.ebLicenseCategory.Bind = "LicenseApplication.LicenseCategory.Code";
-			this.ebTypeOfBusiness.Bind = "LicenseApplication.TypeOfBusiness";
 			this.PriorityEditBox.Bind = "LicenseApplication.Priority.Code";
-			this.htmlcWorkDesc.Bind = "LicenseApplication.Comments";
+			this.ebTypeOfBusiness.Bind = "LicenseApplication.TypeOfBusiness";
 			this.ebLocation.Bind = "LicenseApplication.Location";
-			this.ebState.Bind = "LicenseApplication.BusinessLicenseStatus.Code";
-			this.ebProcessStatus.Bind = "LicenseApplication.ProcessState.Code";
-			this.ebProcessStatusDesc.Bind = "LicenseApplication.ProcessState.Comments";
-			this.ebAPExpires.Bind = "LicenseApplication.ExpireDateTime";
+			this.htmlcWorkDesc.Bind = "LicenseApplication.Comments";
+			// The tab shows the license's information: the other records are in the other tabs' user controls.
+			System.Collections.Generic.List<System.Web.UI.Control> shown = new System.Collections.Generic.List<System.Web.UI.Control> { this.ebBusinessName, this.ebDBAName,
+				this.ebLicenseCategory, this.PriorityEditBox, this.ebTypeOfBusiness, this.ebLocation, this.htmlcWorkDesc, this.gbWorkDesc, this.uccAddress, this.gbProperty };
+			foreach (System.Web.UI.Control c in new System.Collections.ArrayList(this.Controls))
+				if (!shown.Contains(c))
+					this.Controls.Remove(c);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion

@@ -27,7 +27,6 @@ namespace Welririx.UI.Web
 		{
 			foreach (Control c in Shell.All(view)) synced.Remove(c);
 		}
-		readonly List<string> continuations = new List<string>();
 		/// <summary>Bound controls whose posted value did not fit their field.</summary>
 		readonly HashSet<string> invalidValues = new HashSet<string>();
 		readonly Dictionary<TabPane, TabPage> tabsShown = new Dictionary<TabPane, TabPage>();
@@ -37,7 +36,7 @@ namespace Welririx.UI.Web
 
 		#region Binding
 		/// <summary>The component a bind path starts from, and the rest of the path (none: the component itself).</summary>
-		bool Resolve(string bind, out object root, out string path)
+		internal bool Resolve(string bind, out object root, out string path)
 		{
 			root = null; path = null;
 			if (string.IsNullOrEmpty(bind)) return false;
@@ -128,7 +127,11 @@ namespace Welririx.UI.Web
 			List<string> invalid = invalidValues.Concat(Shell.All(View).OfType<EditBox>()
 				.Where(b => b.ID != null && b.DataType == DataType.Number && b.Value is string).Select(b => b.ID)).Distinct().ToList();
 			foreach (string id in invalid) SetValidationMessage(id, "Invalid value");
-			return invalid.Count == 0;
+			// the page's required-field validators: their control must hold a value
+			List<System.Web.UI.WebControls.RequiredFieldValidator> empty = Shell.All(View).OfType<System.Web.UI.WebControls.RequiredFieldValidator>()
+				.Where(v => FindControl(v.ControlToValidate) is IValueControl && Convert.ToString(((IValueControl)FindControl(v.ControlToValidate)).Value).Trim().Length == 0).ToList();
+			foreach (System.Web.UI.WebControls.RequiredFieldValidator v in empty) SetValidationMessage(v.ControlToValidate, v.ErrorMessage);
+			return invalid.Count == 0 && empty.Count == 0;
 		}
 
 		/// <summary>Sets an attribute ("Visible", "Enabled", "Required", "checked") of a control.</summary>
@@ -227,6 +230,20 @@ namespace Welririx.UI.Web
 			return child.SetDefaultValues() + (Shell.Invoke(child, "InitViewEx", new object[] { args ?? new object[0], container, bound }) as Result ?? Result.Success);
 		}
 
+		/// <summary>The page and the embedded applets show anew the values they are bound to (after the components were reloaded).</summary>
+		public Result ToChildApplets()
+		{
+			SyncToPage();
+			Result r = Result.Success;
+			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().Where(x => x.Child.Container != null).ToList())
+			{
+				object root; string path;
+				object bound = Resolve(d.Bind, out root, out path) ? Bindings.GetPath(root, path) : null;
+				r += Shell.Invoke(d.Child, "InitViewEx", new object[] { new object[0], d.Child.Container, bound }) as Result ?? Result.Success;
+			}
+			return r;
+		}
+
 		public Result RemoveChild(string appletId)
 		{
 			VisualDelegate d = ChildDelegates.Cast<VisualDelegate>().FirstOrDefault(x => x.AppletID == appletId);
@@ -263,45 +280,30 @@ namespace Welririx.UI.Web
 		}
 
 		/// <summary>
-		/// Validates the embedded applets (their OnValidate, whose results it returns; a valid entry is Information). A pick that differs
-		/// from the property its container binds (or from the applet's last pick) is written to that property;
-		/// then, when this applet has a Continue method, the action pauses (Warning) and the platform calls
-		/// Continue with that applet as the source.
+		/// Validates the embedded applets (their OnValidate, whose results it returns; a valid entry is Information).
+		/// A pick that differs from the property its container binds is written to that property. (The platform
+		/// pauses an action and later calls the applet's Continue when an embedded applet must first ask the user
+		/// something; the stand-in's entries never do.)
 		/// </summary>
 		public Result ValidateChildApplets()
 		{
 			Result r = Result.Success;
-			VisualDelegate changed = null;
 			foreach (VisualDelegate d in ChildDelegates.Cast<VisualDelegate>().ToList())
 			{
 				Result v = Shell.Invoke(d.Child, "OnValidate", new object[0]) as Result ?? Result.Success;
 				r += v;
-				if (!v.IsSuccess) continue;
-				object key = GetDelegateProperty(d, "PrimaryKey"), root; string path;
-				bool bound = Resolve(d.Bind, out root, out path);
-				object before = bound ? Bindings.GetPath(root, path) : d.LastKey;
-				d.LastKey = key;
-				if (Convert.ToString(key) == Convert.ToString(before ?? 1)) continue;
-				if (bound) Bindings.SetPath(root, path, key);
-				if (changed == null) changed = d;
+				object root; string path;
+				if (!v.IsSuccess || !Resolve(d.Bind, out root, out path)) continue;
+				object key = GetDelegateProperty(d, "PrimaryKey");
+				if (Convert.ToString(key) != Convert.ToString(Bindings.GetPath(root, path) ?? 1)) Bindings.SetPath(root, path, key);
 			}
-			if (!r.IsSuccess || changed == null || GetType().GetMethod("Continue", Type.EmptyTypes) == null) return r;
-			continuations.Add(changed.AppletID);
-			return new Result(0, ResultSeverity.Warning, changed.Moniker + " changed: continuing");
+			return r;
 		}
 
-		bool RunContinuations()
+		bool RunChildLoads()
 		{
 			bool ran = false;
 			foreach (VisualDelegate d in ChildDelegates) ran |= d.Child.RunPendingLoads();
-			while (continuations.Count > 0)
-			{
-				ran = true;
-				VContext.SourceID = continuations[0];
-				continuations.RemoveAt(0);
-				Result r = Shell.Invoke(this, "Continue", new object[0]) as Result ?? Result.Success;
-				if (!r.IsSuccess) Shell.Messages.Add("result: " + r);
-			}
 			return ran;
 		}
 
@@ -317,7 +319,13 @@ namespace Welririx.UI.Web
 				tabsShown[pane] = current;
 				ran = true;
 				if (!string.IsNullOrEmpty(current.Method) && current.Controls.Count == 0)
-					Report(Shell.Invoke(this, current.Method, new object[] { current.ID }));
+				{
+					// the browser fills the tab with the tab pane as the source
+					string source = VContext.SourceID;
+					VContext.SourceID = pane.ID;
+					Report(Shell.Invoke(this, current.Method, GetType().GetMethod(current.Method, Type.EmptyTypes) != null ? new object[0] : new object[] { current.ID }));
+					VContext.SourceID = source;
+				}
 				if (!string.IsNullOrEmpty(current.ClickRuleId))
 					Report(Shell.Invoke(this, current.ClickRuleId, new object[0]));
 			}
@@ -354,6 +362,8 @@ namespace Welririx.UI.Web
 			{
 				if (target == null) return null;
 				PropertyInfo p = FindProperty(target.GetType(), parts[i]);
+				AgencyExtension extension = target as AgencyExtension;
+				if (p == null && extension != null && extension.HasField(parts[i])) { target = extension[parts[i]]; continue; }
 				if (p == null) return null;
 				target = p.GetValue(target);
 				Component c = target as Component;
@@ -369,6 +379,7 @@ namespace Welririx.UI.Web
 			for (int i = 0; i < parts.Length - 1 && target != null; i++)
 				target = GetPath(target, parts[i]);
 			if (target == null) return;
+			if (target is AgencyExtension && ((AgencyExtension)target).HasField(parts[parts.Length - 1])) { ((AgencyExtension)target)[parts[parts.Length - 1]] = value; return; }
 			PropertyInfo p = FindProperty(target.GetType(), parts[parts.Length - 1]);
 			if (p == null) throw new ArgumentException(target.GetType().Name + " has no property " + parts[parts.Length - 1]);
 			if (p.PropertyType == typeof(string)) value = Convert.ToString(value, CultureInfo.InvariantCulture) ?? "";

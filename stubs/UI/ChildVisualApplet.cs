@@ -95,7 +95,7 @@ namespace Welririx.UI.Web
 			return r;
 		}
 
-		/// <summary>Platform side: the work an event leaves: loads of the views shown, continuations after child validation, tabs shown.</summary>
+		/// <summary>Platform side: the work an event leaves: loads of the views shown (also in embedded applets), tabs shown.</summary>
 		internal bool RunPendingLoads()
 		{
 			bool ran = false;
@@ -107,7 +107,7 @@ namespace Welririx.UI.Web
 				Result r = id == null ? InitialLoad() : InitialLoad(id);
 				if (!r.IsSuccess) Shell.Messages.Add("load: " + r);
 			}
-			return RunContinuations() | RunTabsShown() | ran;
+			return RunChildLoads() | RunTabsShown() | ran;
 		}
 
 		static Result AsResult(object o) { return o as Result ?? Result.Success; }
@@ -117,11 +117,11 @@ namespace Welririx.UI.Web
 		/// <summary>Control names are not decorated in this host: a control's name is its ID.</summary>
 		public string GetDecoratedName(string id) { return id; }
 
-		/// <summary>The control of that ID in the open view; a name decorated as a page names it ("_ctl0_SearchEdit_ebApplType") finds the control of its last part.</summary>
+		/// <summary>The control of that ID in the open view; a name decorated as a page names it ("_ctl0_SearchEdit_ebApplType", "SearchEdit_ebApplType") finds the control of its last part.</summary>
 		public Control FindControl(string id)
 		{
 			Control c = Shell.Find(View, id);
-			return c == null && id != null && id.StartsWith("_ctl") ? Shell.Find(View, id.Substring(id.LastIndexOf('_') + 1)) : c;
+			return c == null && id != null && (id.StartsWith("_ctl") || id.StartsWith("SearchEdit_")) ? Shell.Find(View, id.Substring(id.LastIndexOf('_') + 1)) : c;
 		}
 		public T FindControl<T>(string id) where T : class { return FindControl(id) as T; }
 
@@ -213,12 +213,6 @@ namespace Welririx.UI.Web
 		public Result OpenModalWindow(string url, int width, int height, string title) { return ShowView(url, true, true, title); }
 
 		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
-		/// <summary>Shows the components' values in the embedded applets.</summary>
-		public Result ToChildApplets()
-		{
-			foreach (VisualDelegate d in ChildDelegates) d.Child.SyncToPage();
-			return Result.Success;
-		}
 
 		/// <summary>The windows this applet opened over its first view, the last on top.</summary>
 		readonly Stack<object[]> windows = new Stack<object[]>();

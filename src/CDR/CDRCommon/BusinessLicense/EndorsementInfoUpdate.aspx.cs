@@ -33,6 +33,8 @@ namespace Welririx.CDR.BusinessLicense
 
         private Welririx.UI.Web.Controls.GroupBox gbComments;
 
+        private System.Web.UI.WebControls.RequiredFieldValidator rfvInitiatedBy;
+
       private void Page_Load(object sender, System.EventArgs e)
       {
       }
@@ -45,6 +47,14 @@ namespace Welririx.CDR.BusinessLicense
 
         private void InitializeComponent()
         {
+            ebEndorsementNumber.Bind = "Endorsement.EndorsementKey";
+            ebEndorsementType.Bind = "Endorsement.EndorsementType.Code";
+            ebEndrTypeDesc.Bind = "Endorsement.EndorsementType.Description";
+            ebInitiatedBy.Bind = "Endorsement.InitiatedBy.EmployeeID";
+            rfvInitiatedBy.ControlToValidate = "ebInitiatedBy";
+            rfvInitiatedBy.ErrorMessage = "Initiated By is required";
+            btnSave.ClickRuleId = "OnChangeEndrInfoSave";
+            btnClose.ClickRuleId = "OnChangeAPInfoCancel";
             HeaderTitle = "Change Endorsement Information";
             this.Load += new System.EventHandler(this.Page_Load);
 

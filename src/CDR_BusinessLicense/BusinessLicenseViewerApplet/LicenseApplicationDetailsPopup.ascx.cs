@@ -4,16 +4,16 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.CDR.BusinessLicense
 {
 	/// <summary>
-	///		License viewer tab: the license's applicants.
+	///		Popup user control of LicenseApplicationDetailsPopupApplet: search the detail types of a
+	///		license type by description and pick one.
 	/// </summary>
-	public class LicenseApplViewerTabContacts : System.Web.UI.UserControl
+	public class LicenseApplicationDetailsPopup : System.Web.UI.UserControl
 	{
-		protected Grid gLicApplicants;
-		protected GridColumn gcApplicantKey;
-		protected GridColumn gcFirstName;
-		protected GridColumn gcLastName;
-		protected GridColumn gcContactType;
-		protected GridColumn gcLicensee;
+		protected EditBox ebDescription;
+		protected Grid gdSearch;
+		protected GridColumn gcLicenseDetailTypeKey;
+		protected GridColumn gcDescription;
+		protected GridColumn gcDisplayOrder;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -35,12 +35,10 @@ namespace Welririx.CDR.BusinessLicense
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.gLicApplicants.Bind = "LicenseApplication.LicenseContacts";
-			this.gcApplicantKey.Bind = "ApplicantKey";
-			this.gcFirstName.Bind = "Contact.FirstName";
-			this.gcLastName.Bind = "Contact.LastName";
-			this.gcContactType.Bind = "ContactType";
-			this.gcLicensee.Bind = "IsLicensee";
+			this.ebDescription.Bind = "LicenseDetailType.Description";
+			this.gcLicenseDetailTypeKey.Bind = "LicenseDetailType.LicenseDetailTypeKey";
+			this.gcDescription.Bind = "LicenseDetailType.Description";
+			this.gcDisplayOrder.Bind = "LicenseDetailType.DisplayOrder";
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
