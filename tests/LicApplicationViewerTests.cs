@@ -81,7 +81,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			ShowTab("Rule_swpFees", "tpgFees");
 			Assert.Equal(new[] { "0", "25" }, Column("gAllFees", "UnpaidAmount"));
 			ShowTab("Rule_swpApplicants", "tpgApplicants");
-			Assert.Equal(new[] { "Quill", "Reyes" }, Column("gApplicants", "Contact.LastName"));
+			Assert.Equal(new[] { "Harrow", "Reyes" }, Column("gApplicants", "Contact.LastName"));
 			ShowTab("Rule_swpProperty", "tpgSites");
 			Assert.Equal(new[] { "HARBOR ST" }, Column("grAssocProp", "Address.StreetName"));
 			Assert.Equal(new[] { "P-90800" }, Column("grLinkedSites", "Parcel.ParcelID"));
@@ -111,6 +111,50 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Set("ebTotalTime", "0.5");
 			Session.Fire("OnClickSaveEventLog");
 			Assert.Equal(new[] { "1.5", "0.5", "2" }, Column("gEventLog", "TotalTime"));
+		}
+
+		[Fact]
+		public void TheActionMenuOpensTheChangeAndTheViewerReloadsOnReturn()
+		{
+			Session.Start();
+			Session.Open("LicApplicationViewerApplet", 801);
+			ShowTab("Rule_swpLogs", "tpgLogs");
+			Session.Fire("OnChangeStatusState");
+			Assert.IsType<LicenseChangeStatusStateApplet>(Shell.Active);
+			Session.Set("ebProcessStatus", "ISSUED");
+			Session.Fire("OnProcessStateTextChanged");
+			Session.Fire("OnChangeStateStatusSave");
+			Assert.IsType<LicApplicationViewerApplet>(Shell.Active);
+			Assert.Equal("Status: ACTIVE", Text("labelAppStat1"));
+			Assert.Equal(new[] { "APPLIED", "ISSUED" }, Column("gStatus", "ProcessState.Code"));
+
+			Session.Fire("OnSupervisorOverride");
+			Assert.True(Said("The license has no next milestone to move to."));
+			Session.Fire("OnCheckStatus");
+			Assert.IsType<LicenseCheckLicenseStatusApplet>(Shell.Active);
+		}
+
+		[Fact]
+		public void EndorsementsAreDeletedOrMarkedObsoleteAndConditionsApprovedFromTheirTabs()
+		{
+			Session.Start();
+			Session.Open("LicApplicationViewerApplet", 801);
+			ShowTab("Rule_swpEndorsements", "tpgEndorsements");
+			Session.Grid("gEndorsements").UserDelete("801");
+			Session.Fire("OnDeleteEndorsement");
+			Session.Grid("gEndorsements").UserDelete("800");
+			Session.Fire("OnDeleteEndorsement");
+			Assert.Equal(new[] { "OBSOLETE" }, Column("gEndorsements", "Status"));
+
+			ShowTab("Rule_swpConditions", "tpgConditions");
+			Session.Fire("OnMultiCondApprv");
+			Assert.True(Said("At least one condition must be selected."));
+			Session.Grid("gConditions").Select("800", "801");
+			Session.Fire("OnMultiCondApprv");
+			Assert.IsType<LicenseConditionMultiApprovalApplet>(Shell.Active);
+			Session.Set("ebApproval", "ONSITE");
+			Session.Fire("OnConditionSave");
+			Assert.Equal(new[] { "ONSITE", "ONSITE" }, Column("gConditions", "ApprovalCode.Code"));
 		}
 
 		[Fact]

@@ -152,11 +152,11 @@ namespace Welririx.UI.Web
 			return name == null ? Result.Success : SetControlValue(name, value);
 		}
 
-		/// <summary>The name of the open view's first control, else of the first posted value, that contains <paramref name="part"/>.</summary>
+		/// <summary>The name of the open view's first control with a value (a posted one), else of the first posted value, that contains <paramref name="part"/>.</summary>
 		string NameContaining(string part)
 		{
 			foreach (Control c in Shell.ShownFirst(View))
-				if (c.ID != null && c.ID.Contains(part)) return c.ID;
+				if (c is IValueControl && c.ID != null && c.ID.Contains(part)) return c.ID;
 			foreach (object key in VContext.ControlValues.Keys)
 				if (((string)key).Contains(part)) return (string)key;
 			return null;
