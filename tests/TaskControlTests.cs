@@ -56,10 +56,13 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			ITaskApplet task = (ITaskApplet)Session.Open("ProcessNextStateControlApplet", 0, "ucc", "");
 			Session.Set("ebLicType", "NOSUCH");
 			Session.Set("ebPriority", "URGENT");
+			Session.Set("ebCategory", "NOSUCH");
 			Session.Set("ebNumOfRec", "10");
 			Session.Fire("OnValidate");
 			Assert.Contains("validation ebLicType: Invalid license type", Shell.Messages);
 			Assert.Contains("validation ebPriority: Invalid priority", Shell.Messages);
+			Assert.Contains("validation ebCategory: Invalid license category", Shell.Messages);
+			Assert.Contains("<LicenseCategory />", task.TaskConfig);
 			Assert.Contains("<LicenseType />", task.TaskConfig);
 			Assert.Contains("<Priority />", task.TaskConfig);
 		}
