@@ -24,7 +24,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnChangeAPInfoSave");
 
 			Assert.Null(Shell.Active);
-			Assert.Equal("Successfully changed the License Information for License #BL-91901", Shell.Returned.Single()[4]);
+			Assert.Equal(new object[] { "Successfully changed the License Information for License #", "BL-91901" }, Shell.Returned.Single().Skip(5).Take(2));
 			DataRow license = License(1901);
 			Assert.Equal(new object[] { "Main Street Books and Cafe", 1, "HIGH", "OFFICE", 57 },
 				new[] { license["BusinessName"], license["TypeOfBusiness"], license["Priority"], license["LicenseCategory"], license["LicenseeKey"] });

@@ -184,13 +184,16 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnChangeAPInfo");
 			Session.Set("ebBusinessName", "Ashworth Books and Maps");
 			Session.Fire("OnChangeAPInfoSave");
-			Assert.Contains("message box (Information): The license was updated.", Shell.Messages);
-			Assert.Equal("Ashworth Books and Maps", License(1001)["BusinessName"]);
-
-			Pick("1002");
-			Session.Fire("OnChangeSitePropertyInfo");
-			Session.Fire("OnLicenseChangeSitePropertySave");
 			Assert.IsType<LicenseApplicationStatusApplet>(Shell.Active);
+			Assert.Equal("Ashworth Books and Maps", License(1001)["BusinessName"]);
+			Shell.CloseWindow();
+
+			Pick("1001", "1006");   // several at once close with no result to show
+			Session.Fire("OnChangeStatusState");
+			Session.Set("ebProcessStatus", "ISSUED");
+			Session.Fire("OnChangeStateStatusSave");
+			Assert.Contains("message box (Information): The license was updated.", Shell.Messages);
+			Assert.IsType<SearchBusinessLicenseApplet>(Shell.Active);
 		}
 
 		[Fact]

@@ -64,21 +64,19 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Set("ebProcessStatus", "ISSUED");
 			Session.Fire("OnProcessStateTextChanged");
 			Session.Fire("OnChangeStateStatusSave");
-			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Assert.IsType<LicenseApplicationStatusApplet>(Shell.Active);
+			Assert.Equal("BL-90903", ((WelririxControl)Shell.Active.FindControl("tbZoomMsg")).Text);
+			Shell.CloseWindow();
 			Assert.Equal(new object[] { "ACTIVE", "ISSUED" }, new[] { Value("ebState"), Value("ebProcessStatus") });
 		}
 
 		[Fact]
-		public void AChangeThatReturnsTheResultOpensTheStatusResultWindow()
+		public void AChangeThatReturnsNoResultOnlyReloads()
 		{
 			Session.Start();
 			Session.Open("BusinessLicenseViewerApplet", 901);
-			string viewer = "Welririx.CDR.BusinessLicense.LicApplicationViewerApplet";
-			Session.Fire("OnLicenseReload", 901, true, true, 901, "Successfully changed ...", "", viewer, 901);   // the status change's form: reload only
+			Session.Fire("OnLicenseReload", true, "Save");   // the applicants change's form
 			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
-			Session.Fire("OnLicenseReload", 901, null, true, true, 901, "Successfully changed sites for License #", "BL-90901", "", viewer, 901);
-			Assert.IsType<LicenseApplicationStatusApplet>(Shell.Active);
-			Assert.Equal("BL-90901", ((WelririxControl)Shell.Active.FindControl("tbZoomMsg")).Text);
 		}
 
 		[Fact]

@@ -66,7 +66,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnChangeStateStatusSave");
 
 			Assert.Null(Shell.Active);
-			Assert.Equal("Successfully changed the License Status and Milestone for License #BL-90603", Shell.Returned.Single()[4]);
+			Assert.Equal(new object[] { "Successfully changed the License Status and Milestone for License #", "BL-90603" }, Shell.Returned.Single().Skip(5).Take(2));
 			Assert.Equal(new object[] { 3, "ACTIVE" }, Milestone(603));
 			DataRow log = Logs(603).Last();
 			Assert.Equal(new object[] { 3, "ACTIVE", "Zoning checked" }, new[] { log["ProcessStateKey"], log["BusinessLicenseStatus"], log["Comments"] });

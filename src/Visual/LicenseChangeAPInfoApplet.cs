@@ -296,10 +296,12 @@ namespace Welririx.CDR.BusinessLicense
 								// Use the primary key of the AP (current license)as the data to pass back to
 								// the BusinessLicenseViewerApplet when the view is closed.
 								base.CloseView(p_iLicenseKey, 
+													null,
 													true,  //refresh parent
 													true, //refresh view
 													p_iLicenseKey,
-													"Successfully changed the License Information for License #" + s_licNumber,
+													"Successfully changed the License Information for License #",
+													s_licNumber,
 													"",
 													"Welririx.CDR.BusinessLicense.BusinessLicenseViewerApplet",
 													p_iLicenseKey);

@@ -938,7 +938,7 @@ namespace Welririx.CDR.BusinessLicense
 
                     // When CheckStatus returns open LicenseStatusApplet with corresponding colorcode
                     // and color to indicate.
-                    if (keys.Length > 9)
+                    if (keys.Length > 2)
                     {
                         r = CallChildApplet("Welririx.CDR.BusinessLicense.LicenseApplicationStatusApplet", null,
                                             keys[2], keys[3], keys[4],

@@ -253,7 +253,7 @@ namespace Welririx.CDR.BusinessLicense
 									{
 										int nApKey = oApp.LicenseKey;
 										string strApNbr = oApp.LicenseNumber;
-										CloseView(nApKey, true, true, nApKey, "Successfully changed the License Status and Milestone for License #" + strApNbr, "", "Welririx.CDR.BusinessLicense.LicApplicationViewerApplet", nApKey);
+										CloseView(nApKey, null, true, true, nApKey, "Successfully changed the License Status and Milestone for License #", strApNbr, "", "Welririx.CDR.BusinessLicense.LicApplicationViewerApplet", nApKey);
 									}
 								}
 								else //multiple application mode

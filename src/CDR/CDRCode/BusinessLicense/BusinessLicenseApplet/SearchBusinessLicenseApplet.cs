@@ -969,7 +969,7 @@ namespace Welririx.CDR.BusinessLicense
 			Welririx.Core.Result result = Welririx.Core.Result.Success;
 			if (keys != null)
 			{							
-				if(keys.Length > 9)
+				if(keys.Length > 2)
 				{
                     result = this.CallChildApplet("Welririx.CDR.BusinessLicense.LicenseApplicationStatusApplet",
                                                      null, new object[] { keys[2], keys[3], keys[4], keys[5], keys[6], keys[7], keys[8], keys[9] }
