@@ -1,7 +1,6 @@
 // Stand-in of the Welririx platform (Welririx.Core): the signed-in user, from the data file's Users
 // table; its access rights are those of the user component (AccessUser). Product licences ("CDR Billing",
-// "Asset Management", ...) are the maker's purchase checks: this stand-in answers "not purchased";
-// only a test's own call may grant one.
+// "Asset Management", ...) are the maker's purchase checks: this stand-in answers "not purchased".
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,8 +11,6 @@ namespace Welririx.Core
 {
 	public class User : Welririx.Core.AccessControl.AccessUser, IUserInfo
 	{
-		readonly HashSet<string> purchased = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-
 		public DataRow Row { get; private set; }
 		public User UserInfo { get { return this; } }
 		/// <summary>The employee record of the user.</summary>
@@ -86,10 +83,7 @@ namespace Welririx.Core
 		}
 
 		/// <summary>The maker's product licences: not purchased here.</summary>
-		public bool HasPurchasedServerLicense(string product) { return purchased.Contains(product); }
-		public bool HasLicense(string product) { return purchased.Contains(product); }
-
-		/// <summary>For tests only: grants a product licence to this user object.</summary>
-		public void GrantProductLicenseForTest(string product) { purchased.Add(product); }
+		public bool HasPurchasedServerLicense(string product) { return false; }
+		public bool HasLicense(string product) { return false; }
 	}
 }

@@ -161,8 +161,6 @@ namespace Welririx.Search
 			return CloseModalView(ResultGrid().State);
 		}
 
-		public virtual Result OnCancel() { return CloseModalView(); }
-
 		/// <summary>Opens the system search popup for the field <paramref name="commonId"/> of component <paramref name="moniker"/>; <paramref name="callback"/> receives the pick.</summary>
 		public Result SystemPopupSearch(string moniker, string commonId, Welririx.UI.Web.Events.EventDelegate callback)
 		{
