@@ -55,6 +55,8 @@ namespace Welririx.CDR.BusinessLicense
 		IPeriodicInspectionScheduleCollection PeriodicInspections { get; }
 		IParentChildRelationshipCollection ParentRelationships { get; }
 		IParentChildRelationshipCollection ChildrenRelationships { get; }
+		ILicenseRequiredLicenseCollection RequiredLicenses { get; }
+		ILicenseContractorLicenseCollection ContractorLicenses { get; }
 
 		Result ClearAgencyChildren();
 		Result CheckInDatabase();

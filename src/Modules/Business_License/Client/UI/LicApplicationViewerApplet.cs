@@ -108,6 +108,11 @@ namespace Welririx.CDR.BusinessLicense
                     bool bAttachmentsTab = CurrentUser.HaveAccRight("CDR/Business License/Application Types/" + sLicType + "/License/View License/View Attachments/View Attachments",
                       "CDR/Business License/Status Codes/License/View License/View Attachments/View/Status/" + lic_app.BusinessLicenseStatus.Code);
 
+                    bool bProfLicenseTab = CurrentUser.HaveAccRight("CDR/Business License/Application Types/" + sLicType + "/License/View License/View Professional Licenses/View Required Licenses/View Required Licenses",
+                      "CDR/Business License/Status Codes/License/View License/View Professional Licenses/View Required Licenses/View/Status/" + lic_app.BusinessLicenseStatus.Code)
+                      || CurrentUser.HaveAccRight("CDR/Business License/Application Types/" + sLicType + "/License/View License/View Professional Licenses/View Associated Licenses/View Associated Licenses",
+                      "CDR/Business License/Status Codes/License/View License/View Professional Licenses/View Associated Licenses/Status/" + lic_app.BusinessLicenseStatus.Code);
+
                     if (tp != null)
                     {
                         res += AddInfoViewerTab(tp, "tpgApplViewer1", m_defaultTabID, "Rule_swpJobDescription", "CDR/15x13_ApplicationInformation.gif", true);
@@ -116,6 +121,7 @@ namespace Welririx.CDR.BusinessLicense
                         res += AddInfoViewerTab(tp, "tpgReviews", "Reviews", "Rule_swpReviews", "CDR/15x13_BulildingReview.gif", bReviewTab);
                         res += AddInfoViewerTab(tp, "tpgInspections", "Inspections", "Rule_swpInspections", "CDR/15x13_BuildingInspection.gif", bInspectionTab);
                         res += AddInfoViewerTab(tp, "tpgConditions", "Conditions", "Rule_swpConditions", "CDR/15x13_Conditions.gif", bConditionsTab);
+                        res += AddInfoViewerTab(tp, "tpgProfLicense", "Professional Licenses", "Rule_swpProfLicense", "CDR/15x13_ProfessionalLicenses.gif", bProfLicenseTab);
                         res += AddInfoViewerTab(tp, "tpgFees", "Fees", "Rule_swpFees", "CDR/15x13_Fees.gif", bFeesTab);
                         res += AddInfoViewerTab(tp, "tpgApplicants", "Applicants", "Rule_swpApplicants", "CDR/15x13_Applicants.gif", bApplicantsTab);
                         res += AddInfoViewerTab(tp, "tpgSites", "Sites", "Rule_swpProperty", "CDR/15x13_SiteProperty.gif", bSiteTab);
@@ -139,6 +145,7 @@ namespace Welririx.CDR.BusinessLicense
                         res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Reviews", bReviewTab);
                         res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Inspections", bInspectionTab);
                         res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Conditions", bConditionsTab);
+                        res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Professional Licenses", bProfLicenseTab);
                         res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Fees", bFeesTab);
                         res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Applicants", bApplicantsTab);
                         res += AddShowTabCmd(TabDecorator + "tpApplInfo", "Sites", bSiteTab);
