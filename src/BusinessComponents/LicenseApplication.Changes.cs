@@ -113,7 +113,8 @@ namespace Welririx.CDR.BusinessLicense
 			}
 			return r + CommitTransaction("DeleteBusinessLicense");
 		}
-		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { throw new NotImplementedException("LicenseApplication.VoidPayment"); }
+		/// <summary>Voids the payment (awaiting confirmation) of the licence's fees.</summary>
+		public Result VoidPayment(Welririx.CDR.IFeePayment payment) { return Application.VoidPayment(payment.PaymentKey); }
 		public Result ProcessBillingAccountTransfer(ISupervisorApproval approval, BillingAccountChangeTransferType transferType) { throw new NotImplementedException("LicenseApplication.ProcessBillingAccountTransfer"); }
 
 		/// <summary>The licences at the address set in Address (NoDataFound when none): one row each, as <see cref="APInfo"/> gives it.</summary>

@@ -171,8 +171,13 @@ namespace Welririx.CDR
 			return r.IsSuccess ? r + RefreshFeeGrids() + SetAccessOnFeesArea() : r;
 		}
 
-		/// <summary>Reloads the fees after a payment or a fee change.</summary>
-		public virtual Result UpdateFees(params object[] values) { throw new NotImplementedException("ApplicationViewerBaseApplet.UpdateFees"); }
+		/// <summary>Reloads the fees after a payment or a fee change (nothing when the fee screen was closed with "Close").</summary>
+		public virtual Result UpdateFees(params object[] values)
+		{
+			IApplication application = GetCDRApplicationObject();
+			if (application == null || Equals(UnwrapArray(values), "Close")) return Result.Success;
+			return application.LoadByKey();
+		}
 		/// <summary>Reloads the application's fees, which the fee grids show.</summary>
 		protected Result RefreshFeeGrids()
 		{

@@ -15,7 +15,7 @@ namespace Welririx.CDR
 	public interface ILocationBasedStartProcess { }
 
 	/// <summary>The CDR application record behind every module's application (key, account, fees, attachments).</summary>
-	public interface IApplication : IComponent
+	public partial interface IApplication : IComponent
 	{
 		int ApplicationKey { get; set; }
 		CDRProductFamily CDRProductFamily { get; set; }
@@ -130,7 +130,9 @@ namespace Welririx.CDR
 	public enum PaymentStatus
 	{
 		Awaiting,
-		Paid
+		Paid,
+		Void,
+		Reversed
 	}
 
 	/// <summary>The agency's setup of a CDR product (table TemplateSetup, keyed by the product family).</summary>
@@ -144,7 +146,7 @@ namespace Welririx.CDR
 	}
 
 	/// <summary>The CDR application record behind a module's application (table Application).</summary>
-	public class Application : Component, IApplication
+	public partial class Application : Component, IApplication
 	{
 		public int ApplicationKey { get; set; } = 1;
 		public CDRProductFamily CDRProductFamily { get; set; }
@@ -181,7 +183,7 @@ namespace Welririx.CDR
 	public class ApplicationRelatedLinkCollection : ComponentCollection<ApplicationRelatedLink>, IApplicationRelatedLinkCollection { }
 
 	/// <summary>A fee charged on an application (table Fee).</summary>
-	public class Fee : Component
+	public partial class Fee : Component
 	{
 		public int FeeKey { get; set; } = 1;
 		public string Description { get; set; }
@@ -198,7 +200,7 @@ namespace Welririx.CDR
 	}
 
 	/// <summary>A charge, payment, refund, ... on a fee of an application (table FeeTransaction).</summary>
-	public class FeeTransaction : Component
+	public partial class FeeTransaction : Component
 	{
 		public int FeeTransactionKey { get; set; } = 1;
 		public int FeeKey { get; set; }

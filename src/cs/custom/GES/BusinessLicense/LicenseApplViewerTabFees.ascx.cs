@@ -60,7 +60,14 @@ namespace Welririx.CDR.BusinessLicense
 			this.gFeeTransactions.AddColumn(new GridColumn("gcTransAmount", "Amount", "Amount"));
 			this.ebUnpaidFees.Bind = "LicenseApplication.Application.TotalUnpaidFees";
 			this.ebOverPayments.Bind = "LicenseApplication.Application.TotalOverpayments";
+			this.gFeePayments.Bind = "LicenseApplication.Application.FeePayments";
+			this.gFeePayments.AddColumn(new GridColumn("gcPaymentKey", "Key", "PaymentKey"));
+			this.gFeePayments.AddColumn(new GridColumn("gcPaymentDate", "Date", "PaymentDateTime"));
+			this.gcPaymentMethod.Bind = "PaymentMethod";
 			this.gFeePayments.AddColumn(this.gcPaymentMethod);
+			this.gFeePayments.AddColumn(new GridColumn("gcPaymentAmount", "Amount", "Amount"));
+			this.gFeePayments.AddColumn(new GridColumn("gcPaymentStatus", "Status", "PaymentStatus"));
+			this.ebPaidFees.Bind = "LicenseApplication.Application.TotalPaidFees";
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
