@@ -85,7 +85,7 @@ namespace Welririx.CDR
 		public Result AddFee(string feeCode, string description, decimal amount, int endorsementKey)
 		{
 			FeeCode code = new FeeCode { Code = feeCode ?? "" };
-			if (code.Code.Length == 0 || !code.LoadByID().IsSuccess) return Error("Select a fee code.");
+			if (code.Code.Length == 0 || code.LoadByID().IsNoDataFound) return Error("Select a fee code.");
 			if (amount <= 0) return Error("The amount must be more than zero.");
 			Fee fee = new Fee { FeeCodeKey = code.FeeCodeKey, Description = string.IsNullOrEmpty(description) ? code.Description : description, Amount = amount, EndorsementKey = endorsementKey > 1 ? endorsementKey : 0 };
 			Result r = Fees.Add(fee);
@@ -101,7 +101,7 @@ namespace Welririx.CDR
 			Result r = Amounts(amounts, "pay", out fees);
 			if (!r.IsSuccess) return r;
 			TemplateSetup setup = new TemplateSetup { CDRProductFamily = CDRProductFamily };
-			bool confirmed = setup.LoadByKey().IsSuccess && setup.IsAutomaticConfirmationOn;
+			bool confirmed = !setup.LoadByKey().IsNoDataFound && setup.IsAutomaticConfirmationOn;
 			FeePayment payment = new FeePayment
 			{
 				ApplicationKey = ApplicationKey, PaymentStatus = confirmed ? PaymentStatus.Paid : PaymentStatus.Awaiting, PaymentMethod = paymentMethod,
@@ -157,7 +157,7 @@ namespace Welririx.CDR
 			foreach (Fee f in Fees.Cast<Fee>().Where(x => x.UnpaidAmount > 0 && x.FeeCodeKey > 1))
 			{
 				FeeCode code = new FeeCode { FeeCodeKey = f.FeeCodeKey };
-				if (!code.LoadByKey().IsSuccess || code.Amount == f.Amount) continue;
+				if (code.LoadByKey().IsNoDataFound || code.Amount == f.Amount) continue;
 				Record(f, "Recalculation", f.Description + " set to " + Money(code.Amount), code.Amount - f.Amount, 0);
 				f.Amount = code.Amount;
 			}

@@ -48,7 +48,7 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			FeeCode code = (FeeCode)NewComponent("Welririx.CDR.FeeCode");
 			code.Code = Convert.ToString(GetControlValue("ddFeeCode"), CultureInfo.InvariantCulture);
-			if (code.Code.Length == 0 || !code.LoadByID().IsSuccess) return SetValidationMessage("ddFeeCode", "Select a fee code.");
+			if (code.Code.Length == 0 || code.LoadByID().IsNoDataFound) return SetValidationMessage("ddFeeCode", "Select a fee code.");
 			SetControlValue("ebDescription", code.Description);
 			return SetControlValue("ebAmount", code.Amount.ToString("0.00", CultureInfo.InvariantCulture));
 		}

@@ -20,7 +20,7 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			FeeCode code = (FeeCode)NewComponent("Welririx.CDR.FeeCode");
 			code.FeeCodeKey = fee.FeeCodeKey;
-			return fee.FeeCodeKey > 1 && code.LoadByKey().IsSuccess ? code.Amount : fee.Amount;
+			return fee.FeeCodeKey > 1 && !code.LoadByKey().IsNoDataFound ? code.Amount : fee.Amount;
 		}
 
 		public Result OnSave() { return Done(License.Application.RecalculateFees()); }

@@ -14,7 +14,7 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			ILicenseApplication target = (ILicenseApplication)NewComponent("Welririx.CDR.BusinessLicense.LicenseApplication");
 			target.LicenseNumber = Convert.ToString(GetControlValue("ebLicenseNumber"), CultureInfo.InvariantCulture).Trim();
-			if (target.LicenseNumber.Length == 0 || !target.LoadByID().IsSuccess)
+			if (target.LicenseNumber.Length == 0 || target.LoadByID().IsNoDataFound)
 				return SetValidationMessage("ebLicenseNumber", "No license of this number was found.");
 			return Done(License.Application.TransferOverpayment(target.Application));
 		}
