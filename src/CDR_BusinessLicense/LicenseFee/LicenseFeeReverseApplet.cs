@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using Welririx.Core;
 
@@ -22,9 +23,12 @@ namespace Welririx.CDR.BusinessLicense
 
 		public Result OnSave()
 		{
+			ArrayList keys = PickedKeys(PaymentsGrid);
+			if (keys.Count == 0) return OpenMessageBox("Select the payments to reverse.");
 			Result result = Result.Success;
-			foreach (int key in PickedKeys(PaymentsGrid)) if (result.IsSuccess) result += License.Application.ReversePayment(key);
-			return PickedKeys(PaymentsGrid).Count == 0 ? OpenMessageBox("Select the payments to reverse.") : Done(result);
+			foreach (int key in keys)
+				if (result.IsSuccess) result += License.Application.ReversePayment(key);
+			return Done(result);
 		}
 	}
 }

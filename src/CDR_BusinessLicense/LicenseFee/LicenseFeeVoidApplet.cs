@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Welririx.Core;
 
 namespace Welririx.CDR.BusinessLicense
@@ -13,9 +14,12 @@ namespace Welririx.CDR.BusinessLicense
 
 		public Result OnSave()
 		{
+			ArrayList keys = PickedKeys(PaymentsGrid);
+			if (keys.Count == 0) return OpenMessageBox("Select the payments to void.");
 			Result result = Result.Success;
-			foreach (int key in PickedKeys(PaymentsGrid)) if (result.IsSuccess) result += License.Application.VoidPayment(key);
-			return PickedKeys(PaymentsGrid).Count == 0 ? OpenMessageBox("Select the payments to void.") : Done(result);
+			foreach (int key in keys)
+				if (result.IsSuccess) result += License.Application.VoidPayment(key);
+			return Done(result);
 		}
 	}
 }
