@@ -149,11 +149,11 @@ namespace Welririx.CDR.BusinessLicense
 					break;
 				case LicenseProcessStateCheckType.StatusReviewPass:
 					foreach (Review v in Reviews)
-						items.Add(Item(v.Status == "Passed", v.Description, v.Status, v.ReviewKey, v.AssignedTo, v.DueDate, "", v.SeriesNumber.ToString(CultureInfo.InvariantCulture), ""));
+						items.Add(Item(v.Status == "Passed", v.Description, v.Status, v.ReviewKey, v.AssignedTo, v.DueDate, v.ReviewType.Code, v.SeriesNumber.ToString(CultureInfo.InvariantCulture), ""));
 					break;
 				case LicenseProcessStateCheckType.StatusInspectionPass:
 					foreach (Inspection i in Inspections)
-						items.Add(Item(i.Status == "Passed", i.Description, i.Status, i.InspectionKey, i.AssignedTo, i.ScheduledDate, "", i.SeriesNumber.ToString(CultureInfo.InvariantCulture), i.IsPartial ? "Yes" : "No"));
+						items.Add(Item(i.Status == "Passed", i.Description, i.Status, i.InspectionKey, i.AssignedTo, i.ScheduledDate, i.InspectionType.Code, i.SeriesNumber.ToString(CultureInfo.InvariantCulture), i.IsPartial ? "Yes" : "No"));
 					break;
 				case LicenseProcessStateCheckType.StatusEndorsement:
 					foreach (Endorsement e in Endorsements)

@@ -79,6 +79,7 @@ namespace Welririx.CDR.BusinessLicense
 		public ILicenseDetailTypeCollection LicenseDetailTypes { get; private set; }
 		public IEndorsementTypeCollection EndorsementTypes { get; private set; }
 		public IInspectionTypeCollection LicenseInspectionTypes { get; private set; }
+		public ReviewTypeCollection LicenseReviewTypes { get; private set; }
 		public IPeriodicInspectionScheduleSetupCollection PeriodicInspectionScheduleSetups { get; private set; }
 
 		protected override string IDProperty { get { return "LicenseType"; } }
