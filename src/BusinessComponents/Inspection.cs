@@ -157,7 +157,7 @@ namespace Welririx.CDR.BusinessLicense
 			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", TypeTable() + ".Code", ComparisonOperator.Equals, code));
 			DataRow type = DataStore.Current.Select(TypeTable(), where).FirstOrDefault();
 			if (type == null)
-				return new Result(TypeNotOfLicenseType, ResultSeverity.Error, code + " is not a " + Noun() + " type of license type " + ((ILicenseType)license.LicenseType).LicenseType);
+				return new Result(TypeNotOfLicenseType, ResultSeverity.Error, code + " is not one of the " + Noun() + " types of license type " + ((ILicenseType)license.LicenseType).LicenseType);
 			r = SetType(Converter.CastToInt(type[TypeTable() + "Key"]));
 			if ((Description ?? "").Trim().Length == 0) Description = type["Description"].CastToString();
 			Status = Scheduled;
