@@ -31,6 +31,7 @@ actions, one a line:
   edit <grid> <row key> <column>=<value> ...  change cells of a grid row
   delete <grid> <row key> [<row key> ...]     delete grid rows
   fire <event> [@<control>] [arg ...]    fire the applet's event (raised from that control)
+  zoom <grid> <row key> [<column>]       click a zoom link (in a sub-grid: the row whose link shows the key)
   close                                  close the open window
   quit
 arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, typed values as a page passes them: int:1150, double:2.5,
@@ -87,6 +88,8 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 					if (w[1] == "OnValidate" && fired.IsSuccess && applet is Welririx.Core.BatchProcessing.ITaskApplet)
 						Console.WriteLine("TaskConfig: " + System.Text.RegularExpressions.Regex.Replace(((Welririx.Core.BatchProcessing.ITaskApplet)applet).TaskConfig, @">\s+<", "><"));
 					return fired;
+				case "zoom":
+					return Shell.Zoom(w[1], w[2], w.Count > 3 ? w[3] : null);
 				case "close":
 					return Shell.CloseWindow();
 			}

@@ -59,7 +59,15 @@ namespace Welririx.UI.Web.Controls
 		public bool FollowsBottomEdge { get; set; }
 		public bool FollowsRightEdge { get; set; }
 
-		public Result AddData(DataTable table) { return State.AddData(table); }
+		/// <summary>Gives the grid this data: it shows the table's rows in place of those it showed, without the sub-grids that came with them.</summary>
+		public Result AddData(DataTable table)
+		{
+			Columns.RemoveAll(c => c is GridSubColumnBind);
+			State.SubDataSource = null;
+			State.DataRowColors.Clear();
+			State.Rows.Clear();
+			return State.AddData(table);
+		}
 		public Result SetRowForeground(DataRow row, Color color) { return State.SetRowForeground(row, color); }
 		public Result SetRowForeground(string key, Color color) { return State.SetRowForeground(key, color); }
 		public Result SetRowBackground(string key, Color color) { return State.SetRowBackground(key, color); }

@@ -14,7 +14,7 @@ using Welririx.Core;
 
 namespace Welririx.UI.Web
 {
-	public static class Shell
+	public static partial class Shell
 	{
 		public static User CurrentUser { get; set; }
 		public static Hashtable Session { get; private set; }

@@ -1,0 +1,59 @@
+using System.Data;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.BusinessLicense.Tests
+{
+	/// <summary>Issue 19: the platform's and other products' parts the jobs reach (zoom links, next/previous, ...); on the records 19000-19999 of the data file.</summary>
+	public class PlatformPartsTests
+	{
+		static DataRow License(int key) { return DataStore.Current.Select("LicenseApplication", null).Single(r => (int)r["LicenseKey"] == key); }
+
+		[Fact]
+		public void ZoomOpensTheLinkedViewerAndItsDelegateReloadsTheGridOnce()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
+			Assert.Equal(1, Session.Grid("gEndorsementStatus").Rows.Count);
+			Assert.True(Shell.Zoom("gEndorsementStatus", "19001", null).IsSuccess);
+			Assert.IsType<EndorsementInformationViewerApplet>(Shell.Active);
+			Assert.Equal("19001", Shell.Active.GetControlValue("EBEndorsementKey").ToString());
+			Shell.CloseWindow();
+			Grid grid = (Grid)Shell.Active.FindControl("gEndorsementStatus");
+			Assert.Equal(1, grid.State.Rows.Count);
+			Assert.Single(grid.Columns.OfType<GridSubColumnBind>());
+			Assert.Equal(1, grid.SubDataSource.Rows.Count);
+			Assert.Equal("gcKeyE", grid.State.LastZoomColumn);
+		}
+
+		[Fact]
+		public void ZoomDelegateAdvancesTheLicenseOnceTheZoomedEndorsementIsIssued()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
+			Shell.Zoom("gEndorsementStatus", "19001", null);
+			Session.Fire("OnChangeStatusState");
+			Session.Set("ebProcessStatus", "E-DONE");
+			Session.Set("ddbEndrStatus", "Issued");
+			Session.Fire("OnChangeStateStatusSave");
+			Shell.CloseWindow();
+			Assert.Equal("ISSUED", Shell.Active.GetControlValue("ebProcessState"));
+			Assert.Equal(1201, License(19001)["ProcessStateKey"]);
+		}
+
+		[Fact]
+		public void ZoomOnAGridWithoutALinkOrAnUnknownRowChangesNothing()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
+			ChildVisualApplet checkStatus = Shell.Active;
+			Assert.False(Shell.Zoom("gCondStatus", "1", null).IsSuccess);
+			Assert.Throws<System.ArgumentException>(() => Shell.Zoom("gEndorsementStatus", "12345", null));
+			Assert.Same(checkStatus, Shell.Active);
+		}
+	}
+}
