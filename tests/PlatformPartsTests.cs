@@ -55,5 +55,55 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Throws<System.ArgumentException>(() => Shell.Zoom("gEndorsementStatus", "12345", null));
 			Assert.Same(checkStatus, Shell.Active);
 		}
+	
+
+		static object Key(string control) { return Shell.Active.GetControlValue(control); }
+
+		[Fact]
+		public void NextAndPreviousStepThroughTheCallersGridAndStayAtEitherEnd()
+		{
+			Session.Start();
+			Session.Open("LicenseConditionGridApplet", 1301, new UserControlContainer { ID = "uccConditions" });
+			Shell.Fire("OnConditionChange", "gConditions", 1302);
+			Session.Fire("InfoNextButtonClicked", null, false);
+			Assert.Equal("NOISELIMIT", Key("ebConditionType"));
+			Session.Fire("InfoNextButtonClicked", null, false);
+			Assert.Equal("NOISELIMIT", Key("ebConditionType"));
+			Session.Fire("InfoPreviousButtonClicked", null, false);
+			Session.Fire("InfoPreviousButtonClicked", null, false);
+			Assert.Equal("CROWDPLAN", Key("ebConditionType"));
+			Session.Fire("InfoPreviousButtonClicked", null, false);
+			Assert.Equal("CROWDPLAN", Key("ebConditionType"));
+		}
+
+		[Fact]
+		public void NextAndPreviousFollowTheSubGridZoomedFromAndAViewerOnOneKeyStays()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19002);
+			Shell.Zoom("gEndorsementStatus", "19003", null);
+			Session.Fire("InfoPreviousButtonClicked", "previous", false);
+			Assert.Equal("MUSIC", Key("EBEndorsementType"));
+			Session.Fire("InfoNextButtonClicked", "next", false);
+			Assert.Equal("AWNING", Key("EBEndorsementType"));
+
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("InfoNextButtonClicked", "next", false);
+			Assert.Equal("BL-90901", Key("ebAPNo"));
+		}
+
+		[Fact]
+		public void J21_NextShowsTheNextDetailWithItsOwnFields()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("OnEditDetail");
+			Session.Grid("gDetails").Select("901");
+			Shell.Fire("OnOpenDetail", "gDetails");
+			Session.Fire("InfoNextButtonClicked", "next", false);
+			Assert.Equal("Signage", Key("ebDetailType"));
+			Assert.NotNull(Shell.Active.FindControl("SignCount"));
+			Assert.Null(Shell.Active.FindControl("Extinguishers"));
+		}
 	}
 }

@@ -32,10 +32,60 @@ namespace Welririx.UI.Web
 		{
 			SaveStateValue("InfoViewerKeys", vals is System.Collections.IList ? vals : new System.Collections.ArrayList { vals });
 			SaveStateValue("InfoViewerComponent", id);
+			// started from a grid of the caller's page (the request's source control): the viewer steps through its rows
+			GridState grid = VContext.SourceID == null ? null : VContext.ControlValues[VContext.SourceID] as GridState;
+			SaveStateValue("InfoViewerGridName", grid == null ? null : grid.ID);
+			SaveStateValue("LastZoomColumn", grid == null ? null : grid.LastZoomColumn);
 			return Result.Success;
 		}
-		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoNextButtonClicked"); }
-		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { throw new NotImplementedException("InfoViewerApplet.InfoPreviousButtonClicked"); }
+		public virtual Result InfoNextButtonClicked(object val, bool windowClosed) { return InfoStep(1); }
+		public virtual Result InfoPreviousButtonClicked(object val, bool windowClosed) { return InfoStep(-1); }
+
+		/// <summary>
+		/// Steps from the record the viewer's component holds to the next (or previous) key of the list the viewer was
+		/// started with and loads it into the component; at either end, or off the list, it stays. The list is the keys
+		/// given to InitInfoViewer, or, when the viewer was started from a grid of its caller's page (InfoViewerGridName),
+		/// that grid's rows, keyed by the column clicked (LastZoomColumn); a column of a sub-grid lists the sub-grid's rows.
+		/// </summary>
+		Result InfoStep(int step)
+		{
+			IComponent main = CompList.GetByID(GetStateValue<string>("InfoViewerComponent") ?? GetStateValue<string>("InfoViewerComponentName") ?? "");
+			if (main == null) return Result.Success;
+			System.Collections.Generic.List<string> keys = InfoViewerList();
+			int at = keys.IndexOf(Convert.ToString(main.PrimaryKey, System.Globalization.CultureInfo.InvariantCulture));
+			if (at < 0) return Result.Success;
+			// at either end the viewer stays: the record shown is read again
+			main.Clear();
+			main.PrimaryKey = keys[Math.Max(0, Math.Min(keys.Count - 1, at + step))];
+			return main.LoadByKey();
+		}
+
+		System.Collections.Generic.List<string> InfoViewerList()
+		{
+			System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>();
+			string gridName = GetStateValue<string>("InfoViewerGridName");
+			Grid grid = gridName == null || ParentDelegate.Applet == null ? null : ParentDelegate.Applet.FindControl(gridName) as Grid;
+			if (grid != null)
+			{
+				object zoom = GetStateValue("LastZoomColumn");
+				string id = zoom is GridColumn ? ((GridColumn)zoom).ID : zoom as string;
+				// a column of a sub-grid: the list is the sub-grid's rows
+				GridColumn sub = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.OfType<GridSubColumnBind>(grid.Columns), b => b.Columns), c => c.ID == id);
+				if (sub != null && grid.SubDataSource != null)
+				{
+					foreach (System.Data.DataRow row in grid.SubDataSource.Rows)
+						keys.Add(Convert.ToString(row[sub.Field], System.Globalization.CultureInfo.InvariantCulture));
+					return keys;
+				}
+				GridColumn column = grid.Columns.Find(c => !(c is GridSubColumnBind) && id != null && (c.ID == id || c.Bind == id)) ?? grid.State.PrimaryColumn;
+				foreach (GridState.GridRow row in grid.State.Rows)
+					keys.Add(Convert.ToString(column == null ? row.Key : row.Cells[column].Value, System.Globalization.CultureInfo.InvariantCulture));
+			}
+			else if (GetStateValue("InfoViewerKeys") is System.Collections.IList)
+				foreach (object key in (System.Collections.IList)GetStateValue("InfoViewerKeys"))
+					keys.Add(Convert.ToString(key, System.Globalization.CultureInfo.InvariantCulture));
+			return keys;
+		}
 
 		/// <summary>The rule of the grids' remove-row button (btRemoveRow): the rows the user removed from a grid of the page are deleted.</summary>
 		public Result OnRemoveRow()

@@ -212,7 +212,8 @@ namespace Welririx.UI.Web
 		public Result OpenWindow(string url, int width, int height, string title) { return ShowView(url, false, true, title); }
 		public Result OpenModalWindow(string url, int width, int height, string title) { return ShowView(url, true, true, title); }
 
-		public Result ToWindow(object data) { throw new NotImplementedException("ChildVisualApplet.ToWindow"); }
+		/// <summary>Sends the page to the browser window again: its bound controls show the components' values now.</summary>
+		public Result ToWindow(object data) { SyncToPage(); return Result.Success; }
 
 		/// <summary>The windows this applet opened over its first view, the last on top.</summary>
 		readonly Stack<object[]> windows = new Stack<object[]>();
@@ -287,6 +288,8 @@ namespace Welririx.UI.Web
 			child.ParentDelegate = new ParentDelegate { Moniker = GetType().FullName, AppletID = VContext.InstanceId, Applet = this, Callback = callback };
 			child.VContext.SourceID = VContext.SourceID;
 			foreach (DictionaryEntry e in VContext.ControlValues) child.VContext.ControlValues[e.Key] = e.Value;
+			// the request posts the values of the caller's view, also those of a view shown in a container
+			foreach (Control c in Shell.All(View)) if (c is IValueControl && c.ID != null) child.VContext.ControlValues[c.ID] = ((IValueControl)c).Value;
 			child.callerValues = true;
 			Shell.Stack.Add(child);
 			return child.Start(args ?? new object[0]);
