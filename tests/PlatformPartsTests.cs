@@ -105,5 +105,24 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.NotNull(Shell.Active.FindControl("SignCount"));
 			Assert.Null(Shell.Active.FindControl("Extinguishers"));
 		}
-	}
+	
+		[Fact]
+		public void GroupAddWithAttachmentsLinksEachNewLicenseToTheSourcesFiles()
+		{
+			Session.Start();
+			Session.Open("LicenseBulkAddApplet", 1401, null, false);
+			Session.Set("ebNumberToCreate", "2");
+			Session.Set("cbAttachments", true);
+			Shell.Fire("OnSelectCheckBox", "cbAttachments");
+			Session.Fire("OnCreateApplicationGroup");
+			foreach (object key in Shell.Returned.Single().Skip(1))
+			{
+				LicenseApplication license = new LicenseApplication { LicenseKey = (int)key };
+				license.LoadByKey();
+				Assert.NotEqual(1401, license.Application.ApplicationKey);
+				Assert.Equal(new[] { "LEASE-91401.pdf", "SITEPLAN-91401.pdf" },
+					license.Application.ApplicationAttachments.Cast<IApplicationAttachment>().Select(a => a.Attachment.AttachmentID).OrderBy(x => x));
+			}
+		}
+}
 }

@@ -158,9 +158,45 @@ namespace Welririx.CDR
 		public DepositAccountCollection DepositAccounts { get; private set; }
 		public IFeePaymentCollection FeePayments { get; private set; }
 		public IApplicationAttachmentCollection ApplicationAttachments { get; private set; }
-		public Result GroupAddAttachments(IApplication source) { throw new NotImplementedException("Application.GroupAddAttachments"); }
+		/// <summary>Links this application to the attachments of <paramref name="source"/> (the files are shared, not copied); the links are saved with the application.</summary>
+		public Result GroupAddAttachments(IApplication source)
+		{
+			Result r = Result.Success;
+			foreach (IApplicationAttachment link in source.ApplicationAttachments)
+			{
+				ApplicationAttachment copy = new ApplicationAttachment();
+				copy.Attachment.AttachmentKey = link.Attachment.AttachmentKey;
+				copy.Attachment.LoadByKey();
+				r += ApplicationAttachments.Add(copy);
+			}
+			return r;
+		}
+		/// <summary>Saves the application's row and its attachment links.</summary>
+		public override Result Update()
+		{
+			Result r = base.Update();
+			return r.IsSuccess ? r + ApplicationAttachments.Update() : r;
+		}
 		public Result LoadFeeTransactionsBilling(ref DataTable transactions) { throw new NotImplementedException("Application.LoadFeeTransactionsBilling"); }
 	}
+
+	/// <summary>An attachment (a stored file) of any CDR product (table Attachment).</summary>
+	public class Attachment : Component, IAttachment
+	{
+		public int AttachmentKey { get; set; } = 1;
+		public string AttachmentID { get; set; }
+		public string Description { get; set; }
+	}
+
+	/// <summary>The link between an application and an attachment (table ApplicationAttachment).</summary>
+	public class ApplicationAttachment : Component, IApplicationAttachment
+	{
+		public int ApplicationAttachmentKey { get; set; } = 1;
+		public IAttachment Attachment { get; private set; }
+	}
+
+	/// <summary>The attachment links of an application (rows of ApplicationAttachment by ApplicationKey).</summary>
+	public class ApplicationAttachmentCollection : ComponentCollection<ApplicationAttachment>, IApplicationAttachmentCollection { }
 
 	/// <summary>A bond posted for an application (no bonds are kept here: no table).</summary>
 	public class BondApplication : Component, IBondApplication
