@@ -54,7 +54,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 
 			Session.Open("LicenseCheckLicenseStatusApplet", true, 21000);
 			Assert.Equal("PRE-ISSUE", Value("ebProcessState"));
-			Session.Open("LicenseReviewViewerApplet", review.ToString());     // the check grid's number column holds text
+			Shell.Zoom("grevStatus", review.ToString(), null);                 // the number column's zoom
 			Assert.Equal(new object[] { "BL-21000", "ZONING", "Failed" }, new[] { Value("ebLicenseNumber"), Value("ebReviewType"), Value("ebStatus") });
 			Session.Fire("OnRecordResult");
 			Record("Passed");

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
@@ -19,7 +18,7 @@ namespace Welririx.CDR.BusinessLicense
 
 		protected override string PageUrl { get { return PagePath + "/License" + Kind + "Viewer.aspx"; } }
 
-		/// <summary>Opens the record of that key.</summary>
+		/// <summary>Opens the record of that key (the check-status grids' zoom passes the row's key).</summary>
 		public Result InitView(int key)
 		{
 			LicenseActivity activity = (LicenseActivity)NewComponent("Welririx.CDR.BusinessLicense." + Kind);
@@ -28,12 +27,6 @@ namespace Welririx.CDR.BusinessLicense
 			if (!r.IsSuccess) return r;
 			CompList.Add(activity, Kind);
 			return OpenModalWindow(PageUrl, 600, 420, Kind);
-		}
-
-		/// <summary>The license's check-status grid holds the key in a text column.</summary>
-		public Result InitView(string key)
-		{
-			return InitView(int.Parse(key, CultureInfo.InvariantCulture));
 		}
 
 		/// <summary>The endorsement viewer's form: the key, modal, and the result may be recorded.</summary>
