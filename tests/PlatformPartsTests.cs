@@ -1,0 +1,128 @@
+using System.Data;
+using System.Linq;
+using Welririx.Core;
+using Welririx.Core.Data;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+namespace Welririx.CDR.BusinessLicense.Tests
+{
+	/// <summary>Issue 19: the platform's and other products' parts the jobs reach (zoom links, next/previous, ...); on the records 19000-19999 of the data file.</summary>
+	public class PlatformPartsTests
+	{
+		static DataRow License(int key) { return DataStore.Current.Select("LicenseApplication", null).Single(r => (int)r["LicenseKey"] == key); }
+
+		[Fact]
+		public void ZoomOpensTheLinkedViewerAndItsDelegateReloadsTheGridOnce()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
+			Assert.Equal(1, Session.Grid("gEndorsementStatus").Rows.Count);
+			Assert.True(Shell.Zoom("gEndorsementStatus", "19001", null).IsSuccess);
+			Assert.IsType<EndorsementInformationViewerApplet>(Shell.Active);
+			Assert.Equal("19001", Shell.Active.GetControlValue("EBEndorsementKey").ToString());
+			Shell.CloseWindow();
+			Grid grid = (Grid)Shell.Active.FindControl("gEndorsementStatus");
+			Assert.Equal(1, grid.State.Rows.Count);
+			Assert.Single(grid.Columns.OfType<GridSubColumnBind>());
+			Assert.Equal(1, grid.SubDataSource.Rows.Count);
+			Assert.Equal("gcKeyE", grid.State.LastZoomColumn);
+		}
+
+		[Fact]
+		public void ZoomDelegateAdvancesTheLicenseOnceTheZoomedEndorsementIsIssued()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
+			Shell.Zoom("gEndorsementStatus", "19001", null);
+			Session.Fire("OnChangeStatusState");
+			Session.Set("ebProcessStatus", "E-DONE");
+			Session.Set("ddbEndrStatus", "Issued");
+			Session.Fire("OnChangeStateStatusSave");
+			Shell.CloseWindow();
+			Assert.Equal("ISSUED", Shell.Active.GetControlValue("ebProcessState"));
+			Assert.Equal(1201, License(19001)["ProcessStateKey"]);
+		}
+
+		[Fact]
+		public void ZoomOnAGridWithoutALinkOrAnUnknownRowChangesNothing()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
+			ChildVisualApplet checkStatus = Shell.Active;
+			Assert.False(Shell.Zoom("gCondStatus", "1", null).IsSuccess);
+			Assert.Throws<System.ArgumentException>(() => Shell.Zoom("gEndorsementStatus", "12345", null));
+			Assert.Same(checkStatus, Shell.Active);
+		}
+	
+
+		static object Key(string control) { return Shell.Active.GetControlValue(control); }
+
+		[Fact]
+		public void NextAndPreviousStepThroughTheCallersGridAndStayAtEitherEnd()
+		{
+			Session.Start();
+			Session.Open("LicenseConditionGridApplet", 1301, new UserControlContainer { ID = "uccConditions" });
+			Shell.Fire("OnConditionChange", "gConditions", 1302);
+			Session.Fire("InfoNextButtonClicked", null, false);
+			Assert.Equal("NOISELIMIT", Key("ebConditionType"));
+			Session.Fire("InfoNextButtonClicked", null, false);
+			Assert.Equal("NOISELIMIT", Key("ebConditionType"));
+			Session.Fire("InfoPreviousButtonClicked", null, false);
+			Session.Fire("InfoPreviousButtonClicked", null, false);
+			Assert.Equal("CROWDPLAN", Key("ebConditionType"));
+			Session.Fire("InfoPreviousButtonClicked", null, false);
+			Assert.Equal("CROWDPLAN", Key("ebConditionType"));
+		}
+
+		[Fact]
+		public void NextAndPreviousFollowTheSubGridZoomedFromAndAViewerOnOneKeyStays()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19002);
+			Shell.Zoom("gEndorsementStatus", "19003", null);
+			Session.Fire("InfoPreviousButtonClicked", "previous", false);
+			Assert.Equal("MUSIC", Key("EBEndorsementType"));
+			Session.Fire("InfoNextButtonClicked", "next", false);
+			Assert.Equal("AWNING", Key("EBEndorsementType"));
+
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("InfoNextButtonClicked", "next", false);
+			Assert.Equal("BL-90901", Key("ebAPNo"));
+		}
+
+		[Fact]
+		public void J21_NextShowsTheNextDetailWithItsOwnFields()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("OnEditDetail");
+			Session.Grid("gDetails").Select("901");
+			Shell.Fire("OnOpenDetail", "gDetails");
+			Session.Fire("InfoNextButtonClicked", "next", false);
+			Assert.Equal("Signage", Key("ebDetailType"));
+			Assert.NotNull(Shell.Active.FindControl("SignCount"));
+			Assert.Null(Shell.Active.FindControl("Extinguishers"));
+		}
+	
+		[Fact]
+		public void GroupAddWithAttachmentsLinksEachNewLicenseToTheSourcesFiles()
+		{
+			Session.Start();
+			Session.Open("LicenseBulkAddApplet", 1401, null, false);
+			Session.Set("ebNumberToCreate", "2");
+			Session.Set("cbAttachments", true);
+			Shell.Fire("OnSelectCheckBox", "cbAttachments");
+			Session.Fire("OnCreateApplicationGroup");
+			foreach (object key in Shell.Returned.Single().Skip(1))
+			{
+				LicenseApplication license = new LicenseApplication { LicenseKey = (int)key };
+				license.LoadByKey();
+				Assert.NotEqual(1401, license.Application.ApplicationKey);
+				Assert.Equal(new[] { "LEASE-91401.pdf", "SITEPLAN-91401.pdf" },
+					license.Application.ApplicationAttachments.Cast<IApplicationAttachment>().Select(a => a.Attachment.AttachmentID).OrderBy(x => x));
+			}
+		}
+}
+}
