@@ -135,6 +135,25 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void AChangeFromTheActionMenuOutlivesTheReloadAndAnAddedEndorsementIsListed()
+		{
+			Session.Start();
+			Session.Open("LicApplicationViewerApplet", 902);           // every check passes: the reload moves it on
+			Session.Fire("OnChangeAPInfo");
+			Session.Set("ebBusinessName", "Quay Books and Maps");
+			Session.Fire("OnChangeAPInfoSave");
+			Assert.IsType<LicApplicationViewerApplet>(Shell.Active);
+			Assert.Equal("Quay Books and Maps", Text("ebBusinessName"));
+
+			ShowTab("Rule_swpEndorsements", "tpgEndorsements");
+			Session.Fire("OnAddEndorsement");
+			Session.Set("EBEndorsementType", "SIGN");
+			Session.Fire("OnEndorsementTypeChange");
+			Session.Fire("OnFinishEndorsementSave");
+			Assert.Equal(new[] { "SIGN" }, Column("gEndorsements", "EndorsementType.Code"));
+		}
+
+		[Fact]
 		public void EndorsementsAreDeletedOrMarkedObsoleteAndConditionsApprovedFromTheirTabs()
 		{
 			Session.Start();

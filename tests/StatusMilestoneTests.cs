@@ -175,9 +175,8 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Equal(new object[] { 5, "REVIEW" }, Milestone(606));
 
 			DataStore.Current.Select("Inspection", null).Single(r => (int)r["InspectionKey"] == 606)["Status"] = "Passed";
-			license = Load(606);
-			license.DBAName = "Noodles";
-			license.ProcessNextState();
+			License(606)["DBAName"] = "Noodles";                  // the move works from the stored licence
+			Load(606).ProcessNextState();
 			Assert.Equal(new object[] { 6, "ACTIVE" }, Milestone(606));
 			Assert.Equal("Noodles", License(606)["DBAName"]);
 		}

@@ -18,10 +18,13 @@ namespace Welririx.CDR.BusinessLicense
 
 		/// <summary>
 		/// Moves the licence to the next milestone of its current one, with that milestone's status, and logs
-		/// the move, when every check of the current milestone passes; otherwise the licence stays.
+		/// the move, when every check of the current milestone passes; otherwise the licence stays. A stored licence
+		/// works from its stored record of its key, so fields the caller's copy holds are not written back.
 		/// </summary>
 		public Result ProcessNextState()
 		{
+			Result stored = LicenseKey > 1 ? LoadByKey() : Result.Success;
+			if (!stored.IsSuccess) return stored;
 			if (!IsCurrentMilestoneValid())
 				return new Result(MilestoneNotOfType, ResultSeverity.Information, "License " + LicenseNumber + " has no milestone of its type");
 			DataTable failing = null;
@@ -43,10 +46,13 @@ namespace Welririx.CDR.BusinessLicense
 
 		/// <summary>
 		/// A supervisor's override: moves the licence to the next milestone of its current one, with that milestone's status,
-		/// whatever its checks say; the approval (supervisor, milestones, when) is stored and the move logged.
+		/// whatever its checks say; the approval (supervisor, milestones, when) is stored and the move logged
+		/// (from the stored licence of its key, as above).
 		/// </summary>
 		public Result ProcessNextState(ISupervisorApproval approval)
 		{
+			Result stored = LicenseKey > 1 ? LoadByKey() : Result.Success;
+			if (!stored.IsSuccess) return stored;
 			ILicenseProcessState next;
 			GetNextProcessState(out next);
 			if (next == null || ProcessState.IsCompletedProcessState)
