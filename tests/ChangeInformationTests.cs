@@ -31,6 +31,18 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void ANewLicenseeBecomesTheLicenseeApplicantToo()
+		{
+			Session.Start();
+			Session.Open("LicenseChangeAPInfoApplet", 1401);          // licensee Hill
+			Session.Set("ebContact", "Ito");
+			Session.Fire("OnChangeAPInfoSave");
+			Assert.Null(Shell.Active);
+			DataRow licensee = DataStore.Current.Select("LicenseContact", null).Single(r => (int)r["LicenseKey"] == 1401 && (bool)r["IsLicensee"]);
+			Assert.Equal(new object[] { 1402, 1402 }, new[] { License(1401)["LicenseeKey"], licensee["ContactKey"] });
+		}
+
+		[Fact]
 		public void ACategoryOfAnotherTypeOrAMissingMandatoryTypeOfBusinessSavesNothing()
 		{
 			Session.Start();

@@ -77,9 +77,15 @@ namespace Welririx.CDR.BusinessLicense
 			return r.IsNoDataFound && LicenseKey > 1 ? new Result(Result.NO_DATA_FOUND, ResultSeverity.Error, "License " + LicenseKey + " does not exist") : r;
 		}
 
-		/// <summary>Saves the licence's changes with its sites, applicants, endorsements and details.</summary>
+		/// <summary>Saves the licence's changes with its sites, applicants, endorsements and details; a licensee changed on the licence becomes the licensee applicant's contact.</summary>
 		public Result UpdateLicense()
 		{
+			ILicenseContact licensee = LicenseContacts.Cast<ILicenseContact>().FirstOrDefault(c => c.IsLicensee);
+			if (licensee != null && !IsEmptyKey(Licensee.ContactKey) && licensee.Contact.ContactKey != Licensee.ContactKey)
+			{
+				licensee.Contact.ContactKey = Licensee.ContactKey;
+				licensee.Contact.LoadByKey();
+			}
 			Result r = BeginTransaction("UpdateLicense");
 			ProcessCollectionsRecursively = true;
 			Result step = Update();
