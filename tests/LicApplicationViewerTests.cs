@@ -159,9 +159,9 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Start();
 			Session.Open("LicApplicationViewerApplet", 801);
 			ShowTab("Rule_swpEndorsements", "tpgEndorsements");
-			Session.Grid("gEndorsements").UserDelete("801");
+			Session.Grid("gEndorsements").UserDelete("18001");
 			Session.Fire("OnDeleteEndorsement");
-			Session.Grid("gEndorsements").UserDelete("800");
+			Session.Grid("gEndorsements").UserDelete("18000");
 			Session.Fire("OnDeleteEndorsement");
 			Assert.Equal(new[] { "OBSOLETE" }, Column("gEndorsements", "Status"));
 
