@@ -159,6 +159,11 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("SaveEndorsement");
 			Assert.True(Said("validation EBProcessState: Invalid endorsement milestone"));
 			Assert.Equal(new object[] { 1202, "Trio on Saturdays" }, new[] { Row("Endorsement", 1204)["ProcessStateKey"], Row("Endorsement", 1204)["Comments"] });
+			Shell.Messages.Clear();
+			Session.Set("EBProcessState", "APPLIED");                  // a milestone of the licence, not of endorsements
+			Session.Fire("SaveEndorsement");
+			Assert.True(Said("validation EBProcessState: Invalid endorsement milestone"));
+			Assert.Equal(1202, Row("Endorsement", 1204)["ProcessStateKey"]);
 
 			Shell.Fire("Rule_swpActivities", "tpEndrInfo", "tpgEndrViewerAct");
 			Assert.Equal(new[] { "1204" }, Keys("gConditions"));

@@ -130,7 +130,7 @@ namespace Welririx.CDR.BusinessLicense
 		public int EndorsementKey { get; set; } = 1;
 		public ILicenseApplication LicenseApplication { get; set; }
 		public IEndorsementType EndorsementType { get; set; }
-		public ILicenseProcessState ProcessState { get; set; }
+		public ILicenseProcessState ProcessState { get; set; } = new EndorsementMilestone();
 		/// <summary>A new endorsement is pending.</summary>
 		public LicenseEndorsementStatus Status { get; set; } = LicenseEndorsementStatus.Pending;
 		public IAddress Address { get; set; }

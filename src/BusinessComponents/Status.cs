@@ -184,6 +184,8 @@ namespace Welririx.CDR.BusinessLicense
 			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.Code", ComparisonOperator.Equals, Code.Trim()));
 			if (LicenseType.LicenseTypeKey > 1)
 				where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.LicenseTypeKey", ComparisonOperator.Equals, LicenseType.LicenseTypeKey));
+			if (ForEndorsement)
+				where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "LicenseProcessState.IsUsedForEndorsement", ComparisonOperator.Equals, true));
 			System.Data.DataRow row = DataStore.Current.Select("LicenseProcessState", where).FirstOrDefault();
 			if (row == null) return Result.NoDataFound;
 			ProcessStateKey = Converter.CastToInt(row["ProcessStateKey"]);
@@ -191,6 +193,16 @@ namespace Welririx.CDR.BusinessLicense
 		}
 
 		public override Result LoadByID() { return Load(); }
+
+		/// <summary>Whether only the milestones used for endorsements load by code.</summary>
+		protected virtual bool ForEndorsement { get { return false; } }
+	}
+
+	/// <summary>An endorsement's milestone: by its code only the milestones used for endorsements load.</summary>
+	public class EndorsementMilestone : LicenseProcessState
+	{
+		protected override string TableName { get { return "LicenseProcessState"; } }
+		protected override bool ForEndorsement { get { return true; } }
 	}
 
 	/// <summary>A check a licence must pass before it leaves a milestone (table ProcessStateStatusCheck).</summary>
