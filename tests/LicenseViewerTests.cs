@@ -107,6 +107,21 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void ADetailSaveThatCompletesTheMilestoneShowsInTheViewer()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseViewerApplet", 902);
+			Session.Fire("OnEditDetail");
+			Session.Grid("gDetails").Select("903");
+			Session.Fire("OnOpenDetail");
+			Session.Set("Extinguishers", "3");
+			Session.Fire("OnClickSaveAndClose");
+			Session.Fire("OnCloseDetails");
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Assert.Equal(new object[] { "ACTIVE", "ISSUED" }, new[] { Value("ebState"), Value("ebProcessStatus") });
+		}
+
+		[Fact]
 		public void ADetailIsDeletedOnlyWithTheDeleteRightOfItsType()
 		{
 			Session.Start();

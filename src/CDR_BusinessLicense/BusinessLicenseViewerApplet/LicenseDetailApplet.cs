@@ -34,12 +34,11 @@ namespace Welririx.CDR.BusinessLicense
 			return CallChildApplet("Welririx.CDR.BusinessLicense.LicenseViewerDetailApplet", new EventDelegate(DetailClosed), details.SelectedKey);
 		}
 
-		/// <summary>The detail screen closed: the details are read again.</summary>
+		/// <summary>The detail screen closed: the license is read again with its details (its save may have moved the license on).</summary>
 		public Result DetailClosed(params object[] values)
 		{
 			ILicenseApplication license = (ILicenseApplication)CompList.GetByID(m_APPL);
-			license.LicenseDetails.Load();
-			return Result.Success;
+			return license.LoadByKey();
 		}
 
 		public Result OnCloseDetails()
