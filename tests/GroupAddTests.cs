@@ -120,6 +120,25 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void CopiesLinkedToTheSourceGetOnlyTheSourcesOwnLinksAndDetailValuesOnlyWhenTicked()
+		{
+			Open(1401);
+			Session.Set("ebNumberToCreate", "3");
+			Tick("cbCreateLink");
+			Tick("cbParentChild");
+			foreach (LicenseApplication copy in Create())
+			{
+				Assert.Equal(new[] { "BL-91401" }, ParentChildTests.Links(copy.LicenseKey, true));
+				Assert.Empty(ParentChildTests.Links(copy.LicenseKey, false));
+			}
+
+			Open(901);                                                 // Fire safety "Kitchen and shop"; copy details not ticked
+			Session.Set("ebNumberToCreate", "1");
+			LicenseApplication plain = Create().Single();
+			Assert.Equal(new[] { "", "" }, plain.LicenseDetails.Cast<LicenseDetail>().Select(d => d.Comments ?? "").ToArray());
+		}
+
+		[Fact]
 		public void CopiesWhatIsTickedAndFitsTheNewType()
 		{
 			// GENFOOD copies of a GENBUS licence: RETAIL is no GENFOOD category; no applicants ticked

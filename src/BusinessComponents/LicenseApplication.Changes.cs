@@ -46,17 +46,22 @@ namespace Welririx.CDR.BusinessLicense
 		}
 
 
+		/// <summary>The licences a group add has made from this licence (as its source) so far.</summary>
+		readonly System.Collections.Generic.List<int> groupCopies = new System.Collections.Generic.List<int>();
+
 		/// <summary>
 		/// Links this (new, saved) licence to the parents and the children of <paramref name="source"/>, as the source is
-		/// linked; a link of the source to this licence itself (the new licence linked to its source) is not copied.
+		/// linked; the source's links to the licences of the group add (this one and those before it) are not copied.
 		/// </summary>
 		public Result GroupAddParentChildLinks(ILicenseApplication source)
 		{
 			Result r = Result.Success;
+			System.Collections.Generic.List<int> copies = ((LicenseApplication)source).groupCopies;
+			copies.Add(LicenseKey);
 			foreach (IParentChildRelationship link in source.ParentRelationships)
-				if (link.ParentApplication.LicenseKey != LicenseKey) r += AddLink(link.ParentApplication.LicenseKey, LicenseKey, link);
+				if (!copies.Contains(link.ParentApplication.LicenseKey)) r += AddLink(link.ParentApplication.LicenseKey, LicenseKey, link);
 			foreach (IParentChildRelationship link in source.ChildrenRelationships)
-				if (link.ChildApplication.LicenseKey != LicenseKey) r += AddLink(LicenseKey, link.ChildApplication.LicenseKey, link);
+				if (!copies.Contains(link.ChildApplication.LicenseKey)) r += AddLink(LicenseKey, link.ChildApplication.LicenseKey, link);
 			return r;
 		}
 

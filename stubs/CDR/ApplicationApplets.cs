@@ -411,7 +411,10 @@ namespace Welririx.CDR
 
 		public CopyEnhancedCompDetails(ChildVisualApplet applet) { this.applet = applet; }
 
-		/// <summary>Copies the details of <paramref name="source"/> to <paramref name="target"/>; <typeparamref name="T"/> is the detail-type collection.</summary>
+		/// <summary>
+		/// Copies the details of <paramref name="source"/> to <paramref name="target"/>, with their values only when <paramref name="copy"/>
+		/// (else a detail of the same type without them); <typeparamref name="T"/> is the detail-type collection.
+		/// </summary>
 		public Result CopyStartDetails<T>(IComponentCollection target, IComponentCollection source, bool copy)
 		{
 			Result r = Result.Success;
@@ -420,6 +423,7 @@ namespace Welririx.CDR
 				Component copied = (Component)Activator.CreateInstance(detail.GetType());
 				r += copied.CopyFields(detail, false, false);
 				if (copy) foreach (DictionaryEntry e in detail.Children) copied.Children.Add((IComponent)e.Value);
+				else copied.ResetValues();
 				r += target.Add(copied);
 			}
 			return r;

@@ -245,7 +245,7 @@ namespace Welririx.Core.Business
 		}
 
 		/// <summary>Sets every plain field to the value a new component has.</summary>
-		void ResetValues()
+		internal void ResetValues()
 		{
 			Component fresh = Prototype(GetType());
 			foreach (Field f in FieldsOf(Kind.Value))
