@@ -83,8 +83,8 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 				case "fire":
 					string source = w.Count > 2 && w[2].StartsWith("@") ? w[2].Substring(1) : null;
 					Result fired = Shell.Fire(w[1], source, w.Skip(source == null ? 2 : 3).Select(Arg).ToArray());
-					// the task scheduler stores the config of a task control that validated
-					if (w[1] == "OnValidate" && fired.IsSuccess && applet is Welririx.Core.BatchProcessing.ITaskApplet)
+					// the task scheduler stores the config of a task control that validated (a successful result, no validation message)
+					if (w[1] == "OnValidate" && fired.IsSuccess && !Shell.Messages.Any(m => m.StartsWith("validation ")) && applet is Welririx.Core.BatchProcessing.ITaskApplet)
 						Console.WriteLine("TaskConfig: " + System.Text.RegularExpressions.Regex.Replace(((Welririx.Core.BatchProcessing.ITaskApplet)applet).TaskConfig, @">\s+<", "><"));
 					return fired;
 				case "close":
