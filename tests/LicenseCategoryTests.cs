@@ -100,6 +100,17 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void ACategoryWithoutAnExpireDateIsStoredWithoutOneAndListedAsInEffect()
+		{
+			Open("GENBUS", "");
+			Session.Grid("gLicenseCategory").UserAdd(new Dictionary<string, string> {
+				{ "gcCode", "MARKET" }, { "gcDescription", "Farmers market" }, { "gcDPDescription", "Market" }, { "gcEffectiveDate", "01/01/2024" } });
+			Session.Fire("OnRowAdd");
+			Assert.Equal(System.DBNull.Value, DataStore.Current.Select("LicenseCategory", null).Single(r => (string)r["Code"] == "MARKET")["ExpireDate"]);
+			Assert.Contains("MARKET", Codes());                        // the effective filter is on
+		}
+
+		[Fact]
 		public void EditedAndDeletedCategoriesFollowInTheStore()
 		{
 			Open("GENBUS", "");

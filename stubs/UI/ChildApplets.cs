@@ -101,6 +101,10 @@ namespace Welririx.UI.Web
 			string[] selected = state.SelectedRows.Select(r => Convert.ToString(r.Key, CultureInfo.InvariantCulture)).ToArray();
 			state.ClearData();
 			GridColumn primary = state.PrimaryColumn;
+			Type itemType = items.GetType();
+			while (itemType != null && !(itemType.IsGenericType && itemType.GetGenericTypeDefinition() == typeof(ComponentCollection<>))) itemType = itemType.BaseType;
+			foreach (GridColumn col in grid.Columns)   // a column bound to a date field holds dates
+				if (itemType != null && !string.IsNullOrEmpty(col.Bind) && col.DataType == DataType.String && PathType(itemType.GetGenericArguments()[0], col.Bind) == typeof(DateTime)) col.DataType = DataType.Date;
 			foreach (object item in items)
 			{
 				GridState.GridRow row = state.AddRow(primary == null ? null : Bindings.GetPath(item, primary.Bind ?? primary.ID));
@@ -108,6 +112,17 @@ namespace Welririx.UI.Web
 					if (!string.IsNullOrEmpty(col.Bind)) row.Cells[col].Value = Bindings.GetPath(item, col.Bind);
 			}
 			state.Select(selected.Where(k => state.Row(k) != null).ToArray());
+		}
+
+		/// <summary>The type of the field at <paramref name="path"/> of <paramref name="type"/> (null when there is none).</summary>
+		static Type PathType(Type type, string path)
+		{
+			foreach (string part in path.Split('.'))
+			{
+				PropertyInfo p = type == null ? null : Bindings.FindProperty(type, part);
+				type = p == null ? null : p.PropertyType;
+			}
+			return type;
 		}
 
 		/// <summary>Sets the component property that <paramref name="bind"/> names.</summary>

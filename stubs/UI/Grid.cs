@@ -158,8 +158,8 @@ namespace Welririx.UI.Web.Controls
 		{
 			int key = rows.Select(r => r.Key).OfType<int>().DefaultIfEmpty(1).Max() + 1;
 			GridRow row = AddRow(key);
-			foreach (GridColumn c in grid.Columns) row.Cells[c].Value = "";
-			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = c.Value;
+			foreach (GridColumn c in grid.Columns) row.Cells[c].Value = c.DataType == DataType.Date ? (object)NullDefault.DateTimeDefault : "";
+			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = Typed(row.Cells[c.Key].Column, c.Value);
 			AddedRows.Add(row);
 			return row;
 		}
@@ -168,9 +168,18 @@ namespace Welririx.UI.Web.Controls
 		public GridRow UserEdit(string key, IDictionary<string, string> cells)
 		{
 			GridRow row = RowOf(key);
-			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = c.Value;
+			foreach (KeyValuePair<string, string> c in cells) row.Cells[c.Key].Value = Typed(row.Cells[c.Key].Column, c.Value);
 			if (!UpdatedRows.Contains(row) && !AddedRows.Contains(row)) UpdatedRows.Add(row);
 			return row;
+		}
+
+		/// <summary>A typed cell as its column holds it: a date column a date (a blank one the empty date), others the text.</summary>
+		static object Typed(GridColumn column, string text)
+		{
+			DateTime date;
+			if (column == null || column.DataType != DataType.Date) return text;
+			if (text.Trim().Length == 0) return NullDefault.DateTimeDefault;
+			return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out date) ? (object)date : text;
 		}
 
 		/// <summary>The user deletes rows: their keys go to DeletedKeys.</summary>
