@@ -165,6 +165,30 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void APropertySiteIsAddedOrChangedAndAnUnknownPropertyIsRefused()
+		{
+			Open(1100);
+			Session.Fire("OnAssocPropAdd");
+			Session.Set("ddbSiteType", "property");
+			Session.Fire("OnSelectSiteTypeRule");
+			Session.Set("ebPropertyID", "PR-NOSUCH");
+			Session.Fire("OnSiteSelect");
+			Assert.True(Seeded.Shown("validation ddbSiteType: Property is required"));
+			Session.Set("ebPropertyID", "PR-91000");
+			Session.Fire("OnSiteSelect");
+			Session.Fire("OnLicenseChangeSitePropertySave");
+			Assert.Contains(1000, Seeded.RowsOf("AssociatedProperty", 1100).Select(r => r["PropertyKey"]));
+
+			Open(1003);                                                // its site: the property PR-91000
+			Session.Fire("OnAssocPropChange", 1002);
+			Assert.Equal("PR-91000", Shell.Active.GetControlValue("ebPropertyID"));
+			Session.Set("ebPropertyID", "PR-91001");
+			Session.Fire("OnSiteSelect");
+			Session.Fire("OnLicenseChangeSitePropertySave");
+			Assert.Equal(1001, Seeded.RowsOf("AssociatedProperty", 1003).Single()["PropertyKey"]);
+		}
+
+		[Fact]
 		public void TheAssociatedSiteConstraintNeedsASite()
 		{
 			Open(1103);

@@ -105,8 +105,21 @@ namespace Welririx.Property
 	/// <summary>A property (development project) of the store (table PropertyInformation).</summary>
 	public class PropertyInformation : Component, IPropertyInformation
 	{
+		string propertyID = "";
+
 		public int PropertyKey { get; set; } = 1;
-		public string PropertyID { get; set; }
+		/// <summary>The property's id; an id entered picks the property of the store that has it (an id no property has: none, key 1 and no id).</summary>
+		public string PropertyID
+		{
+			get { return propertyID; }
+			set
+			{
+				if ((value ?? "") == propertyID) return;
+				System.Data.DataRow row = System.Linq.Enumerable.FirstOrDefault(Welririx.Core.Data.DataStore.Current.Select("PropertyInformation", null), r => string.Equals(Convert.ToString(r["PropertyID"]), (value ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
+				propertyID = row == null ? "" : Convert.ToString(row["PropertyID"]);
+				PropertyKey = row == null ? 1 : Convert.ToInt32(row["PropertyKey"]);
+			}
+		}
 	}
 
 	public class AddressParcelLink : Component, IAddressParcelLink
