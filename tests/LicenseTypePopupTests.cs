@@ -37,7 +37,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		{
 			ChildVisualApplet popup = OpenFromStartLicense();
 			Session.Fire("PerformSearch");
-			Assert.Equal(new[] { "GENBUS", "GENFOOD", "GENNEW", "GENOLD", "CONTR" }, Types(Session.Grid("gdSearch")));
+			Assert.Equal(new[] { "GENBUS", "GENFOOD", "GENNEW", "GENOLD", "CONTR", "MARKET" }, Types(Session.Grid("gdSearch")));
 		}
 
 		[Fact]

@@ -18,13 +18,13 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		{
 			Session.Start();
 			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
-			Assert.Equal(1, Session.Grid("gEndorsementStatus").Rows.Count);
+			Assert.Single(Session.Grid("gEndorsementStatus").Rows);
 			Assert.True(Shell.Zoom("gEndorsementStatus", "19001", null).IsSuccess);
 			Assert.IsType<EndorsementInformationViewerApplet>(Shell.Active);
 			Assert.Equal("19001", Shell.Active.GetControlValue("EBEndorsementKey").ToString());
 			Shell.CloseWindow();
 			Grid grid = (Grid)Shell.Active.FindControl("gEndorsementStatus");
-			Assert.Equal(1, grid.State.Rows.Count);
+			Assert.Single(grid.State.Rows);
 			Assert.Single(grid.Columns.OfType<GridSubColumnBind>());
 			Assert.Equal(1, grid.SubDataSource.Rows.Count);
 			Assert.Equal("gcKeyE", grid.State.LastZoomColumn);
@@ -123,6 +123,49 @@ namespace Welririx.CDR.BusinessLicense.Tests
 				Assert.Equal(new[] { "LEASE-91401.pdf", "SITEPLAN-91401.pdf" },
 					license.Application.ApplicationAttachments.Cast<IApplicationAttachment>().Select(a => a.Attachment.AttachmentID).OrderBy(x => x));
 			}
+		}
+
+		static DataRow Extension(string table, int key) { return DataStore.Current.Select(table, null).SingleOrDefault(r => (int)r[0] == key); }
+
+		[Fact]
+		public void StartLicenseShowsTheDetailTypesExtensionAndSavesItsFieldsWithTheLicense()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseApplet");
+			Session.Set("ebLicenseType", "MARKET");
+			Session.Fire("OnLicenseTypeChange");
+			Session.Set("ebAddress", "100 MAIN");
+			Shell.Fire("OnValidateTabPage", null, "tpgApplApplicants");
+			Shell.Fire("Rule_swpDetails", "tpApplInfo", "tpgApplDetails");
+			Session.Set("Stalls", "2");
+			Session.Set("Covered", "true");
+			Session.Fire("OnSaveClick");
+			DataRow detail = DataStore.Current.Select("LicenseDetail", null).Single(r => Equals(r["LicenseDetailTypeKey"], 19000));
+			DataRow fields = Extension("StallDetail", (int)detail["LicenseDetailKey"]);
+			Assert.Equal(new object[] { 2, true }, new[] { fields["Stalls"], fields["Covered"] });
+		}
+
+		[Fact]
+		public void EndorsementDetailTabAndCreateScreenShowTheTypesExtensionAndSaveIt()
+		{
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 19010);
+			Shell.Fire("Rule_swpEndrDetail", "tpEndrInfo", "tpgEndrDetail");
+			Assert.Equal("3x3 m", Key("TentSize"));
+			Session.Set("Sides", "3");
+			Session.Fire("SaveEndorsement");
+			Assert.Equal(3, Extension("TentDetail", 19010)["Sides"]);
+
+			Session.Open("CreateEndorsementApplet", 19010);
+			Session.Fire("OnAddEndorsement");
+			Session.Set("EBEndorsementType", "TENT");
+			Session.Fire("OnEndorsementTypeChange");
+			Session.Fire("OnEndorsementNext");
+			Session.Set("Sides", "4");
+			Session.Fire("OnFinishEndorsementSave");
+			Session.Fire("OnSaveAllEndorsements");
+			DataRow added = DataStore.Current.Select("Endorsement", null).Single(r => (int)r["LicenseKey"] == 19010 && (int)r["EndorsementKey"] != 19010);
+			Assert.Equal(4, Extension("TentDetail", (int)added["EndorsementKey"])["Sides"]);
 		}
 }
 }

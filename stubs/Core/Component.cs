@@ -393,6 +393,9 @@ namespace Welririx.Core.Business
 			else WriteTo(row);
 			IsStored = true;
 			loaded = true;
+			// the agency's extensions of the component (its enhanced children) are saved with it, under its key
+			foreach (DictionaryEntry e in Children)
+				if (e.Value is AgencyExtension) { ((AgencyExtension)e.Value).PrimaryKey = PrimaryKey; r += ((AgencyExtension)e.Value).Update(); }
 			if (ProcessCollectionsRecursively)
 				foreach (Field f in FieldsOf(Kind.Collection))
 				{

@@ -73,21 +73,79 @@ namespace Welririx.UI.Web
 			if (applet == null) return new Result(6, ResultSeverity.Error, "No open applet shows " + page);
 			foreach (AgencyPageExtension ext in extensions)
 			{
-				AgencyExtension child = ext.ChildComponent as AgencyExtension ?? ((System.Collections.Generic.IEnumerable<IComponent>)applet.CompList).Where(c => c is Component)
-					.SelectMany(c => ((Component)c).Children.Cast<DictionaryEntry>().Select(e => e.Value)).OfType<AgencyExtension>().FirstOrDefault(x => x.MonikerName == ext.ClassName);
-				if (child == null) continue;
-				applet.CompList.Add(child, child.MonikerName);
-				UserControl view = new UserControl { ID = child.MonikerName };
-				foreach (string field in child.FieldNames)
-					view.Controls.Add(new Welririx.UI.Web.Controls.EditBox { ID = field, Bind = child.MonikerName + "." + field });
-				parent.Controls.Add(view);
+				Control view = ViewOf(ext, applet);
+				if (view != null) Put(parent, view);
 			}
 			return Result.Success;
 		}
-		public static Result AddPageExtension(AgencyPageExtension extension, Control parent, string page) { throw new NotImplementedException("ServerControlUtils.AddPageExtension"); }
-		/// <summary>Swaps the agency's extension page into the container <paramref name="containerId"/>; <paramref name="swap"/> is the command that shows it.</summary>
-		public static Result SwapPageExtension(AgencyPageExtensionColl extensions, VisualContext context, string containerId, out Welririx.UI.Web.Controls.CmdSwapAgencyView swap) { throw new NotImplementedException("ServerControlUtils.SwapPageExtension"); }
-		public static Result SwapPageExtension(AgencyPageExtension extension, VisualContext context, string containerId, out Welririx.UI.Web.Controls.CmdSwapAgencyView swap) { throw new NotImplementedException("ServerControlUtils.SwapPageExtension"); }
+
+		/// <summary>Puts the extension's page into <paramref name="parent"/>, as the collection form does.</summary>
+		public static Result AddPageExtension(AgencyPageExtension extension, Control parent, string page)
+		{
+			AgencyPageExtensionColl one = new AgencyPageExtensionColl();
+			one.Add(extension);
+			return AddPageExtensionCollection(one, page, parent);
+		}
+
+		/// <summary>Swaps the agency's extension pages into the container <paramref name="containerId"/>; <paramref name="swap"/> is the command that shows them, sent to the page.</summary>
+		public static Result SwapPageExtension(AgencyPageExtensionColl extensions, VisualContext context, string containerId, out Welririx.UI.Web.Controls.CmdSwapAgencyView swap)
+		{
+			swap = null;
+			ChildVisualApplet applet = context.Applet;
+			Welririx.UI.Web.Controls.UserControlContainer container = applet == null ? null : Shell.All(applet.View).OfType<Welririx.UI.Web.Controls.UserControlContainer>().FirstOrDefault(c => c.ID == containerId || c.ClientID == containerId);
+			if (container == null) return new Result(6, ResultSeverity.Error, "The page has no container " + containerId);
+			UserControl content = new UserControl { ID = "AgencyExtensions" };
+			foreach (AgencyPageExtension ext in extensions)
+			{
+				Control view = ViewOf(ext, applet);
+				if (view != null) content.Controls.Add(view);
+			}
+			container.Controls.Clear();
+			container.Controls.Add(content);
+			swap = new Welririx.UI.Web.Controls.CmdSwapAgencyView(containerId, content);
+			return applet.Page.AddCommand(swap);
+		}
+
+		public static Result SwapPageExtension(AgencyPageExtension extension, VisualContext context, string containerId, out Welririx.UI.Web.Controls.CmdSwapAgencyView swap)
+		{
+			AgencyPageExtensionColl one = new AgencyPageExtensionColl();
+			one.Add(extension);
+			return SwapPageExtension(one, context, containerId, out swap);
+		}
+
+		/// <summary>
+		/// The extension's page: one edit box per field of its component, bound to the field. The component is the
+		/// extension's own, else the one of its class among its parent's children (no parent: those of the applet's components),
+		/// else a new one of its parent, read from the store and added to the parent's children; the applet holds it by its class name.
+		/// </summary>
+		static Control ViewOf(AgencyPageExtension ext, ChildVisualApplet applet)
+		{
+			Component parent = ext.ParentComponent as Component;
+			System.Collections.Generic.IEnumerable<IComponent> owners = parent != null ? new IComponent[] { parent } : (System.Collections.Generic.IEnumerable<IComponent>)applet.CompList;
+			AgencyExtension child = ext.ChildComponent as AgencyExtension ?? owners.Where(c => c is Component)
+				.SelectMany(c => ((Component)c).Children.Cast<DictionaryEntry>().Select(e => e.Value)).OfType<AgencyExtension>().FirstOrDefault(x => x.MonikerName == ext.ClassName);
+			if (child == null && parent != null && DataStore.Current.Data.Tables.Contains(ext.ClassName))
+			{
+				child = new AgencyExtension { MonikerName = ext.ClassName, ParentProperty = DataStore.KeyColumn(DataStore.Current.Table(ext.ClassName)), PrimaryKey = parent.PrimaryKey };
+				child.LoadByKey();
+				parent.Children.Add(child, ext.ClassName);
+			}
+			if (child == null) return null;
+			ext.ChildComponent = child;
+			applet.CompList.Add(child, child.MonikerName);
+			UserControl view = new UserControl { ID = child.MonikerName };
+			foreach (string field in child.FieldNames)
+				view.Controls.Add(new Welririx.UI.Web.Controls.EditBox { ID = field, Bind = child.MonikerName + "." + field });
+			return view;
+		}
+
+		/// <summary>Adds the view to the parent in place of one of the same ID.</summary>
+		static void Put(Control parent, Control view)
+		{
+			Control old = parent.Controls.Cast<Control>().FirstOrDefault(c => c.ID == view.ID);
+			if (old != null) parent.Controls.Remove(old);
+			parent.Controls.Add(view);
+		}
 	}
 
 	/// <summary>Client scripts that reach the page's controls.</summary>

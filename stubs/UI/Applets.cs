@@ -119,7 +119,16 @@ namespace Welririx.UI.Web
 			if (r.IsSuccess) r += Page.AddCommand(new CmdUpdateRecordSuccess());
 			return r;
 		}
-		protected Result RemoveExtensionChild(AgencyPageExtension extension) { throw new NotImplementedException("InfoViewerApplet.RemoveExtensionChild"); }
+		/// <summary>Takes the extension's component (shown by a page extension) from its parent's children and from the applet's components.</summary>
+		protected Result RemoveExtensionChild(AgencyPageExtension extension)
+		{
+			if (extension == null) return Result.Success;
+			Component parent = extension.ParentComponent as Component;
+			if (parent != null && extension.ChildComponent != null) parent.Children.Remove(extension.ChildComponent);
+			if (CompList.GetByID(extension.ClassName ?? "") == extension.ChildComponent) CompList.RemoveByID(extension.ClassName);
+			extension.ChildComponent = null;
+			return Result.Success;
+		}
 	}
 
 	/// <summary>A detail panel shown in a browser (map or list) beside the record.</summary>

@@ -37,6 +37,17 @@ namespace Welririx.UI.Web.Controls
 		/// <summary>The applet the page belongs to.</summary>
 		public string Applet { get; set; }
 
+		System.Web.UI.HtmlControls.HtmlForm form;
+		/// <summary>The page's form (what the markup's form tag gives): it holds the controls that code adds to the page.</summary>
+		public new System.Web.UI.HtmlControls.HtmlForm Form
+		{
+			get
+			{
+				if (form == null) { form = new System.Web.UI.HtmlControls.HtmlForm { ID = "form" }; Controls.Add(form); }
+				return form;
+			}
+		}
+
 		/// <summary>The page's navigation bar (its row of buttons), if it has one.</summary>
 		public NavigationBar FindNaviBar() { return Shell.All(this).OfType<NavigationBar>().FirstOrDefault(); }
 	}
@@ -44,7 +55,8 @@ namespace Welririx.UI.Web.Controls
 	public class InfoViewerPage : Page
 	{
 		/// <summary>Prepares a control swapped into an information viewer for viewing.</summary>
-		public static void InitControlForInfoViewer(Control control) { throw new NotImplementedException("InfoViewerPage.InitControlForInfoViewer"); }
+		/// <summary>Prepares a control swapped into an information viewer for viewing: the viewer's own controls need nothing more here.</summary>
+		public static void InitControlForInfoViewer(Control control) { }
 	}
 
 	/// <summary>Base of the stand-in's controls: an ID, visibility, enabling, a bind and a text. Its client id is its ID (names are not decorated in this host).</summary>
