@@ -164,8 +164,41 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Set("Sides", "4");
 			Session.Fire("OnFinishEndorsementSave");
 			Session.Fire("OnSaveAllEndorsements");
-			DataRow added = DataStore.Current.Select("Endorsement", null).Single(r => (int)r["LicenseKey"] == 19010 && (int)r["EndorsementKey"] != 19010);
+			DataRow added = DataStore.Current.Select("Endorsement", null).Single(r => (int)r["LicenseKey"] == 19010 && (int)r["EndorsementKey"] > 19021);
 			Assert.Equal(4, Extension("TentDetail", (int)added["EndorsementKey"])["Sides"]);
+		}
+
+		[Fact]
+		public void J10_CheckTypesOpenCaseConditionFailAndRenewalDateLetTheLicenseAdvanceOnceItsConditionIsApproved()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19021);
+			Assert.Equal("ISSUED", Key("ebProcessState"));
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19020);
+			Assert.Equal("CHECKS", Key("ebProcessState"));
+			Assert.Equal(new[] { "19001" }, Session.Grid("gCondStatus").Rows.Select(r => r.Key.ToString()));
+			Assert.False(Shell.Active.FindControl("gOpenCaseStatus").Visible);
+
+			LicenseApplication license = new LicenseApplication { LicenseKey = 19020 };
+			license.LoadByKey();
+			DataTable status = null;
+			license.CheckLicenseStatus(true, ref status, new System.Collections.ArrayList());
+			Assert.Equal(new[] { "Open Case|Successful", "StatusConditionFail|Failed", "StatusConditionFail|Failed", "Next Renewal Date|Successful" },
+				status.Rows.Cast<DataRow>().Select(r => r["type"] + "|" + r["status"]));
+		}
+
+		[Fact]
+		public void EndorsementCheckTypesLookAtItsOwnStatusAndConditions()
+		{
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 19021);
+			Session.Fire("OnCheckEndrStatus");
+			Assert.Equal("E-DONE", Key("ebProcessState"));
+			Session.Open("EndorsementInformationViewerApplet", 19020);
+			Session.Fire("OnCheckEndrStatus");
+			Assert.Equal("E-CHECK", Key("ebProcessState"));
+			Assert.Equal(new[] { "19003" }, Session.Grid("gEndrStatus").Rows.Select(r => r.Key.ToString()));
+			Assert.Equal(new[] { "19005" }, Session.Grid("gCondStatus").Rows.Select(r => r.Key.ToString()));
 		}
 }
 }

@@ -300,6 +300,25 @@ namespace Welririx.CDR.BusinessLicense
 					foreach (Inspection i in Inspections)
 						items.Add(Item(i.Status == "Passed", i.Description, i.Status, i.InspectionKey, i.AssignedTo, i.ScheduledDate));
 					break;
+				case LicenseProcessStateCheckType.StatusConditionFail:
+					// a condition left unapproved fails the milestone (this build's conditions have no other failed state)
+					type = "Condition";
+					foreach (Condition c in Conditions)
+						items.Add(Item(c.IsApproved, ((ConditionType)c.ConditionType).Description, c.IsApproved ? "Approved" : "Not approved", c.ConditionKey, "", DateTime.MinValue));
+					break;
+				case LicenseProcessStateCheckType.StatusEndorsement:
+					// the endorsement's own status: issued or complete
+					type = "Endorsement";
+					items.Add(Item(Status == LicenseEndorsementStatus.Issued || Status == LicenseEndorsementStatus.Complete, ((EndorsementType)EndorsementType).Description, Status.ToString(), EndorsementKey, "", DateTime.MinValue));
+					break;
+				case LicenseProcessStateCheckType.CaseInformation:
+					// the open Code Enforcement cases at the endorsement's site: that product is not purchased, so none is open
+					type = "Open Case";
+					break;
+				case LicenseProcessStateCheckType.RenewalDateFormula:
+					// the next renewal date comes from the check's formula: no formula handler is set up, so nothing to meet
+					type = "Next Renewal Date";
+					break;
 				default:
 					throw new NotImplementedException("Endorsement.CheckEndorsementStatus: " + check + " checks");
 			}

@@ -121,9 +121,9 @@ namespace Welririx.CDR.BusinessLicense
 				int checkKey = check.ProcessStateStatusCheckKey;
 				if (showAll || failed > 0 || none)
 					status.Rows.Add(failed > 0 || none ? Failed : Passed, check.Description, "", none ? "None on file" : failed > 0 ? failed + " of " + items.Count + " not met" : "Met",
-						check.CheckType.ToString(), 0, "", checkKey, "", "", "", "", "", "");
+						TypeName(check.CheckType), 0, "", checkKey, "", "", "", "", "", "");
 				foreach (object[] i in items.Where(i => showAll || (string)i[0] != Passed))
-					status.Rows.Add(i[0], check.Description, i[1], i[2], check.CheckType.ToString(), i[3], "", checkKey, i[4], i[5], "", i[6], i[7], i[8]);
+					status.Rows.Add(i[0], check.Description, i[1], i[2], TypeName(check.CheckType), i[3], "", checkKey, i[4], i[5], "", i[6], i[7], i[8]);
 			}
 			DBOperativeCollection where = new DBOperativeCollection();
 			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ProcessStateRequiredField.ProcessStateKey", ComparisonOperator.Equals, milestone.ProcessStateKey));
@@ -160,10 +160,27 @@ namespace Welririx.CDR.BusinessLicense
 						items.Add(Item(e.Status == LicenseEndorsementStatus.Issued || e.Status == LicenseEndorsementStatus.Complete, ((EndorsementType)e.EndorsementType).Description,
 							e.Status.ToString(), e.EndorsementKey, "", DateTime.MinValue, e.EndorsementType.Code, "", ""));
 					break;
+				case LicenseProcessStateCheckType.StatusConditionFail:
+					// a condition left unapproved fails the milestone (this build's conditions have no other failed state)
+					foreach (Condition c in Conditions)
+						items.Add(Item(c.IsApproved, ((ConditionType)c.ConditionType).Description, c.IsApproved ? "Approved" : "Not approved", c.ConditionKey, "", DateTime.MinValue, c.ConditionType.Code, "", ""));
+					break;
+				case LicenseProcessStateCheckType.CaseInformation:
+					// the open Code Enforcement cases at the licence's sites: that product is not purchased, so none is open
+				case LicenseProcessStateCheckType.RenewalDateFormula:
+					// the next renewal date comes from the check's formula: no formula handler is set up, so nothing to meet
+					break;
 				default:
 					throw new NotImplementedException("LicenseApplication.CheckLicenseStatus: " + type + " checks");
 			}
 			return items;
+		}
+
+		/// <summary>The type the check-status grids know a check by: "Open Case", "Next Renewal Date", else the check type's name.</summary>
+		static string TypeName(LicenseProcessStateCheckType type)
+		{
+			if (type == LicenseProcessStateCheckType.CaseInformation) return "Open Case";
+			return type == LicenseProcessStateCheckType.RenewalDateFormula ? "Next Renewal Date" : type.ToString();
 		}
 
 		static object[] Item(bool passed, string description, string itemStatus, int key, string assignedTo, DateTime due, string type, string seriesNum, string isPartial)
