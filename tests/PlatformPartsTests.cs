@@ -200,5 +200,25 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Equal(new[] { "19003" }, Session.Grid("gEndrStatus").Rows.Select(r => r.Key.ToString()));
 			Assert.Equal(new[] { "19005" }, Session.Grid("gCondStatus").Rows.Select(r => r.Key.ToString()));
 		}
+
+		static bool[] RespAccountHolders() { return DataStore.Current.Select("LicenseContact", null).Where(r => Equals(r["LicenseKey"], 19030)).OrderBy(r => (int)r["ApplicantKey"]).Select(r => Equals(r["IsRespAccountHolder"], true)).ToArray(); }
+
+		[Theory]
+		[InlineData("OnRespAccountCheckYesClick", new[] { false, true })]   // the new applicant takes over
+		[InlineData("OnRespAccountCheckNoClick", new[] { true })]           // nothing is saved
+		public void J11_ANewResponsibleAccountHolderAsksToConfirmTheChange(string answer, bool[] holders)
+		{
+			Session.Start();
+			Session.Open("LicenseChangeApplicantsApplet", 19030, "LICENSEAPPLICATIONVIEWER");
+			Session.Fire("OnApplicantRowAdd");
+			Session.Set("ebContact", "Ulbrecht");
+			Session.Set("cbRespAccountHolder", true);
+			Session.Fire("OnLicApplicantEditSave");
+			Assert.Equal("Confirm Responsible Account Holder Change", Shell.Active.Title);
+			Assert.IsType<Welririx.CDR.RespAccountHolderCheck>(Shell.Active.View);
+			Session.Fire(answer);
+			Assert.Equal("~/CDR/BusinessLicense/LicenseChangeApplicants.aspx", Shell.Active.Page.ViewPage);
+			Assert.Equal(holders, RespAccountHolders());
+		}
 }
 }

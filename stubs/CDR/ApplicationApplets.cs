@@ -235,14 +235,50 @@ namespace Welririx.CDR
 		protected Result OnCheckApplicantCancel(ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnCheckApplicantCancel"); }
 		protected Result OnPrimaryCheckYesClick(ICommonApplication application, ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnPrimaryCheckYesClick"); }
 		protected Result OnPrimaryCheckNoClick(ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnPrimaryCheckNoClick"); }
-		protected Result OnRespAccountCheckYesClick(ICommonApplication application, ICommonApplicant applicant, short accountType) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnRespAccountCheckYesClick"); }
-		protected Result OnRespAccountCheckNoClick(ICommonApplicant applicant) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.OnRespAccountCheckNoClick"); }
-		protected Result RespAccountCheckYesClickHandler() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.RespAccountCheckYesClickHandler"); }
+		/// <summary>
+		/// The applicant becomes the application's responsible account holder and the other applicants no longer are;
+		/// the billing account would move with the holder only with CDR Billing, which is not purchased: nothing moves.
+		/// </summary>
+		protected Result OnRespAccountCheckYesClick(ICommonApplication application, ICommonApplicant applicant, short accountType)
+		{
+			foreach (ICommonApplicant other in ((IEnumerable)application.ContactLinks).Cast<ICommonApplicant>())
+				if (other != applicant && !Equals(Convert.ToString(other.PrimaryKey), Convert.ToString(applicant.PrimaryKey))) other.IsRespAccountHolder = false;
+			applicant.IsRespAccountHolder = true;
+			return Result.Success;
+		}
+		/// <summary>The applicant does not become the responsible account holder; the confirmation closes.</summary>
+		protected Result OnRespAccountCheckNoClick(ICommonApplicant applicant)
+		{
+			applicant.IsRespAccountHolder = false;
+			CloseWindow();
+			return Result.Success;
+		}
+		/// <summary>The user confirmed the new responsible account holder: the confirmation closes and the applet saves the change (its OnCloseAndReload).</summary>
+		protected Result RespAccountCheckYesClickHandler()
+		{
+			ICommonApplication application = CompList.GetById(ApplicationComponentId) as ICommonApplication;
+			ICommonApplicant applicant = CompList.GetById(ApplicantComponentId) as ICommonApplicant;
+			if (application == null || applicant == null) return new Result(ResultCodesApplet.NULLComponent, ResultSeverity.Error, "No application or applicant to save");
+			Result r = OnRespAccountCheckYesClick(application, applicant, application.CommonApplicationType.AccountType);
+			if (!r.IsSuccess) return r;
+			CloseWindow();
+			return r + (Shell.Invoke(this, "OnCloseAndReload", new object[] { IsModalWindow }) as Result ?? Result.Success);
+		}
 		protected Result CheckApplicantOkHandler() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CheckApplicantOkHandler"); }
 		protected Result PrimaryCheckYesClickHandler() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.PrimaryCheckYesClickHandler"); }
 		/// <summary>Closes the change without saving.</summary>
-		protected Result CloseAndCancel() { throw new NotImplementedException("CDRChangeApplicantsAppletBase.CloseAndCancel"); }
-		protected string GetConfirmApplicantChangeWindowTitle(long code) { throw new NotImplementedException("CDRChangeApplicantsAppletBase.GetConfirmApplicantChangeWindowTitle"); }
+		protected Result CloseAndCancel() { return CloseView(false); }
+		/// <summary>The title of the confirmation window that a result of ValidateApplicants opens.</summary>
+		protected string GetConfirmApplicantChangeWindowTitle(long code)
+		{
+			switch (code)
+			{
+				case 2290981L: return "Confirm Primary Applicant Change";
+				case 2290982L: return "Confirm Responsible Account Holder Change";
+				case 2290983L: return "Confirm Primary Account Holder Change";
+				default: return "Confirm Applicant Change";
+			}
+		}
 		/// <summary>The text shown for an applicant rule's result.</summary>
 		protected string GetValidationMessage(ICommonApplication application, Result result) { return result.Description; }
 		/// <summary>
