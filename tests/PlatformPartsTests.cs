@@ -220,5 +220,33 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Equal("~/CDR/BusinessLicense/LicenseChangeApplicants.aspx", Shell.Active.Page.ViewPage);
 			Assert.Equal(holders, RespAccountHolders());
 		}
+
+		[Fact]
+		public void OtherProductsViewersShowTheSiteOrLicenseFromTheStoreAndClose()
+		{
+			Session.Start();
+			ChildVisualApplet viewer = Session.Open("LicApplicationViewerApplet", 19010);
+			foreach (object[] site in new[] { new object[] { 19000, "AddressViewerApplet", "HouseNumber", "120" }, new object[] { 19001, "ParcelViewerApplet", "ParcelID", "P-91100" }, new object[] { 19002, "PropertyViewerApplet", "PropertyID", "PR-919000" } })
+			{
+				Session.Fire("OnLocationInfoViewer", site[0]);
+				Assert.Equal(site[1], Shell.Active.GetType().Name);
+				Assert.Equal(site[3], Key((string)site[2]));
+				Session.Fire("OnClose");
+				Assert.Same(viewer, Shell.Active);
+			}
+			Session.Fire("OnGenerateNotification");
+			Assert.Equal("License BL-919010", Shell.Active.Title);
+		}
+
+		[Fact]
+		public void J11_ARestrictedLicenseeIsShownNotEditedAndStays()
+		{
+			Session.Start();
+			Session.Open("LicenseChangeApplicantsApplet", 19020, "LICENSEAPPLICATIONVIEWER");
+			Assert.Equal("Tamsin, Wendell", Key("ebContactInfo"));
+			Assert.Null(Shell.Active.FindControl("ebContact"));
+			Session.Fire("OnLicenseeEditSave");
+			Assert.Equal(19030, License(19020)["LicenseeKey"]);
+		}
 }
 }
