@@ -18,13 +18,13 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		{
 			Session.Start();
 			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
-			Assert.Equal(1, Session.Grid("gEndorsementStatus").Rows.Count);
+			Assert.Single(Session.Grid("gEndorsementStatus").Rows);
 			Assert.True(Shell.Zoom("gEndorsementStatus", "19001", null).IsSuccess);
 			Assert.IsType<EndorsementInformationViewerApplet>(Shell.Active);
 			Assert.Equal("19001", Shell.Active.GetControlValue("EBEndorsementKey").ToString());
 			Shell.CloseWindow();
 			Grid grid = (Grid)Shell.Active.FindControl("gEndorsementStatus");
-			Assert.Equal(1, grid.State.Rows.Count);
+			Assert.Single(grid.State.Rows);
 			Assert.Single(grid.Columns.OfType<GridSubColumnBind>());
 			Assert.Equal(1, grid.SubDataSource.Rows.Count);
 			Assert.Equal("gcKeyE", grid.State.LastZoomColumn);
@@ -123,6 +123,130 @@ namespace Welririx.CDR.BusinessLicense.Tests
 				Assert.Equal(new[] { "LEASE-91401.pdf", "SITEPLAN-91401.pdf" },
 					license.Application.ApplicationAttachments.Cast<IApplicationAttachment>().Select(a => a.Attachment.AttachmentID).OrderBy(x => x));
 			}
+		}
+
+		static DataRow Extension(string table, int key) { return DataStore.Current.Select(table, null).SingleOrDefault(r => (int)r[0] == key); }
+
+		[Fact]
+		public void StartLicenseShowsTheDetailTypesExtensionAndSavesItsFieldsWithTheLicense()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseApplet");
+			Session.Set("ebLicenseType", "MARKET");
+			Session.Fire("OnLicenseTypeChange");
+			Session.Set("ebAddress", "100 MAIN");
+			Shell.Fire("OnValidateTabPage", null, "tpgApplApplicants");
+			Shell.Fire("Rule_swpDetails", "tpApplInfo", "tpgApplDetails");
+			Session.Set("Stalls", "2");
+			Session.Set("Covered", "true");
+			Session.Fire("OnSaveClick");
+			DataRow detail = DataStore.Current.Select("LicenseDetail", null).Single(r => Equals(r["LicenseDetailTypeKey"], 19000));
+			DataRow fields = Extension("StallDetail", (int)detail["LicenseDetailKey"]);
+			Assert.Equal(new object[] { 2, true }, new[] { fields["Stalls"], fields["Covered"] });
+		}
+
+		[Fact]
+		public void EndorsementDetailTabAndCreateScreenShowTheTypesExtensionAndSaveIt()
+		{
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 19010);
+			Shell.Fire("Rule_swpEndrDetail", "tpEndrInfo", "tpgEndrDetail");
+			Assert.Equal("3x3 m", Key("TentSize"));
+			Session.Set("Sides", "3");
+			Session.Fire("SaveEndorsement");
+			Assert.Equal(3, Extension("TentDetail", 19010)["Sides"]);
+
+			Session.Open("CreateEndorsementApplet", 19010);
+			Session.Fire("OnAddEndorsement");
+			Session.Set("EBEndorsementType", "TENT");
+			Session.Fire("OnEndorsementTypeChange");
+			Session.Fire("OnEndorsementNext");
+			Session.Set("Sides", "4");
+			Session.Fire("OnFinishEndorsementSave");
+			Session.Fire("OnSaveAllEndorsements");
+			DataRow added = DataStore.Current.Select("Endorsement", null).Single(r => (int)r["LicenseKey"] == 19010 && (int)r["EndorsementKey"] > 19021);
+			Assert.Equal(4, Extension("TentDetail", (int)added["EndorsementKey"])["Sides"]);
+		}
+
+		[Fact]
+		public void J10_CheckTypesOpenCaseConditionFailAndRenewalDateLetTheLicenseAdvanceOnceItsConditionIsApproved()
+		{
+			Session.Start();
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19021);
+			Assert.Equal("ISSUED", Key("ebProcessState"));
+			Session.Open("LicenseCheckLicenseStatusApplet", true, 19020);
+			Assert.Equal("CHECKS", Key("ebProcessState"));
+			Assert.Equal(new[] { "19001" }, Session.Grid("gCondStatus").Rows.Select(r => r.Key.ToString()));
+			Assert.False(Shell.Active.FindControl("gOpenCaseStatus").Visible);
+
+			LicenseApplication license = new LicenseApplication { LicenseKey = 19020 };
+			license.LoadByKey();
+			DataTable status = null;
+			license.CheckLicenseStatus(true, ref status, new System.Collections.ArrayList());
+			Assert.Equal(new[] { "Open Case|Successful", "StatusConditionFail|Failed", "StatusConditionFail|Failed", "Next Renewal Date|Successful" },
+				status.Rows.Cast<DataRow>().Select(r => r["type"] + "|" + r["status"]));
+		}
+
+		[Fact]
+		public void EndorsementCheckTypesLookAtItsOwnStatusAndConditions()
+		{
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 19021);
+			Session.Fire("OnCheckEndrStatus");
+			Assert.Equal("E-DONE", Key("ebProcessState"));
+			Session.Open("EndorsementInformationViewerApplet", 19020);
+			Session.Fire("OnCheckEndrStatus");
+			Assert.Equal("E-CHECK", Key("ebProcessState"));
+			Assert.Equal(new[] { "19003" }, Session.Grid("gEndrStatus").Rows.Select(r => r.Key.ToString()));
+			Assert.Equal(new[] { "19005" }, Session.Grid("gCondStatus").Rows.Select(r => r.Key.ToString()));
+		}
+
+		static bool[] RespAccountHolders() { return DataStore.Current.Select("LicenseContact", null).Where(r => Equals(r["LicenseKey"], 19030)).OrderBy(r => (int)r["ApplicantKey"]).Select(r => Equals(r["IsRespAccountHolder"], true)).ToArray(); }
+
+		[Theory]
+		[InlineData("OnRespAccountCheckYesClick", new[] { false, true })]   // the new applicant takes over
+		[InlineData("OnRespAccountCheckNoClick", new[] { true })]           // nothing is saved
+		public void J11_ANewResponsibleAccountHolderAsksToConfirmTheChange(string answer, bool[] holders)
+		{
+			Session.Start();
+			Session.Open("LicenseChangeApplicantsApplet", 19030, "LICENSEAPPLICATIONVIEWER");
+			Session.Fire("OnApplicantRowAdd");
+			Session.Set("ebContact", "Ulbrecht");
+			Session.Set("cbRespAccountHolder", true);
+			Session.Fire("OnLicApplicantEditSave");
+			Assert.Equal("Confirm Responsible Account Holder Change", Shell.Active.Title);
+			Assert.IsType<Welririx.CDR.RespAccountHolderCheck>(Shell.Active.View);
+			Session.Fire(answer);
+			Assert.Equal("~/CDR/BusinessLicense/LicenseChangeApplicants.aspx", Shell.Active.Page.ViewPage);
+			Assert.Equal(holders, RespAccountHolders());
+		}
+
+		[Fact]
+		public void OtherProductsViewersShowTheSiteOrLicenseFromTheStoreAndClose()
+		{
+			Session.Start();
+			ChildVisualApplet viewer = Session.Open("LicApplicationViewerApplet", 19010);
+			foreach (object[] site in new[] { new object[] { 19000, "AddressViewerApplet", "HouseNumber", "120" }, new object[] { 19001, "ParcelViewerApplet", "ParcelID", "P-91100" }, new object[] { 19002, "PropertyViewerApplet", "PropertyID", "PR-919000" } })
+			{
+				Session.Fire("OnLocationInfoViewer", site[0]);
+				Assert.Equal(site[1], Shell.Active.GetType().Name);
+				Assert.Equal(site[3], Key((string)site[2]));
+				Session.Fire("OnClose");
+				Assert.Same(viewer, Shell.Active);
+			}
+			Session.Fire("OnGenerateNotification");
+			Assert.Equal("License BL-919010", Shell.Active.Title);
+		}
+
+		[Fact]
+		public void J11_ARestrictedLicenseeIsShownNotEditedAndStays()
+		{
+			Session.Start();
+			Session.Open("LicenseChangeApplicantsApplet", 19020, "LICENSEAPPLICATIONVIEWER");
+			Assert.Equal("Tamsin, Wendell", Key("ebContactInfo"));
+			Assert.Null(Shell.Active.FindControl("ebContact"));
+			Session.Fire("OnLicenseeEditSave");
+			Assert.Equal(19030, License(19020)["LicenseeKey"]);
 		}
 }
 }
