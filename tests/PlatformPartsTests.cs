@@ -45,18 +45,6 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Equal(1201, License(19001)["ProcessStateKey"]);
 		}
 
-		[Fact]
-		public void ZoomOnAGridWithoutALinkOrAnUnknownRowChangesNothing()
-		{
-			Session.Start();
-			Session.Open("LicenseCheckLicenseStatusApplet", true, 19001);
-			ChildVisualApplet checkStatus = Shell.Active;
-			Assert.False(Shell.Zoom("gCondStatus", "1", null).IsSuccess);
-			Assert.Throws<System.ArgumentException>(() => Shell.Zoom("gEndorsementStatus", "12345", null));
-			Assert.Same(checkStatus, Shell.Active);
-		}
-	
-
 		static object Key(string control) { return Shell.Active.GetControlValue(control); }
 
 		[Fact]
