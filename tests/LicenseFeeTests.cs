@@ -19,6 +19,8 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		static object[] Fee(int key) { DataRow f = Row("Fee", key); return new[] { f["Amount"], f["AmountPaid"] }; }
 		static string[] Transactions(int license) { return DataStore.Current.Select("FeeTransaction", null).Where(r => (int)r["ApplicationKey"] == license).Select(r => r["TransactionType"] + " " + r["Amount"]).ToArray(); }
 
+		static string Header() { return ((System.Web.UI.ITextControl)Shell.Active.FindControl("labelAppStat3")).Text; }
+
 		static void Viewer(object license)
 		{
 			Session.Start();
@@ -134,6 +136,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Equal("20002", Session.Grid("gPayments").SelectedKey.ToString());
 			Session.Fire("OnSave");
 			Assert.Equal(new object[] { 75.0, 0.0 }, Fee(20006));
+			Assert.Equal("Unpaid fees: 75.00", Header());
 
 			Session.Open("LicApplicationViewerApplet", 20003);
 			Session.Fire("OnReverseLastPayment");
@@ -141,6 +144,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnVoidLastPayment");
 			Assert.Equal(new object[] { 25.0, 0.0 }, Fee(20005));
 			Assert.Equal("Void", Row("FeePayment", 20001)["PaymentStatus"]);
+			Assert.Equal("Unpaid fees: 25.00", Header());
 		}
 
 		[Fact]
@@ -177,6 +181,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.IsType<LicApplicationViewerApplet>(Shell.Active);
 			DataRow fee = DataStore.Current.Select("Fee", null).Single(r => (int)r["ApplicationKey"] == 20000 && (string)r["Description"] == "Inspection fee");
 			Assert.Equal(new object[] { 55.5, 20002 }, new[] { fee["Amount"], fee["FeeCodeKey"] });
+			Assert.Equal("Unpaid fees: 155.50", Header());
 
 			Session.Open("EndorsementInformationViewerApplet", 1203);
 			Session.Fire("OnFeeAddRow");

@@ -59,6 +59,8 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnRecordResult");
 			Record("Passed");
 			Assert.Equal("Passed", Value("ebStatus"));
+			Session.Fire("OnClose");
+			Assert.Empty(Session.Grid("grevStatus").Rows);                     // reloaded: nothing fails any more
 			Session.Open("LicenseCheckLicenseStatusApplet", true, 21000);
 			Assert.Equal("ISSUED", Value("ebProcessState"));
 		}

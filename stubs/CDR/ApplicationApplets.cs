@@ -176,7 +176,7 @@ namespace Welririx.CDR
 		{
 			IApplication application = GetCDRApplicationObject();
 			if (application == null || Equals(UnwrapArray(values), "Close")) return Result.Success;
-			return application.LoadByKey();
+			return application.LoadByKey() + SetHeaderAreaText();
 		}
 		/// <summary>Reloads the application's fees, which the fee grids show.</summary>
 		protected Result RefreshFeeGrids()

@@ -1964,7 +1964,7 @@ namespace Welririx.CDR.BusinessLicense            //BusinessLicense
                 DataTable dtStatus = new DataTable();
 
                 objAppl.CheckLicenseStatus(bShowAll, ref dtStatus,GetStatusCheckStatusCodes(objAppl));
-                if (dtStatus != null && dtStatus.Rows.Count > 0)
+                if (dtStatus != null)
                 {
                     retVal = LoadGridWithStyle(dtStatus, true, flags);
                 }

@@ -335,7 +335,7 @@ namespace Welririx.CDR.BusinessLicense
 
 				result += SetBoundDataUpdateForGrids();
 
-				result += lApp.LoadByKey();
+				result += lApp.LoadByKey() + SetHeaderAreaText();
 
 				// Reload grids
 				result += ReloadAllGrids();
