@@ -227,6 +227,7 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 			foreach (char ch in line.Trim())
 			{
 				if (ch == '"') { quoted = !quoted; cur = cur ?? new StringBuilder(); }
+				else if (ch == '#' && !quoted && cur == null) break;   // a comment to the end of the line
 				else if (char.IsWhiteSpace(ch) && !quoted) { if (cur != null) words.Add(cur.ToString()); cur = null; }
 				else (cur = cur ?? new StringBuilder()).Append(ch);
 			}
