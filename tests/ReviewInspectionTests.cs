@@ -117,6 +117,24 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void TheEndorsementCheckEmptiesTheGridOfAZoomedItemThatNowPasses()
+		{
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 21000);
+			Shell.Fire("Rule_swpActivities", "tpEndrInfo", "tpgEndrViewerAct");
+			Create("Review", "SIGNAGE");
+			Create("Inspection", "SIGNCHK");
+			string inspection = Session.Grid("gInspections").Rows.Single().Key.ToString();
+			Session.Open("EndorsementCheckStatusApplet", true, 21000);
+			Shell.Zoom("gInspStatus", inspection, null);
+			Session.Fire("OnRecordResult");
+			Record("Passed");
+			Session.Fire("OnClose");
+			Assert.Empty(Session.Grid("gInspStatus").Rows);                    // the passed inspection is no longer listed
+			Assert.Single(Session.Grid("gRevStatus").Rows);
+		}
+
+		[Fact]
 		public void RecordingNeedsPickedRowsAndAPassedOrFailedResultForEach()
 		{
 			Session.Start();

@@ -738,6 +738,7 @@ namespace Welririx.CDR.BusinessLicense
 					}
 				}
 			}
+			else if (bShowGrid && oGrid != null) oGrid.AddData(dtMaster);	// nothing left to show after a zoom: the grid is emptied
 			return result;
 		}
 
@@ -913,6 +914,7 @@ namespace Welririx.CDR.BusinessLicense
 					}
 				}
 			}
+			else if (bShowGrid && oGrid != null) oGrid.AddData(dtMaster);	// nothing left to show after a zoom: the grid is emptied
 			return result;
 		}
 
@@ -1090,6 +1092,7 @@ namespace Welririx.CDR.BusinessLicense
 					}
 				}
 			}
+			else if (bShowGrid && oGrid != null) oGrid.AddData(dtMaster);	// nothing left to show after a zoom: the grid is emptied
 			return result;
 		}
 
@@ -1358,7 +1361,7 @@ namespace Welririx.CDR.BusinessLicense
 				bool bResult = oEndorse.CheckEndorsementStatus(bShowAll, ref dtStatus);
 				if (dtStatus != null) 
 				{
-					if (dtStatus.Rows.Count > 0)
+					if (dtStatus.Rows.Count > 0 || flags != EndorsementGridFlags.All)
 					{
 						result = LoadGridWithStyle(dtStatus, true, flags);
 					}
