@@ -134,6 +134,26 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void AWrongValueInAnExtensionNoLongerShownDoesNotStopTheSave()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseApplet");
+			Session.Set("ebLicenseType", "MARKET");
+			Session.Fire("OnLicenseTypeChange");
+			Shell.Fire("Rule_swpDetails", "tpApplInfo", "tpgApplDetails");
+			Session.Set("Stalls", "abc");
+			Session.Set("ebLicenseType", "GENBUS");
+			Session.Fire("OnLicenseTypeChange");
+			Assert.Contains("validation Stalls: Invalid value", Shell.Messages);
+			Shell.Fire("Rule_swpDetails", "tpApplInfo", "tpgApplDetails");   // the extension is no longer on the page
+			Shell.Messages.Clear();
+			Session.Set("ebLicenseType", "MARKET");
+			Session.Fire("OnSaveClick");
+			Assert.DoesNotContain("validation Stalls: Invalid value", Shell.Messages);
+			Assert.Single(DataStore.Current.Select("LicenseApplication", null).Where(r => Equals(r["LicenseNumber"], "BL-00001")));
+		}
+
+		[Fact]
 		public void EndorsementDetailTabAndCreateScreenShowTheTypesExtensionAndSaveIt()
 		{
 			Session.Start();

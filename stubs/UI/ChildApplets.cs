@@ -139,7 +139,8 @@ namespace Welririx.UI.Web
 		/// <summary>Checks the posted values: false (with a message at each) when one could not be taken as the type of its field or of its (numeric) box.</summary>
 		public bool ValidatePageControls()
 		{
-			List<string> invalid = invalidValues.Concat(Shell.All(View).OfType<EditBox>()
+			// a control swapped out of the page posts nothing
+			List<string> invalid = invalidValues.Where(id => Shell.All(View).Any(c => c.ID == id)).Concat(Shell.All(View).OfType<EditBox>()
 				.Where(b => b.ID != null && b.DataType == DataType.Number && b.Value is string).Select(b => b.ID)).Distinct().ToList();
 			foreach (string id in invalid) SetValidationMessage(id, "Invalid value");
 			// the page's required-field validators: their control must hold a value
