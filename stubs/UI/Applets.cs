@@ -2,6 +2,11 @@
 // applet — one contained in another applet's page, an information viewer with previous/next
 // navigation, and a browser detail panel.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.UI.Web.Controls;
@@ -30,7 +35,7 @@ namespace Welririx.UI.Web
 		/// <summary>Starts the viewer on the record(s) <paramref name="vals"/> (a key, or a list whose first key is shown) of its component <paramref name="id"/>.</summary>
 		public virtual Result InitInfoViewer(object vals, string id)
 		{
-			SaveStateValue("InfoViewerKeys", vals is System.Collections.IList ? vals : new System.Collections.ArrayList { vals });
+			SaveStateValue("InfoViewerKeys", vals is IList ? vals : new ArrayList { vals });
 			SaveStateValue("InfoViewerComponent", id);
 			// started from a grid of the caller's page (the request's source control): the viewer steps through its rows
 			GridState grid = VContext.SourceID == null ? null : VContext.ControlValues[VContext.SourceID] as GridState;
@@ -51,8 +56,8 @@ namespace Welririx.UI.Web
 		{
 			IComponent main = CompList.GetByID(GetStateValue<string>("InfoViewerComponent") ?? GetStateValue<string>("InfoViewerComponentName") ?? "");
 			if (main == null) return Result.Success;
-			System.Collections.Generic.List<string> keys = InfoViewerList();
-			int at = keys.IndexOf(Convert.ToString(main.PrimaryKey, System.Globalization.CultureInfo.InvariantCulture));
+			List<string> keys = InfoViewerList();
+			int at = keys.IndexOf(Convert.ToString(main.PrimaryKey, CultureInfo.InvariantCulture));
 			if (at < 0) return Result.Success;
 			// at either end the viewer stays: the record shown is read again
 			main.Clear();
@@ -60,9 +65,9 @@ namespace Welririx.UI.Web
 			return main.LoadByKey();
 		}
 
-		System.Collections.Generic.List<string> InfoViewerList()
+		List<string> InfoViewerList()
 		{
-			System.Collections.Generic.List<string> keys = new System.Collections.Generic.List<string>();
+			List<string> keys = new List<string>();
 			string gridName = GetStateValue<string>("InfoViewerGridName");
 			Grid grid = gridName == null || ParentDelegate.Applet == null ? null : ParentDelegate.Applet.FindControl(gridName) as Grid;
 			if (grid != null)
@@ -70,20 +75,20 @@ namespace Welririx.UI.Web
 				object zoom = GetStateValue("LastZoomColumn");
 				string id = zoom is GridColumn ? ((GridColumn)zoom).ID : zoom as string;
 				// a column of a sub-grid: the list is the sub-grid's rows
-				GridColumn sub = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.SelectMany(System.Linq.Enumerable.OfType<GridSubColumnBind>(grid.Columns), b => b.Columns), c => c.ID == id);
+				GridColumn sub = grid.Columns.OfType<GridSubColumnBind>().SelectMany(b => b.Columns).FirstOrDefault(c => c.ID == id);
 				if (sub != null && grid.SubDataSource != null)
 				{
-					foreach (System.Data.DataRow row in grid.SubDataSource.Rows)
-						keys.Add(Convert.ToString(row[sub.Field], System.Globalization.CultureInfo.InvariantCulture));
+					foreach (DataRow row in grid.SubDataSource.Rows)
+						keys.Add(Convert.ToString(row[sub.Field], CultureInfo.InvariantCulture));
 					return keys;
 				}
 				GridColumn column = grid.Columns.Find(c => !(c is GridSubColumnBind) && id != null && (c.ID == id || c.Bind == id)) ?? grid.State.PrimaryColumn;
 				foreach (GridState.GridRow row in grid.State.Rows)
-					keys.Add(Convert.ToString(column == null ? row.Key : row.Cells[column].Value, System.Globalization.CultureInfo.InvariantCulture));
+					keys.Add(Convert.ToString(column == null ? row.Key : row.Cells[column].Value, CultureInfo.InvariantCulture));
 			}
-			else if (GetStateValue("InfoViewerKeys") is System.Collections.IList)
-				foreach (object key in (System.Collections.IList)GetStateValue("InfoViewerKeys"))
-					keys.Add(Convert.ToString(key, System.Globalization.CultureInfo.InvariantCulture));
+			else if (GetStateValue("InfoViewerKeys") is IList)
+				foreach (object key in (IList)GetStateValue("InfoViewerKeys"))
+					keys.Add(Convert.ToString(key, CultureInfo.InvariantCulture));
 			return keys;
 		}
 

@@ -54,7 +54,6 @@ namespace Welririx.UI.Web.Controls
 
 	public class InfoViewerPage : Page
 	{
-		/// <summary>Prepares a control swapped into an information viewer for viewing.</summary>
 		/// <summary>Prepares a control swapped into an information viewer for viewing: the viewer's own controls need nothing more here.</summary>
 		public static void InitControlForInfoViewer(Control control) { }
 	}
