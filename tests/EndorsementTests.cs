@@ -171,6 +171,39 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void J16_AnActionAtTheLastMilestoneShowsNoErrorAndKeepsTheMilestone()
+		{
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 1201);     // at E-DONE, the last one
+			Shell.Fire("Rule_swpFees", "tpEndrInfo", "tpgEndrViewerFees");
+			Session.Fire("OnFeeAddRow");
+			Session.Set("ddFeeCode", "SIGN");
+			Session.Fire("OnFeeCodeChange");
+			Assert.True(Session.Fire("OnSave").IsSuccess);
+			Assert.Equal("E-DONE", Value("EBProcessState"));
+			Assert.Equal(1204, Row("Endorsement", 1201)["ProcessStateKey"]);
+		}
+
+		[Fact]
+		public void J16_ANewEndorsementStartsAtTheTypesEndorsementMilestoneAndTheViewerSavesIt()
+		{
+			Session.Start();
+			Session.Open("CreateEndorsementApplet", 801);
+			AddOnCreateScreen("SIGN");
+			Session.Fire("OnFinishEndorsementSave");
+			Session.Fire("OnSaveAllEndorsements");
+			DataRow added = Endorsements(801).Single(r => (int)r["EndorsementKey"] > 18001);
+			Assert.Equal(21001, added["ProcessStateKey"]);                   // GENBUS's E-INSPECT
+			foreach (int key in new[] { (int)added["EndorsementKey"], 18001 })
+			{
+				Session.Open("EndorsementInformationViewerApplet", key);
+				Session.Set("htmlEndrComments", "Sign on the gable");
+				Session.Fire("SaveEndorsement");
+				Assert.Equal("Sign on the gable", Row("Endorsement", key)["Comments"]);
+			}
+		}
+
+		[Fact]
 		public void J16_CheckStatusMarksWhatFailsAndShowsAllOnRequest()
 		{
 			Session.Start();

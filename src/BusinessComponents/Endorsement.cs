@@ -180,8 +180,10 @@ namespace Welririx.CDR.BusinessLicense
 			r += CommitTransaction("AddEndorsement");
 			if (processNextState)
 			{
+				int key = ProcessState.ProcessStateKey;
 				Result next = ProcessNextState();
-				if (!next.IsSuccess && next.Code != NoNextState) return next;
+				if (next.Code == NoNextState) ProcessState.ProcessStateKey = key;
+				else if (!next.IsSuccess) return next;
 			}
 			return r;
 		}
@@ -210,7 +212,11 @@ namespace Welririx.CDR.BusinessLicense
 			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ProcessStateLink.ProcessStateKey", ComparisonOperator.Equals, ProcessState.ProcessStateKey));
 			DataRow link = CurrentMilestone() == null ? null : DataStore.Current.Select("ProcessStateLink", where).FirstOrDefault();
 			if (link == null)
+			{
+				// a last milestone is processed: it is cleared (its caller loads the current one again)
+				if (CurrentMilestone() != null) ProcessState.ProcessStateKey = 0;
 				return new Result(NoNextState, ResultSeverity.Error, "Endorsement milestone " + ProcessState.Code + " has no next milestone");
+			}
 			string from = ProcessState.Code;
 			ProcessState.ProcessStateKey = Converter.CastToInt(link["NextProcessStateKey"]);
 			Result r = ProcessState.LoadByKey() + BeginTransaction("ProcessNextState");
