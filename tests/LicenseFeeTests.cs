@@ -126,6 +126,24 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void MoneyOfAPaymentSinceMovedOnOrRefundedIsNotTakenBackByAVoidOrAReverse()
+		{
+			Viewer(801);
+			Apply("OnLicensePayFee", "gLicenseFees", "801=115");
+			Session.Fire("OnLicenseTransferOverpayment");
+			Session.Set("ebLicenseNumber", "BL-92000");
+			Session.Fire("OnSave");
+			Apply("OnLicenseVoidPayment", "gPayments", "20003");
+			Assert.True(Said("Payment 20003 can no longer be voided: its money was since refunded or moved on."));
+			Session.Fire("OnCancel");
+			Apply("OnLicenseConfirmPayment", "gPayments", "20003");
+			Apply("OnLicenseRefundFee", "gLicenseFees", "801=10");
+			Apply("OnLicenseReversePayment", "gPayments", "20003");
+			Assert.True(Said("Payment 20003 can no longer be reversed: its money was since refunded or moved on."));
+			Assert.Equal(new object[] { 15.0, 15.0, 75.0, 75.0, 25.0, 15.0 }, Fee(801).Concat(Fee(20000)).Concat(Fee(20001)));
+		}
+
+		[Fact]
 		public void TheApplicationViewerReversesAPaidLastPaymentAndVoidsAnAwaitingOne()
 		{
 			Session.Start();

@@ -183,6 +183,7 @@ namespace Welririx.CDR
 		{
 			FeePayment p = PaymentOf(paymentKey);
 			if (p == null || p.PaymentStatus != PaymentStatus.Paid) return Error("Only a paid payment can be reversed.");
+			if (FeeTransactions.Cast<FeeTransaction>().Any(x => x.PaymentKey == paymentKey && x.TransactionType == "Payment" && FeeOf(x.FeeKey).AmountPaid + x.Amount < 0)) return Error("Payment " + paymentKey + " can no longer be reversed: its money was since refunded or moved on.");
 			foreach (FeeTransaction t in FeeTransactions.Cast<FeeTransaction>().Where(x => x.PaymentKey == paymentKey && x.TransactionType == "Payment").ToList())
 			{
 				Fee f = FeeOf(t.FeeKey);
@@ -198,6 +199,7 @@ namespace Welririx.CDR
 		{
 			FeePayment p = PaymentOf(paymentKey);
 			if (p == null || p.PaymentStatus != PaymentStatus.Awaiting) return Error("Only a payment awaiting confirmation can be voided.");
+			if (FeeTransactions.Cast<FeeTransaction>().Any(x => x.PaymentKey == paymentKey && FeeOf(x.FeeKey).AmountPaid + x.Amount < 0)) return Error("Payment " + paymentKey + " can no longer be voided: its money was since refunded or moved on.");
 			foreach (FeeTransaction t in FeeTransactions.Cast<FeeTransaction>().Where(x => x.PaymentKey == paymentKey).ToList())
 			{
 				FeeOf(t.FeeKey).AmountPaid += t.Amount;
