@@ -162,6 +162,8 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnSiteSelect");
 			Assert.True(Seeded.Shown("message box (Information): The site is the primary site of this license."));
 			Assert.Equal(new object[] { 1101 }, Session.Grid("grAssocProp").Rows.Select(r => r.Key));
+			Pick("parcel", "P-99999");
+			Assert.True(Seeded.Shown("validation ddbSiteType: Parcel is required"));
 		}
 
 		[Fact]
@@ -180,12 +182,27 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.Contains(1000, Seeded.RowsOf("AssociatedProperty", 1100).Select(r => r["PropertyKey"]));
 
 			Open(1003);                                                // its site: the property PR-91000
+			Assert.Equal("PR-91000", Session.Grid("grAssocProp").Rows.Single().Cells["gcAssocProperty"].Value);
 			Session.Fire("OnAssocPropChange", 1002);
 			Assert.Equal("PR-91000", Shell.Active.GetControlValue("ebPropertyID"));
 			Session.Set("ebPropertyID", "PR-91001");
 			Session.Fire("OnSiteSelect");
 			Session.Fire("OnLicenseChangeSitePropertySave");
-			Assert.Equal(1001, Seeded.RowsOf("AssociatedProperty", 1003).Single()["PropertyKey"]);
+			Assert.Contains(1001, Seeded.RowsOf("AssociatedProperty", 1003).Select(r => r["PropertyKey"]));
+		}
+
+		[Fact]
+		public void ASiteChangeKeepsTheParcelOfTheAddressAndAnAssociatedAddressBesideThePrimary()
+		{
+			Open(1001);                                                // its linked parcel P-91000, of its address
+			Assert.True(Session.Fire("OnLicenseChangeSitePropertySave").IsSuccess);
+			Assert.Equal(new object[] { 1000 }, Seeded.RowsOf("AssociatedProperty", 1001).Select(r => r["ParcelKey"]));
+			Open(19010);                                               // an associated address, a parcel and a property
+			Session.Fire("OnAssocPropChange", 19002);
+			Session.Set("ebPropertyID", "PR-91001");
+			Session.Fire("OnSiteSelect");
+			Assert.True(Session.Fire("OnLicenseChangeSitePropertySave").IsSuccess);
+			Assert.Contains(1001, Seeded.RowsOf("AssociatedProperty", 19010).Select(r => r["PropertyKey"]));
 		}
 
 		[Fact]

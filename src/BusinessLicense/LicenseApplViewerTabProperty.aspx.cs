@@ -85,6 +85,7 @@ namespace Welririx.CDR.BusinessLicense
             this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocHouseNumber", "House", "Address.HouseNumber"));
             this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocStreetName", "Street", "Address.StreetName"));
             this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocParcel", "Parcel", "Parcel.ParcelID"));
+            this.grAssocProp.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcAssocProperty", "Property", "Property.PropertyID"));
             this.grLinkedSites.Bind = "LicenseApplication.LinkedSites";
             this.grLinkedSites.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcLinkSiteKey", "Key", "AssociatedPropertyKey"));
             this.grLinkedSites.AddColumn(new Welririx.UI.Web.Controls.GridColumn("gcLinkParcel", "Parcel", "Parcel.ParcelID"));

@@ -87,15 +87,15 @@ namespace Welririx.Property
 
 		protected override string TableName { get { return "Parcel"; } }
 		public int ParcelKey { get; set; } = 1;
-		/// <summary>The parcel's id; an id entered picks the parcel of the store that has it (none: key 1), as the product's parcel entry does.</summary>
+		/// <summary>The parcel's id; an id entered picks the parcel of the store that has it (an id no parcel has: none, key 1 and no id), as the product's parcel entry does.</summary>
 		public string ParcelID
 		{
 			get { return parcelID; }
 			set
 			{
 				if ((value ?? "") == parcelID) return;
-				parcelID = value ?? "";
-				System.Data.DataRow row = System.Linq.Enumerable.FirstOrDefault(Welririx.Core.Data.DataStore.Current.Select("Parcel", null), r => string.Equals(Convert.ToString(r["ParcelID"]), parcelID.Trim(), StringComparison.OrdinalIgnoreCase));
+				System.Data.DataRow row = System.Linq.Enumerable.FirstOrDefault(Welririx.Core.Data.DataStore.Current.Select("Parcel", null), r => string.Equals(Convert.ToString(r["ParcelID"]), (value ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
+				parcelID = row == null ? "" : Convert.ToString(row["ParcelID"]);
 				ParcelKey = row == null ? 1 : Convert.ToInt32(row["ParcelKey"]);
 			}
 		}

@@ -25,6 +25,7 @@ namespace Welririx.CDR.BusinessLicense
 		protected Welririx.UI.Web.Controls.GridColumn gcAssocHouseNumber;
 		protected Welririx.UI.Web.Controls.GridColumn gcAssocStreetName;
 		protected Welririx.UI.Web.Controls.GridColumn gcAssocParcel;
+		protected Welririx.UI.Web.Controls.GridColumn gcAssocProperty;
 		protected Welririx.UI.Web.Controls.Grid grLinkSite;
 		protected Welririx.UI.Web.Controls.GridColumn gcLinkSiteKey;
 		protected Welririx.UI.Web.Controls.GridColumn gcLinkType;
@@ -54,6 +55,7 @@ namespace Welririx.CDR.BusinessLicense
 			this.grAssocProp.AddColumn(this.gcAssocHouseNumber).Bind = "Address.HouseNumber";
 			this.grAssocProp.AddColumn(this.gcAssocStreetName).Bind = "Address.StreetName";
 			this.grAssocProp.AddColumn(this.gcAssocParcel).Bind = "Parcel.ParcelID";
+			this.grAssocProp.AddColumn(this.gcAssocProperty).Bind = "Property.PropertyID";
 			this.grLinkSite.Bind = "LicenseApplication.LinkedSites";
 			this.grLinkSite.AddColumn(this.gcLinkSiteKey).Bind = "AssociatedPropertyKey";
 			this.grLinkSite.AddColumn(this.gcLinkType).Bind = "Type";
