@@ -43,7 +43,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
-		public void ACategoryOfAnotherTypeOrAMissingMandatoryTypeOfBusinessSavesNothing()
+		public void ACategoryOfAnotherTypeOrAMissingMandatoryTypeOfBusinessOrLicenseeSavesNothing()
 		{
 			Session.Start();
 			Session.Open("LicenseChangeAPInfoApplet", 1901);
@@ -58,6 +58,13 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnChangeAPInfoSave");
 			Assert.Contains("validation ddTypeOfBusiness: Required field", Shell.Messages);
 			Assert.NotNull(Shell.Active);
+
+			Session.Start();
+			Session.Open("LicenseChangeAPInfoApplet", 1402);          // licensee Hill
+			Session.Set("ebContact", "");
+			Session.Fire("OnChangeAPInfoSave");
+			Assert.Contains("validation ebContact: Contact is required", Shell.Messages);
+			Assert.Equal(1401, License(1402)["LicenseeKey"]);
 		}
 	}
 }

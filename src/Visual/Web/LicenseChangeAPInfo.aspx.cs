@@ -80,6 +80,7 @@ namespace Welririx.CDR.BusinessLicense
 			this.HTMLDescOfWork.Bind = "LicenseApplication.Comments";
 			this.uccLicensee.AppletMoniker = "Welririx.Resources.ContactControlApplet";
 			this.uccLicensee.Bind = "LicenseApplication.Licensee.ContactKey";
+			this.uccLicensee.Required = true;
 
 			// Register event handlers
 			this.Load += new System.EventHandler(this.Page_Load);
