@@ -68,6 +68,9 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 			switch (w[0])
 			{
 				case "set":
+					// a browser posts no value for a control that is not on the page, hidden or disabled
+					string why = Closed(applet.FindControl(w[1]));
+					if (why != null) { Shell.Messages.Add(w[1] + " " + why + ": nothing set"); return Result.Success; }
 					return applet.SetControlValue(w[1], w.Count > 2 ? string.Join(" ", w.Skip(2)) : "");
 				case "pick":
 					GridOf(applet, w[1]).Select(w.Skip(2).ToArray());
@@ -83,6 +86,11 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 					return Result.Success;
 				case "fire":
 					string source = w.Count > 2 && w[2].StartsWith("@") ? w[2].Substring(1) : null;
+					// nor raises an event from a hidden or disabled control, or clicks the event's buttons when all of them are
+					Control from = source == null ? null : applet.FindControl(source);
+					List<Button> buttons = Shell.All(applet.View).OfType<Button>().Where(b => b.ClickRuleId == w[1]).ToList();
+					if ((from == null || Closed(from) == null) && buttons.Count > 0 && buttons.All(b => Closed(b) != null)) from = buttons[0];
+					if (from != null && Closed(from) != null) { Shell.Messages.Add(from.ID + " " + Closed(from) + ": " + w[1] + " not run"); return Result.Success; }
 					Result fired = Shell.Fire(w[1], source, w.Skip(source == null ? 2 : 3).Select(Arg).ToArray());
 					// the task scheduler stores the config of a task control that validated (a successful result, no validation message)
 					if (w[1] == "OnValidate" && fired.IsSuccess && !Shell.Messages.Any(m => m.StartsWith("validation ")) && applet is Welririx.Core.BatchProcessing.ITaskApplet)
@@ -94,6 +102,12 @@ arguments: plain words, whole numbers, [list,of,items], ""quoted text"", null, t
 					return Shell.CloseWindow();
 			}
 			throw new ArgumentException("unknown action " + w[0] + "\n" + Usage);
+		}
+
+		/// <summary>Why the user cannot reach the control: not on the page, hidden (also in a hidden parent) or disabled; null when the user can.</summary>
+		static string Closed(Control c)
+		{
+			return c == null ? "is not on the page" : !c.Visible ? "is hidden" : c is WebControl && !((WebControl)c).Enabled ? "is disabled" : null;
 		}
 
 		static GridState GridOf(ChildVisualApplet applet, string id)

@@ -105,6 +105,9 @@ namespace Welririx.Resources
 
 		/// <summary>Shows the contact of <paramref name="key"/>.</summary>
 		public Result LoadPrimaryKey(int key) { Show(key); return Result.Success; }
+
+		/// <summary>A viewer: it keeps the contact it shows and picks no other, whatever its box holds.</summary>
+		public override Result OnValidate() { return new Result(0, ResultSeverity.Information, What + " " + PrimaryKey + " shown"); }
 	}
 
 	/// <summary>The contact information: one box, not editable.</summary>
