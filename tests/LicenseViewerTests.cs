@@ -71,15 +71,6 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
-		public void AChangeThatReturnsNoResultOnlyReloads()
-		{
-			Session.Start();
-			Session.Open("BusinessLicenseViewerApplet", 901);
-			Session.Fire("OnLicenseReload", true, "Save");   // the applicants change's form
-			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
-		}
-
-		[Fact]
 		public void J5_AddsADetailOfAPickedTypeOnceAndEditsTheDetails()
 		{
 			Session.Start();

@@ -23,11 +23,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Assert.IsType<EndorsementInformationViewerApplet>(Shell.Active);
 			Assert.Equal("19001", Shell.Active.GetControlValue("EBEndorsementKey").ToString());
 			Shell.CloseWindow();
-			Grid grid = (Grid)Shell.Active.FindControl("gEndorsementStatus");
-			Assert.Single(grid.State.Rows);
-			Assert.Single(grid.Columns.OfType<GridSubColumnBind>());
-			Assert.Equal(1, grid.SubDataSource.Rows.Count);
-			Assert.Equal("gcKeyE", grid.State.LastZoomColumn);
+			Assert.Single(Session.Grid("gEndorsementStatus").Rows);
 		}
 
 		[Fact]

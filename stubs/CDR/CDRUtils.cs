@@ -22,7 +22,6 @@ namespace Welririx.CDR
 			where.Add(new IDOperativeByCommonID("CDR", "LicenseTypeCatLink.LicenseCategory", ComparisonOperator.Equals, code));
 			return DataStore.Current.Select("LicenseTypeCatLink", where).Length > 0;
 		}
-		/// <summary>Checks an applicant change against the application type's rules; the result code tells which confirmation the change needs.</summary>
 		/// <summary>
 		/// Checks an applicant change against the application's applicants: the same contact in the same
 		/// role twice is an error; a new primary applicant while another is primary asks to confirm the change
