@@ -71,6 +71,19 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void J5_AnApplicantsChangeThatHandsBackNothingIsShownOnReturn()
+		{
+			Session.Start();
+			Session.Open("BusinessLicenseViewerApplet", 901);
+			Session.Fire("Rule_swpContacts", "tpgApplViewer9");
+			Session.Fire("OnChangeApplicants");
+			Session.Set("ebContact", "Halvorsen");
+			Session.Fire("OnLicenseeEditSave");
+			Assert.IsType<BusinessLicenseViewerApplet>(Shell.Active);
+			Assert.Equal("Halvorsen", Session.Grid("gApplicants").Rows.Single().Cells["Contact.LastName"].Value);
+		}
+
+		[Fact]
 		public void J5_AddsADetailOfAPickedTypeOnceAndEditsTheDetails()
 		{
 			Session.Start();

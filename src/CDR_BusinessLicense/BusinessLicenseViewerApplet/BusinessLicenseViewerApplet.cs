@@ -925,6 +925,7 @@ namespace Welririx.CDR.BusinessLicense
         public Result OnLicenseReload(params object[] keys)
         {
             Result r = Result.Success;
+            if (keys == null || keys.Length == 0) return ReloadLicense();   // a change that hands back nothing (the applicants change)
             ILicenseApplication app = (ILicenseApplication)CompList.GetByID(m_APPL);
             if (keys != null && keys.Length > 0 && app != null)
             {
