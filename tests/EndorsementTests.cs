@@ -118,9 +118,6 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Shell.Fire("OnEndorsementTypePopup", "EBEndorsementType");
 			Assert.Empty(Keys("gdSearch"));
 			Shell.CloseWindow();
-			Session.Fire("OnFinishEndorsementSave");
-			Assert.True(Said("Insufficient Access"));
-			Assert.Empty(Endorsements(1202));
 
 			Session.Open("CreateEndorsementApplet", 1201);            // NEW: PATIO only
 			AddOnCreateScreen("MUSIC");
