@@ -149,7 +149,7 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Fire("OnAddEndorsement");
 			Session.Set("EBEndorsementType", "SIGN");
 			Session.Fire("OnEndorsementTypeChange");
-			Session.Fire("OnFinishEndorsementSave");
+			Session.Fire("OnEndorsementSave");                         // this form hides Finish
 			Assert.Equal(new[] { "SIGN" }, Column("gEndorsements", "EndorsementType.Code"));
 		}
 
