@@ -210,11 +210,12 @@ namespace Welririx.CDR.BusinessLicense
 			if (!statusChecked) return ProcessNextState();
 			DBOperativeCollection where = new DBOperativeCollection();
 			where.Add(new IDOperativeByCommonID("CDR.BusinessLicense", "ProcessStateLink.ProcessStateKey", ComparisonOperator.Equals, ProcessState.ProcessStateKey));
-			DataRow link = CurrentMilestone() == null ? null : DataStore.Current.Select("ProcessStateLink", where).FirstOrDefault();
+			LicenseProcessState current = CurrentMilestone();
+			DataRow link = current == null ? null : DataStore.Current.Select("ProcessStateLink", where).FirstOrDefault();
 			if (link == null)
 			{
 				// a last milestone is processed: it is cleared (its caller loads the current one again)
-				if (CurrentMilestone() != null) ProcessState.ProcessStateKey = 0;
+				if (current != null) ProcessState.ProcessStateKey = 0;
 				return new Result(NoNextState, ResultSeverity.Error, "Endorsement milestone " + ProcessState.Code + " has no next milestone");
 			}
 			string from = ProcessState.Code;
