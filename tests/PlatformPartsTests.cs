@@ -249,6 +249,10 @@ namespace Welririx.CDR.BusinessLicense.Tests
 			Session.Open("LicenseChangeApplicantsApplet", 19020, "LICENSEAPPLICATIONVIEWER");
 			Assert.Equal("Tamsin, Wendell", Key("ebContactInfo"));
 			Assert.Null(Shell.Active.FindControl("ebContact"));
+			Session.Fire("OnApplicantRowAdd");
+			Session.Set("ebContact", "Ulbrecht");
+			Session.Fire("OnLicApplicantEditSave");
+			Assert.Equal(new[] { "Ulbrecht" }, Session.Grid("gApplicants").Rows.Select(r => r.Cells["Contact.LastName"].Value));
 			Session.Fire("OnLicenseeEditSave");
 			Assert.Equal(19030, License(19020)["LicenseeKey"]);
 		}

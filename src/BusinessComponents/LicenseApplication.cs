@@ -60,6 +60,8 @@ namespace Welririx.CDR.BusinessLicense
 		public Welririx.CDR.ICommonApplicationType CommonApplicationType { get { return LicenseType; } }
 		/// <summary>The applicants, as the common CDR code sees them.</summary>
 		public Welririx.CDR.ICommonApplicantCollection ContactLinks { get { return (Welririx.CDR.ICommonApplicantCollection)LicenseContacts; } }
+		/// <summary>The applicants other than the licensee (the applicants grid where a milestone restricts the licensee).</summary>
+		public System.Collections.Generic.List<ILicenseContact> AdditionalContacts { get { return LicenseContacts.Cast<ILicenseContact>().Where(c => !c.IsLicensee).ToList(); } }
 
 		public Result ClearAgencyChildren() { return RemoveAgencyChildren(); }
 
