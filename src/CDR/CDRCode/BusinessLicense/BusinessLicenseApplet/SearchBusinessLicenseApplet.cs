@@ -539,7 +539,7 @@ namespace Welririx.CDR.BusinessLicense
                         statusCodeOPs.Add(row);
                     }
                 }
-                if (FloorOPs.Count > 0)
+                if (propAddrOPs.Count > 0 || FloorOPs.Count > 0)
                 {
                     statusCodeOPs.Add(joinOPs);
                 }
