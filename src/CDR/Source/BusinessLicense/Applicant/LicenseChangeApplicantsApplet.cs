@@ -1486,6 +1486,9 @@ namespace Welririx.CDR.BusinessLicense
 
                                     result += objUser.ComparePassword(strPassword, ref compare);
 
+                                    if (!result.IsSuccess)
+                                        bResult = false;
+
                                     if (result.IsSuccess)
                                     {
                                         if (compare == true)
@@ -1507,6 +1510,8 @@ namespace Welririx.CDR.BusinessLicense
                                         }
                                     }
                                 }
+                                else
+                                    bResult = false;
                             }
                         }
                         else
@@ -1648,6 +1653,7 @@ namespace Welririx.CDR.BusinessLicense
                 catch (Exception e)
                 {
                     this.OpenErrorBox(e);
+                    result = new Result(-1, ResultSeverity.Exception, e);
                 }
 
                 if (result.IsSuccess && obj.Length == 1)
