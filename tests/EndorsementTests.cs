@@ -168,6 +168,17 @@ namespace Welririx.CDR.BusinessLicense.Tests
 		}
 
 		[Fact]
+		public void J16_TheStatusHistoryTabIsShownOnlyWithItsRight()
+		{
+			Session.Start("cafedesk");                                    // PATIO, but no endorsement status code rights
+			Session.Open("EndorsementInformationViewerApplet", 1201);
+			Assert.DoesNotContain("Status History", Shell.Active.FindControl<TabPane>("tpEndrInfo").Pages.Where(p => p.Visible).Select(p => p.Title));
+			Session.Start();
+			Session.Open("EndorsementInformationViewerApplet", 1201);
+			Assert.Contains("Status History", Shell.Active.FindControl<TabPane>("tpEndrInfo").Pages.Where(p => p.Visible).Select(p => p.Title));
+		}
+
+		[Fact]
 		public void J16_AnActionAtTheLastMilestoneShowsNoErrorAndKeepsTheMilestone()
 		{
 			Session.Start();

@@ -674,7 +674,7 @@ namespace Welririx.CDR.BusinessLicense
 				result = this.CurrentUser.HaveAccRight(
 					"CDR/Business License/Application Types/" + licType + "/Endorsement/" + endrType + "/View Endorsement/View Status History/View Status History",
 					"CDR/Business License/Status Codes/Endorsement/View Endorsement/View Status History/View/Status/" + oEndorsement.LicenseApplication.BusinessLicenseStatus.Code);
-				res += this.Page.AddCommand(new CmdShowTab("tpEndrInfo", "tpgEndrViewerStatus", true));
+				res += this.Page.AddCommand(new CmdShowTab("tpEndrInfo", "tpgEndrViewerStatus", result));
 
 				result = this.CurrentUser.HaveAccRight(
 					"CDR/Business License/Application Types/" + licType + "/Endorsement/" + endrType + "/View Endorsement/View Fees/View Fees",
@@ -1086,7 +1086,7 @@ namespace Welririx.CDR.BusinessLicense
 					if (result.IsSuccess)
 						result += endr.LicenseApplication.ProcessNextState();
 					else if (result.Code == 4100987)
-						result += Result.Success;
+						result = Result.Success;
 				}
 				else
 				{
