@@ -725,7 +725,7 @@ namespace Welririx.CDR.BusinessLicense
                             if (oAssocProp != null)
                             {
                                 oAssocProp.AssociatedPropertyKey = oOrigProp.AssociatedPropertyKey;
-                                res = oAssocProp.LoadByKey();
+                                res += oAssocProp.LoadByKey();
                                 if (res.IsSuccess)
                                 {
                                     res += oAssocProp.DeleteAssociatedProperty();
@@ -1580,6 +1580,7 @@ namespace Welririx.CDR.BusinessLicense
                                 }
                                 else
                                 {
+                                    bRet = false;
                                     IAccessUser oUser = (IAccessUser)ServerApplication.NewComponent("Welririx.Core.AccessControl.AccessUser", null, base.CurrentUser);
 
                                     if (oUser != null)
@@ -1596,6 +1597,7 @@ namespace Welririx.CDR.BusinessLicense
                                         {
                                             if(bVerified)
                                             {
+                                                bRet = true;
                                                 if (!oUser.HaveAccRight("CDR/Building/Supervisor Approval/CDR Billing/Change Billing Account"))
                                                 {
                                                     string sMsg = "This user does not have sufficient privileges to change the associated Billing Account.";
