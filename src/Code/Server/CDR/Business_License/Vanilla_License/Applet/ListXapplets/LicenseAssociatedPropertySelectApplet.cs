@@ -86,7 +86,7 @@ namespace Welririx.CDR.BusinessLicense
         {
             get
             {
-                return (bool)GetStateValue("HasAsset");
+                return GetStateValue<bool?>("HasAsset") ?? false;
             }
             set
             {
