@@ -343,7 +343,7 @@ namespace Welririx.CDR.BusinessLicense
             ILicenseApplication objSearch = (ILicenseApplication)CompList.GetByID(m_COMPID_LICapp_Search);
             ILicenseApplication obj = (ILicenseApplication)CompList.GetByID(m_APPL);
             ILicenseApplicationCollection objColl = (ILicenseApplicationCollection)CompList.GetByID(m_COMPID_LICapp_SearchColl);            
-            obj.Clear();
+            if (obj != null) obj.Clear();
             if (objColl != null && objSearch != null && obj != null )
             {
                 
