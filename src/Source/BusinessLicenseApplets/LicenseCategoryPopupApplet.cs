@@ -491,8 +491,8 @@ namespace Welririx.CDR.BusinessLicense
 						oCat.Code = sCode;
 						oCat.Description = sDesc;
 					    oCat.DPDescription = sDPDesc;
-						oCat.EffectiveDate = DateTime.Parse(sEffDate);
-						oCat.ExpireDate = DateTime.Parse(sExpDate);
+						if (sEffDate.Trim() != "") oCat.EffectiveDate = DateTime.Parse(sEffDate);
+						if (sExpDate.Trim() != "") oCat.ExpireDate = DateTime.Parse(sExpDate);
 					}
 				}
 				else if (gdCodes.UpdatedRows.Count > 0)
@@ -512,8 +512,8 @@ namespace Welririx.CDR.BusinessLicense
 						oCat.Code = sCode;
 						oCat.Description = sDesc;
                         oCat.DPDescription = sDPDesc;
-						oCat.EffectiveDate = DateTime.Parse(sEffDate);
-						oCat.ExpireDate = DateTime.Parse(sExpDate);
+						if (sEffDate.Trim() != "") oCat.EffectiveDate = DateTime.Parse(sEffDate);
+						if (sExpDate.Trim() != "") oCat.ExpireDate = DateTime.Parse(sExpDate);
 					}
 					else
 					{
