@@ -114,7 +114,8 @@ namespace Welririx.CDR.BusinessLicense
                     string sCondKey = GetGridCellData("ConditionKey", sGridID, nAction);
 
                     objNewCondition.ConditionKey = (int)System.ComponentModel.TypeDescriptor.GetConverter(typeof(int)).ConvertFromString(sCondKey);
-                    objResult = licApp.UpdateCondition(objNewCondition);
+                    if (objResult.IsSuccess)
+                        objResult = licApp.UpdateCondition(objNewCondition);
                 }
                 else
                 {
