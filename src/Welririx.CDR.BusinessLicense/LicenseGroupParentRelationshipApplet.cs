@@ -309,7 +309,8 @@ namespace Welririx.CDR.BusinessLicense
                 if (r.IsSuccess && (errorcode == (int)ValidationErrors.None || errorcode == (int)ValidationErrors.AlreadyParent))
                 {
                     r = Apps.CommitTransaction("UpdateParent");
-                    r = this.CloseModalView(true);
+                    if (r.IsSuccess)
+                        r = this.CloseModalView(true);
                 }
                 else
                     r += Apps.RollBackTransaction("UpdateParent");
