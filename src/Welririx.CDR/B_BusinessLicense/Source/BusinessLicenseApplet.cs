@@ -126,7 +126,10 @@ namespace Welririx.CDR.BusinessLicense
             if (stPages != null && stPages.Count > 0)
             {
                 stPages.Pop();
-                sGoBackTo = (string)(stPages.Peek());
+                if (stPages.Count > 0)
+                {
+                    sGoBackTo = (string)(stPages.Peek());
+                }
             }
             return sGoBackTo;
         }
