@@ -153,7 +153,7 @@ namespace Welririx.CDR.BusinessLicense
 			System.Collections.Generic.List<Control> header = new System.Collections.Generic.List<Control> { this.NavigationBar1, this.nbTradeApplViewer, this.ebAPNo, this.ebLicenseType,
 				this.ebApplTypeDesc, this.ebState, this.ebProcessStatus, this.gbApplInfo, this.tpApplInfo, this.btCheckStatus, this.MapDrawer1 };
 			foreach (Control c in new System.Collections.ArrayList(this.Controls))
-				if (!header.Contains(c) && !(c is MenuCommand))
+				if (!header.Contains(c) && !(c is MenuCommand) && !(c is HtmlControl) && !(c is LiteralControl))
 					this.Controls.Remove(c);
 			//Set Applet before OnInit
 			base.Applet = "Welririx.CDR.BusinessLicense.BusinessLicenseViewerApplet";
