@@ -693,7 +693,7 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			Welririx.Core.Result result = Welririx.Core.Result.Success;
 
-			string sApplType = GetControlValueContaining("ebApplType").ToString();
+			string sApplType = (GetControlValueContaining("ebApplType") ?? "").ToString();
 
 			VContext.Session[SessionPopupSource] = VContext.SourceID;
 			if(sApplType.Length > 0 && sApplType.CompareTo(" ") != 0)
