@@ -665,6 +665,8 @@ namespace Welririx.CDR.BusinessLicense
 									bOK = false;
 								}
 							}
+							else
+								bOK = false;
 						}
 					}
 				}

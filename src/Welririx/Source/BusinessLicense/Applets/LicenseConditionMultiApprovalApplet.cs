@@ -371,6 +371,8 @@ namespace Welririx.CDR.BusinessLicense
                   bSuccess = false;
                 }
               }
+              else
+                bSuccess = false;
             }
           }
         }
