@@ -397,7 +397,8 @@ namespace Welririx.CDR.BusinessLicense
 					type  = typeof(System.Int32);
 					tc  = System.ComponentModel.TypeDescriptor.GetConverter(type);
                     aCondition.ConditionKey = (int)tc.ConvertFromString(sConditionKey);
-                    aResult = aLicense.UpdateCondition(aCondition);
+                    if(aResult.IsSuccess)
+                        aResult = aLicense.UpdateCondition(aCondition);
 				}
 				else if(aResult.IsSuccess) // m_nActionAdd
 				{

@@ -476,7 +476,8 @@ namespace Welririx.CDR.BusinessLicense
                     sVal = GetGridCellData("ConditionKey", gridName, nAction);
                     // update
                     oCon.ConditionKey = (int)TypeDescriptor.GetConverter(typeof(int)).ConvertFromString(sVal);
-                    r = app.UpdateCondition(oCon);
+                    if (r.IsSuccess)
+                        r = app.UpdateCondition(oCon);
                 }
                 else
                 {
