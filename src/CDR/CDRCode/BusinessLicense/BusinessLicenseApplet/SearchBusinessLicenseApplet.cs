@@ -736,7 +736,7 @@ namespace Welririx.CDR.BusinessLicense
 			o[0] = true;
 			VContext.Session[this.SessionPopupSource] = VContext.SourceID;
 
-			o[1] = ((object)GetControlValueContaining("ebApplType")).ToString();
+			o[1] = (GetControlValueContaining("ebApplType") ?? "").ToString();
 
 			result += this.CallChildApplet("Welririx.CDR.BusinessLicense.LicenseEndorsementPopupApplet",
 														new EventDelegate(this.EndorsementTypePopupClosed), o);
@@ -1091,7 +1091,7 @@ namespace Welririx.CDR.BusinessLicense
 		{
 			Welririx.Core.Result result = Welririx.Core.Result.Success;
 
-			string licenseType = ((object)GetControlValueContaining("ebApplType")).ToString();
+			string licenseType = (GetControlValueContaining("ebApplType") ?? "").ToString();
 			VContext.Session[this.SessionPopupSource] = VContext.SourceID;
 			if (licenseType.Length > 0 && licenseType.CompareTo(" ") != 0)
 			{
