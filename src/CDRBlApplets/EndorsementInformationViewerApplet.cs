@@ -1085,7 +1085,7 @@ namespace Welririx.CDR.BusinessLicense
 						result = endr.ProcessNextState();
 					if (result.IsSuccess)
 						result += endr.LicenseApplication.ProcessNextState();
-					else if (result.Code == 4100987)
+					else if (result.Code == Endorsement.NoNextState)
 						result = Result.Success;
 				}
 				else
@@ -1147,7 +1147,7 @@ namespace Welririx.CDR.BusinessLicense
 
 			result = endr.ProcessNextState();
 
-			if (!result.IsSuccess && result.Code == 4100987 && processStateKey != endr.ProcessState.ProcessStateKey)
+			if (!result.IsSuccess && result.Code == Endorsement.NoNextState && processStateKey != endr.ProcessState.ProcessStateKey)
 			{   //if the endorsement state is in a milestone step that does not have any next step, clear that last milestone processed and load the current milestone.
 				endr.ProcessState.ProcessStateKey = processStateKey;
 				result = endr.ProcessState.LoadByKey();

@@ -485,7 +485,7 @@ namespace Welririx.CDR.BusinessLicense
 											if (eresult.IsSuccess)
 											{
 												eresult = ebase.ProcessNextState();
-												if (!eresult.IsSuccess && eresult.Code != 4100987)
+												if (!eresult.IsSuccess && eresult.Code != Endorsement.NoNextState)
 												{
 													result += eresult;
 												}
