@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Welririx.CDR.BusinessLicense.Tests
 {
-	/// <summary>Issue 19: the platform's and other products' parts the jobs reach (zoom links, next/previous, ...); on the records 19000-19999 of the data file.</summary>
+	/// <summary>The platform's and other products' parts the jobs reach (zoom links, next/previous, ...); on the records 19000-19999 of the data file.</summary>
 	public class PlatformPartsTests
 	{
 		static DataRow License(int key) { return DataStore.Current.Select("LicenseApplication", null).Single(r => (int)r["LicenseKey"] == key); }
