@@ -248,7 +248,7 @@ namespace Welririx.CDR.BusinessLicense
 			{
 				// This Source ID is used to determine which field is to be
 				// populated when the popup closes
-				VContext.Session[SessionPopupSource] = (object)VContext.SourceID;
+				VContext.Session[SessionPopupSource] = VContext.SourceID;
 				result = CallChildApplet("Welririx.CDR.BusinessLicense.LicenseInspectionTypePopupApplet", 
 					new EventDelegate(this.InspectionTypePopupClosed), 
 					true, compLicenseType.LicenseTypeKey, true);
