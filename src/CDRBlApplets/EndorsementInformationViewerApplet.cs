@@ -674,7 +674,7 @@ namespace Welririx.CDR.BusinessLicense
 				result = this.CurrentUser.HaveAccRight(
 					"CDR/Business License/Application Types/" + licType + "/Endorsement/" + endrType + "/View Endorsement/View Status History/View Status History",
 					"CDR/Business License/Status Codes/Endorsement/View Endorsement/View Status History/View/Status/" + oEndorsement.LicenseApplication.BusinessLicenseStatus.Code);
-				res += this.Page.AddCommand(new CmdShowTab("tpEndrInfo", "tpgEndrViewerStatus", true));
+				res += this.Page.AddCommand(new CmdShowTab("tpEndrInfo", "tpgEndrViewerStatus", result));
 
 				result = this.CurrentUser.HaveAccRight(
 					"CDR/Business License/Application Types/" + licType + "/Endorsement/" + endrType + "/View Endorsement/View Fees/View Fees",
@@ -1085,8 +1085,8 @@ namespace Welririx.CDR.BusinessLicense
 						result = endr.ProcessNextState();
 					if (result.IsSuccess)
 						result += endr.LicenseApplication.ProcessNextState();
-					else if (result.Code == 4100987)
-						result += Result.Success;
+					else if (result.Code == Endorsement.NoNextState)
+						result = Result.Success;
 				}
 				else
 				{
@@ -1147,7 +1147,7 @@ namespace Welririx.CDR.BusinessLicense
 
 			result = endr.ProcessNextState();
 
-			if (!result.IsSuccess && result.Code == 4100987 && processStateKey != endr.ProcessState.ProcessStateKey)
+			if (!result.IsSuccess && result.Code == Endorsement.NoNextState && processStateKey != endr.ProcessState.ProcessStateKey)
 			{   //if the endorsement state is in a milestone step that does not have any next step, clear that last milestone processed and load the current milestone.
 				endr.ProcessState.ProcessStateKey = processStateKey;
 				result = endr.ProcessState.LoadByKey();
